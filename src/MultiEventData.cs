@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Point-exchange event config parsed from the server.
+/// </summary>
+public class MultiEventData
+{
+	public string points_name { get; set; }
+
+	public string description { get; set; }
+
+	public List<MultiEventItemData> item_exchange { get; set; }
+
+	/// <summary>
+	/// Sets each entry's index to its list position for trade requests.
+	/// </summary>
+	public List<MultiEventItemData> GetListItemExchange()
+	{
+		for (int i = 0; i < item_exchange.Count; i++)
+		{
+			item_exchange[i].index = i;
+		}
+		return item_exchange;
+	}
+}
