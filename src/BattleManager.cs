@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Gamework;
 
 public class BattleManager : MonoBehaviour {
 	public static bool ShowDmg = true;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using GSDK;
 
 /// <summary>
 /// Drives the solo tower run: asks the server for each fight result, plays it, grants rewards, and

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using GSDK;
 
 /// <summary>
 /// Drives the party tower: selects the room, plays server fight results with a party member, and

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GSDK;
 
 /// <summary>
 /// Drives the faction war fights: each result may carry a follow-up fight against a player, played

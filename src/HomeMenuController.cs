@@ -2,10 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.UI;
-using UnityEngine.SceneManagement;
-using lemonspawn.CharacterStudio;
-using GosuSocial;
 /// <summary>
 /// Drives the home screen's feature menus through a history stack whose bottom entry is always
 /// GameMenu.None, meaning no menu is open.

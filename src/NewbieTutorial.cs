@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using gem;
-using gem.velvitec;
     
 /// <summary>
 /// Scripted first-session guide. Each step points at one button and hands the next step to

@@ -1,8 +1,6 @@
 using System.Text;
-using GooglePlayGames.BasicApi;
 using UnityEngine;
 using System;
-using Facebook.Unity;
 
 public class PopupBattleStatisticController : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 
 [Serializable]
 public class PopupClan_Tab_ClanTower : PopupClan_BaseTab

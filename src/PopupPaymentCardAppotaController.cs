@@ -3,7 +3,6 @@ using UnityEngine;
 	using Pathfinding.Serialization.JsonFx;
 using System;
 using com.gosu.gosuSDK;
-using GosuSDK;
 
 /// <summary>
 /// Card top-up popup; the active payment vendor on ServerManager decides between the Gosu SDK flow

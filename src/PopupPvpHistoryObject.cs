@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Text;
-using Pathfinding.Serialization.JsonFx;
 
 /// <summary>
 /// Scroll row for one PvP match: opponent avatar, level, win or lose badge, rank change and a

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Gartalin.Android;
 
 /// <summary>
 /// Popup for one chest type: shows the prize grid, the key count needed, marks prizes already won

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MhUtil;
 
 /// <summary>
 /// Shows a ranked list supplied by the caller, with a free-text description per row and no server

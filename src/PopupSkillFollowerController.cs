@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Gartalin.SBR;
 using System.Text;
 
 public class PopupSkillFollowerController : MzPopupController {

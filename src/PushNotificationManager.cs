@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SA.Notifications;
 using System.Xml.Serialization;
 
 public class PushNotificationManager : MonoBehaviour

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Gartalin.Android;
 
 /// <summary>
 /// Chest event menu; it loads the three prize lists once and opens the popup for the chosen chest.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using Scm.Common.GameConfig;
 
 public class SkillScript
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using BestHTTP.WebSocket;
 
-using I2.Loc;
 
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Gartalin.Time;
 using System;
 
 /// <summary>

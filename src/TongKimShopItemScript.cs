@@ -1,8 +1,5 @@
-using Gosu.Net;
 using SimpleJSON;
-using Gosu;
 using UnityEngine;
-using spine;
 
 /// <summary>
 /// Event-points shop item type; it adds nothing to ShopItemScript.

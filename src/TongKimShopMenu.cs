@@ -1,7 +1,5 @@
 using UnityEngine;
 using SimpleJSON;
-using Gosu.Net;
-using Gosu;
 
 /// <summary>
 /// Event-points shop menu; visibility is driven only by activating or deactivating its own

@@ -1,9 +1,6 @@
-using Gosu.Net;
 using SimpleJSON;
-using Gosu;
 using UnityEngine;
 using System;
-using spine;
 
 
 /// <summary>

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
-using MiniJSON;
 public class VanTieuHistoryController : MonoBehaviour
 {
     public GameObject HistoryScroll;

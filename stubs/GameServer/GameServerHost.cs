@@ -1,0 +1,198 @@
+// The stand-in game server (not the real one): HTTP and WebSockets on 127.0.0.1, answering each
+// path from the data file named after it, in the client's envelope.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+
+public sealed class GameServerHost : IDisposable
+{
+    public const int DefaultPort = 5080;
+
+    internal static readonly JsonSerializerOptions JsonText = new JsonSerializerOptions
+    {
+        Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+    };
+
+    readonly WebApplication app;
+    readonly string dataDir;
+    readonly SignIn signIn;
+    readonly Sockets sockets;
+
+    public string BaseUrl { get; }
+    public string WsUrl { get { return "ws" + BaseUrl.Substring("http".Length); } }
+
+    /// <summary>Starts listening on 127.0.0.1:port (0 = a free port) and returns once it listens.</summary>
+    public static GameServerHost Start(int port, string dataDir, string stateDir)
+    {
+        return new GameServerHost(port, dataDir, stateDir);
+    }
+
+    GameServerHost(int port, string dataDir, string stateDir)
+    {
+        this.dataDir = Path.GetFullPath(dataDir);
+        WebApplicationBuilder builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
+        builder.Logging.ClearProviders();
+        builder.Services.AddSingleton<IHostLifetime, QuietLifetime>();
+        builder.Services.Configure<HostOptions>(o => o.ShutdownTimeout = TimeSpan.FromSeconds(2));
+        builder.WebHost.ConfigureKestrel(o => o.Listen(IPAddress.Loopback, port));
+        app = builder.Build();
+        signIn = new SignIn(stateDir);
+        sockets = new Sockets(this, signIn, app.Lifetime.ApplicationStopping);
+        app.UseWebSockets();
+        app.Run(Handle);
+        app.StartAsync().GetAwaiter().GetResult();
+
+        string address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+        BaseUrl = address.TrimEnd('/');
+    }
+
+    public void Dispose()
+    {
+        app.StopAsync().GetAwaiter().GetResult();
+        app.DisposeAsync().AsTask().GetAwaiter().GetResult();
+    }
+
+    async Task Handle(HttpContext ctx)
+    {
+        string path = ctx.Request.Path.Value ?? "/";
+        if (ctx.WebSockets.IsWebSocketRequest)
+        {
+            await sockets.Accept(ctx, path);
+            return;
+        }
+
+        Dictionary<string, string> form = await ReadForm(ctx.Request);
+        form.TryGetValue("data", out string data);
+        Console.Error.WriteLine(ctx.Request.Method + " " + path + " " + (data ?? "").Replace('\n', ' ').Replace('\r', ' '));
+
+        string answer;
+        if (path.StartsWith("/auth/", StringComparison.Ordinal))
+        {
+            answer = signIn.Answer(path, form);
+        }
+        else if (path == "/user/login")
+        {
+            answer = Envelope(signIn.GameLogin(data, ReadDataFile(Path.Combine(dataDir, "user", "servers.json"))).ToJsonString(JsonText));
+        }
+        else
+        {
+            answer = FromDataFile(path);
+        }
+        ctx.Response.ContentType = "application/json; charset=utf-8";
+        await ctx.Response.WriteAsync(answer);
+    }
+
+    /// <summary>Form fields of a url-encoded or multipart body, whatever Content-Type says otherwise.</summary>
+    static async Task<Dictionary<string, string>> ReadForm(HttpRequest request)
+    {
+        Dictionary<string, string> fields = new Dictionary<string, string>();
+        if (request.ContentType != null && request.ContentType.StartsWith("multipart/", StringComparison.OrdinalIgnoreCase))
+        {
+            IFormCollection form = await request.ReadFormAsync();
+            foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> pair in form)
+            {
+                fields[pair.Key] = pair.Value.ToString();
+            }
+            return fields;
+        }
+        string body = await new StreamReader(request.Body, Encoding.UTF8).ReadToEndAsync();
+        foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> pair in QueryHelpers.ParseQuery(body))
+        {
+            fields[pair.Key] = pair.Value.ToString();
+        }
+        return fields;
+    }
+
+    /// <summary>/a/b answers data/a/b.raw.json as-is, data/a/b.twice.json enveloped twice, data/a/b.json enveloped.</summary>
+    string FromDataFile(string path)
+    {
+        string rel = path.Trim('/');
+        if (rel.Length > 0)
+        {
+            string file = Path.Combine(dataDir, rel.Replace('/', Path.DirectorySeparatorChar));
+            if (File.Exists(file + ".raw.json"))
+            {
+                return ReadDataFile(file + ".raw.json");
+            }
+            if (File.Exists(file + ".twice.json"))
+            {
+                return Envelope(Envelope(ReadDataFile(file + ".twice.json")));
+            }
+            if (File.Exists(file + ".json"))
+            {
+                return Envelope(ReadDataFile(file + ".json"));
+            }
+        }
+        return Envelope(Failure("error.404", "no data file for " + path).ToJsonString(JsonText));
+    }
+
+    /// <summary>The file's text with ${BASE} and ${WS} replaced by this server's addresses; null when there is no file.</summary>
+    internal string ReadDataFile(string file)
+    {
+        if (!File.Exists(file))
+        {
+            return null;
+        }
+        return File.ReadAllText(file).Replace("${BASE}", BaseUrl).Replace("${WS}", WsUrl);
+    }
+
+    internal string DataDir { get { return dataDir; } }
+
+    internal static JsonObject Failure(string code, string message)
+    {
+        return new JsonObject { ["error"] = new JsonObject { ["code"] = code, ["message"] = message } };
+    }
+
+    /// <summary>{"status","error","data":Base64(json)}; a top-level "error" object makes it a failure.</summary>
+    static string Envelope(string json)
+    {
+        int error = 0;
+        JsonNode node = null;
+        try
+        {
+            node = JsonNode.Parse(json);
+        }
+        catch (JsonException)
+        {
+        }
+        if (node is JsonObject obj && obj["error"] is JsonObject failure)
+        {
+            string code = failure["code"]?.ToString() ?? "";
+            if (!int.TryParse(code.Substring(code.LastIndexOf('.') + 1), out error) || error == 0)
+            {
+                error = 1;
+            }
+        }
+        JsonObject envelope = new JsonObject
+        {
+            ["status"] = error == 0,
+            ["error"] = error,
+            ["data"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(json)),
+        };
+        return envelope.ToJsonString(JsonText);
+    }
+
+    /// <summary>No console lifetime: the program (or the test) decides when to stop.</summary>
+    sealed class QuietLifetime : IHostLifetime
+    {
+        public Task WaitForStartAsync(CancellationToken cancellationToken) { return Task.CompletedTask; }
+        public Task StopAsync(CancellationToken cancellationToken) { return Task.CompletedTask; }
+    }
+}

@@ -1,0 +1,80 @@
+// Stand-in for Unity's player loop, for the start program and the tests: builds scene objects,
+// runs frames of simulated time, and sends the application messages.
+using System;
+
+namespace UnityEngine
+{
+    public static class EngineLoop
+    {
+        /// <summary>How long a frame may wait, in real time, for network work in flight.</summary>
+        public static int NetworkWaitMs = 15000;
+
+        public static bool QuitRequested;
+
+        /// <summary>Creates an inactive scene object carrying the given components, its serialized
+        /// fields filled with placeholders; <see cref="Activate"/> then wakes it as a scene load
+        /// does.</summary>
+        public static GameObject CreateSceneObject(string name, params Type[] components)
+        {
+            var go = new GameObject(name, false);
+            go.placeholder = true;
+            foreach (Type t in components) go.AddComponent(t);
+            return go;
+        }
+
+        /// <summary>Activates scene objects made by CreateSceneObject: Awake and OnEnable run for
+        /// all of them.</summary>
+        public static void Activate(params GameObject[] objects)
+        {
+            foreach (GameObject go in objects) go.SetActive(true);
+        }
+
+        /// <summary>Runs one frame: network answers, Start, Update, coroutines, destruction.</summary>
+        public static void Frame()
+        {
+            MainThread.Drain(NetworkWaitMs);
+            Scene.Frame();
+        }
+
+        /// <summary>Runs frames for the given simulated seconds.</summary>
+        public static void Run(float seconds)
+        {
+            int frames = Math.Max(1, (int)Math.Round(seconds / Time.FrameSeconds));
+            for (int i = 0; i < frames && !QuitRequested; i++) Frame();
+        }
+
+        /// <summary>Finds a live object by a path of names from a root object ("Root/Child/Leaf").</summary>
+        public static GameObject Find(string path)
+        {
+            string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+            foreach (GameObject go in Scene.AllObjects())
+            {
+                if (go.destroyed || go.transform.parent != null || go.name != parts[0]) continue;
+                if (parts.Length == 1) return go;
+                Transform child = go.transform.Find(parts[1]);
+                if (child != null) return child.gameObject;
+            }
+            return null;
+        }
+
+        /// <summary>The path of names from the root to this object.</summary>
+        public static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
+        public static GameObject[] AllObjects() { return Scene.AllObjects(); }
+
+        public static void SendApplicationPause(bool paused) { Scene.Broadcast("OnApplicationPause", paused); }
+
+        public static void SendApplicationQuit() { Scene.Broadcast("OnApplicationQuit"); }
+
+        /// <summary>Destroys every object and resets the clock, for a new start in the same process.</summary>
+        public static void Reset()
+        {
+            Scene.Clear();
+            Time.Reset();
+            QuitRequested = false;
+        }
+    }
+}

@@ -1,0 +1,99 @@
+// Stand-in for the contents of scenes and prefabs, which are not written: each reference field that
+// Unity would serialize and that is still null or empty is given placeholder objects, named after
+// the field; on a placeholder object GetComponent<T>, Find and GetChild create what is asked for.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Placeholders
+    {
+        /// <summary>How many placeholders a list or array field gets.</summary>
+        internal const int ListSize = 12;
+
+        /// <summary>How many levels of placeholder components below a scene object are filled.</summary>
+        internal const int MaxDepth = 3;
+
+        internal static Transform NewChild(Transform parent, string name)
+        {
+            var go = new GameObject(name);
+            go.placeholder = true;
+            go.depth = parent.gameObject.depth;
+            go.transform.SetParent(parent, false);
+            return go.transform;
+        }
+
+        /// <summary>Fills the null or empty serialized reference fields of a component.</summary>
+        internal static void Fill(Component c)
+        {
+            if (c is Transform) return;
+            GameObject owner = c.gameObject;
+            foreach (FieldInfo f in Scene.SerializedFields(c.GetType(), typeof(MonoBehaviour)))
+            {
+                Type type = f.FieldType;
+                object value = f.GetValue(c);
+                if (type.IsArray)
+                {
+                    Type element = type.GetElementType();
+                    if (!Fillable(element) || (value != null && ((Array)value).Length > 0)) continue;
+                    Array array = Array.CreateInstance(element, ListSize);
+                    for (int i = 0; i < ListSize; i++) array.SetValue(Make(element, f.Name + i, owner), i);
+                    f.SetValue(c, array);
+                }
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    Type element = type.GetGenericArguments()[0];
+                    if (!Fillable(element) || (value != null && ((IList)value).Count > 0)) continue;
+                    var list = (IList)(value ?? Activator.CreateInstance(type));
+                    for (int i = 0; i < ListSize; i++) list.Add(Make(element, f.Name + i, owner));
+                    f.SetValue(c, list);
+                }
+                else if (Fillable(type) && (value == null || (value is Object o && !o)))
+                {
+                    f.SetValue(c, Make(type, f.Name, owner));
+                }
+            }
+        }
+
+        static bool Fillable(Type t)
+        {
+            if (t == typeof(GameObject) || t == typeof(Transform)) return true;
+            if (typeof(Component).IsAssignableFrom(t)) return !t.IsAbstract && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour);
+            return Assets.IsAsset(t);
+        }
+
+        static object Make(Type type, string name, GameObject owner)
+        {
+            if (Assets.IsAsset(type)) return Assets.Blank(type, name);
+            if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform))
+            {
+                Component single = Singleton(type);
+                if (single != null) return single;
+            }
+            if (owner.depth >= MaxDepth) return null;
+            var go = new GameObject(name);
+            go.placeholder = true;
+            go.depth = owner.depth + 1;
+            go.transform.SetParent(owner.transform, false);
+            if (type == typeof(GameObject)) return go;
+            if (type == typeof(Transform)) return go.transform;
+            return go.GetComponent(type) ?? go.AddComponent(type);
+        }
+
+        /// <summary>A class that keeps a static reference to its own instance is one object in a
+        /// scene: a field of that type points at the live one, where there is one.</summary>
+        static Component Singleton(Type type)
+        {
+            bool single = false;
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (f.FieldType == type) { single = true; break; }
+            if (!single) return null;
+            foreach (GameObject go in Scene.AllObjects())
+                foreach (Component c in go.components)
+                    if (c.GetType() == type && !c.destroyed) return c;
+            return null;
+        }
+    }
+}
