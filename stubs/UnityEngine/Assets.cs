@@ -57,7 +57,7 @@ namespace UnityEngine
         internal static bool IsAsset(Type t)
         {
             return t == typeof(AudioClip) || t == typeof(Texture) || t == typeof(Texture2D) || t == typeof(Sprite)
-                || t == typeof(TextAsset) || t == typeof(Material);
+                || t == typeof(TextAsset) || t == typeof(Material) || t == typeof(global::UIAtlas);
         }
 
         internal static Object Blank(Type type, string name)

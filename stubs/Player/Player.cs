@@ -1,0 +1,164 @@
+// Stand-in for Unity's player: the start scene, the frame loop and the commands of a run.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public class Player
+{
+    /// <summary>The root objects of the start scene, one a class, in the order a scene load wakes
+    /// them. Classes that are not in the build yet are left out.</summary>
+    public static readonly string[] StartScene =
+    {
+        "DebugManager", "ServerManager", "RequestManager", "GameManager", "SystemManager", "LoginManager",
+        "SdkControls", "CameraManager", "SoundManager", "TimeServerController", "HomeMenuController",
+        "HudController", "PopupMenuController", "BattleManager", "ChatManager", "NotificationController",
+        "TutorialManager",
+    };
+
+    readonly TextWriter output;
+    readonly Dictionary<string, string> shown = new Dictionary<string, string>();
+    public bool Quit { get; private set; }
+
+    public Player(TextWriter output) { this.output = output; }
+
+    static Assembly Game { get { return Assembly.Load("Game"); } }
+
+    /// <summary>Builds the start scene, wakes it and runs its first frame.</summary>
+    public void Start()
+    {
+        var roots = new List<GameObject>();
+        foreach (string name in StartScene)
+        {
+            Type type = Game.GetType(name);
+            if (type != null) roots.Add(EngineLoop.CreateSceneObject(name, type));
+        }
+        EngineLoop.Activate(roots.ToArray());
+        EngineLoop.Frame();
+        Changes();
+    }
+
+    public void Stop()
+    {
+        EngineLoop.SendApplicationQuit();
+    }
+
+    /// <summary>Runs one command line and prints what changed on screen.</summary>
+    public void Command(string line)
+    {
+        line = line.Trim();
+        if (line.Length == 0 || line.StartsWith("#")) return;
+        string[] parts = line.Split(new[] { ' ' }, 2);
+        string rest = parts.Length > 1 ? parts[1].Trim() : "";
+        try
+        {
+            switch (parts[0])
+            {
+                case "click": Click(rest); EngineLoop.Frame(); break;
+                case "call": Call(rest); EngineLoop.Frame(); break;
+                case "type": Type(rest); EngineLoop.Frame(); break;
+                case "wait": EngineLoop.Run(float.Parse(rest, CultureInfo.InvariantCulture)); break;
+                case "show": Show(rest); return;
+                case "quit": Quit = true; return;
+                default: output.WriteLine("unknown command: " + parts[0]); return;
+            }
+        }
+        catch (Exception e)
+        {
+            output.WriteLine("error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message);
+        }
+        Changes();
+        if (EngineLoop.QuitRequested) Quit = true;
+    }
+
+    static GameObject Require(string path)
+    {
+        GameObject go = EngineLoop.Find(path);
+        if (go == null) throw new ArgumentException("no object at " + path);
+        return go;
+    }
+
+    void Click(string path)
+    {
+        UIButton button = Require(path).GetComponent<UIButton>();
+        if (button == null) throw new ArgumentException("no button at " + path);
+        button.Press();
+    }
+
+    void Type(string rest)
+    {
+        string[] parts = rest.Split(new[] { ' ' }, 2);
+        UIInput input = Require(parts[0]).GetComponent<UIInput>();
+        if (input == null) throw new ArgumentException("no input at " + parts[0]);
+        input.value = parts.Length > 1 ? parts[1] : "";
+    }
+
+    /// <summary>Calls a public method of the first active object of a type, as a button binding would.</summary>
+    void Call(string rest)
+    {
+        string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        int dot = words[0].LastIndexOf('.');
+        string typeName = words[0].Substring(0, dot), methodName = words[0].Substring(dot + 1);
+        Type type = Game.GetType(typeName) ?? typeof(GameObject).Assembly.GetType(typeName);
+        if (type == null) throw new ArgumentException("no class " + typeName);
+        Component target = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
+            .Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
+        if (target == null) throw new ArgumentException("no active " + typeName);
+        string[] args = words.Skip(1).ToArray();
+        MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            .Where(m => m.Name == methodName)
+            .FirstOrDefault(m => m.GetParameters().Length >= args.Length && m.GetParameters().Skip(args.Length).All(p => p.IsOptional));
+        if (method == null) throw new ArgumentException("no method " + words[0] + " with " + args.Length + " arguments");
+        ParameterInfo[] ps = method.GetParameters();
+        var values = new object[ps.Length];
+        for (int i = 0; i < ps.Length; i++)
+            values[i] = i < args.Length ? Parse(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
+        object result = method.Invoke(target, values);
+        if (result is System.Collections.IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
+    }
+
+    static object Parse(string text, Type type)
+    {
+        if (type == typeof(string)) return text;
+        if (type == typeof(GameObject)) return Require(text);
+        if (type.IsEnum) return Enum.Parse(type, text, true);
+        if (typeof(Component).IsAssignableFrom(type)) return Require(text).GetComponent(type);
+        return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+    }
+
+    void Show(string path)
+    {
+        foreach (var label in Labels(path)) output.WriteLine(label.Key + ": " + label.Value);
+    }
+
+    /// <summary>The active labels under a path (all of them for an empty path), by path.</summary>
+    static List<KeyValuePair<string, string>> Labels(string path)
+    {
+        var list = new List<KeyValuePair<string, string>>();
+        foreach (GameObject go in EngineLoop.AllObjects())
+        {
+            if (!go.activeInHierarchy) continue;
+            UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
+            if (label == null) continue;
+            string p = EngineLoop.PathOf(go.transform);
+            if (path.Length == 0 || p == path || p.StartsWith(path.TrimEnd('/') + "/"))
+                list.Add(new KeyValuePair<string, string>(p, label.text ?? ""));
+        }
+        return list;
+    }
+
+    /// <summary>Prints each active label whose text changed since the last command.</summary>
+    void Changes()
+    {
+        foreach (var label in Labels(""))
+        {
+            string before;
+            if (shown.TryGetValue(label.Key, out before) && before == label.Value) continue;
+            shown[label.Key] = label.Value;
+            if (label.Value.Length > 0 || before != null) output.WriteLine(label.Key + ": " + label.Value);
+        }
+    }
+}
