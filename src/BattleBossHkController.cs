@@ -14,7 +14,7 @@ public class BattleBossHkController : BattleInterfaceController
         /// <summary>
         /// Selects which popup is told when the fight ends in OnDestroyObj.
         /// </summary>
-        BossHk = 0, BossSatThu = 1, ClanWar = 2,
+        BossHk = 0, BossSatThu = 1, ClanWar = 2, ServerTime = 3,
     }
 
     public WebsocketBossType WsBossType;
@@ -486,7 +486,7 @@ public class BattleBossHkController : BattleInterfaceController
         isAttacking = false;
     }
 
-    public void ShowBattleClanWar(string bossId, OnBossHkRespon onRespon, int currentHp = 1000, int maxHp = 1000, bool isBossHK = false, bool nextBattle = false, OnBossHkRespon onResendPerHit = null, CharacterScript charBoss = null, OnBossHkRespon OnResponPvp = null, string mapName = "")
+    public void ShowBattleClanWar(string bossId, OnBossHkRespon onRespon, int currentHp = 1000, int maxHp = 1000, bool isWaitNext = false, bool isShowTime = false, OnBossHkRespon onResendPerHit = null, CharacterScript charBoss = null, OnBossHkRespon OnResponPvp = null, string mapName = "")
     {
         WsBossType = WebsocketBossType.ClanWar;
 
@@ -499,7 +499,7 @@ public class BattleBossHkController : BattleInterfaceController
             id = bossId,
             currentHp = currentHp,
             maxHp = maxHp,
-            isBossHK = isBossHK,
+            isBossHK = isWaitNext,
             eventCall = onRespon,
             eventResendPerHit = onResendPerHit,
             characterBoss = charBoss,

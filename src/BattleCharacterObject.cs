@@ -486,7 +486,7 @@ public class BattleCharacterObject : MonoBehaviour
 	/// ignoreResistChance is a percent; on success a positive resist counts as 0, while a negative
 	/// resist is kept.
 	/// </summary>
-	public double CalculateDamageTaken (double damageOut, double resist,double ignoreResistChance )
+	public double CalculateDamageTaken (double damageOut, double resist,double ignoreResistChance = 0)
 	{
 		
 		double damageTaken = 0;

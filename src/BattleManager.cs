@@ -374,7 +374,7 @@ public class BattleManager : MonoBehaviour {
 	/// endGame must be true for the coroutine to proceed, because FindMobBattle exits at once when
 	/// it is false.
 	/// </summary>
-	public void FindMob(float time){
+	public void FindMob(float time = 0f){
 		StopCoroutine ("FindMobBattle");
 		endGame = true;
 		StartCoroutine ("FindMobBattle",time);

@@ -34,7 +34,7 @@ public class ConfirmMessageController : MonoBehaviour
 		BtnCancel.transform.GetChild(0).GetComponent<UILabel>().text = LblCancel;
 	}
 
-	public void ShowMessage(string message, OnConfirm onConfirm)
+	public void ShowMessage(string message, OnConfirm onConfirm = null)
 	{
 		// With no cancel callback and isShowCancel false, only a centred OK button is shown.
 		ShowMessage(message, GameText.Lbl_Announce, onConfirm, null, isShowCancel: false);

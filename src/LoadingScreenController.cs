@@ -41,9 +41,9 @@ public class LoadingScreenController : MonoBehaviour
 		}
 	}
 
-	public void SetActive(bool active, string url = "")
+	public void SetActive(bool value, string url = "")
 	{
-		if (active)
+		if (value)
 		{
 			base.gameObject.SetActive(value: true);
 			time = delayTime;

@@ -1,3 +1,4 @@
+using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
@@ -5,6 +6,10 @@ using System.Collections.Generic;
 /// </summary>
 public class MultiEventItemData
 {
+	public MultiEventItemData()
+	{
+	}
+
 	public int index { get; set; }
 
 	public int point { get; set; }
@@ -18,24 +23,42 @@ public class MultiEventItemData
 	public int time { get; set; }
 
 	/// <summary>
-	/// The smallest owned/required ratio across materials, using integer division. Example: owning
-	/// 7 of a 3-cost material and 10 of a 2-cost material gives min(2, 5) = 2. With no materials it
-	/// returns int.MaxValue.
+	/// Number of exchanges the player can afford: the smallest of owned/required across materials.
+	/// E.g. owns 10 and 7, needs 3 and 2 each: min(3, 3) = 3. A material the player lacks gives 0.
 	/// </summary>
 	public int MaxCanChange
 	{
 		get
 		{
-			int num = int.MaxValue;
-			for (int i = 0; i < ListItemMaterial.Count; i++)
+			int max= 0;
+			List<int> listMax = new List<int>();
+			// materials and quantity are read in parallel by index, so quantity needs at least as
+			// many entries as materials.
+			for(int i = 0 ; i < ListItemMaterial.Count ; i++)
 			{
-				if (num >= ListItemMaterial[i].quantity / quantity[i])
-				{
-					num = ListItemMaterial[i].quantity / quantity[i];
+				ItemScript tmp = GameManager.playerUser.GetItemByParentId(ListItemMaterial[i].parent_id);
+				if(tmp == null){
+					listMax.Add(0);
+					continue;
 				}
+				int quan = tmp.quantity;
+				int tmpMax = (quan) / (quantity[i]);
+				listMax.Add(tmpMax);
 			}
-			return num;
+			System.Comparison<int> c = new System.Comparison<int>(CompareInt);
+			listMax.Sort(c);
+			// With no materials the list is empty and the result stays 0.
+			if(listMax.Count >0)
+			{
+				max = listMax[0];
+			}
+			return max;
 		}
+	}
+
+	private int CompareInt(int a,int b)
+	{
+		return a.CompareTo(b);
 	}
 
 	public List<ItemScript> ListItemMaterial

@@ -36,6 +36,7 @@ public class RewardOnlineData {
 		CAN_RECEIVE,
 		RECEIVED,
 		TIME_OUT,
-		UNKNOWN
+		UNKNOWN,
+		LOCK
 	}
 }

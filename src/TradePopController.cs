@@ -19,7 +19,8 @@ public class TradeItemScript : ShopItemScript
         Exist,
         Mine,
         New,
-        Vip
+        Vip,
+        Normal = Exist
     }
 
     private Type __type;

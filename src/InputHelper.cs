@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Input helper object of the system scene, held by SystemManager.inputHelper; the code calls
+/// nothing on it.
+/// </summary>
+public class InputHelper : MonoBehaviour
+{
+}
