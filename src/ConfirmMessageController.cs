@@ -45,7 +45,7 @@ public class ConfirmMessageController : MonoBehaviour
 		ShowMessage(message, GameText.Lbl_Announce, onConfirm, onCancel);
 	}
 
-	public void ShowMessage(string message, string title, OnConfirm onConfirm, OnConfirm onCancel, bool isShowCancel = true)
+	public void ShowMessage(string message, string title, OnConfirm onConfirm, OnConfirm onCancel = null, bool isShowCancel = true)
 	{
 		if (!isInit)
 		{

@@ -20,9 +20,6 @@ public class DailyQuestManager : MzMenuController
 	/// </summary>
 	private DailyQuestResult _claimQuest;
 
-	private static string UrlDailyQuestView { get { return GameAPI.inGameUrl + "/dailyquest/view"; } }
-	private static string UrlDailyQuestReward { get { return GameAPI.inGameUrl + "/dailyquest/reward"; } }
-
 	void Awake()
 	{
 		StaticScript = this;
@@ -37,7 +34,7 @@ public class DailyQuestManager : MzMenuController
 	public override void EnableMenu(int subMenu = 0)
 	{
 		base.EnableMenu(subMenu);
-		StartCoroutine(RequestManager.staticScript.RequestGet(UrlDailyQuestView, OnGetDataSuccess));
+		StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlDailyQuestView, OnGetDataSuccess));
 	}
 
 	/// <summary>
@@ -103,7 +100,7 @@ public class DailyQuestManager : MzMenuController
 		_claimQuest = quest;
 		JSONObject data = new JSONObject();
 		data.AddField("id", quest.id);
-		StartCoroutine(RequestManager.staticScript.RequestPost(UrlDailyQuestReward, data.ToString(), OnClaimSuccess));
+		StartCoroutine(RequestManager.staticScript.RequestPost(GameAPI.UrlDailyQuestReward, data.ToString(), OnClaimSuccess));
 	}
 
 	private void OnClaimSuccess(string result)

@@ -1,9 +1,7 @@
-using System;
 using UnityEngine;
 
 /// <summary>
-/// Developer switches and the log wrapper. Every switch is off unless set on the scene object;
-/// the environment variable GAME_DEBUG=1 turns DebugModeEnabled on at start.
+/// Developer switches and the log wrapper. Every switch is off unless set on the scene object.
 /// </summary>
 public class DebugManager : MonoBehaviour
 {
@@ -38,10 +36,6 @@ public class DebugManager : MonoBehaviour
     void Awake()
     {
         staticScript = this;
-        if (Environment.GetEnvironmentVariable("GAME_DEBUG") == "1")
-        {
-            DebugModeEnabled = true;
-        }
     }
 
     public void DebugLog(object message)

@@ -158,6 +158,8 @@ public static class GameAPI
     public static string UrlQuestReward { get { return inGameUrl + "/quest/reward"; } }
     public static string UrlQuestRewardMileStone { get { return inGameUrl + "/quest/milestone"; } }
     public static string UrlQuestSubmitItem { get { return inGameUrl + "/quest/submit"; } }
+    public static string UrlDailyQuestView { get { return inGameUrl + "/dailyquest/view"; } }
+    public static string UrlDailyQuestReward { get { return inGameUrl + "/dailyquest/reward"; } }
     #endregion
 
     #region World boss and assassin boss

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 
 /// <summary>
@@ -20,6 +21,7 @@ public static class MzConverter
         DateParseHandling = DateParseHandling.None,
         MissingMemberHandling = MissingMemberHandling.Ignore,
         NullValueHandling = NullValueHandling.Ignore,
+        Converters = { new LenientValueConverter() },
         Error = SkipMemberError
     };
 
@@ -34,8 +36,9 @@ public static class MzConverter
     #region JSON
 
     /// <summary>
-    /// A member whose value does not fit its type keeps its initial value; text that is not JSON
-    /// gives default(T).
+    /// Tolerant as the server's JSON needs: a missing member keeps its initial value, a number or
+    /// text of the wrong kind is converted (or gives 0), a member of the wrong shape is skipped.
+    /// Text that is not JSON, or not of the shape of T, gives default(T).
     /// </summary>
     public static T JsonToObject<T>(this string json)
     {
@@ -49,7 +52,10 @@ public static class MzConverter
         }
         catch (Exception e)
         {
-            LogWarning("JsonToObject<" + typeof(T).Name + ">: " + e.Message);
+            if (DebugManager.staticScript != null)
+            {
+                DebugManager.staticScript.DebugLogError("JsonToObject<" + typeof(T).Name + ">: " + e.Message);
+            }
             return default(T);
         }
     }
@@ -77,6 +83,167 @@ public static class MzConverter
         if (DebugManager.staticScript != null)
         {
             DebugManager.staticScript.DebugLogWarning(message);
+        }
+    }
+
+    /// <summary>
+    /// Reads numbers, booleans and strings into each other as far as the value allows (1.7 into an
+    /// int gives 1, "12" gives 12, 5 into a string gives "5"); an object or array read into a
+    /// string keeps its JSON text; anything else gives the type's default.
+    /// </summary>
+    class LenientValueConverter : JsonConverter
+    {
+        public override bool CanWrite
+        {
+            get { return false; }
+        }
+
+        public override bool CanConvert(Type objectType)
+        {
+            Type type = Nullable.GetUnderlyingType(objectType) ?? objectType;
+            return type == typeof(string) || type == typeof(decimal)
+                || (type.IsPrimitive && type != typeof(char) && type != typeof(IntPtr) && type != typeof(UIntPtr));
+        }
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            string path = reader.Path;
+            JToken token;
+            switch (reader.TokenType)
+            {
+                case JsonToken.Integer:
+                case JsonToken.Float:
+                case JsonToken.String:
+                case JsonToken.Boolean:
+                case JsonToken.Null:
+                case JsonToken.Undefined:
+                    token = new JValue(reader.Value);
+                    break;
+                default:
+                    token = JToken.Load(reader);
+                    break;
+            }
+            Type type = Nullable.GetUnderlyingType(objectType) ?? objectType;
+            bool canBeNull = type != objectType || !type.IsValueType;
+            if (token.Type == JTokenType.Null || token.Type == JTokenType.Undefined)
+            {
+                return canBeNull ? null : Activator.CreateInstance(type);
+            }
+            JValue value = token as JValue;
+            if (type == typeof(string))
+            {
+                if (token.Type == JTokenType.String)
+                {
+                    return (string)value.Value;
+                }
+                if (token.Type == JTokenType.Float)
+                {
+                    return Convert.ToDouble(value.Value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture);
+                }
+                if (token.Type == JTokenType.Integer)
+                {
+                    return Convert.ToString(value.Value, CultureInfo.InvariantCulture);
+                }
+                return token.ToString(Formatting.None);
+            }
+            try
+            {
+                if (type == typeof(bool))
+                {
+                    return ToBool(token);
+                }
+                if (type == typeof(double) || type == typeof(float))
+                {
+                    return Convert.ChangeType(ToDouble(token), type, CultureInfo.InvariantCulture);
+                }
+                decimal number;
+                if (value == null || !ToDecimal(value, out number))
+                {
+                    throw new FormatException("not a number: " + token.ToString(Formatting.None));
+                }
+                if (type == typeof(decimal))
+                {
+                    return number;
+                }
+                return Convert.ChangeType(decimal.Truncate(number), type, CultureInfo.InvariantCulture);
+            }
+            catch (Exception e)
+            {
+                LogWarning("JSON value " + path + " skipped: " + e.Message);
+                return canBeNull ? null : Activator.CreateInstance(type);
+            }
+        }
+
+        static double ToDouble(JToken token)
+        {
+            switch (token.Type)
+            {
+                case JTokenType.Integer:
+                case JTokenType.Float:
+                    return Convert.ToDouble(((JValue)token).Value, CultureInfo.InvariantCulture);
+                case JTokenType.Boolean:
+                    return (bool)token ? 1 : 0;
+                case JTokenType.String:
+                    double d;
+                    if (double.TryParse(((string)token).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+                    {
+                        return d;
+                    }
+                    break;
+            }
+            throw new FormatException("not a number: " + token.ToString(Formatting.None));
+        }
+
+        static bool ToBool(JToken token)
+        {
+            switch (token.Type)
+            {
+                case JTokenType.Boolean:
+                    return (bool)token;
+                case JTokenType.Integer:
+                case JTokenType.Float:
+                    return Convert.ToDouble(((JValue)token).Value, CultureInfo.InvariantCulture) != 0;
+                case JTokenType.String:
+                    string text = ((string)token).Trim();
+                    return text.Equals("true", StringComparison.OrdinalIgnoreCase) || text == "1";
+                default:
+                    throw new FormatException("not a boolean: " + token.ToString(Formatting.None));
+            }
+        }
+
+        static bool ToDecimal(JValue value, out decimal number)
+        {
+            switch (value.Type)
+            {
+                case JTokenType.Integer:
+                case JTokenType.Float:
+                    number = Convert.ToDecimal(value.Value, CultureInfo.InvariantCulture);
+                    return true;
+                case JTokenType.Boolean:
+                    number = (bool)value.Value ? 1 : 0;
+                    return true;
+                case JTokenType.String:
+                    string text = ((string)value.Value).Trim();
+                    if (decimal.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                    {
+                        return true;
+                    }
+                    double d;
+                    if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+                    {
+                        number = (decimal)d;
+                        return true;
+                    }
+                    return false;
+                default:
+                    number = 0;
+                    return false;
+            }
         }
     }
 
@@ -227,14 +394,6 @@ public static class MzConverter
             return time.Days + " ngày " + Clock(time.Hours, time.Minutes, time.Seconds);
         }
         return Clock(time.Hours, time.Minutes, time.Seconds);
-    }
-
-    /// <summary>
-    /// Milliseconds left, shown as TimeSpanToStringRemain1 does.
-    /// </summary>
-    public static string TimeSpanToStringRemain1(double milliseconds)
-    {
-        return TimeSpanToStringRemain1(FromMilliseconds(milliseconds));
     }
 
     /// <summary>

@@ -11,21 +11,26 @@ namespace UnityEngine
 
         public static bool QuitRequested;
 
-        /// <summary>Creates an inactive scene object carrying the given components, its serialized
-        /// fields filled with placeholders; <see cref="Activate"/> then wakes it as a scene load
+        /// <summary>Creates an inactive scene object carrying the given components;
+        /// <see cref="Activate"/> then fills its serialized fields and wakes it as a scene load
         /// does.</summary>
         public static GameObject CreateSceneObject(string name, params Type[] components)
         {
             var go = new GameObject(name, false);
-            go.placeholder = true;
             foreach (Type t in components) go.AddComponent(t);
+            go.placeholder = true;
+            Placeholders.SceneRoots.Add(go);
             return go;
         }
 
-        /// <summary>Activates scene objects made by CreateSceneObject: Awake and OnEnable run for
-        /// all of them.</summary>
+        /// <summary>Fills the serialized fields of scene objects made by CreateSceneObject (with
+        /// the other scene objects where a field names one, else placeholders), then activates
+        /// them: Awake and OnEnable run for all of them.</summary>
         public static void Activate(params GameObject[] objects)
         {
+            foreach (GameObject go in objects)
+                foreach (Component c in go.GetComponents<Component>())
+                    Placeholders.Fill(c);
             foreach (GameObject go in objects) go.SetActive(true);
         }
 
@@ -73,6 +78,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Scene.Clear();
+            Placeholders.SceneRoots.Clear();
             Time.Reset();
             QuitRequested = false;
         }

@@ -64,14 +64,14 @@ namespace UnityEngine
             return Assets.IsAsset(t);
         }
 
+        /// <summary>The root objects of the scene that the player built.</summary>
+        internal static readonly List<GameObject> SceneRoots = new List<GameObject>();
+
         static object Make(Type type, string name, GameObject owner)
         {
             if (Assets.IsAsset(type)) return Assets.Blank(type, name);
-            if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform))
-            {
-                Component single = Singleton(type);
-                if (single != null) return single;
-            }
+            object inScene = InScene(type, name);
+            if (inScene != null) return inScene;
             if (owner.depth >= MaxDepth) return null;
             var go = new GameObject(name);
             go.placeholder = true;
@@ -80,6 +80,24 @@ namespace UnityEngine
             if (type == typeof(GameObject)) return go;
             if (type == typeof(Transform)) return go.transform;
             return go.GetComponent(type) ?? go.AddComponent(type);
+        }
+
+        /// <summary>A field named after a root object of the scene, or of a type that a root
+        /// object carries, refers to that object, as it would in the scene.</summary>
+        static object InScene(Type type, string name)
+        {
+            foreach (GameObject root in SceneRoots)
+            {
+                if (root.destroyed) continue;
+                if (type == typeof(GameObject) && root.name == name) return root;
+                if (type == typeof(Transform) && root.name == name) return root.transform;
+                if (type != typeof(GameObject) && type != typeof(Transform))
+                {
+                    Component c = root.GetComponent(type);
+                    if (c != null) return c;
+                }
+            }
+            return typeof(Component).IsAssignableFrom(type) && type != typeof(Transform) ? Singleton(type) : null;
         }
 
         /// <summary>A class that keeps a static reference to its own instance is one object in a

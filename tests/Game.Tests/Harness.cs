@@ -1,0 +1,49 @@
+// Test helper: the stand-in game server started in-process on a free loopback port, fresh
+// folders for the client's saved data, and the player's start scene built from the project's
+// classes. The engine is one per process, so the tests run one at a time.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Harness : IDisposable
+{
+    public readonly GameServerHost Server;
+    public readonly Player Player;
+    public readonly StringWriter Output = new StringWriter();
+    readonly string folder;
+
+    /// <summary>Starts the server with the data files it ships (or <paramref name="dataDir"/>) and
+    /// the player; <paramref name="start"/> false leaves the scene to the test.</summary>
+    public Harness(string dataDir = null, bool start = true)
+    {
+        folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        Server = GameServerHost.Start(0, dataDir ?? Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "server"));
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.BaseUrl);
+        Environment.SetEnvironmentVariable("WWW_SERVER_URL", Server.BaseUrl);
+        Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", Path.Combine(folder, "prefs"));
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(folder, "data"));
+        PlayerPrefs.Reload();
+        EngineLoop.Reset();
+        Player = new Player(Output);
+        if (start) Player.Start();
+    }
+
+    /// <summary>Runs player commands and returns what they printed.</summary>
+    public string Run(params string[] commands)
+    {
+        var before = Output.ToString().Length;
+        foreach (string command in commands) Player.Command(command);
+        return Output.ToString().Substring(before);
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        Server.Dispose();
+        try { Directory.Delete(folder, true); } catch (IOException) { }
+    }
+}
