@@ -166,3 +166,112 @@ public class CharacterCoefficientBonus
 	public double base_attack_speed { get; set; }
 	public double baseAttackSpeed { get; set; }
 }
+
+/// <summary>
+/// Template of a hero class or mob (GameData.characters): base stats, growth per level and the
+/// coefficients that turn the four base stats into battle stats.
+/// </summary>
+public class CharacterData
+{
+	public string id;
+	public string code;
+	public string name;
+	/// <summary>
+	/// Name shown for the character itself (heroes, followers), beside the class or mob name.
+	/// </summary>
+	public string characterName;
+	public string description;
+	/// <summary>
+	/// THIEU_LAM, CAI_BANG, NGA_MY, DUONG_MON, VO_DANG, THIEN_VUONG, THIEN_NHAN, THUY_YEN, NGU_DOC,
+	/// CON_LON, or another value for mobs and bosses.
+	/// </summary>
+	public string character_class;
+	public bool female;
+
+	public int range;
+	/// <summary>
+	/// Milliseconds per hit.
+	/// </summary>
+	public double attack_speed;
+	public double movement_speed;
+
+	public int strength;
+	public int dexterity;
+	public int vitality;
+	public int energy;
+
+	public double health_per_level;
+	public double mana_per_level;
+	public double physical_defense_perlevel;
+	public double fire_resist_perlevel;
+	public double water_resist_perlevel;
+	public double poison_resist_perlevel;
+	public double lighting_resist_perlevel;
+
+	public double coefficient_strength;
+	public double coefficient_dexterity;
+	public double coefficient_energy;
+	public double coefficient_vitality;
+	public double coefficient_mana;
+	public double coefficient_accuracy;
+	public double coefficient_chi_damage;
+	public double coefficient_res_chi_damage;
+
+	/// <summary>
+	/// Display name of the sect; a class with no sect name shows its character name.
+	/// </summary>
+	public string GetClassDescription
+	{
+		get
+		{
+			switch (character_class)
+			{
+				case "THIEU_LAM":
+					return GameText.CLASS_THIEULAM;
+				case "CAI_BANG":
+					return GameText.CLASS_CAIBANG;
+				case "NGA_MY":
+					return GameText.CLASS_NGAMY;
+				case "DUONG_MON":
+					return GameText.CLASS_DUONGMON;
+				case "VO_DANG":
+					return GameText.CLASS_VODANG;
+				case "THIEN_VUONG":
+					return GameText.CLASS_THIENVUONG;
+				case "THIEN_NHAN":
+					return GameText.CLASS_THIENNHAN;
+				case "THUY_YEN":
+					return GameText.CLASS_THUYYEN;
+				case "NGU_DOC":
+					return GameText.CLASS_NGUDOC;
+				case "CON_LON":
+					return "Côn Lôn";
+			}
+			return !string.IsNullOrEmpty(characterName) ? characterName : name;
+		}
+	}
+
+	/// <summary>
+	/// Sprite of the sect's main stat, the same split as CharacterScript.MainStat: energy for Cai
+	/// Bang and Vo Dang, strength for Thieu Lam, Nga My, Ngu Doc and Thien Nhan, dexterity for the
+	/// rest.
+	/// </summary>
+	public string GetIconStat
+	{
+		get
+		{
+			switch (character_class)
+			{
+				case "CAI_BANG":
+				case "VO_DANG":
+					return "icon_stat_energy";
+				case "THIEU_LAM":
+				case "NGA_MY":
+				case "NGU_DOC":
+				case "THIEN_NHAN":
+					return "icon_stat_strength";
+			}
+			return "icon_stat_dexterity";
+		}
+	}
+}

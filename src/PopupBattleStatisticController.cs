@@ -55,7 +55,7 @@ public class PopupBattleStatisticController : MonoBehaviour
 		statistic.AppendLine("[00ff00]" + p.combat_statistic.silver_hour + "[-]/" + GameText.TIME_HOUR);
 		LblValue.GetComponent<UILabel>().text = statistic.ToString();
 		//calculator time for level up
-		float calculatorTime = GameManager.playerUser.ExpNextLevel / (float)p.combat_statistic.experience_hour * 3600;
+		float calculatorTime = (float)(GameManager.playerUser.ExpNextLevel / (float)p.combat_statistic.experience_hour * 3600);
         // Needed experience divided by experience per hour gives hours, and times 3600 gives
         // seconds; for example, 5000 needed at 2000 per hour gives 9000 seconds.
         LblNextLevel.GetComponent<UILabel>().text = string.Format("[ff00ff]{0} {1} {2} {3} {4}, {5} {6}[-]", GameText.MENUPOPUP_ENHANCE, GameManager.playerUser.mainChar.level + 1,

@@ -1,6 +1,5 @@
 	using System.Collections.Generic;
 using UnityEngine;
-	using Pathfinding.Serialization.JsonFx;
 using System;
 using com.gosu.gosuSDK;
 

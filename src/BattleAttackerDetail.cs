@@ -1,0 +1,6 @@
+/// <summary>
+/// The attacker of a battle-log action.
+/// </summary>
+public class BattleAttackerDetail : BattleAttackerDefendersDetail
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Gender of a character, or of the characters an item fits (None fits both).
+/// </summary>
+public enum Gender
+{
+	None,
+	Male,
+	Female
+}
