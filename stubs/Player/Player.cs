@@ -20,7 +20,7 @@ public class Player
     };
 
     readonly TextWriter output;
-    readonly Dictionary<string, string> shown = new Dictionary<string, string>();
+    readonly Dictionary<UILabel, string> shown = new Dictionary<UILabel, string>();
     public bool Quit { get; private set; }
 
     public Player(TextWriter output) { this.output = output; }
@@ -30,15 +30,24 @@ public class Player
     /// <summary>Builds the start scene, wakes it and runs its first frame.</summary>
     public void Start()
     {
+        EngineLoop.HiddenAtStart = type => typeof(MzMenuController).IsAssignableFrom(type) || typeof(MzPopupController).IsAssignableFrom(type);
         var roots = new List<GameObject>();
         foreach (string name in StartScene)
         {
             Type type = Game.GetType(name);
             if (type != null) roots.Add(EngineLoop.CreateSceneObject(name, type));
         }
+        foreach (GameObject root in roots) Configure(root);
         EngineLoop.Activate(roots.ToArray());
         EngineLoop.Frame();
         Changes();
+    }
+
+    /// <summary>The values that the start scene sets on its objects.</summary>
+    static void Configure(GameObject root)
+    {
+        GameManager gameManager = root.GetComponent<GameManager>();
+        if (gameManager != null) gameManager.RunInit = true;
     }
 
     public void Stop()
@@ -131,21 +140,21 @@ public class Player
 
     void Show(string path)
     {
-        foreach (var label in Labels(path)) output.WriteLine(label.Key + ": " + label.Value);
+        foreach (UILabel label in Labels(path))
+            if (label.text.Length > 0) output.WriteLine(EngineLoop.PathOf(label.transform) + ": " + label.text);
     }
 
-    /// <summary>The active labels under a path (all of them for an empty path), by path.</summary>
-    static List<KeyValuePair<string, string>> Labels(string path)
+    /// <summary>The active labels under a path (all of them for an empty path).</summary>
+    static List<UILabel> Labels(string path)
     {
-        var list = new List<KeyValuePair<string, string>>();
+        var list = new List<UILabel>();
         foreach (GameObject go in EngineLoop.AllObjects())
         {
             if (!go.activeInHierarchy) continue;
             UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
             if (label == null) continue;
             string p = EngineLoop.PathOf(go.transform);
-            if (path.Length == 0 || p == path || p.StartsWith(path.TrimEnd('/') + "/"))
-                list.Add(new KeyValuePair<string, string>(p, label.text ?? ""));
+            if (path.Length == 0 || p == path || p.StartsWith(path.TrimEnd('/') + "/")) list.Add(label);
         }
         return list;
     }
@@ -153,12 +162,12 @@ public class Player
     /// <summary>Prints each active label whose text changed since the last command.</summary>
     void Changes()
     {
-        foreach (var label in Labels(""))
+        foreach (UILabel label in Labels(""))
         {
-            string before;
-            if (shown.TryGetValue(label.Key, out before) && before == label.Value) continue;
-            shown[label.Key] = label.Value;
-            if (label.Value.Length > 0 || before != null) output.WriteLine(label.Key + ": " + label.Value);
+            string before, text = label.text;
+            if (shown.TryGetValue(label, out before) && before == text) continue;
+            shown[label] = text;
+            if (text.Length > 0 || before != null) output.WriteLine(EngineLoop.PathOf(label.transform) + ": " + text);
         }
     }
 }

@@ -11,6 +11,10 @@ namespace UnityEngine
 
         public static bool QuitRequested;
 
+        /// <summary>Which classes a scene holds on hidden objects (its screens), so that a
+        /// placeholder made for a field of such a class starts inactive.</summary>
+        public static Func<Type, bool> HiddenAtStart;
+
         /// <summary>Creates an inactive scene object carrying the given components;
         /// <see cref="Activate"/> then fills its serialized fields and wakes it as a scene load
         /// does.</summary>

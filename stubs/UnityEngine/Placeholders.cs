@@ -13,7 +13,9 @@ namespace UnityEngine
         /// <summary>How many placeholders a list or array field gets.</summary>
         internal const int ListSize = 12;
 
-        /// <summary>How many levels of placeholder components below a scene object are filled.</summary>
+        /// <summary>How many levels of placeholder objects below a scene object are placeholders
+        /// themselves (their fields filled, their children made on demand); below that a field gets
+        /// a plain object carrying what its type names.</summary>
         internal const int MaxDepth = 3;
 
         internal static Transform NewChild(Transform parent, string name)
@@ -72,11 +74,11 @@ namespace UnityEngine
             if (Assets.IsAsset(type)) return Assets.Blank(type, name);
             object inScene = InScene(type, name);
             if (inScene != null) return inScene;
-            if (owner.depth >= MaxDepth) return null;
             var go = new GameObject(name);
-            go.placeholder = true;
+            go.placeholder = owner.depth < MaxDepth;
             go.depth = owner.depth + 1;
             go.transform.SetParent(owner.transform, false);
+            if (EngineLoop.HiddenAtStart != null && EngineLoop.HiddenAtStart(type)) go.SetActive(false);
             if (type == typeof(GameObject)) return go;
             if (type == typeof(Transform)) return go.transform;
             return go.GetComponent(type) ?? go.AddComponent(type);
