@@ -9,11 +9,11 @@ using UnityEngine;
 
 public class Player
 {
-    /// <summary>The root objects of the start scene, one a class, in the order a scene load wakes
-    /// them. Classes that are not in the build yet are left out.</summary>
+    /// <summary>The root objects of the start scene, in the order a scene load wakes them, each
+    /// named after the first class it carries.</summary>
     public static readonly string[] StartScene =
     {
-        "DebugManager", "ServerManager", "RequestManager", "GameManager", "SystemManager", "LoginManager",
+        "DebugManager", "ServerManager", "RequestManager", "GameManager AssetBundleManager", "SystemManager", "LoginManager",
         "SdkControls", "CameraManager", "SoundManager", "TimeServerController", "HomeMenuController",
         "HudController", "PopupMenuController", "BattleManager", "ChatManager", "NotificationController",
         "TutorialManager",
@@ -32,10 +32,10 @@ public class Player
     {
         EngineLoop.HiddenAtStart = type => typeof(MzMenuController).IsAssignableFrom(type) || typeof(MzPopupController).IsAssignableFrom(type);
         var roots = new List<GameObject>();
-        foreach (string name in StartScene)
+        foreach (string classes in StartScene)
         {
-            Type type = Game.GetType(name);
-            if (type != null) roots.Add(EngineLoop.CreateSceneObject(name, type));
+            string[] names = classes.Split(' ');
+            roots.Add(EngineLoop.CreateSceneObject(names[0], names.Select(n => Game.GetType(n, true)).ToArray()));
         }
         foreach (GameObject root in roots) Configure(root);
         EngineLoop.Activate(roots.ToArray());
@@ -43,11 +43,24 @@ public class Player
         Changes();
     }
 
+    /// <summary>The panels of the sign-in kit: each prefab field of SdkControls, with the script
+    /// that its prefab carries.</summary>
+    static readonly (string field, Type script)[] SdkPanels =
+    {
+        ("obLogin", typeof(LoginControls)), ("obTaikhoan", typeof(TaiKhoanControls)),
+        ("obNhapSdt", typeof(NhapSdtControls)), ("obNhapCode", typeof(NhapCodeControls)),
+        ("obWebview", typeof(WebviewControls)), ("obPayment", typeof(ThongBaoMuaVatPhamControls)),
+    };
+
     /// <summary>The values that the start scene sets on its objects.</summary>
     static void Configure(GameObject root)
     {
-        GameManager gameManager = root.GetComponent<GameManager>();
+        GameManager gameManager = root.GetComponents<GameManager>().FirstOrDefault();
         if (gameManager != null) gameManager.RunInit = true;
+        SdkControls sdk = root.GetComponents<SdkControls>().FirstOrDefault();
+        if (sdk != null)
+            foreach (var panel in SdkPanels)
+                typeof(SdkControls).GetField(panel.field).SetValue(sdk, EngineLoop.CreatePrefab(panel.field, panel.script));
     }
 
     public void Stop()

@@ -27,6 +27,17 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>Creates a prefab: an object outside the scene (it never wakes or updates)
+        /// carrying the given components, whose copies made by Instantiate are live objects.</summary>
+        public static GameObject CreatePrefab(string name, params Type[] components)
+        {
+            var go = new GameObject(name);
+            go.asset = true;
+            go.placeholder = true;
+            foreach (Type t in components) go.AddComponent(t);
+            return go;
+        }
+
         /// <summary>Fills the serialized fields of scene objects made by CreateSceneObject (with
         /// the other scene objects where a field names one, else placeholders), then activates
         /// them: Awake and OnEnable run for all of them.</summary>

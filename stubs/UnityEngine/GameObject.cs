@@ -11,6 +11,7 @@ namespace UnityEngine
         [SerializeField] bool m_IsActive = true;
         internal bool placeholder;
         internal int depth;
+        internal bool asset;
         Transform m_Transform;
 
         public int layer { get; set; }
@@ -44,7 +45,7 @@ namespace UnityEngine
         {
             get
             {
-                if (destroyed || !m_IsActive) return false;
+                if (destroyed || !m_IsActive || asset) return false;
                 Transform p = m_Transform.parent;
                 return p == null || p.gameObject.activeInHierarchy;
             }
