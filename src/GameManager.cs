@@ -451,6 +451,8 @@ public class GameManager : MonoBehaviour
     void UpdateBattleDataSucceed(string result)
     {
         MzUtilities.SaveDataFile(result, string.Format(dataFileFormat, strBattleData, ServerManager.staticScript.serverGame.ToString()));
+        // CheckDataBattleVersion looks for the cached copy in PlayerPrefs.
+        PlayerPrefs.SetString(strBattleData, result);
         LoadBattleData(result);
     }
 

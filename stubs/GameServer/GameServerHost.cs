@@ -143,14 +143,16 @@ public sealed class GameServerHost : IDisposable
         return Envelope(Failure("error.404", "no data file for " + path).ToJsonString(JsonText));
     }
 
-    /// <summary>The file's text with ${BASE} and ${WS} replaced by this server's addresses; null when there is no file.</summary>
+    /// <summary>The file's text with ${BASE} and ${WS} replaced by this server's addresses and
+    /// ${NOW} by the time in epoch milliseconds; null when there is no file.</summary>
     internal string ReadDataFile(string file)
     {
         if (!File.Exists(file))
         {
             return null;
         }
-        return File.ReadAllText(file).Replace("${BASE}", BaseUrl).Replace("${WS}", WsUrl);
+        return File.ReadAllText(file).Replace("${BASE}", BaseUrl).Replace("${WS}", WsUrl)
+            .Replace("${NOW}", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString());
     }
 
     internal string DataDir { get { return dataDir; } }

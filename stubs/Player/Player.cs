@@ -16,7 +16,8 @@ public class Player
         "DebugManager", "ServerManager", "RequestManager", "GameManager AssetBundleManager", "SystemManager", "LoginManager",
         "SdkControls", "CameraManager", "SoundManager", "TimeServerController", "HomeMenuController",
         "HudController", "PopupMenuController", "BattleManager", "ChatManager", "NotificationController",
-        "TutorialManager",
+        "TutorialManager", "BattleMapManager", "BattleMobBossMapController", "VL_EffectsManager", "BattleCubeManager",
+        "IntroController", "PushNotificationManager",
     };
 
     readonly TextWriter output;
@@ -154,7 +155,13 @@ public class Player
     void Show(string path)
     {
         foreach (UILabel label in Labels(path))
-            if (label.text.Length > 0) output.WriteLine(EngineLoop.PathOf(label.transform) + ": " + label.text);
+            if (label.text.Length > 0) Print(label);
+    }
+
+    /// <summary>Prints a label as one line, "path: text", its line breaks written as \n.</summary>
+    void Print(UILabel label)
+    {
+        output.WriteLine(EngineLoop.PathOf(label.transform) + ": " + label.text.Replace("\r", "").Replace("\n", "\\n"));
     }
 
     /// <summary>The active labels under a path (all of them for an empty path).</summary>
@@ -180,7 +187,7 @@ public class Player
             string before, text = label.text;
             if (shown.TryGetValue(label, out before) && before == text) continue;
             shown[label] = text;
-            if (text.Length > 0 || before != null) output.WriteLine(EngineLoop.PathOf(label.transform) + ": " + text);
+            if (text.Length > 0 || before != null) Print(label);
         }
     }
 }
