@@ -1,0 +1,107 @@
+// The start of the program as the player starts it: boot, sign-in, game login, home screen.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    const string Login = "SdkControls/obLogin(Clone)/";
+
+    static string[] Register(string name, string password)
+    {
+        return new[] { "type " + Login + "lblId " + name, "type " + Login + "lblPass " + password, "call LoginControls.regAcount", "wait 1" };
+    }
+
+    [Fact]
+    public void BootRegisterAndEnterGame_HomeShowsThePlayer()
+    {
+        using (var h = new Harness())
+        {
+            h.Run("wait 3");
+            Assert.NotNull(GameManager.gameData);
+            Assert.NotNull(EngineLoop.Find(Login.TrimEnd('/')));
+
+            string account = h.Run(Register("tieudao", "matkhau9"));
+            Assert.Contains("SdkControls/obTaikhoan(Clone)/lblNameTaiKhoan: tieudao", account);
+
+            string home = h.Run("call TaiKhoanControls.vaogame", "wait 3");
+            Assert.Contains("HudController/HudAvatar/LblName: Tiêu Dao Khách", home);
+            Assert.Contains("HudController/HudAvatar/LblLevel: 25", home);
+            Assert.Contains("HudController/LblSilver: 125,400", home);
+            Assert.Contains("HudController/LblCoin: 350", home);
+            Assert.False(string.IsNullOrEmpty(ServerManager.token));
+        }
+    }
+
+    [Fact]
+    public void SignInForm_RefusesEmptySimpleTakenAndWrongPasswords()
+    {
+        using (var h = new Harness())
+        {
+            h.Run("wait 3");
+            Assert.Contains("Tài khoản hoặc mật khẩu không được để trống!", h.Run(Register("tieudao", "")));
+            Assert.Contains("Mật khẩu đơn giản, vui lòng đặt lại", h.Run(Register("tieudao", "123456")));
+            h.Run(Register("tieudao", "matkhau9"));
+            h.Run("call TaiKhoanControls.handleDoitaikhoan");
+            Assert.Contains("Tài khoản đã được sử dụng", h.Run(Register("tieudao", "khac1234")));
+            string wrong = h.Run("type " + Login + "lblPass sai", "call LoginControls.login", "wait 1");
+            Assert.Contains("Tài khoản hoặc mật khẩu không đúng", wrong);
+            string right = h.Run("type " + Login + "lblPass matkhau9", "call LoginControls.login", "wait 1");
+            Assert.Contains("lblNameTaiKhoan: tieudao", right);
+        }
+    }
+
+    /// <summary>Cached check-in data is reused while its version is current and downloaded again
+    /// when the server names a newer one.</summary>
+    [Fact]
+    public void Boot_ReusesCachedDataWhileUpToDate()
+    {
+        string data = CopyData();
+        string prefs = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Guid.NewGuid().ToString("N"));
+        try
+        {
+            int firstReward = Boot(data, prefs);
+            string checkin = Path.Combine(data, "checkin", "config.json");
+            File.WriteAllText(checkin, File.ReadAllText(checkin).Replace("\"change\": 10000", "\"change\": 77777"));
+            Assert.Equal(firstReward, Boot(data, prefs));
+
+            string init = Path.Combine(data, "init", "data.json");
+            File.WriteAllText(init, File.ReadAllText(init).Replace("\"checkin\", \"version\": \"1.0.0\"", "\"checkin\", \"version\": \"1.0.1\""));
+            Assert.Equal(77777, Boot(data, prefs));
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+            Directory.Delete(prefs, true);
+        }
+    }
+
+    /// <summary>Boots with the given server data and saved-data folder; the first check-in
+    /// reward's silver.</summary>
+    static int Boot(string data, string prefs)
+    {
+        using (var h = new Harness(data, start: false))
+        {
+            Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", prefs);
+            PlayerPrefs.Reload();
+            GameManager.itemCheckInData = null;
+            h.Player.Start();
+            h.Run("wait 3");
+            return (int)GameManager.itemCheckInData.list_reward[0].silver_change.change;
+        }
+    }
+
+    static string CopyData()
+    {
+        string source = Path.Combine(AppContext.BaseDirectory, "data");
+        string copy = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(copy, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        return copy;
+    }
+}
