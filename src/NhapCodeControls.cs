@@ -27,7 +27,7 @@ public class NhapCodeControls : MonoBehaviour
         com.gosu.gosuSDK.GosuSDK.VerifyOTP(txtCode.value, SdkControls.It._profile.UserName, SdkControls.It.sdt, (result)=>{
             if (result) {
                 // A verified code clears the guest state both in memory and in the stored flag.
-                PlayerPrefs.SetString("RegFastAcount", "true");
+                PlayerPrefs.SetString("RegFastAcount", "false");
                 SdkControls.It._profile.SmsStatus  = 1;
                 SdkControls.It._profile.Status = 0;
                 SdkControls.It.isRegFastAccount = false;

@@ -44,13 +44,15 @@ public class Player
         Changes();
     }
 
-    /// <summary>The panels of the sign-in kit: each prefab field of SdkControls, with the script
-    /// that its prefab carries.</summary>
-    static readonly (string field, Type script)[] SdkPanels =
+    /// <summary>The panels of the sign-in kit: each prefab field of SdkControls, with the scripts
+    /// that its prefab carries (the account-linking panel is the kit's login form again).</summary>
+    static readonly (string field, Type[] scripts)[] SdkPanels =
     {
-        ("obLogin", typeof(LoginControls)), ("obTaikhoan", typeof(TaiKhoanControls)),
-        ("obNhapSdt", typeof(NhapSdtControls)), ("obNhapCode", typeof(NhapCodeControls)),
-        ("obWebview", typeof(WebviewControls)), ("obPayment", typeof(ThongBaoMuaVatPhamControls)),
+        ("obLogin", new[] { typeof(LoginControls), typeof(myButtonToge) }),
+        ("obLienkettaikhoan", new[] { typeof(LoginControls), typeof(myButtonToge) }),
+        ("obTaikhoan", new[] { typeof(TaiKhoanControls) }),
+        ("obNhapSdt", new[] { typeof(NhapSdtControls) }), ("obNhapCode", new[] { typeof(NhapCodeControls) }),
+        ("obWebview", new[] { typeof(WebviewControls) }), ("obPayment", new[] { typeof(ThongBaoMuaVatPhamControls) }),
     };
 
     /// <summary>The values that the start scene sets on its objects.</summary>
@@ -61,7 +63,7 @@ public class Player
         SdkControls sdk = root.GetComponents<SdkControls>().FirstOrDefault();
         if (sdk != null)
             foreach (var panel in SdkPanels)
-                typeof(SdkControls).GetField(panel.field).SetValue(sdk, EngineLoop.CreatePrefab(panel.field, panel.script));
+                typeof(SdkControls).GetField(panel.field).SetValue(sdk, EngineLoop.CreatePrefab(panel.field, panel.scripts));
     }
 
     public void Stop()

@@ -11,9 +11,12 @@ using Xunit;
 public sealed class Harness : IDisposable
 {
     public readonly GameServerHost Server;
-    public readonly Player Player;
+    public Player Player;
     public readonly StringWriter Output = new StringWriter();
     readonly string folder;
+
+    /// <summary>Where the server keeps its accounts and the text messages it "sends".</summary>
+    public string StateDir { get { return Path.Combine(folder, "server"); } }
 
     /// <summary>Starts the server with the data files it ships (or <paramref name="dataDir"/>) and
     /// the player; <paramref name="start"/> false leaves the scene to the test.</summary>
@@ -21,7 +24,7 @@ public sealed class Harness : IDisposable
     {
         folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
-        Server = GameServerHost.Start(0, dataDir ?? Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "server"));
+        Server = GameServerHost.Start(0, dataDir ?? Path.Combine(AppContext.BaseDirectory, "data"), StateDir);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.BaseUrl);
         Environment.SetEnvironmentVariable("WWW_SERVER_URL", Server.BaseUrl);
         Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", Path.Combine(folder, "prefs"));
@@ -30,6 +33,15 @@ public sealed class Harness : IDisposable
         EngineLoop.Reset();
         Player = new Player(Output);
         if (start) Player.Start();
+    }
+
+    /// <summary>Starts the program again on the same server and saved data, as a second start does.</summary>
+    public void Restart()
+    {
+        EngineLoop.Reset();
+        PlayerPrefs.Reload();
+        Player = new Player(Output);
+        Player.Start();
     }
 
     /// <summary>Runs player commands and returns what they printed.</summary>

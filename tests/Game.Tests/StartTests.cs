@@ -105,3 +105,51 @@ public class StartTests
         return copy;
     }
 }
+
+public class SignInPathTests
+{
+    [Fact]
+    public void Guest_LinksAnAccountThenProtectsItByPhone()
+    {
+        using (var h = new Harness())
+        {
+            h.Run("wait 3");
+            Assert.Contains("lblNameTaiKhoan: guest_", h.Run("call LoginControls.fastlogin", "wait 1"));
+            Assert.True(SdkControls.It.isRegFastAccount);
+
+            h.Run("call TaiKhoanControls.baovetaikhoan");
+            string linked = h.Run("type SdkControls/obLienkettaikhoan(Clone)/lblId khachlienket",
+                "type SdkControls/obLienkettaikhoan(Clone)/lblPass matkhau7", "call LoginControls.regAcount", "wait 1");
+            Assert.Contains("lblNameTaiKhoan: khachlienket", linked);
+
+            h.Run("call TaiKhoanControls.baovetaikhoan", "type SdkControls/obNhapSdt(Clone)/lblsdt 0912345678",
+                "call NhapSdtControls.get_activeCode", "wait 1");
+            string sms = File.ReadAllText(Path.Combine(h.StateDir, "sms.txt")).Trim();
+            string code = sms.Substring(sms.LastIndexOf(' ') + 1);
+            h.Run("type SdkControls/obNhapCode(Clone)/txtCode 000000", "call NhapCodeControls.handle_activeCode", "wait 1");
+            Assert.Equal(0, SdkControls.It._profile.SmsStatus);
+            h.Run("type SdkControls/obNhapCode(Clone)/txtCode " + code, "call NhapCodeControls.handle_activeCode", "wait 1");
+            Assert.Equal(1, SdkControls.It._profile.SmsStatus);
+            Assert.False(EngineLoop.Find("SdkControls/obTaikhoan(Clone)/btnBaovetaikhoan").GetComponent<UIButton>().enabled);
+            Assert.Equal("false", PlayerPrefs.GetString("RegFastAcount"));
+        }
+    }
+
+    [Fact]
+    public void OAuthSignIn_IsRememberedAtTheNextStart()
+    {
+        using (var h = new Harness())
+        {
+            h.Run("wait 3");
+            string account = h.Run("call LoginControls.loginOuth SdkControls/obLogin(Clone)/btnGoogle", "wait 1");
+            Assert.Contains("lblNameTaiKhoan: google_", account);
+            h.Run("call TaiKhoanControls.vaogame", "wait 2");
+            string firstToken = com.gosu.gosuSDK.GosuSDK.accecstoken;
+
+            GameManager.playerUser = null;
+            h.Restart();
+            Assert.Contains("lblNameTaiKhoan: google_", h.Run("wait 3"));
+            Assert.NotEqual(firstToken, com.gosu.gosuSDK.GosuSDK.accecstoken);
+        }
+    }
+}
