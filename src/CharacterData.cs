@@ -222,33 +222,71 @@ public class CharacterData
 	/// </summary>
 	public string GetClassDescription
 	{
-		get
+		get { return ClassName(character_class) ?? (!string.IsNullOrEmpty(characterName) ? characterName : name); }
+	}
+
+	/// <summary>
+	/// The class named by a class code of the data (character_class of characters, items, skills).
+	/// </summary>
+	public static CharacterClass ClassOfCode(string code)
+	{
+		switch (code)
 		{
-			switch (character_class)
-			{
-				case "THIEU_LAM":
-					return GameText.CLASS_THIEULAM;
-				case "CAI_BANG":
-					return GameText.CLASS_CAIBANG;
-				case "NGA_MY":
-					return GameText.CLASS_NGAMY;
-				case "DUONG_MON":
-					return GameText.CLASS_DUONGMON;
-				case "VO_DANG":
-					return GameText.CLASS_VODANG;
-				case "THIEN_VUONG":
-					return GameText.CLASS_THIENVUONG;
-				case "THIEN_NHAN":
-					return GameText.CLASS_THIENNHAN;
-				case "THUY_YEN":
-					return GameText.CLASS_THUYYEN;
-				case "NGU_DOC":
-					return GameText.CLASS_NGUDOC;
-				case "CON_LON":
-					return "Côn Lôn";
-			}
-			return !string.IsNullOrEmpty(characterName) ? characterName : name;
+			case "THIEU_LAM":
+				return CharacterClass.ThieuLam;
+			case "CAI_BANG":
+				return CharacterClass.CaiBang;
+			case "NGA_MY":
+				return CharacterClass.NgaMy;
+			case "DUONG_MON":
+				return CharacterClass.DuongMon;
+			case "VO_DANG":
+				return CharacterClass.VoDang;
+			case "THIEN_VUONG":
+				return CharacterClass.ThienVuong;
+			case "THIEN_NHAN":
+				return CharacterClass.ThienNhan;
+			case "THUY_YEN":
+				return CharacterClass.ThuyYen;
+			case "NGU_DOC":
+				return CharacterClass.NguDoc;
+			case "CON_LON":
+				return CharacterClass.ConLon;
+			case "FOLLOWER":
+				return CharacterClass.FOLLOWER;
 		}
+		return CharacterClass.None;
+	}
+
+	/// <summary>
+	/// The sect's display name for a class code; null for a code that names no sect.
+	/// </summary>
+	public static string ClassName(string code)
+	{
+		switch (code)
+		{
+			case "THIEU_LAM":
+				return GameText.CLASS_THIEULAM;
+			case "CAI_BANG":
+				return GameText.CLASS_CAIBANG;
+			case "NGA_MY":
+				return GameText.CLASS_NGAMY;
+			case "DUONG_MON":
+				return GameText.CLASS_DUONGMON;
+			case "VO_DANG":
+				return GameText.CLASS_VODANG;
+			case "THIEN_VUONG":
+				return GameText.CLASS_THIENVUONG;
+			case "THIEN_NHAN":
+				return GameText.CLASS_THIENNHAN;
+			case "THUY_YEN":
+				return GameText.CLASS_THUYYEN;
+			case "NGU_DOC":
+				return GameText.CLASS_NGUDOC;
+			case "CON_LON":
+				return "Côn Lôn";
+		}
+		return null;
 	}
 
 	/// <summary>

@@ -70,33 +70,7 @@ public class ItemData
 
     public CharacterClass characterClass
     {
-        get
-        {
-            switch (character_class)
-            {
-                case "THIEU_LAM":
-                    return CharacterClass.ThieuLam;
-                case "CAI_BANG":
-                    return CharacterClass.CaiBang;
-                case "NGA_MY":
-                    return CharacterClass.NgaMy;
-                case "DUONG_MON":
-                    return CharacterClass.DuongMon;
-                case "VO_DANG":
-                    return CharacterClass.VoDang;
-                case "THIEN_VUONG":
-                    return CharacterClass.ThienVuong;
-                case "THIEN_NHAN":
-                    return CharacterClass.ThienNhan;
-                case "THUY_YEN":
-                    return CharacterClass.ThuyYen;
-                case "NGU_DOC":
-                    return CharacterClass.NguDoc;
-                case "CON_LON":
-                    return CharacterClass.ConLon;
-            }
-            return CharacterClass.None;
-        }
+        get { return CharacterData.ClassOfCode(character_class); }
     }
 
     public Gender gender
@@ -120,33 +94,7 @@ public class ItemData
 
     public string GetClassDescription
     {
-        get
-        {
-            switch (characterClass)
-            {
-                case CharacterClass.ThieuLam:
-                    return GameText.CLASS_THIEULAM;
-                case CharacterClass.CaiBang:
-                    return GameText.CLASS_CAIBANG;
-                case CharacterClass.NgaMy:
-                    return GameText.CLASS_NGAMY;
-                case CharacterClass.DuongMon:
-                    return GameText.CLASS_DUONGMON;
-                case CharacterClass.VoDang:
-                    return GameText.CLASS_VODANG;
-                case CharacterClass.ThienVuong:
-                    return GameText.CLASS_THIENVUONG;
-                case CharacterClass.ThienNhan:
-                    return GameText.CLASS_THIENNHAN;
-                case CharacterClass.ThuyYen:
-                    return GameText.CLASS_THUYYEN;
-                case CharacterClass.NguDoc:
-                    return GameText.CLASS_NGUDOC;
-                case CharacterClass.ConLon:
-                    return "Côn Lôn";
-            }
-            return GameText.CLASS_ALL;
-        }
+        get { return CharacterData.ClassName(character_class) ?? GameText.CLASS_ALL; }
     }
 
     public string GetGenderDescription

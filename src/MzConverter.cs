@@ -285,22 +285,8 @@ public static class MzConverter
     /// </summary>
     public static int SafeConvertStringToInt(string value)
     {
-        if (string.IsNullOrEmpty(value))
-        {
-            return 0;
-        }
-        value = value.Trim();
-        int result;
-        if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
-        {
-            return result;
-        }
-        double d;
-        if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) && d >= int.MinValue && d <= int.MaxValue)
-        {
-            return (int)d;
-        }
-        return 0;
+        long result = SafeConvertStringToLong(value);
+        return result >= int.MinValue && result <= int.MaxValue ? (int)result : 0;
     }
 
     public static long SafeConvertStringToLong(string value)

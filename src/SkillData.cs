@@ -64,35 +64,7 @@ public class SkillData
 
 	public CharacterClass SkillClass
 	{
-		get
-		{
-			switch (character_class)
-			{
-				case "THIEU_LAM":
-					return CharacterClass.ThieuLam;
-				case "CAI_BANG":
-					return CharacterClass.CaiBang;
-				case "NGA_MY":
-					return CharacterClass.NgaMy;
-				case "DUONG_MON":
-					return CharacterClass.DuongMon;
-				case "VO_DANG":
-					return CharacterClass.VoDang;
-				case "THIEN_VUONG":
-					return CharacterClass.ThienVuong;
-				case "THIEN_NHAN":
-					return CharacterClass.ThienNhan;
-				case "THUY_YEN":
-					return CharacterClass.ThuyYen;
-				case "NGU_DOC":
-					return CharacterClass.NguDoc;
-				case "CON_LON":
-					return CharacterClass.ConLon;
-				case "FOLLOWER":
-					return CharacterClass.FOLLOWER;
-			}
-			return CharacterClass.None;
-		}
+		get { return CharacterData.ClassOfCode(character_class); }
 	}
 
 	/// <summary>
