@@ -53,15 +53,6 @@ public class LoginManager : MonoBehaviour
         SetActive(LoginPanel, false);
     }
 
-    void Start()
-    {
-        CollectHomeScene();
-        if (GameManager.playerUser == null)
-        {
-            SetHomeSceneActive(false);
-        }
-    }
-
     #region LOADING BARS
 
     public void UpdateLoadingBar(float progress, string message)
@@ -192,23 +183,21 @@ public class LoginManager : MonoBehaviour
 
     static void CollectHomeScene()
     {
-        AddHomeObject(HudController.staticScript);
-        AddHomeObject(BattleManager.StaticScript);
-        AddHomeObject(HomeMenuController.staticScript);
-        // The chat reads the player and the server when it starts.
-        ChatManager[] chats = FindObjectsOfType<ChatManager>();
-        for (int i = 0; i < chats.Length; i++)
-        {
-            AddHomeObject(chats[i]);
-        }
+        // The home scene's objects wait inactive until the player is loaded; the chat reads the
+        // player and the server when it starts.
+        AddHomeObjects(Resources.FindObjectsOfTypeAll<HudController>());
+        AddHomeObjects(Resources.FindObjectsOfTypeAll<BattleManager>());
+        AddHomeObjects(Resources.FindObjectsOfTypeAll<HomeMenuController>());
+        AddHomeObjects(Resources.FindObjectsOfTypeAll<ChatManager>());
     }
 
-    static void AddHomeObject(Component component)
+    static void AddHomeObjects(Component[] components)
     {
-        if (component == null || component.gameObject == null)
-            return;
-        if (!homeScene.Contains(component.gameObject))
-            homeScene.Add(component.gameObject);
+        for (int i = 0; i < components.Length; i++)
+        {
+            if (!homeScene.Contains(components[i].gameObject))
+                homeScene.Add(components[i].gameObject);
+        }
     }
 
     static void SetHomeSceneActive(bool active)

@@ -20,6 +20,10 @@ public class Player
         "IntroController", "PushNotificationManager",
     };
 
+    /// <summary>The objects of the home scene, which the game opens after login
+    /// (LoginManager.OpenHomeScene): inactive until then.</summary>
+    public static readonly string[] HomeScene = { "HomeMenuController", "HudController", "BattleManager", "ChatManager" };
+
     readonly TextWriter output;
     readonly Dictionary<UILabel, string> shown = new Dictionary<UILabel, string>();
     public bool Quit { get; private set; }
@@ -39,7 +43,9 @@ public class Player
             roots.Add(EngineLoop.CreateSceneObject(names[0], names.Select(n => Game.GetType(n, true)).ToArray()));
         }
         foreach (GameObject root in roots) Configure(root);
-        EngineLoop.Activate(roots.ToArray());
+        EngineLoop.Fill(roots.ToArray());
+        foreach (GameObject root in roots)
+            if (!HomeScene.Contains(root.name)) root.SetActive(true);
         EngineLoop.Frame();
         Changes();
     }
@@ -55,6 +61,36 @@ public class Player
         ("obWebview", new[] { typeof(WebviewControls) }), ("obPayment", new[] { typeof(ThongBaoMuaVatPhamControls) }),
     };
 
+    /// <summary>The menus of the home screen: each menu field of HomeMenuController, with the
+    /// screen class that its object carries. HomeMenuController hides them all when it starts.</summary>
+    static readonly (string field, string menu)[] HomeMenus =
+    {
+        ("CharacterMenuObj", "CharacterMenuController"), ("InventoryMenuObj", "InventoryMenuController"),
+        ("SkillMenuObj", "SkillMenuController"), ("FollowerMenuObj", "FollowerMenuController"),
+        ("FriendMenuObj", "FriendMenuController"), ("EventMenuObj", "SuKienManager"),
+        ("MailMenuObj", "MailMenuController"), ("ActivityMenuObj", "ActivityMenuController"),
+        ("MapMenuObj", "MapMenuController"), ("ShopMenuObj", "ShopMenuController"),
+        ("QuestMenuObj", "QuestMenuController"), ("PvpMenuObj", "PvpMenuController"),
+        ("BossHoangKimMenuObj", "BossMenuController"), ("PartyMenuObj", "GodTowerMenuController"),
+        ("BlacksmithMenuObj", "ThoRenController"), ("SettingMenuObj", "SettingMenuController"),
+        ("PhongLangDoObj", "PhongLangDoManager"), ("MysticBlackSmithObj", "MysticMenuController"),
+        ("TongKimObj", "TongKimManager"), ("VoLamPhoObj", "PopupVoLamPho"),
+        ("DailyQuestObj", "DailyQuestManager"), ("AchievementObj", "AchievementMenuController"),
+        ("ClanObj", "PopupClanController"), ("RewardOnlineObj", "RewardOnlineMenuController"),
+        ("DailyCheckInObj", "DailyCheckInMenuController"), ("Event7DayObj", "Event7DayManager"),
+        ("MonthPaymentObj", "MonthPaymentManager"), ("DoanChuMenuObj", "DoanChuGameController"),
+        ("OneTwoThreeMenuObj", "OneTwoThreeMenuController"), ("VanTieuMenuObj", "VanTieuMenuController"),
+        ("FirstChargeObj", "FirstChargeManager"), ("CashShopMenuObj", "CashShopMenuController"),
+        ("UserGuideObj", "UserGuideManager"), ("FriendshipObj", "FriendshipManager"),
+        ("TradeMenuObj", "TradeMenuManager"), ("PickItemTradeObj", "PickItemTradeInventoryMenu"),
+        ("MatDoObj", "MatDoMenuController"), ("ViemDeObj", "ViemDeMenuController"),
+        ("KinhMachMenuObj", "KinhMachMenuController"), ("HuyenTinhMenuObj", "HuyenTinhMenuController"),
+        ("SongDauMenuObj", "SongDauMenuController"), ("DuLongMenuObj", "DuLongMenuController"),
+        ("ThienTamThapMenuObj", "ThienTamThapMenuController"), ("LoanDauMenuObj", "LoanDauMenuController"),
+        ("XoSoMenuObj", "XoSoMenuController"), ("HoaDangMenuObj", "HoaDangMenuController"),
+        ("TuongPhungMenuObj", "TuongPhungMenuController"),
+    };
+
     /// <summary>The values that the start scene sets on its objects.</summary>
     static void Configure(GameObject root)
     {
@@ -64,6 +100,10 @@ public class Player
         if (sdk != null)
             foreach (var panel in SdkPanels)
                 typeof(SdkControls).GetField(panel.field).SetValue(sdk, EngineLoop.CreatePrefab(panel.field, panel.scripts));
+        HomeMenuController home = root.GetComponents<HomeMenuController>().FirstOrDefault();
+        if (home != null)
+            foreach (var menu in HomeMenus)
+                typeof(HomeMenuController).GetField(menu.field).SetValue(home, EngineLoop.CreateSceneChild(root, menu.field, true, Game.GetType(menu.menu, true)));
     }
 
     public void Stop()
@@ -93,7 +133,9 @@ public class Player
         }
         catch (Exception e)
         {
-            output.WriteLine("error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message);
+            Exception cause = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+            output.WriteLine("error: " + cause.Message);
+            Debug.LogException(cause);
         }
         Changes();
         if (EngineLoop.QuitRequested) Quit = true;

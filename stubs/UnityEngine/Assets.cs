@@ -109,6 +109,16 @@ namespace UnityEngine
             return all;
         }
 
+        /// <summary>Every live object of a type, inactive ones included.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            var found = new System.Collections.Generic.List<T>();
+            foreach (GameObject go in Scene.AllObjects())
+                foreach (Component c in go.components)
+                    if (c is T t && !c.destroyed) found.Add(t);
+            return found.ToArray();
+        }
+
         public static void UnloadAsset(Object asset) { }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }

@@ -38,15 +38,35 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>Creates an object of the scene under a parent, carrying the given components,
+        /// active or hidden; its fields are placeholders like those of the objects around it.</summary>
+        public static GameObject CreateSceneChild(GameObject parent, string name, bool active, params Type[] components)
+        {
+            var go = new GameObject(name, false);
+            go.placeholder = true;
+            go.depth = parent.depth + 1;
+            go.transform.SetParent(parent.transform, false);
+            foreach (Type t in components) go.AddComponent(t);
+            go.SetActive(active);
+            return go;
+        }
+
         /// <summary>Fills the serialized fields of scene objects made by CreateSceneObject (with
         /// the other scene objects where a field names one, else placeholders), then activates
         /// them: Awake and OnEnable run for all of them.</summary>
         public static void Activate(params GameObject[] objects)
         {
+            Fill(objects);
+            foreach (GameObject go in objects) go.SetActive(true);
+        }
+
+        /// <summary>Fills the serialized fields of scene objects made by CreateSceneObject and
+        /// leaves them inactive (a part of the scene that the game opens later).</summary>
+        public static void Fill(params GameObject[] objects)
+        {
             foreach (GameObject go in objects)
                 foreach (Component c in go.GetComponents<Component>())
                     Placeholders.Fill(c);
-            foreach (GameObject go in objects) go.SetActive(true);
         }
 
         /// <summary>Runs one frame: network answers, Start, Update, coroutines, destruction.</summary>

@@ -27,36 +27,65 @@ namespace UnityEngine
             return go.transform;
         }
 
-        /// <summary>Fills the null or empty serialized reference fields of a component.</summary>
+        /// <summary>Fills the null or empty serialized reference fields of a component; null
+        /// strings, arrays and lists become empty, as Unity's deserialization leaves none null.</summary>
         internal static void Fill(Component c)
         {
-            if (c is Transform) return;
-            GameObject owner = c.gameObject;
-            foreach (FieldInfo f in Scene.SerializedFields(c.GetType(), typeof(MonoBehaviour)))
+            if (!(c is Transform)) FillFields(c, c.GetType(), typeof(MonoBehaviour), c.gameObject, "", 0);
+        }
+
+        /// <summary>Fills the fields of a component, or of a serializable class of the game that
+        /// it holds (created where null, as Unity creates them), down to a few levels.</summary>
+        static void FillFields(object target, Type type, Type stop, GameObject owner, string prefix, int nesting)
+        {
+            foreach (FieldInfo f in Scene.SerializedFields(type, stop))
             {
-                Type type = f.FieldType;
-                object value = f.GetValue(c);
-                if (type.IsArray)
+                Type t = f.FieldType;
+                object value = f.GetValue(target);
+                string name = prefix + f.Name;
+                if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
                 {
-                    Type element = type.GetElementType();
-                    if (!Fillable(element) || (value != null && ((Array)value).Length > 0)) continue;
-                    Array array = Array.CreateInstance(element, ListSize);
-                    for (int i = 0; i < ListSize; i++) array.SetValue(Make(element, f.Name + i, owner), i);
-                    f.SetValue(c, array);
+                    Type element = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                    if (!Fillable(element))
+                    {
+                        if (value == null) f.SetValue(target, t.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(t));
+                        continue;
+                    }
+                    var list = (IList)value;
+                    if (list == null || list.Count == 0)
+                    {
+                        list = t.IsArray ? Array.CreateInstance(element, ListSize) : (IList)(value ?? Activator.CreateInstance(t));
+                        if (!t.IsArray)
+                            for (int i = 0; i < ListSize; i++) list.Add(null);
+                        f.SetValue(target, list);
+                    }
+                    for (int i = 0; i < list.Count; i++)
+                        if (IsNull(list[i])) list[i] = Make(element, name + i, owner);
                 }
-                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                else if (t == typeof(string))
                 {
-                    Type element = type.GetGenericArguments()[0];
-                    if (!Fillable(element) || (value != null && ((IList)value).Count > 0)) continue;
-                    var list = (IList)(value ?? Activator.CreateInstance(type));
-                    for (int i = 0; i < ListSize; i++) list.Add(Make(element, f.Name + i, owner));
-                    f.SetValue(c, list);
+                    if (value == null) f.SetValue(target, "");
                 }
-                else if (Fillable(type) && (value == null || (value is Object o && !o)))
+                else if (Fillable(t))
                 {
-                    f.SetValue(c, Make(type, f.Name, owner));
+                    if (IsNull(value)) f.SetValue(target, Make(t, name, owner));
+                }
+                else if (nesting < 3 && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false)
+                    && t.Assembly != typeof(Object).Assembly && t.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(t))
+                {
+                    if (value == null)
+                    {
+                        value = Activator.CreateInstance(t, true);
+                        f.SetValue(target, value);
+                    }
+                    FillFields(value, t, typeof(object), owner, name + ".", nesting + 1);
                 }
             }
+        }
+
+        static bool IsNull(object value)
+        {
+            return value == null || (value is Object o && !o);
         }
 
         static bool Fillable(Type t)
