@@ -56,8 +56,8 @@ public class PopupDetailMessage : MzPopupController
 		// the first tab is selected directly.
 		if (report.list_player_pk != null && showTabPk != false) {
 			GroupPk.SetActive (true);
-			GroupPk.GetComponent<InfiniteScroll> ().LoadInfiniteScroll (report.list_player_pk, new List<EventDelegate> () {
-				new EventDelegate (OnLoadedScroll)
+			GroupPk.GetComponent<InfiniteScroll> ().LoadInfiniteScroll (report.list_player_pk, new InfiniteScrollLoadOption () {
+				onUpdateObject = OnUpdateObj, onLoadScrollDone = new List<EventDelegate> () { new EventDelegate (OnLoadedScroll) }
 			});
 		} else {
 			// In both branches BtnUyThac ends up selected, here at once, there after the scroll

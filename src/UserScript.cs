@@ -992,7 +992,6 @@ public class UserScript
     {
         if (silver_change != null)
         {
-            HudController.staticScript.RefreshHud();
             // A negative Remain is taken to mean the server sent only a delta; otherwise Remain is
             // the full balance and replaces the local value.
             if (silver_change.Remain < 0) player.silver += silver_change.Change;
@@ -1000,6 +999,7 @@ public class UserScript
             {
                 player.silver = silver_change.Remain;
             }
+            HudController.staticScript.RefreshHud();
         
             if (showSilverChange)
             {
@@ -1012,12 +1012,12 @@ public class UserScript
     {
         if (coin_change != null)
         {
-            HudController.staticScript.RefreshHud();
             if (coin_change.remain < 0) player.coin += coin_change.change;
             else
             {
                 player.coin = coin_change.remain;
             }
+            HudController.staticScript.RefreshHud();
 
             if (showCoinChange)
             {
@@ -1043,12 +1043,12 @@ public class UserScript
     {
         if (point_change != null)
         {
-            HudController.staticScript.RefreshHud();
             if (point_change.remain < 0) player.nganphieu += point_change.change;
             else
             {
                 player.nganphieu = point_change.remain;
             }
+            HudController.staticScript.RefreshHud();
 
             if (showCoinChange)
             {

@@ -17,7 +17,7 @@ public class Player
         "SdkControls", "CameraManager", "SoundManager", "TimeServerController", "HomeMenuController",
         "HudController", "PopupMenuController", "BattleManager", "ChatManager", "NotificationController",
         "TutorialManager", "BattleMapManager", "BattleMobBossMapController", "VL_EffectsManager", "BattleCubeManager",
-        "IntroController", "PushNotificationManager",
+        "IntroController", "PushNotificationManager", "HudEffectController", "PopupGiftcode", "BattlePvpController", "BattleBossHkController",
     };
 
     /// <summary>The objects of the home scene, which the game opens after login

@@ -1,0 +1,190 @@
+// The home screen: its menus and their history (J05), the settings with logout (J11) and the
+// giftcode (J12), through the player's commands from the start.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class HomeTests
+{
+    const string Login = "SdkControls/obLogin(Clone)/";
+    const string Settings = "HomeMenuController/SettingMenuObj/";
+    const string Giftcode = "PopupGiftcode/";
+
+    /// <summary>Boots, registers an account and enters the home screen.</summary>
+    static void EnterHome(Harness h)
+    {
+        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
+            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
+    }
+
+    static List<HomeMenuController.GameMenu> History()
+    {
+        return HomeMenuController.staticScript.historyMenu;
+    }
+
+    static bool Shown(string path)
+    {
+        GameObject go = EngineLoop.Find(path);
+        return go != null && go.activeInHierarchy;
+    }
+
+    // J05: a menu opened over another hides it; closing goes back through the history.
+    [Fact]
+    public void HomeMenus_OpenOverEachOtherAndCloseBackThroughHistory()
+    {
+        using (var h = new Harness())
+        {
+            EnterHome(h);
+            Assert.Contains(Settings + "labelTitle: Cài đặt", h.Run("call HomeMenuController.TryEnableMenu SettingMenu 0", "wait 1"));
+            Assert.Contains("HomeMenuController/PvpMenuObj/LblMenuTitle: Khiêu Chiến", h.Run("call HomeMenuController.TryEnableMenu PvpMenu 0"));
+            Assert.False(Shown("HomeMenuController/SettingMenuObj"));
+            Assert.Equal(new[] { HomeMenuController.GameMenu.None, HomeMenuController.GameMenu.SettingMenu, HomeMenuController.GameMenu.PvpMenu }, History());
+
+            h.Run("call HomeMenuController.OnClickCloseMenu");
+            Assert.False(Shown("HomeMenuController/PvpMenuObj"));
+            Assert.True(Shown("HomeMenuController/SettingMenuObj"));
+            h.Run("click " + Settings + "btnClose");
+            Assert.False(Shown("HomeMenuController/SettingMenuObj"));
+            Assert.Equal(new[] { HomeMenuController.GameMenu.None }, History());
+        }
+    }
+
+    // J05 rules: level requirements, the top menu opened again, closing at home.
+    [Fact]
+    public void TryEnableMenu_RefusesBelowTheLevelAndLeavesTheHistory()
+    {
+        using (var h = new Harness())
+        {
+            EnterHome(h);
+            h.Run("call HomeMenuController.TryEnableMenu SettingMenu 0");
+            GameManager.playerUser.mainChar.level = 10;
+            Assert.Contains("Cần đạt cấp 15 để mở tính năng này", h.Run("call HomeMenuController.TryEnableMenu PvpMenu 0", "wait 1"));
+            Assert.Contains("Cần đạt cấp 15 để mở tính năng này", h.Run("call HomeMenuController.TryEnableMenu FollowerMenu 0", "wait 1"));
+            GameManager.playerUser.mainChar.level = 25;
+            string huyenTinh = h.Run("call HomeMenuController.TryEnableMenu HuyenTinh 0");
+            Assert.Contains("SystemManager/ConfirmMessage/LblMessage: Cần đạt cấp 40 và vượt qua tầng 20 để mở Huyền Tinh", huyenTinh);
+            Assert.Equal(new[] { HomeMenuController.GameMenu.None, HomeMenuController.GameMenu.SettingMenu }, History());
+            Assert.True(Shown("HomeMenuController/SettingMenuObj"));
+
+            // The menu on top is not pushed twice; closing at home keeps the None entry.
+            h.Run("call HomeMenuController.TryEnableMenu SettingMenu 0");
+            Assert.Equal(2, History().Count);
+            h.Run("call HomeMenuController.OnClickCloseMenu", "call HomeMenuController.OnClickCloseMenu");
+            Assert.Equal(new[] { HomeMenuController.GameMenu.None }, History());
+        }
+    }
+
+    // J05: the currency checks and the friend request that the home controller runs.
+    [Fact]
+    public void HomeChecks_CurrencyShortfallsAndFriendRequest()
+    {
+        using (var h = new Harness())
+        {
+            EnterHome(h);
+            Assert.True(HomeMenuController.staticScript.CheckingEnoughCoin((int)GameManager.playerUser.player.coin));
+            Assert.Contains("Không đủ KNB, cần [ffff00]1000 KNB[-]", h.Run("call HomeMenuController.CheckingEnoughCoin 1000"));
+            Assert.False(HomeMenuController.staticScript.CheckingEnoughSilver(GameManager.playerUser.player.silver + 1));
+            Assert.False(HomeMenuController.staticScript.CheckingEnoughNganPhieu(GameManager.playerUser.player.nganphieu + 1));
+
+            string friend = h.Run("call HomeMenuController.AddFriend p_200118 Kiếm_Khách", "wait 1");
+            Assert.Contains("Đã gửi lời mời kết bạn tới [ffff00]Kiếm_Khách[-]", friend);
+        }
+    }
+
+    // J11: the settings page shows the contacts, switches the sound and logs out to the sign-in form.
+    [Fact]
+    public void Settings_ShowsContactsSwitchesSoundAndLogsOut()
+    {
+        using (var h = new Harness())
+        {
+            EnterHome(h);
+            string page = h.Run("call HomeMenuController.TryEnableMenu SettingMenu 0");
+            Assert.Contains(Settings + "areaQuit/Child0: Tài khoản: tieudao", page);
+            Assert.Contains(Settings + "areaInfo/Child0: Hỗ trợ: 1900 6868", page);
+            Assert.Contains(Settings + "areaInfo/Child1: Hỗ trợ: hotro@vothuat.vn", page);
+
+            h.Run("call SettingMenuController.SetMusicSFX false", "click " + Settings + "btnClose", "call HomeMenuController.TryEnableMenu SettingMenu 0");
+            Assert.False(SoundManager.staticScript.StatusOfSounds);
+            Assert.False(EngineLoop.Find(Settings + "areaMusicSFX/Child1").GetComponent<UIToggle>().value);
+
+            Assert.Contains("LblMessage: Bạn có chắc chắn muốn đăng xuất?", h.Run("click " + Settings + "areaQuit/Child1"));
+            h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+            Assert.True(string.IsNullOrEmpty(ServerManager.token));
+            Assert.Null(GameManager.playerUser);
+            Assert.False(Shown("HudController"));
+            Assert.True(Shown(Login.TrimEnd('/')));
+
+            string again = h.Run("type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9", "call LoginControls.login", "wait 1",
+                "call TaiKhoanControls.vaogame", "wait 3");
+            Assert.Contains("lblNameTaiKhoan: tieudao", again);
+            Assert.True(Shown("HudController"));
+            Assert.Equal("Tiêu Dao Khách", GameManager.playerUser.player.name);
+            Assert.Equal("Tiêu Dao Khách", EngineLoop.Find("HudController/HudAvatar/LblName").GetComponent<UILabel>().text);
+            Assert.False(string.IsNullOrEmpty(ServerManager.token));
+        }
+    }
+
+    // J12: a giftcode gives its reward: the player's silver, coin and items, and the reward popup.
+    [Fact]
+    public void Giftcode_GivesItsReward()
+    {
+        using (var h = new Harness())
+        {
+            EnterHome(h);
+            string reward = h.Run("call PopupGiftcode.Show", "type " + Giftcode + "inpCode VOTHUAT2024", "click " + Giftcode + "btnEnter", "wait 1");
+            Assert.Contains("PopupMenuController/PopupReward/LblTitle: Phần thưởng", reward);
+            Assert.Contains("HudController/LblSilver: 175,400", reward);
+            Assert.Equal(370, GameManager.playerUser.player.coin);
+            Assert.Equal(17, GameManager.playerUser.GetItemById("it_5005").quantity);
+            Assert.NotNull(GameManager.playerUser.GetItemById("it_9101"));
+            Assert.False(EngineLoop.Find(Giftcode + "rootContainer").activeSelf);
+        }
+    }
+
+    // J12 errors: an empty code, a used code (error.100127) and a code the server refuses otherwise.
+    [Fact]
+    public void Giftcode_ShowsWhyACodeIsRefused()
+    {
+        string data = CopyData();
+        try
+        {
+            string receive = Path.Combine(data, "giftcode", "receive.json");
+            File.Copy(Path.Combine(data, "giftcode", "receive.used.json"), receive, true);
+            using (var h = new Harness(data))
+            {
+                EnterHome(h);
+                string empty = h.Run("call PopupGiftcode.Show", "type " + Giftcode + "inpCode", "click " + Giftcode + "btnEnter");
+                Assert.Contains(Giftcode + "lblWrongMsg: Bạn chưa nhập giftcode", empty);
+                h.Run("type " + Giftcode + "inpCode VOTHUAT2024");
+                Assert.False(Shown(Giftcode + "lblWrongMsg"));
+
+                string used = h.Run("click " + Giftcode + "btnEnter", "wait 1");
+                Assert.Contains(Giftcode + "lblWrongMsg: Giftcode đã được sử dụng", used);
+                Assert.Equal(125400L, GameManager.playerUser.player.silver);
+
+                File.Delete(receive);
+                string wrong = h.Run("type " + Giftcode + "inpCode SAIMA", "click " + Giftcode + "btnEnter", "wait 1");
+                Assert.Contains(Giftcode + "lblWrongMsg: Giftcode không đúng hoặc đã hết hạn", wrong);
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    static string CopyData()
+    {
+        string source = Path.Combine(AppContext.BaseDirectory, "data");
+        string copy = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(copy, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        return copy;
+    }
+}
