@@ -35,6 +35,7 @@ public class Player
     /// <summary>Builds the start scene, wakes it and runs its first frame.</summary>
     public void Start()
     {
+        EngineLoop.PlaceholderComponentAdded = CompletePrefab;
         EngineLoop.HiddenAtStart = type => typeof(MzMenuController).IsAssignableFrom(type) || typeof(MzPopupController).IsAssignableFrom(type);
         var roots = new List<GameObject>();
         foreach (string classes in StartScene)
@@ -90,6 +91,31 @@ public class Player
         ("XoSoMenuObj", "XoSoMenuController"), ("HoaDangMenuObj", "HoaDangMenuController"),
         ("TuongPhungMenuObj", "TuongPhungMenuController"),
     };
+
+    /// <summary>The row script that the row prefab of a scrolled list carries, by the screen class
+    /// and the field that holds the list ("Screen.field").</summary>
+    public static readonly Dictionary<string, string> ScrollRows = new Dictionary<string, string>
+    {
+        { "PopupDetailMessage.GroupPk", "DetailMessageUserPk" },
+    };
+
+    /// <summary>Gives the row prefab of a list its row script, where ScrollRows names it.</summary>
+    static void CompletePrefab(Component added)
+    {
+        var scroll = added as InfiniteScroll;
+        Transform parent = added.transform.parent;
+        if (scroll == null || parent == null) return;
+        foreach (Component owner in parent.GetComponents<Component>())
+            foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                object value = field.GetValue(owner);
+                string row;
+                if ((ReferenceEquals(value, scroll) || ReferenceEquals(value, scroll.gameObject))
+                    && ScrollRows.TryGetValue(owner.GetType().Name + "." + field.Name, out row)
+                    && (scroll.ItemInScrollPrefab == null || scroll.ItemInScrollPrefab.GetComponents<InfiniteObject>().Length == 0))
+                    scroll.ItemInScrollPrefab = EngineLoop.CreatePrefab(row, Game.GetType(row, true));
+            }
+    }
 
     /// <summary>The values that the start scene sets on its objects.</summary>
     static void Configure(GameObject root)

@@ -15,6 +15,10 @@ namespace UnityEngine
         /// placeholder made for a field of such a class starts inactive.</summary>
         public static Func<Type, bool> HiddenAtStart;
 
+        /// <summary>Called for each component added to a placeholder object, once its fields are
+        /// filled: the start program completes there what the scene's prefabs hold.</summary>
+        public static Action<Component> PlaceholderComponentAdded;
+
         /// <summary>Creates an inactive scene object carrying the given components;
         /// <see cref="Activate"/> then fills its serialized fields and wakes it as a scene load
         /// does.</summary>

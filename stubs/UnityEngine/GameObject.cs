@@ -119,7 +119,11 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.name = name;
             Scene.Attach(this, c);
-            if (placeholder) Placeholders.Fill(c);
+            if (placeholder)
+            {
+                Placeholders.Fill(c);
+                if (EngineLoop.PlaceholderComponentAdded != null) EngineLoop.PlaceholderComponentAdded(c);
+            }
             Scene.ComponentAdded(c);
             return c;
         }

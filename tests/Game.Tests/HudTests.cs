@@ -164,13 +164,6 @@ public class HudTests
 
     // ---- J14: the battle and PK report, with revenge ----
 
-    /// <summary>The report's PK rows are a prefab with its row script, as the scene holds it.</summary>
-    static void GivePkRowsTheirScript()
-    {
-        EngineLoop.Find(Report + "GroupPk").GetComponent<InfiniteScroll>().ItemInScrollPrefab =
-            EngineLoop.CreatePrefab("UserPk", typeof(DetailMessageUserPk));
-    }
-
     static string Resume(Harness h)
     {
         EngineLoop.SendApplicationPause(true);
@@ -183,7 +176,6 @@ public class HudTests
     {
         using (var h = Home())
         {
-            GivePkRowsTheirScript();
             string report = Resume(h);
             Assert.Contains(Report + "LblTitle: Báo cáo chiến đấu", report);
             Assert.Contains(Report + "GroupPk/Grid/001/LblDetail: [F6931D]Lãnh Nguyệt[-] tấn công và đánh bại bạn", report);
@@ -208,7 +200,6 @@ public class HudTests
                 "{\"error\": {\"code\": \"error.10300\", \"message\": \"Đối thủ đang được bảo hộ\"}}");
             using (var h = Home(data))
             {
-                GivePkRowsTheirScript();
                 Resume(h);
                 // A friend you beat: only watch.
                 string friendRow = h.Run("click " + Report + "GroupPk/Grid/000", "wait 1");
