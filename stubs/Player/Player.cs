@@ -97,6 +97,7 @@ public class Player
     public static readonly Dictionary<string, string> ScrollRows = new Dictionary<string, string>
     {
         { "PopupDetailMessage.GroupPk", "DetailMessageUserPk" },
+        { "InventoryMenuController.ItemScroll", "InventroyObjectScript" },
     };
 
     /// <summary>Gives the row prefab of a list its row script, where ScrollRows names it.</summary>
@@ -117,7 +118,8 @@ public class Player
             }
     }
 
-    /// <summary>The values that the start scene sets on its objects.</summary>
+    /// <summary>The values that the start scene sets on its objects: GameManager.RunInit, the
+    /// sign-in kit's panels, one badge of each kind, the home menus.</summary>
     static void Configure(GameObject root)
     {
         GameManager gameManager = root.GetComponents<GameManager>().FirstOrDefault();
@@ -126,6 +128,15 @@ public class Player
         if (sdk != null)
             foreach (var panel in SdkPanels)
                 typeof(SdkControls).GetField(panel.field).SetValue(sdk, EngineLoop.CreatePrefab(panel.field, panel.scripts));
+        NotificationController badges = root.GetComponents<NotificationController>().FirstOrDefault();
+        if (badges != null)
+            foreach (VLNotificationType kind in Enum.GetValues(typeof(VLNotificationType)))
+                if (kind != VLNotificationType.UNKNOWN)
+                {
+                    var alert = EngineLoop.CreateSceneChild(root, "Badge" + kind, true, typeof(NotificationAlert)).GetComponent<NotificationAlert>();
+                    alert.Type = kind;
+                    badges.listNotiAlert.Add(alert);
+                }
         HomeMenuController home = root.GetComponents<HomeMenuController>().FirstOrDefault();
         if (home != null)
             foreach (var menu in HomeMenus)

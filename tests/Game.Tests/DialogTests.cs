@@ -10,10 +10,9 @@ public class DialogTests
     const string Login = "SdkControls/obLogin(Clone)/";
     const string Push = "{\"kind\": \"warning\", \"action\": \"ACHIEVEMENT\", \"number\": 3, \"message\": \"Mở khóa thành tựu Tân Thủ\", \"time\": 1}";
 
-    static string Home(Harness h, Action beforeLogin = null)
+    static string Home(Harness h)
     {
         h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9", "call LoginControls.regAcount", "wait 1");
-        if (beforeLogin != null) beforeLogin();
         return h.Run("call TaiKhoanControls.vaogame", "wait 3");
     }
 
@@ -38,14 +37,9 @@ public class DialogTests
         return copy;
     }
 
-    /// <summary>The scene's badges get their kinds, as the scene sets them on its alerts.</summary>
-    static void SceneBadges()
+    static NotificationAlert Badge(VLNotificationType kind)
     {
-        var alerts = NotificationController.staticScript.listNotiAlert;
-        alerts[0].Type = VLNotificationType.MAIL;
-        alerts[1].Type = VLNotificationType.FRIEND;
-        alerts[2].Type = VLNotificationType.ACHIEVEMENT;
-        alerts[3].Type = VLNotificationType.ACHIEVEMENT;
+        return NotificationController.staticScript.listNotiAlert.Find(a => a.Type == kind);
     }
 
     // ---- J07 system dialogs ----
@@ -161,11 +155,10 @@ public class DialogTests
         {
             using (var h = new Harness(data))
             {
-                string home = Home(h, SceneBadges);
-                Assert.Contains("NotificationController/listNotiAlert0/label: 2", home);
-                Assert.Contains("NotificationController/listNotiAlert1/label: 1", home);
-                Assert.Contains("NotificationController/listNotiAlert2/label: 3", home);
-                Assert.Contains("NotificationController/listNotiAlert3/label: 3", home);
+                string home = Home(h);
+                Assert.Contains("NotificationController/BadgeMAIL/label: 2", home);
+                Assert.Contains("NotificationController/BadgeFRIEND/label: 1", home);
+                Assert.Contains("NotificationController/BadgeACHIEVEMENT/label: 3", home);
             }
         }
         finally { Directory.Delete(data, true); }
@@ -179,15 +172,15 @@ public class DialogTests
         {
             using (var h = new Harness(data))
             {
-                Home(h, SceneBadges);
-                NotificationAlert alert = NotificationController.staticScript.listNotiAlert[2];
+                Home(h);
+                NotificationAlert alert = Badge(VLNotificationType.ACHIEVEMENT);
                 Assert.True(alert.gameObject.activeSelf && alert.sprite.activeSelf);
                 Assert.False(alert.label.activeSelf);
 
                 File.WriteAllText(Path.Combine(data, "ws", "chat", "open.json"), Push.Replace("\"number\": 3", "\"number\": 0"));
                 h.Run("call ChatManager.TryToReconnectChat", "wait 2");
                 Assert.False(alert.gameObject.activeSelf);
-                Assert.True(NotificationController.staticScript.listNotiAlert[0].gameObject.activeSelf);
+                Assert.True(Badge(VLNotificationType.MAIL).gameObject.activeSelf);
             }
         }
         finally { Directory.Delete(data, true); }
