@@ -97,6 +97,8 @@ public class Player
     public static readonly Dictionary<string, string> ScrollRows = new Dictionary<string, string>
     {
         { "PopupDetailMessage.GroupPk", "DetailMessageUserPk" },
+        { "PopupRewardController.ItemScroll", "RewardObjectItem" },
+        { "PopupListRewardController.RewardScroll", "ListRewardObjectItem" },
         { "InventoryMenuController.ItemScroll", "InventroyObjectScript" },
     };
 

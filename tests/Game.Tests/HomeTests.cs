@@ -135,6 +135,7 @@ public class HomeTests
             EnterHome(h);
             string reward = h.Run("call PopupGiftcode.Show", "type " + Giftcode + "inpCode VOTHUAT2024", "click " + Giftcode + "btnEnter", "wait 1");
             Assert.Contains("PopupMenuController/PopupReward/LblTitle: Phần thưởng", reward);
+            Assert.Contains("PopupMenuController/PopupReward/ItemScroll/Grid/001/LblName: [ffff00]Bạc[-]", reward);
             Assert.Contains("HudController/LblSilver: 175,400", reward);
             Assert.Equal(370, GameManager.playerUser.player.coin);
             Assert.Equal(17, GameManager.playerUser.GetItemById("it_5005").quantity);
