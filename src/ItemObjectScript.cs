@@ -112,7 +112,7 @@ public class ItemObjectScript : MonoBehaviour
     private static void SetText(GameObject label, bool show, string text)
     {
         SetActive(label, show);
-        if (show && label != null)
+        if (show && label != null && label.GetComponent<UILabel>() != null)
         {
             label.GetComponent<UILabel>().text = text;
         }

@@ -35,7 +35,7 @@ public class Player
     /// <summary>Builds the start scene, wakes it and runs its first frame.</summary>
     public void Start()
     {
-        EngineLoop.PlaceholderComponentAdded = CompletePrefab;
+        EngineLoop.PlaceholderComponentAdded = added => { CompletePrefab(added); NameLists(added); };
         EngineLoop.HiddenAtStart = type => typeof(MzMenuController).IsAssignableFrom(type) || typeof(MzPopupController).IsAssignableFrom(type);
         var roots = new List<GameObject>();
         foreach (string classes in StartScene)
@@ -100,24 +100,59 @@ public class Player
         { "PopupRewardController.ItemScroll", "RewardObjectItem" },
         { "PopupListRewardController.RewardScroll", "ListRewardObjectItem" },
         { "InventoryMenuController.ItemScroll", "InventroyObjectScript" },
+        { "PopupSelectItemController.ItemScroll", "SelectItemRowObject" },
+        { "HuyenTinhMenuController.ItemScroll", "InventroyObjectScript" },
     };
 
-    /// <summary>Gives the row prefab of a list its row script, where ScrollRows names it.</summary>
+    /// <summary>The objects of a list field as the scene holds them, by "Screen.field": their
+    /// names, in order (the list holds that many).</summary>
+    public static readonly Dictionary<string, string[]> SceneLists = new Dictionary<string, string[]>
+    {
+        { "ThoRenController.listTabMenu", new[] { "BtnPhanGiai", "BtnRenTrangBi", "BtnPhanGiaiBK", "BtnRenTrangBiBK" } },
+    };
+
+    /// <summary>Names the placeholder objects of a list field as SceneLists gives them, and drops
+    /// the others.</summary>
+    static void NameLists(Component added)
+    {
+        foreach (FieldInfo field in added.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            string[] names;
+            var list = field.GetValue(added) as System.Collections.IList;
+            if (list == null || !SceneLists.TryGetValue(added.GetType().Name + "." + field.Name, out names)) continue;
+            var kept = list.Cast<UnityEngine.Object>().ToList();
+            foreach (UnityEngine.Object extra in kept.Skip(names.Length)) UnityEngine.Object.DestroyImmediate(ObjectOf(extra));
+            kept = kept.Take(names.Length).ToList();
+            for (int i = 0; i < kept.Count; i++) ObjectOf(kept[i]).name = names[i];
+            if (field.FieldType.IsArray)
+            {
+                Array array = Array.CreateInstance(field.FieldType.GetElementType(), kept.Count);
+                for (int i = 0; i < kept.Count; i++) array.SetValue(kept[i], i);
+                field.SetValue(added, array);
+            }
+            else
+                while (list.Count > names.Length) list.RemoveAt(list.Count - 1);
+        }
+    }
+
+    static GameObject ObjectOf(UnityEngine.Object o)
+    {
+        return o as GameObject ?? ((Component)o).gameObject;
+    }
+
+    /// <summary>Gives the row prefab of a list its row script, where ScrollRows names it: the
+    /// list's placeholder object is named after the screen's field that holds it.</summary>
     static void CompletePrefab(Component added)
     {
         var scroll = added as InfiniteScroll;
         Transform parent = added.transform.parent;
         if (scroll == null || parent == null) return;
         foreach (Component owner in parent.GetComponents<Component>())
-            foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                object value = field.GetValue(owner);
-                string row;
-                if ((ReferenceEquals(value, scroll) || ReferenceEquals(value, scroll.gameObject))
-                    && ScrollRows.TryGetValue(owner.GetType().Name + "." + field.Name, out row)
-                    && (scroll.ItemInScrollPrefab == null || scroll.ItemInScrollPrefab.GetComponents<InfiniteObject>().Length == 0))
-                    scroll.ItemInScrollPrefab = EngineLoop.CreatePrefab(row, Game.GetType(row, true));
-            }
+        {
+            string row;
+            if (ScrollRows.TryGetValue(owner.GetType().Name + "." + scroll.name, out row))
+                scroll.ItemInScrollPrefab = EngineLoop.CreatePrefab(row, Game.GetType(row, true));
+        }
     }
 
     /// <summary>The values that the start scene sets on its objects: GameManager.RunInit, the

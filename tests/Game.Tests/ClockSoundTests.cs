@@ -211,14 +211,7 @@ public class ClockSoundTests
 
     static string CopyData(Action<string> change)
     {
-        string source = Path.Combine(AppContext.BaseDirectory, "data");
-        string copy = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(copy, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
+        string copy = Harness.CopyData();
         change(copy);
         return copy;
     }

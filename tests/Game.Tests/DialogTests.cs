@@ -25,14 +25,7 @@ public class DialogTests
     /// <summary>A copy of the shipped server data whose chat socket pushes <paramref name="push"/> on connect.</summary>
     static string DataPushing(string push)
     {
-        string source = Path.Combine(AppContext.BaseDirectory, "data");
-        string copy = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(copy, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
+        string copy = Harness.CopyData();
         File.WriteAllText(Path.Combine(copy, "ws", "chat", "open.json"), push);
         return copy;
     }
@@ -75,25 +68,32 @@ public class DialogTests
     [Fact]
     public void ConfirmBox_CancelRunsNothingOkRunsTheRequestAndAServerFailureIsToasted()
     {
-        using (var h = new Harness())
+        string data = Harness.CopyData();
+        File.WriteAllText(Path.Combine(data, "inventory", "expand.json"),
+            "{\"error\": {\"code\": \"error.100200\", \"message\": \"Túi đồ đã mở rộng tối đa\"}}");
+        try
         {
-            Home(h);
-            h.Run("call HomeMenuController.TryEnableMenu Inventory 0", "wait 1");
-            Assert.Contains("ConfirmMessage/BtnCancel/Child0: Hủy", h.Run("call InventoryMenuController.OnClickExpandInventory"));
-            Assert.True(Active("SystemManager/ConfirmMessage/BtnCancel"));
-            Assert.DoesNotContain("DialogMessage", h.Run("call ConfirmMessageController.OnClickCancel", "wait 1"));
-            Assert.False(Active("SystemManager/ConfirmMessage"));
+            using (var h = new Harness(data))
+            {
+                Home(h);
+                h.Run("call HomeMenuController.TryEnableMenu Inventory 0", "wait 1");
+                Assert.Contains("ConfirmMessage/BtnCancel/Child0: Hủy", h.Run("call InventoryMenuController.OnClickExpandInventory"));
+                Assert.True(Active("SystemManager/ConfirmMessage/BtnCancel"));
+                Assert.DoesNotContain("DialogMessage", h.Run("call ConfirmMessageController.OnClickCancel", "wait 1"));
+                Assert.False(Active("SystemManager/ConfirmMessage"));
 
-            h.Run("call InventoryMenuController.OnClickExpandInventory");
-            string failed = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
-            Assert.Contains("LblMessage(Clone): no data file for /inventory/expand", failed);
-            Assert.Equal(350, GameManager.playerUser.player.coin);
+                h.Run("call InventoryMenuController.OnClickExpandInventory");
+                string failed = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains("LblMessage(Clone): Túi đồ đã mở rộng tối đa", failed);
+                Assert.Equal(350, GameManager.playerUser.player.coin);
 
-            // Too little coin: the shortage box asks to top up instead.
-            GameManager.playerUser.player.coin = 50;
-            Assert.Contains("ConfirmMessage/LblMessage: Không đủ KNB, cần [ffff00]100 KNB[-]. Bạn có muốn nạp thêm?",
-                h.Run("call InventoryMenuController.OnClickExpandInventory"));
+                // Too little coin: the shortage box asks to top up instead.
+                GameManager.playerUser.player.coin = 50;
+                Assert.Contains("ConfirmMessage/LblMessage: Không đủ KNB, cần [ffff00]100 KNB[-]. Bạn có muốn nạp thêm?",
+                    h.Run("call InventoryMenuController.OnClickExpandInventory"));
+            }
         }
+        finally { Directory.Delete(data, true); }
     }
 
     [Fact]

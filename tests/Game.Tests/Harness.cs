@@ -52,6 +52,20 @@ public sealed class Harness : IDisposable
         return Output.ToString().Substring(before);
     }
 
+    /// <summary>A copy of the server data that the server ships, for a test to change.</summary>
+    public static string CopyData()
+    {
+        string source = Path.Combine(AppContext.BaseDirectory, "data");
+        string copy = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(copy, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        return copy;
+    }
+
     public void Dispose()
     {
         EngineLoop.Reset();

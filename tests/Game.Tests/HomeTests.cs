@@ -148,7 +148,7 @@ public class HomeTests
     [Fact]
     public void Giftcode_ShowsWhyACodeIsRefused()
     {
-        string data = CopyData();
+        string data = Harness.CopyData();
         try
         {
             string receive = Path.Combine(data, "giftcode", "receive.json");
@@ -176,16 +176,4 @@ public class HomeTests
         }
     }
 
-    static string CopyData()
-    {
-        string source = Path.Combine(AppContext.BaseDirectory, "data");
-        string copy = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(copy, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-        return copy;
-    }
 }

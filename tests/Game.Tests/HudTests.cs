@@ -55,7 +55,7 @@ public class HudTests
     [Fact]
     public void FastFight_RefusedAtTheDailyLimitOrWithTooLittleCoin_AndAServerFailureShowsItsMessage()
     {
-        string data = CopyData();
+        string data = Harness.CopyData();
         try
         {
             File.WriteAllText(Path.Combine(data, "map", "fastfight.json"),
@@ -193,7 +193,7 @@ public class HudTests
     [Fact]
     public void BattleReport_RowsOfferOnlyTheActionsThatFit_AndAFailedRevengeShowsTheServersMessage()
     {
-        string data = CopyData();
+        string data = Harness.CopyData();
         try
         {
             File.WriteAllText(Path.Combine(data, "friend", "revenge.json"),
@@ -219,16 +219,4 @@ public class HudTests
         finally { Directory.Delete(data, true); }
     }
 
-    static string CopyData()
-    {
-        string source = Path.Combine(AppContext.BaseDirectory, "data");
-        string copy = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(copy, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-        return copy;
-    }
 }

@@ -57,7 +57,7 @@ public class StartTests
     [Fact]
     public void Boot_ReusesCachedDataWhileUpToDate()
     {
-        string data = CopyData();
+        string data = Harness.CopyData();
         string prefs = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Guid.NewGuid().ToString("N"));
         try
         {
@@ -92,18 +92,6 @@ public class StartTests
         }
     }
 
-    static string CopyData()
-    {
-        string source = Path.Combine(AppContext.BaseDirectory, "data");
-        string copy = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(copy, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-        return copy;
-    }
 }
 
 public class SignInPathTests

@@ -1,0 +1,322 @@
+// The character screen with its slots, equipping and another player's read-only view (J16), stat
+// points and their reset (J17), the player's profile with its name, titles, private settings and
+// battle statistics (J18), and the meridians (J23), through the player's commands from the start.
+// Choosing a title (its rows), changing class and the skill books (J22) are not reached here.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class CharacterTests
+{
+    const string Login = "SdkControls/obLogin(Clone)/";
+    const string Menu = "HomeMenuController/CharacterMenuObj/";
+    const string Detail = "PopupMenuController/PopupCharacterDetail/";
+    const string Info = "PopupMenuController/PopupPlayerInfo/";
+    const string KinhMach = "HomeMenuController/KinhMachMenuObj/";
+
+    static Harness Home(string dataDir = null)
+    {
+        var h = new Harness(dataDir);
+        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
+            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
+        NameSlotsAsTheScene();
+        return h;
+    }
+
+    /// <summary>The scene holds eleven slot objects named after SlotType (the slot script reads its
+    /// slot from the name); the placeholders are named after the list field.</summary>
+    static void NameSlotsAsTheScene()
+    {
+        var slots = EngineLoop.Find("HomeMenuController/CharacterMenuObj").GetComponent<CharacterMenuController>().listCharacterSlot;
+        slots.RemoveRange(11, slots.Count - 11);
+        for (int i = 0; i < slots.Count; i++) slots[i].name = ((CharacterMenuController.SlotType)i).ToString();
+    }
+
+    /// <summary>The unequipped helm of most power that the character can wear.</summary>
+    static string StrongestHelm()
+    {
+        ItemScript best = null;
+        foreach (ItemScript item in GameManager.playerUser.listItem)
+            if (item.itemType == ItemScript.ItemType.HELM && !item.equipped && Main.CanEquipAnItem(item) && (best == null || item.meta_power > best.meta_power))
+                best = item;
+        return best.id;
+    }
+
+    static CharacterScript Main { get { return GameManager.playerUser.mainChar; } }
+
+    static bool Shown(string path)
+    {
+        GameObject go = EngineLoop.Find(path);
+        return go != null && go.activeInHierarchy;
+    }
+
+    // ---- J16: the character screen ----
+
+    [Fact]
+    public void CharacterScreen_ShowsStatsAndEquipsAnItemIntoAnEmptySlot()
+    {
+        using (var h = Home())
+        {
+            string screen = h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0");
+            Assert.Contains(Menu + "LblTitle: Tiêu Dao Khách", screen);
+            Assert.Contains(Menu + "LblLevel: 25", screen);
+            Assert.Contains(Menu + "LblMetaPower: Lực chiến: " + Main.numMetaPower, screen);
+            Assert.Contains(Menu + "BasicInfoGroup/LblValue: " + Main.TotalStrength + "\\n" + Main.TotalDexterity + "\\n", screen);
+            Assert.Equal("it_5001", EngineLoop.Find(Menu + "WEAPON").GetComponent<CharacterSlotObject>().itemScript.id);
+
+            string select = h.Run("call CharacterMenuController.OnClickCharacterSlot " + Menu + "HELM", "wait 1");
+            Assert.Contains("PopupSelectItem", select);
+            const string Row = "PopupMenuController/PopupSelectItem/ItemScroll/Grid/000";
+            string helm = EngineLoop.Find(Row).GetComponent<SelectItemRowObject>().itemScript.id;
+            Assert.Equal(StrongestHelm(), helm);
+            h.Run("call PopupSelectItemController.OnClickItemInventory " + Row);
+            string equipped = h.Run("call PopupSelectItemController.OnClickBtnSelect", "wait 1");
+            Assert.Contains(Menu + "LblHp:", equipped);
+            Assert.Equal(helm, Main.frame[1]);
+            Assert.True(GameManager.playerUser.GetItemById(helm).equipped);
+            Assert.Equal(helm, EngineLoop.Find(Menu + "HELM").GetComponent<CharacterSlotObject>().itemScript.id);
+        }
+    }
+
+    // J16: a filled slot offers unequip; quick equip fills the badged slots with the strongest item.
+    [Fact]
+    public void CharacterSlots_UnequipAndQuickEquip()
+    {
+        using (var h = Home())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0");
+            string info = h.Run("call CharacterMenuController.OnClickCharacterSlot " + Menu + "WEAPON");
+            Assert.Contains("PopupMenuController/PopupCharacterSlotInfo/LblName:", info);
+            h.Run("call PopupCharacterSlotInfoController.OnClickBtnUnequip", "wait 1");
+            Assert.Equal("", Main.frame[0]);
+            Assert.False(GameManager.playerUser.GetItemById("it_5001").equipped);
+            Assert.Null(EngineLoop.Find(Menu + "WEAPON").GetComponent<CharacterSlotObject>().itemScript);
+
+            // An empty slot with nothing to wear says so.
+            Assert.Contains("Không có trang bị phù hợp", h.Run("call CharacterMenuController.OnClickCharacterSlot " + Menu + "BOOTS", "wait 1"));
+
+            NotificationController.staticScript.characterNotify[0] = true;
+            NotificationController.staticScript.characterNotify[1] = true;
+            string helm = StrongestHelm();
+            h.Run("call CharacterMenuController.OnClickBtnQuickEquip", "wait 1");
+            Assert.Equal("it_5001", Main.frame[0]);
+            Assert.Equal(helm, Main.frame[1]);
+            Assert.Equal("it_5002", Main.frame[2]);
+        }
+    }
+
+    // J16: another player's character is shown read-only, with an add-friend button.
+    [Fact]
+    public void OtherPlayer_IsShownReadOnlyWithAddFriend()
+    {
+        using (var h = Home())
+        {
+            string other = h.Run("call HomeMenuController.ViewOtherPlayerInfo p_200118", "wait 1");
+            Assert.Contains(Menu + "LblTitle: Kiếm Khách", other);
+            Assert.Contains(Menu + "BtnDetail/Child0: Kết bạn", other);
+            Assert.False(Shown(Menu + "BtnQuickEquip"));
+            Assert.False(Shown(Menu + "BtnTangKinhCac"));
+            Assert.Contains("Đã gửi lời mời kết bạn tới [ffff00]Kiếm Khách[-]", h.Run("call CharacterMenuController.OnClickCharacterDetail", "wait 1"));
+            Assert.Equal("Tiêu Dao Khách", GameManager.playerUser.player.name);
+        }
+    }
+
+    // J16 error: a frame the server refuses shows its message and leaves the slots as they were.
+    [Fact]
+    public void UpdateFrame_Refused_ShowsTheMessageAndKeepsTheFrame()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            File.WriteAllText(Path.Combine(data, "character", "frame.json"),
+                "{\"error\": {\"code\": \"error.10210\", \"message\": \"Trang bị không phù hợp\"}}");
+            using (var h = Home(data))
+            {
+                h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0", "call CharacterMenuController.OnClickCharacterSlot " + Menu + "WEAPON");
+                Assert.Contains("Trang bị không phù hợp", h.Run("call PopupCharacterSlotInfoController.OnClickBtnUnequip", "wait 1"));
+                Assert.Equal("it_5001", Main.frame[0]);
+                Assert.True(GameManager.playerUser.GetItemById("it_5001").equipped);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    // ---- J17: stat points and their reset ----
+
+    [Fact]
+    public void StatPoints_ResetUsesTheItemThenAddedPointsAreSent()
+    {
+        using (var h = Home())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0");
+            string detail = h.Run("call CharacterMenuController.OnClickCharacterDetail");
+            Assert.Contains(Detail + "LblValue: 95\\n35\\n70\\n20", detail);
+            Assert.Contains(Detail + "LblPoint: Điểm tiềm năng: [00ff00]0", detail);
+
+            Assert.Contains("Dùng [ffff00]120[-] Tẩy Tủy Đơn", h.Run("call PopupCharacterDetailController.OnClickBtnReset"));
+            string reset = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+            Assert.Contains(Detail + "LblPoint: Điểm tiềm năng: [00ff00]360", reset);
+            Assert.Equal(30, GameManager.playerUser.GetItemById("it_6201").quantity);
+
+            string added = h.Run("call PopupCharacterDetailController.OnClickBtnAdd " + Detail + "GroupButtonAdd/BtnStr",
+                "call PopupCharacterDetailController.OnClickBtnAdd " + Detail + "GroupButtonAdd/BtnStr");
+            Assert.Contains(Detail + "LblAddValue: +2\\n+0\\n+0\\n+0", added);
+            Assert.Contains("Điểm tiềm năng: [00ff00]358", added);
+            string sent = h.Run("call PopupCharacterDetailController.OnClickBtnSubmit", "wait 1");
+            Assert.Contains(Detail + "LblValue: 97\\n35\\n71\\n20", sent);
+            Assert.Equal(2, Main.stat_point);
+        }
+    }
+
+    // J17 rules: too few reset items refuses; cancel drops unsent points; a refused add shows why.
+    [Fact]
+    public void StatPoints_RefusedResetCancelAndServerFailure()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            File.WriteAllText(Path.Combine(data, "character", "addpoint.json"),
+                "{\"error\": {\"code\": \"error.10220\", \"message\": \"Không đủ điểm tiềm năng\"}}");
+            using (var h = Home(data))
+            {
+                GameManager.playerUser.GetItemById("it_6201").quantity = 119;
+                h.Run("call HudController.OnClickAddStatsPoint");
+                Assert.False(Shown("PopupMenuController/PopupCharacterDetail"));
+                Main.stat_point = 3;
+                h.Run("call HudController.OnClickAddStatsPoint");
+                Assert.Contains("Không đủ Tẩy Tủy Đơn", h.Run("call PopupCharacterDetailController.OnClickBtnReset", "wait 1"));
+
+                h.Run("call PopupCharacterDetailController.OnClickBtnAdd " + Detail + "GroupButtonAdd/BtnVit");
+                Assert.Contains(Detail + "LblAddValue: +0\\n+0\\n+0\\n+0", h.Run("call PopupCharacterDetailController.OnClickBtnCancel"));
+
+                h.Run("call PopupCharacterDetailController.OnClickBtnAdd " + Detail + "GroupButtonAdd/BtnEne");
+                Assert.Contains("Không đủ điểm tiềm năng", h.Run("call PopupCharacterDetailController.OnClickBtnSubmit", "wait 1"));
+                Assert.Equal(20, Main.energy);
+                Assert.Equal(3, Main.stat_point);
+
+                // The meridians button closes the popup and opens their menu.
+                h.Run("call PopupCharacterDetailController.OnClickBtnKinhMach", "wait 1");
+                Assert.Equal(HomeMenuController.GameMenu.KinhMach, HomeMenuController.staticScript.historyMenu[HomeMenuController.staticScript.historyMenu.Count - 1]);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    // ---- J18: the player's profile ----
+
+    [Fact]
+    public void Profile_ShowsThePlayerRenamesAndChangesTitle()
+    {
+        using (var h = Home())
+        {
+            string profile = h.Run("call HudController.OnClickViewPlayerInfo", "wait 1");
+            Assert.Contains(Info + "LblName: Tiêu Dao Khách", profile);
+            Assert.Contains("Tài khoản: [00ff00]tieudao[-]", profile);
+            Assert.Contains("Danh hiệu: [ffff00]Tân Thủ Giang Hồ[-]", profile);
+            Assert.Contains(Info + "ExpBar/Label: 52000/129700", profile);
+
+            h.Run("click " + Info + "BtnChangeName", "type PopupMenuController/PopupChangePlayerName/InputName Tiêu Dao Tử");
+            string renamed = h.Run("call PopupChangePlayerNameController.OnSubmit", "wait 1");
+            Assert.Contains(Info + "LblName: Tiêu Dao Tử", renamed);
+            Assert.Contains("Đổi tên thành công: [ffff00]Tiêu Dao Tử[-]", renamed);
+
+            string titles = h.Run("click " + Info + "BtnChangeTitle", "wait 1");
+            Assert.Contains("PopupMenuController/PopupBrand/lblStatus: Danh hiệu đã đạt: 2", titles);
+        }
+    }
+
+    // J18: the private settings are sent and kept; the battle statistics show the rates.
+    [Fact]
+    public void PrivateSettingsAndBattleStatistics()
+    {
+        using (var h = Home())
+        {
+            string settings = h.Run("call HudController.OnClickBtnPrivateSetting");
+            Assert.Contains("PopupMenuController/PopupPrivateSetting/fieldWhiteItem/Child0: Trang bị trắng", settings);
+            EngineLoop.Find("PopupMenuController/PopupPrivateSetting/fieldWhiteItem/Child1").GetComponent<UIToggle>().value = true;
+            h.Run("call PopupPrivateSettingController.SubmitNewSetting", "wait 1");
+            Assert.True(GameManager.playerUser.setting.setting_sell_item[0]);
+            Assert.False(GameManager.playerUser.setting.setting_sell_item[1]);
+            Assert.False(Shown("PopupMenuController/PopupPrivateSetting"));
+
+            string stats = h.Run("call HudController.OnClickBtnStatistic", "wait 1");
+            Assert.Contains("PopupMenuController/PopupBattleStatistic/LblValue: [00ff00]120[-]/giờ\\n[00ff00]30[-] giây/trận", stats);
+            Assert.Contains("[00ff00]36000[-]/giờ\\n[00ff00]52000[-]/giờ", stats);
+            Assert.Contains("Lên cấp 26 cần 77700 kinh nghiệm, mất khoảng 2 giờ 9 phút", stats);
+        }
+    }
+
+    // J18 errors: a taken name, no titles, saving without a chosen title.
+    [Fact]
+    public void Profile_TakenNameAndTitleFailures()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            File.Copy(Path.Combine(data, "user", "rename.taken.json"), Path.Combine(data, "user", "rename.json"), true);
+            using (var h = Home(data))
+            {
+                h.Run("call HudController.OnClickViewPlayerInfo", "wait 1", "click " + Info + "BtnChangeName",
+                    "type PopupMenuController/PopupChangePlayerName/InputName Kiếm Khách");
+                Assert.Contains("Tên nhân vật đã được sử dụng", h.Run("call PopupChangePlayerNameController.OnSubmit", "wait 1"));
+                Assert.Equal("Tiêu Dao Khách", GameManager.playerUser.player.name);
+
+                h.Run("call DialogMessageController.OnClickOk", "click " + Info + "BtnChangeTitle", "wait 1");
+                Assert.Contains("Hãy chọn một danh hiệu", h.Run("click PopupMenuController/PopupBrand/btnSave", "wait 1"));
+
+                File.Delete(Path.Combine(data, "brand", "list.json"));
+                h.Run("call ConfirmMessageController.OnClickOk", "click PopupMenuController/PopupBrand/btnClose");
+                Assert.Contains("Bạn chưa có danh hiệu nào", h.Run("click " + Info + "BtnChangeTitle", "wait 1"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    // ---- J23: the meridians ----
+
+    [Fact]
+    public void Meridians_ShowTheSpotsAndActivateTheNext()
+    {
+        using (var h = Home())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu KinhMach 0", "wait 1");
+            string view = h.Run("call KinhMachMenuController.OnClickBtnKmType " + KinhMach + "KmTypeColumn/0");
+            Assert.Contains(KinhMach + "LblLevel: Tầng 1", view);
+            Assert.Contains(KinhMach + "LblProgress: Tiến độ 2/20", view);
+            Assert.Contains(KinhMach + "LblCost: 4/2", view);
+            Assert.Contains("[00ff00]+50 Sinh lực[-]", view);
+            Assert.Contains("[555555]+5 Phòng thủ vật lý[-]", view);
+
+            string active = h.Run("call KinhMachMenuController.OnClickBtnUpgrade", "wait 1");
+            Assert.Contains("Đả thông kinh mạch thành công", active);
+            Assert.Contains(KinhMach + "LblProgress: Tiến độ 3/20", active);
+            Assert.Contains(KinhMach + "LblCost: 2/2", active);
+            Assert.Equal(2, GameManager.playerUser.GetItemById("it_6202").quantity);
+        }
+    }
+
+    // J23 rules: a failed attempt spends the material; too little material disables the button.
+    [Fact]
+    public void Meridians_FailedAttemptSpendsTheMaterial_AndTooLittleDisablesIt()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            File.Copy(Path.Combine(data, "kinhmach", "active.fail.json"), Path.Combine(data, "kinhmach", "active.json"), true);
+            using (var h = Home(data))
+            {
+                h.Run("call HomeMenuController.TryEnableMenu KinhMach 0", "wait 1", "call KinhMachMenuController.OnClickBtnKmType " + KinhMach + "KmTypeColumn/0");
+                string failed = h.Run("call KinhMachMenuController.OnClickBtnUpgrade", "wait 1");
+                Assert.Contains("Đả thông kinh mạch thất bại", failed);
+                Assert.Contains(KinhMach + "LblCost: 2/2", failed);
+                Assert.True(EngineLoop.Find(KinhMach + "BtnUpgrade").GetComponent<UIButton>().isEnabled);
+
+                Assert.Contains(KinhMach + "LblCost: 0/2", h.Run("call KinhMachMenuController.OnClickBtnUpgrade", "wait 1"));
+                Assert.False(EngineLoop.Find(KinhMach + "BtnUpgrade").GetComponent<UIButton>().isEnabled);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+}
