@@ -781,10 +781,10 @@ public class GameText
     public static string Tkc_BookEne = "Sách Nội Công";
     public static string Tkc_BookStr = "Sách Sức Mạnh";
     public static string Tkc_BookVit = "Sách Sinh Khí";
-    public static string Tkc_DesDex = "Tăng điểm Thân Pháp";
-    public static string Tkc_DesEne = "Tăng điểm Nội Công";
-    public static string Tkc_DesStr = "Tăng điểm Sức Mạnh";
-    public static string Tkc_DesVit = "Tăng điểm Sinh Khí";
+    public static string Tkc_DesDex = "Tăng [00ff00]{0}[-] điểm Thân Pháp";
+    public static string Tkc_DesEne = "Tăng [00ff00]{0}[-] điểm Nội Công";
+    public static string Tkc_DesStr = "Tăng [00ff00]{0}[-] điểm Sức Mạnh";
+    public static string Tkc_DesVit = "Tăng [00ff00]{0}[-] điểm Sinh Khí";
     public static string Tkc_LvBook = "Sách cấp";
     public static string Tkc_UsingSuccess = "Sử dụng [ffff00]{0}[-] thành công";
     public static string Trade_BeginIn = "Bắt đầu sau {0}";

@@ -17,9 +17,10 @@ public class MapData
 	public List<string> list_mob;
 	public string boss_id;
 	/// <summary>
-	/// Number of mobs shown at once.
+	/// Number of mobs shown at once; 3 where the data does not say (the Phong Lăng Độ boat, whose
+	/// map is made up without it).
 	/// </summary>
-	public int mob;
+	public int mob = 3;
 	public bool pk;
 	/// <summary>
 	/// Power the map is balanced for (the win rate compares the team's power with it).

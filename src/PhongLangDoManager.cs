@@ -84,9 +84,9 @@ public class PhongLangDoManager : MzMenuController {
 			// Strictly greater, so the label still shows a zero remainder for one frame before the
 			// switch to Ready.
 			if(_timeWait < _timeCount){
+				Stt = PldStatus.Ready;
 				_timeWait = 10;
 				_timeCount = 0;
-				Stt = PldStatus.Ready;
 			}
 			else{
 				TimeSpan ts = TimeSpan.FromSeconds(_timeWait - _timeCount);

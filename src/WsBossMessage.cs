@@ -54,12 +54,13 @@ public class WsBossMessage
 	public class ErrorCommand
 	{
 		public string cmd;
+		public string message;
 
 		public WsBossErrorCode errorCode
 		{
 			get
 			{
-				switch (cmd)
+				switch (message)
 				{
 					case "BOSS_PLEASE_WAIT":
 						return WsBossErrorCode.WaitingTime;

@@ -18,6 +18,7 @@ public class Player
         "HudController", "PopupMenuController", "BattleManager", "ChatManager", "NotificationController",
         "TutorialManager", "BattleMapManager", "BattleMobBossMapController", "VL_EffectsManager", "BattleCubeManager",
         "IntroController", "PushNotificationManager", "HudEffectController", "PopupGiftcode", "BattlePvpController", "BattleBossHkController",
+        "BattlePldController", "BattleTongKimController",
     };
 
     /// <summary>The objects of the home scene, which the game opens after login
@@ -30,12 +31,12 @@ public class Player
 
     public Player(TextWriter output) { this.output = output; }
 
-    static Assembly Game { get { return Assembly.Load("Game"); } }
+    static readonly Assembly Game = typeof(GameManager).Assembly;
 
     /// <summary>Builds the start scene, wakes it and runs its first frame.</summary>
     public void Start()
     {
-        EngineLoop.PlaceholderComponentAdded = added => { CompletePrefab(added); NameLists(added); };
+        EngineLoop.PlaceholderComponentAdded = added => { CompletePrefab(added); NameLists(added); AddScripts(added); };
         EngineLoop.HiddenAtStart = type => typeof(MzMenuController).IsAssignableFrom(type) || typeof(MzPopupController).IsAssignableFrom(type);
         var roots = new List<GameObject>();
         foreach (string classes in StartScene)
@@ -102,13 +103,70 @@ public class Player
         { "InventoryMenuController.ItemScroll", "InventroyObjectScript" },
         { "PopupSelectItemController.ItemScroll", "SelectItemRowObject" },
         { "HuyenTinhMenuController.ItemScroll", "InventroyObjectScript" },
+        { "PopupBossFightingController.StealScroll", "BossStealPlayerObject" },
+        { "VanTieuHistoryController.HistoryScroll", "VanTieuHistoryObject" },
+        { "SkillMenuController.ListSkillScroll", "SkillSlotObject" },
+        { "SkillMenuController.SkillSelectScroll", "SkillInfoObject" },
+        { "PopupPvpHistoryController.HistoryScroll", "PopupPvpHistoryObject" },
+        { "PopupRankingController.RankingScroll", "RankingObject" },
+        { "LoanDauMenuController.loadDauScroll", "LoanDauInfiniteObject" },
+        { "PopupLoanDauRankReward.RankRewardScroll", "LoanDauRankInfiObject" },
+        { "PopupVoLamPho.tabItems.scrlItemsList", "PopupVlpItem" },
+        { "PopupVoLamPho.tabSkills.scrlSkillsList", "PopupVlpSkill" },
+        { "PopupVoLamPho.tabChars.scrlCharList", "PopupVlpChar" },
+        { "MysticMenuController.ItemScroll", "MysticItemObject" },
     };
 
-    /// <summary>The objects of a list field as the scene holds them, by "Screen.field": their
-    /// names, in order (the list holds that many).</summary>
+    /// <summary>The script that the scene's object of a field carries, by "Screen.field", where
+    /// the screen reaches it by another type than the field's (a GameObject field, a base class).</summary>
+    public static readonly Dictionary<string, string> SceneScripts = new Dictionary<string, string>
+    {
+        { "MysticMenuController.GroupHkUpgrade", "MysticRerollItemController" },
+        { "MysticMenuController.GroupRemakeHKMP", "MysticRemakeHKMPController" },
+    };
+
+    /// <summary>Gives the objects of a component's fields the scripts that SceneScripts names.</summary>
+    static void AddScripts(Component added)
+    {
+        foreach (FieldInfo field in added.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            string script;
+            var target = field.GetValue(added) as UnityEngine.Object;
+            if (target == null || !SceneScripts.TryGetValue(added.GetType().Name + "." + field.Name, out script)) continue;
+            Type type = Game.GetType(script, true);
+            if (ObjectOf(target).GetComponents<Component>().All(c => !type.IsInstanceOfType(c))) ObjectOf(target).AddComponent(type);
+        }
+    }
+
+    /// <summary>The names the scene gives the objects of a field, where a screen finds them by
+    /// name, by "Screen.field": for a list or array, the names in order (it holds that many); for
+    /// a single object, its name.</summary>
     public static readonly Dictionary<string, string[]> SceneLists = new Dictionary<string, string[]>
     {
         { "ThoRenController.listTabMenu", new[] { "BtnPhanGiai", "BtnRenTrangBi", "BtnPhanGiaiBK", "BtnRenTrangBiBK" } },
+        { "ThoRenController.listRenBkMaterial", new[] { "Material1", "Material2" } },
+        { "HuyenTinhMenuController.listTab", new[] { "0", "1", "2" } },
+        { "HuyenTinhMenuController.listGroup", new[] { "GroupCheTao", "GroupKhamNam", "GroupNangCap" } },
+        { "DoanChuGameController.listBtnAnswer", new[] { "0" } },
+        { "DoanChuGameController.listFormAnswer", new[] { "0" } },
+        { "OneTwoThreeMenuController.ListToggleBet", new[] { "Bet1", "Bet2", "Bet3" } },
+        { "OneTwoThreeMenuController.List123", new[] { "Dam", "La", "Keo" } },
+        { "TuongPhungMenuController.listQuestObj", new[] { "Quest1", "Quest2", "Quest3" } },
+        { "TongKimMainMenu.ListGroup", new[] { "Group1", "Group2" } },
+        { "PhongLangDoManager.ListGroup", new[] { "Group1", "Group2" } },
+        { "VanTieuMenuController.listXe", new[] { "1", "2", "3", "4", "5" } },
+        { "VanTieuMenuController.listButton", new[] { "Button1", "Button2", "Button3" } },
+        { "VanTieuMenuController.listXeCuopTieu", new[] { "XeCuopTieu" } },
+        { "SkillMenuController.listSkillEquipObj", new[] { "SkillSlot1", "SkillSlot2", "SkillSlot3", "SkillSlot4" } },
+        { "SkillMenuController.SkillPassive", new[] { "Passive" } },
+        { "SkillMenuController.SkillPassive120", new[] { "Passive120" } },
+        { "PopupUpgradeMatTich120Controller.listMatTichCuongHoa", new[] { "0" } },
+        { "CharacterMenuController.listCharacterSlot", new[] { "WEAPON", "HELM", "ARMOR", "GLOVE", "BELT", "BOOTS", "MOUNT", "NECKLACE", "JEWELRY", "RINGTOP", "RINGBOTTOM" } },
+        { "TKCPopupController.listTab", new[] { "TabBook" } },
+        { "TKCPopupController.listSingleBook", new[] { "SingleBook" } },
+        { "TKCPopupController.listTabUpgrade", new[] { "TabUpgrade" } },
+        { "TKCPopupController.listUpgradeBook", new[] { "UpgradeBook" } },
+        { "PopupChangeClassController.listBtnClass", new[] { "ThieuLam", "CaiBang", "NgaMy", "DuongMon", "VoDang", "ThienVuong", "ThienNhan", "ThuyYen", "NguDoc", "ConLon" } },
     };
 
     /// <summary>Names the placeholder objects of a list field as SceneLists gives them, and drops
@@ -118,12 +176,19 @@ public class Player
         foreach (FieldInfo field in added.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
         {
             string[] names;
+            if (!SceneLists.TryGetValue(added.GetType().Name + "." + field.Name, out names)) continue;
+            var single = field.GetValue(added) as UnityEngine.Object;
+            if (single != null) ObjectOf(single).name = names[0];
             var list = field.GetValue(added) as System.Collections.IList;
-            if (list == null || !SceneLists.TryGetValue(added.GetType().Name + "." + field.Name, out names)) continue;
+            if (list == null) continue;
             var kept = list.Cast<UnityEngine.Object>().ToList();
             foreach (UnityEngine.Object extra in kept.Skip(names.Length)) UnityEngine.Object.DestroyImmediate(ObjectOf(extra));
             kept = kept.Take(names.Length).ToList();
-            for (int i = 0; i < kept.Count; i++) ObjectOf(kept[i]).name = names[i];
+            for (int i = 0; i < kept.Count; i++)
+            {
+                ObjectOf(kept[i]).name = names[i];
+                ObjectOf(kept[i]).transform.SetSiblingIndex(i);
+            }
             if (field.FieldType.IsArray)
             {
                 Array array = Array.CreateInstance(field.FieldType.GetElementType(), kept.Count);

@@ -117,6 +117,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Scene.Clear();
+            MainThread.Clear();
             Placeholders.SceneRoots.Clear();
             Time.Reset();
             QuitRequested = false;

@@ -27,6 +27,14 @@ namespace UnityEngine
 
         public static int Pending { get { return Volatile.Read(ref pending); } }
 
+        /// <summary>Forgets what was posted and not run, for a new start in the same process.</summary>
+        internal static void Clear()
+        {
+            Action dropped;
+            while (queue.TryDequeue(out dropped)) { }
+            Volatile.Write(ref pending, 0);
+        }
+
         /// <summary>Runs what was posted; while operations are in flight and nothing was posted,
         /// waits for them, at most <paramref name="maxWaitMs"/> of real time.</summary>
         internal static void Drain(int maxWaitMs)

@@ -62,9 +62,9 @@ namespace UnityEngine
                     for (int i = 0; i < list.Count; i++)
                         if (IsNull(list[i])) list[i] = Make(element, name + i, owner);
                 }
-                else if (t == typeof(string))
+                else if (t == typeof(string) || t == typeof(AnimationCurve))
                 {
-                    if (value == null) f.SetValue(target, "");
+                    if (value == null) f.SetValue(target, t == typeof(string) ? "" : (object)new AnimationCurve());
                 }
                 else if (Fillable(t))
                 {

@@ -1,7 +1,8 @@
 // The character screen with its slots, equipping and another player's read-only view (J16), stat
-// points and their reset (J17), the player's profile with its name, titles, private settings and
-// battle statistics (J18), and the meridians (J23), through the player's commands from the start.
-// Choosing a title (its rows), changing class and the skill books (J22) are not reached here.
+// points and their reset (J17), the player's profile with its name, titles, change of class,
+// private settings and battle statistics (J18), the skill books of Tàng Kinh Các (J22) and the
+// meridians (J23), through the player's commands from the start.
+// Choosing a title (its rows) is not reached here.
 using System;
 using System.IO;
 using UnityEngine;
@@ -14,36 +15,35 @@ public class CharacterTests
     const string Detail = "PopupMenuController/PopupCharacterDetail/";
     const string Info = "PopupMenuController/PopupPlayerInfo/";
     const string KinhMach = "HomeMenuController/KinhMachMenuObj/";
+    const string Tkc = "PopupMenuController/PopupTangKinhCac/";
+    const string ChangeClass = "PopupMenuController/PopupChangeClass/";
 
     static Harness Home(string dataDir = null)
     {
         var h = new Harness(dataDir);
         h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
             "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
-        NameSlotsAsTheScene();
         return h;
     }
 
-    /// <summary>The scene holds eleven slot objects named after SlotType (the slot script reads its
-    /// slot from the name); the placeholders are named after the list field.</summary>
-    static void NameSlotsAsTheScene()
-    {
-        var slots = EngineLoop.Find("HomeMenuController/CharacterMenuObj").GetComponent<CharacterMenuController>().listCharacterSlot;
-        slots.RemoveRange(11, slots.Count - 11);
-        for (int i = 0; i < slots.Count; i++) slots[i].name = ((CharacterMenuController.SlotType)i).ToString();
-    }
-
-    /// <summary>The unequipped helm of most power that the character can wear.</summary>
-    static string StrongestHelm()
+    /// <summary>The unequipped item of a type, of most power, that the character can wear.</summary>
+    static string Strongest(ItemScript.ItemType type = ItemScript.ItemType.HELM)
     {
         ItemScript best = null;
         foreach (ItemScript item in GameManager.playerUser.listItem)
-            if (item.itemType == ItemScript.ItemType.HELM && !item.equipped && Main.CanEquipAnItem(item) && (best == null || item.meta_power > best.meta_power))
+            if (item.itemType == type && !item.equipped && Main.CanEquipAnItem(item) && (best == null || item.meta_power > best.meta_power))
                 best = item;
         return best.id;
     }
 
     static CharacterScript Main { get { return GameManager.playerUser.mainChar; } }
+
+    static TKCPopupController Books { get { return PopupMenuController.staticScript.PopupTangKinhCac; } }
+
+    /// <summary>A book level of the using menu, by index (the scene's first one keeps its place).</summary>
+    static TKCSingleBookObject Book(int level) { return Books.listSingleBook[level].GetComponent<TKCSingleBookObject>(); }
+
+    static UIButton UpgradeButton(int row, string button) { return Books.listUpgradeBook[row].transform.Find(button).GetComponent<UIButton>(); }
 
     static bool Shown(string path)
     {
@@ -69,7 +69,7 @@ public class CharacterTests
             Assert.Contains("PopupSelectItem", select);
             const string Row = "PopupMenuController/PopupSelectItem/ItemScroll/Grid/000";
             string helm = EngineLoop.Find(Row).GetComponent<SelectItemRowObject>().itemScript.id;
-            Assert.Equal(StrongestHelm(), helm);
+            Assert.Equal(Strongest(), helm);
             h.Run("call PopupSelectItemController.OnClickItemInventory " + Row);
             string equipped = h.Run("call PopupSelectItemController.OnClickBtnSelect", "wait 1");
             Assert.Contains(Menu + "LblHp:", equipped);
@@ -98,9 +98,9 @@ public class CharacterTests
 
             NotificationController.staticScript.characterNotify[0] = true;
             NotificationController.staticScript.characterNotify[1] = true;
-            string helm = StrongestHelm();
+            string weapon = Strongest(ItemScript.ItemType.WEAPON), helm = Strongest();
             h.Run("call CharacterMenuController.OnClickBtnQuickEquip", "wait 1");
-            Assert.Equal("it_5001", Main.frame[0]);
+            Assert.Equal(weapon, Main.frame[0]);
             Assert.Equal(helm, Main.frame[1]);
             Assert.Equal("it_5002", Main.frame[2]);
         }
@@ -262,7 +262,7 @@ public class CharacterTests
                 Assert.Contains("Tên nhân vật đã được sử dụng", h.Run("call PopupChangePlayerNameController.OnSubmit", "wait 1"));
                 Assert.Equal("Tiêu Dao Khách", GameManager.playerUser.player.name);
 
-                h.Run("call DialogMessageController.OnClickOk", "click " + Info + "BtnChangeTitle", "wait 1");
+                h.Run("click " + Info + "BtnChangeTitle", "wait 1");
                 Assert.Contains("Hãy chọn một danh hiệu", h.Run("click PopupMenuController/PopupBrand/btnSave", "wait 1"));
 
                 File.Delete(Path.Combine(data, "brand", "list.json"));
@@ -319,4 +319,155 @@ public class CharacterTests
         finally { Directory.Delete(data, true); }
     }
 
+    // ---- J18: change of class ----
+
+    [Fact]
+    public void ChangeClass_UnequipsAllThenChangesAndLogsOut()
+    {
+        using (var h = Home())
+        {
+            h.Run("call HudController.OnClickViewPlayerInfo", "wait 1", "click " + Info + "BtnChangeClass");
+            Assert.False(Shown(ChangeClass + "BtnConfirm"));
+            h.Run("click " + ChangeClass + "NgaMy");
+            Assert.False(Shown(ChangeClass + "BtnMale"));
+            Assert.True(Shown(ChangeClass + "BtnConfirm"));
+
+            Assert.Contains("Hãy tháo hết trang bị trước khi chuyển môn phái", h.Run("click " + ChangeClass + "BtnConfirm"));
+            h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+            Assert.All(Main.frame, slot => Assert.Equal("", slot));
+            Assert.False(GameManager.playerUser.GetItemById("it_5001").equipped);
+
+            Assert.Contains("chuyển từ môn phái [ffff00]Thiếu Lâm[-] sang [ffff00]Nga My[-]", h.Run("click " + ChangeClass + "BtnConfirm"));
+            h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+            Assert.Null(GameManager.playerUser);
+            Assert.False(Shown("HudController"));
+            Assert.True(Shown("SdkControls/obLogin(Clone)"));
+        }
+    }
+
+    // J18 rules: a refused change keeps the player in; a follower of the chosen class blocks it.
+    [Fact]
+    public void ChangeClass_RefusedOrBlockedByAFollowerOfThatClass()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            File.WriteAllText(Path.Combine(data, "character", "changeclass.json"),
+                "{\"error\": {\"code\": \"error.10230\", \"message\": \"Chưa đủ điều kiện chuyển môn phái\"}}");
+            using (var h = Home(data))
+            {
+                foreach (int slot in new[] { 0, 2 }) GameManager.playerUser.CharacterUnequipItem(Main, slot, true);
+                h.Run("call HudController.OnClickViewPlayerInfo", "wait 1", "click " + Info + "BtnChangeClass", "click " + ChangeClass + "NgaMy", "click " + ChangeClass + "BtnConfirm");
+                Assert.Contains("Chưa đủ điều kiện chuyển môn phái", h.Run("call ConfirmMessageController.OnClickOk", "wait 1"));
+                Assert.Equal("Tiêu Dao Khách", GameManager.playerUser.player.name);
+
+                h.Run("call ConfirmMessageController.OnClickOk", "call PopupChangeClassController.ClosePopup", "call PopupPlayerInfoController.ClosePopup",
+                    "call HomeMenuController.TryEnableMenu FollowerMenu 0", "wait 1",
+                    "call FollowerMenuController.OnClickBtnRecruitment", "call PopupRecruitmentController.OnClickNormalRecruit", "wait 1");
+                h.Run("call HudController.OnClickViewPlayerInfo", "wait 1", "click " + Info + "BtnChangeClass", "click " + ChangeClass + "NgaMy");
+                Assert.Contains("Đồng hành của bạn đã thuộc môn phái [ffff00]Nga My[-]", h.Run("click " + ChangeClass + "BtnConfirm"));
+                h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.False(Shown(ChangeClass));
+                Assert.Equal(HomeMenuController.GameMenu.FollowerMenu, HomeMenuController.staticScript.historyMenu[HomeMenuController.staticScript.historyMenu.Count - 1]);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    // ---- J22: the skill books of Tàng Kinh Các ----
+
+    [Fact]
+    public void SkillBooks_ShowTheLevelsAndUseTheBooksOnLearn()
+    {
+        using (var h = Home())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0");
+            var power = Main.numMetaPower;
+            string books = h.Run("call CharacterMenuController.OnClickBtnTangKinhCac");
+            Assert.Contains(Tkc + "GroupTabUsing/3/Label: Sách Nội Công", books);
+            // The scene's first book (named "0") stays where the popup holds it; Init adds four.
+            Assert.Contains(Tkc + "0/LblQuantity: Số lượng: [00ff00]10[-]\\nĐã dùng: 300/300", books);
+            Assert.Contains(Tkc + "GroupBookUsing/1/LblQuantity: Số lượng: [00ff00]4[-]\\nĐã dùng: 40/300", books);
+            Assert.Contains(Tkc + "GroupBookUsing/1/LblPoint: Tăng [00ff00]40[-] điểm Sức Mạnh", books);
+            Assert.Contains(Tkc + "GroupBookUsing/4/LblName: [ffff00]Sách cấp 5[-]", books);
+            Assert.True(Book(0).Complete.activeSelf);
+            Assert.False(Book(0).BtnUse.isEnabled);
+            Assert.True(Book(1).BtnUse.isEnabled);
+            Assert.False(Book(1).Complete.activeSelf);
+
+            h.Run("call TKCPopupController.OnClickBtnUsingBook " + Tkc + "GroupBookUsing/1", "type PopupMenuController/PopupUsingItem/InputQuantity 4");
+            string used = h.Run("call PopupUsingItemController.OnClickBtnUsing", "wait 1");
+            Assert.Contains("Sử dụng [ffff00][00ff00]Sách Sức Mạnh cấp 2[-][-] thành công", used);
+            Assert.Contains(Tkc + "GroupBookUsing/1/LblQuantity: Số lượng: [ff0000]0[-]\\nĐã dùng: 44/300", used);
+            Assert.Contains(Tkc + "GroupBookUsing/1/LblPoint: Tăng [00ff00]44[-] điểm Sức Mạnh", used);
+            Assert.Null(GameManager.playerUser.GetItemById("it_6302"));
+
+            // Closing the popup shows the character with the new points, four power each.
+            string closed = h.Run("call TKCPopupController.ClosePopup");
+            Assert.Equal(power + 16, Main.numMetaPower);
+            Assert.Contains(Menu + "LblMetaPower: Lực chiến: " + Main.numMetaPower, closed);
+        }
+    }
+
+    // J22: three books of a level and the material make one of the next; "all" makes as many as both allow.
+    [Fact]
+    public void SkillBooks_UpgradeOnceThenAll()
+    {
+        using (var h = Home())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0", "call CharacterMenuController.OnClickBtnTangKinhCac");
+            string view = h.Run("call TKCPopupController.ShowUpgradeBook");
+            Assert.Contains(Tkc + "0/LblBookRequire: [00ff00]10[-]/[00ff00]3[-]", view);
+            Assert.Contains(Tkc + "GroupUpgrade/1/LblName: [ffff00]Sách cấp 3[-]", view);
+            Assert.Contains(Tkc + "GroupUpgrade/3/LblMaterialRequire: [ff0000]15[-]/[ff0000]16[-]", view);
+            Assert.False(UpgradeButton(2, "BtnUpgradeOnce").isEnabled);
+
+            string once = h.Run("call TKCPopupController.OnClickBtnUpgradeOnce " + Tkc + "GroupUpgrade/1", "wait 1");
+            Assert.Contains(Tkc + "GroupUpgrade/1/LblBookRequire: [ff0000]1[-]/[ff0000]3[-]", once);
+            Assert.Contains(Tkc + "GroupUpgrade/1/LblMaterialRequire: [00ff00]11[-]/[00ff00]4[-]", once);
+            Assert.Contains(Tkc + "GroupUpgrade/2/LblBookRequire: [ff0000]1[-]/[ff0000]3[-]", once);
+            Assert.Equal(1, GameManager.playerUser.GetItemById("it_6305").quantity);
+
+            // Ten books and eleven material at two each make three. The handlers read the row from
+            // the object's name: the scene's first row, tab and book are all named "0".
+            string confirm = h.Run("call TKCPopupController.OnClickBtnUpgradeAll " + Tkc + "0");
+            Assert.Contains("PopupMenuController/PopupUpgradeMaterial/LblQuantity: x3", confirm);
+            Assert.Contains("PopupMenuController/PopupUpgradeMaterial/LblSilver: 9", confirm);
+            Assert.Contains("PopupMenuController/PopupUpgradeMaterial/LblMaterial: 6", confirm);
+            string all = h.Run("call PopupUpgradeMaterialController.OnClickOk", "wait 1");
+            Assert.Contains(Tkc + "0/LblBookRequire: [ff0000]1[-]/[ff0000]3[-]", all);
+            Assert.Contains(Tkc + "GroupUpgrade/1/LblBookRequire: [00ff00]4[-]/[00ff00]3[-]", all);
+            Assert.Equal(5, GameManager.playerUser.GetItemById("it_6304").quantity);
+            Assert.True(UpgradeButton(1, "BtnUpgradeAll").isEnabled);
+
+            // The other tracks: two books of the first level are too few.
+            h.Run("call TKCPopupController.OnClickTabUpgradeBook " + Tkc + "GroupTabUpgrade/1");
+            Assert.False(UpgradeButton(0, "BtnUpgradeOnce").isEnabled);
+        }
+    }
+
+    // J22 errors: a refused use shows the server's message and changes nothing; no config, no popup.
+    [Fact]
+    public void SkillBooks_RefusedUseAndMissingConfig()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            File.Copy(Path.Combine(data, "tkc", "use.limit.json"), Path.Combine(data, "tkc", "use.json"), true);
+            using (var h = Home(data))
+            {
+                h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0", "call CharacterMenuController.OnClickBtnTangKinhCac",
+                    "call TKCPopupController.OnClickBtnUsingBook " + Tkc + "GroupBookUsing/1", "type PopupMenuController/PopupUsingItem/InputQuantity 2");
+                Assert.Contains("Sách cấp này đã dùng đủ 300 quyển", h.Run("call PopupUsingItemController.OnClickBtnUsing", "wait 1"));
+                Assert.Equal(4, GameManager.playerUser.GetItemById("it_6302").quantity);
+                Assert.Equal(40, Main.tangkinhcac.strength_book[1].quantity_used);
+
+                h.Run("call TKCPopupController.ClosePopup");
+                GameManager.gameData.tangkinhcac = null;
+                Assert.Contains("Thiếu dữ liệu Tàng Kinh Các", h.Run("call CharacterMenuController.OnClickBtnTangKinhCac"));
+                Assert.False(Shown("PopupMenuController/PopupTangKinhCac"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
 }

@@ -209,6 +209,299 @@ public class FollowerSmithTests
         }
     }
 
+    const string Select = "PopupMenuController/PopupSelectItem/ItemScroll/Grid/000";
+
+    /// <summary>Picks the first row of the item selection popup, as the player taps it and confirms.</summary>
+    static string PickFirst(Harness h)
+    {
+        return h.Run("call PopupSelectItemController.OnClickItemInventory " + Select, "call PopupSelectItemController.OnClickBtnSelect", "wait 1");
+    }
+
+    /// <summary>A copy of the server data where the player also holds two level-80 Hoàng Kim pieces,
+    /// Bạch Kim Thạch and the mystic blacksmith's materials.</summary>
+    static string SmithData()
+    {
+        string data = Harness.CopyData();
+        string info = Path.Combine(data, "user", "info.json");
+        const string Shards = "{\"id\": \"it_5004\", \"parent_id\": \"item_manhhoangkim\", \"quantity\": 5,";
+        string text = File.ReadAllText(info);
+        Assert.Contains(Shards, text);
+        File.WriteAllText(info, text.Replace(Shards,
+            "{\"id\": \"it_16401\", \"parent_id\": \"item_hk_tl_vukhi\", \"quantity\": 1, \"level\": 80, \"meta_power\": 900, \"equipped\": false, \"lock_trade\": true, \"options\": [{\"parent_id\": \"opt_physical_damage\", \"value\": \"160\", \"type\": \"BASIC\"}]},\n" +
+            "{\"id\": \"it_16404\", \"parent_id\": \"item_hk_tl_mu\", \"quantity\": 1, \"level\": 80, \"meta_power\": 700, \"equipped\": false, \"lock_trade\": true, \"options\": [{\"parent_id\": \"opt_physical_defense\", \"value\": \"90\", \"type\": \"BASIC\"}]},\n" +
+            "{\"id\": \"it_16402\", \"parent_id\": \"item_bachkimthach\", \"quantity\": 10, \"level\": 1, \"meta_power\": 0, \"equipped\": false, \"lock_trade\": true},\n" +
+            "{\"id\": \"it_16501\", \"parent_id\": \"item_bipho\", \"quantity\": 2, \"level\": 1, \"meta_power\": 0, \"equipped\": false, \"lock_trade\": true},\n" +
+            "{\"id\": \"it_16502\", \"parent_id\": \"item_thanbikhoangthach\", \"quantity\": 6, \"level\": 1, \"meta_power\": 0, \"equipped\": false, \"lock_trade\": true},\n" +
+            "{\"id\": \"it_5004\", \"parent_id\": \"item_manhhoangkim\", \"quantity\": 15,"));
+        return data;
+    }
+
+    // J25: the platinum tabs: a Hoàng Kim weapon is forged into its platinum form with the
+    // config's materials, and another is broken down into material.
+    [Fact]
+    public void Blacksmith_ForgesAndBreaksDownPlatinum()
+    {
+        string data = SmithData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                EnterHome(h);
+                h.Run("call HomeMenuController.TryEnableMenu BlacksmithMenu 0", "wait 1", "click " + Smith + "BtnRenTrangBiBK", "wait 1");
+                Assert.False(EngineLoop.Find(Smith + "BtnRenBk").GetComponent<UIButton>().isEnabled);
+                h.Run("click " + Smith + "RenBKItemSelectedObj", "wait 1");
+                Assert.Equal("it_16401", EngineLoop.Find(Select).GetComponent<SelectItemRowObject>().itemScript.id);
+                string chosen = PickFirst(h);
+                Assert.Contains(Smith + "Material1/Child1: [00ff00]10/10[-]", chosen);
+                Assert.Contains(Smith + "Material2/Child1: [00ff00]15/5[-]", chosen);
+                Assert.True(EngineLoop.Find(Smith + "BtnRenBk").GetComponent<UIButton>().isEnabled);
+
+                string forged = h.Run("click " + Smith + "BtnRenBk", "wait 3");
+                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [9cffff]Phục Ma Bạch Kim Trượng[-]", forged);
+                Assert.Null(GameManager.playerUser.GetItemById("it_16401"));
+                Assert.NotNull(GameManager.playerUser.GetItemById("it_16403"));
+                Assert.Null(GameManager.playerUser.GetItemByParentId("item_bachkimthach"));
+                Assert.Equal(10, GameManager.playerUser.GetItemByParentId("item_manhhoangkim").quantity);
+
+                h.Run("call PopupRewardController.ClosePopup", "click " + Smith + "BtnPhanGiaiBK", "wait 1", "click " + Smith + "PgbkItemSelectedObj", "wait 1");
+                Assert.Equal("it_16404", EngineLoop.Find(Select).GetComponent<SelectItemRowObject>().itemScript.id);
+                PickFirst(h);
+                string broken = h.Run("click " + Smith + "PgbkBtnPhanGiai", "wait 3");
+                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [9cffff]Bạch Kim Thạch[-]", broken);
+                Assert.Null(GameManager.playerUser.GetItemById("it_16404"));
+                Assert.Equal(6, GameManager.playerUser.GetItemByParentId("item_bachkimthach").quantity);
+                Assert.Equal(12, GameManager.playerUser.GetItemByParentId("item_manhhoangkim").quantity);
+                Assert.False(EngineLoop.Find(Smith + "PgbkBtnPhanGiai").GetComponent<UIButton>().isEnabled);
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    // J25 rules: a refused platinum break-down keeps the equipment and shows the server's message.
+    [Fact]
+    public void Blacksmith_PlatinumBreakDownRefusedKeepsTheItem()
+    {
+        string data = SmithData();
+        try
+        {
+            File.Copy(Path.Combine(data, "thoren", "phangiai.fail.json"), Path.Combine(data, "thoren", "phangiai.json"), true);
+            using (var h = new Harness(data))
+            {
+                EnterHome(h);
+                h.Run("call HomeMenuController.TryEnableMenu BlacksmithMenu 0", "wait 1", "click " + Smith + "BtnPhanGiaiBK", "wait 1",
+                    "click " + Smith + "PgbkItemSelectedObj", "wait 1");
+                PickFirst(h);
+                Assert.Contains("Trang bị đang khóa, không thể phân giải", h.Run("click " + Smith + "PgbkBtnPhanGiai", "wait 3"));
+                Assert.NotNull(GameManager.playerUser.GetItemById("it_16401"));
+                Assert.Equal(10, GameManager.playerUser.GetItemByParentId("item_bachkimthach").quantity);
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    const string Mystic = "HomeMenuController/MysticBlackSmithObj/";
+
+    // J26: the mystic blacksmith lists the Hoàng Kim pieces with their three materials and forges
+    // the one the player has enough for.
+    [Fact]
+    public void MysticBlacksmith_ForgesAHoangKimPiece()
+    {
+        string data = SmithData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                EnterHome(h);
+                string open = h.Run("call HomeMenuController.TryEnableMenu ThoRenThanBi 0", "wait 1");
+                Assert.Contains(Mystic + "ItemScroll/Grid/000/LblName: [ffff00]Vũ Khí Hoàng Kim[-]", open);
+                Assert.Contains(Mystic + "ItemScroll/Grid/000/listMaterial0/Child0: [ff0000]15[-]\\20", open);
+                Assert.Contains(Mystic + "ItemScroll/Grid/001/listMaterial0/Child0: [00ff00]15[-]\\10", open);
+                Assert.False(EngineLoop.Find(Mystic + "ItemScroll/Grid/000/BtnForge").GetComponent<UIButton>().isEnabled);
+                Assert.True(EngineLoop.Find(Mystic + "ItemScroll/Grid/001/BtnForge").GetComponent<UIButton>().isEnabled);
+
+                string forged = h.Run("click " + Mystic + "ItemScroll/Grid/001/BtnForge", "wait 5");
+                Assert.Contains("PopupMenuController/PopupEquipmentInfo/LblName: [ffff00]Phục Ma Hoàng Kim Mạo[-]", forged);
+                Assert.Contains(Mystic + "ItemScroll/Grid/001/listMaterial0/Child0: [ff0000]5[-]\\10", forged);
+                Assert.NotNull(GameManager.playerUser.GetItemById("it_16503"));
+                Assert.Equal(1, GameManager.playerUser.GetItemByParentId("item_bipho").quantity);
+                Assert.Equal(3, GameManager.playerUser.GetItemByParentId("item_thanbikhoangthach").quantity);
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    // J26 rules: a failed forge still spends the materials, and a piece short of material does
+    // not forge.
+    [Fact]
+    public void MysticBlacksmith_FailedForgeSpendsMaterialAndShortPieceRefuses()
+    {
+        string data = SmithData();
+        try
+        {
+            File.Copy(Path.Combine(data, "mystic", "forge.fail.json"), Path.Combine(data, "mystic", "forge.json"), true);
+            using (var h = new Harness(data))
+            {
+                EnterHome(h);
+                h.Run("call HomeMenuController.TryEnableMenu ThoRenThanBi 0", "wait 1");
+                Assert.DoesNotContain("/mystic/forge", h.Run("click " + Mystic + "ItemScroll/Grid/000/BtnForge", "wait 1"));
+                Assert.Equal(15, GameManager.playerUser.GetItemByParentId("item_manhhoangkim").quantity);
+
+                Assert.Contains(Dialog + GameText.LBL_FAILURE, h.Run("click " + Mystic + "ItemScroll/Grid/001/BtnForge", "wait 3"));
+                Assert.Null(GameManager.playerUser.GetItemById("it_16503"));
+                Assert.Equal(5, GameManager.playerUser.GetItemByParentId("item_manhhoangkim").quantity);
+                Assert.False(EngineLoop.Find(Mystic + "ItemScroll/Grid/001/BtnForge").GetComponent<UIButton>().isEnabled);
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    const string Gem = "HomeMenuController/HuyenTinhMenuObj/";
+
+    /// <summary>A copy of the server data where the player has reached level 40 and tower 20, with
+    /// five Huyền Tinh and the Hoàng Kim pieces of SmithData.</summary>
+    static string HuyenTinhData()
+    {
+        string data = SmithData();
+        string info = Path.Combine(data, "user", "info.json");
+        string text = File.ReadAllText(info).Replace("\"level\": 25, \"meta_power\": 1361, \"tower\": 12", "\"level\": 40, \"meta_power\": 1361, \"tower\": 20")
+            .Replace("\"parent_id\": \"item_huyentinh\", \"quantity\": 3", "\"parent_id\": \"item_huyentinh\", \"quantity\": 5");
+        File.WriteAllText(info, text);
+        return data;
+    }
+
+    // J27: Huyền Tinh: a level-80 yellow weapon is made Huyền Tinh equipment, a gem and a stone
+    // are set in it, and three gems are upgraded.
+    [Fact]
+    public void HuyenTinh_CreatesCombinesAndUpgrades()
+    {
+        string data = HuyenTinhData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                EnterHome(h);
+                string open = h.Run("call HomeMenuController.TryEnableMenu HuyenTinh 0", "wait 1");
+                Assert.Contains(Gem + "CheTaoRequire/Label: Huyền Tinh", open);
+                Assert.False(EngineLoop.Find(Gem + "BtnCheTao").GetComponent<UIButton>().isEnabled);
+                h.Run("call HuyenTinhMenuController.OnClickBtnSelectCheTaoItem", "wait 1");
+                Assert.Equal("it_16401", EngineLoop.Find(Select).GetComponent<SelectItemRowObject>().itemScript.id);
+                PickFirst(h);
+                Assert.True(EngineLoop.Find(Gem + "BtnCheTao").GetComponent<UIButton>().isEnabled);
+                string made = h.Run("call HuyenTinhMenuController.OnClickBtnCheTaoItem", "wait 5");
+                Assert.Contains("PopupMenuController/PopupEquipmentInfo/LblName: [ffff00]Phục Ma Hoàng Kim Trượng[-]", made);
+                Assert.Null(GameManager.playerUser.GetItemById("it_16401"));
+                Assert.True(GameManager.playerUser.GetItemById("it_16601").IsRealFukingHuyenTinh);
+                Assert.Equal(4, GameManager.playerUser.GetItemByParentId("item_huyentinh").quantity);
+
+                string tab = h.Run("call PopupEquipmentInfoController.ClosePopup", "call HuyenTinhMenuController.OnClickTab " + Gem + "1", "wait 1");
+                Assert.Contains(Gem + "KhamNamRequire/Label: Đá Kim x2", tab);
+                Assert.True(EngineLoop.Find(Gem + "GroupKhamNam").activeSelf);
+                Assert.False(EngineLoop.Find(Gem + "GroupCheTao").activeSelf);
+                h.Run("call HuyenTinhMenuController.OnClickBtnSelectKhamNamItem", "wait 1");
+                Assert.Equal("it_16601", EngineLoop.Find(Select).GetComponent<SelectItemRowObject>().itemScript.id);
+                PickFirst(h);
+                h.Run("call HuyenTinhMenuController.OnClickBtnSelectKhamNamHuyenTinh", "wait 1");
+                PickFirst(h);
+                h.Run("call HuyenTinhMenuController.OnClickBtnSelectKhamNamStone", "wait 1");
+                Assert.Equal("it_5008", EngineLoop.Find(Select).GetComponent<SelectItemRowObject>().itemScript.id);
+                PickFirst(h);
+                Assert.True(EngineLoop.Find(Gem + "BtnKhamNam").GetComponent<UIButton>().isEnabled);
+                string set = h.Run("call HuyenTinhMenuController.OnClickBtnKhamNamItem", "wait 5");
+                Assert.Contains("PopupMenuController/PopupEquipmentInfo/ScrollInfo/Child0: [ffffff]Sát thương vật lý: +165[-]\\n[00aeff]Sức mạnh: +30[-]\\n[00aeff]Tốc độ đánh: +8%[-]", set);
+                Assert.Null(GameManager.playerUser.GetItemById("it_16601"));
+                Assert.Equal(1, GameManager.playerUser.GetItemById("it_16602").socketAvailable);
+                Assert.Equal(3, GameManager.playerUser.GetItemByParentId("item_huyentinh").quantity);
+                Assert.Equal(1, GameManager.playerUser.GetItemByParentId("item_da_kim").quantity);
+
+                h.Run("call PopupEquipmentInfoController.ClosePopup", "call HuyenTinhMenuController.OnClickTab " + Gem + "2", "wait 1");
+                string chosen = h.Run("call HuyenTinhMenuController.OnClickItem " + Gem + "ItemScroll/Grid/000");
+                Assert.Contains(Gem + "LblName: [ff00ff]Huyền Tinh[-]\\n3/3", chosen);
+                Assert.Contains(Dialog + GameText.LBL_SUCCESS, h.Run("call HuyenTinhMenuController.OnClickBtnUpgradeMaterial", "wait 1"));
+                Assert.Equal(2, GameManager.playerUser.GetItemById("it_16301").level);
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    // J27 rules: a stone needs the equipment chosen first, a refused creation keeps the
+    // equipment, and a failed upgrade loses one gem.
+    [Fact]
+    public void HuyenTinh_RefusesAndFailsAsTheServerSays()
+    {
+        string data = HuyenTinhData();
+        try
+        {
+            File.Copy(Path.Combine(data, "huyentinh", "create.fail.json"), Path.Combine(data, "huyentinh", "create.json"), true);
+            File.Copy(Path.Combine(data, "huyentinh", "upgrade.fail.json"), Path.Combine(data, "huyentinh", "upgrade.json"), true);
+            using (var h = new Harness(data))
+            {
+                EnterHome(h);
+                h.Run("call HomeMenuController.TryEnableMenu HuyenTinh 0", "wait 1", "call HuyenTinhMenuController.OnClickBtnSelectCheTaoItem", "wait 1");
+                PickFirst(h);
+                Assert.Contains("Trang bị không thể chế tạo Huyền Tinh", h.Run("call HuyenTinhMenuController.OnClickBtnCheTaoItem", "wait 3"));
+                Assert.NotNull(GameManager.playerUser.GetItemById("it_16401"));
+                Assert.Equal(5, GameManager.playerUser.GetItemByParentId("item_huyentinh").quantity);
+
+                string stone = h.Run("call HuyenTinhMenuController.OnClickTab " + Gem + "1", "wait 1", "call HuyenTinhMenuController.OnClickBtnSelectKhamNamStone");
+                Assert.Contains(Dialog + GameText.MES_HT_SELECTITEMFIRST, stone);
+                Assert.False(EngineLoop.Find(Gem + "BtnKhamNam").GetComponent<UIButton>().isEnabled);
+
+                h.Run("wait 3", "call HuyenTinhMenuController.OnClickTab " + Gem + "2", "wait 1", "call HuyenTinhMenuController.OnClickItem " + Gem + "ItemScroll/Grid/000");
+                Assert.Contains(Dialog + GameText.LBL_FAILURE, h.Run("call HuyenTinhMenuController.OnClickBtnUpgradeMaterial", "wait 1"));
+                Assert.Equal(4, GameManager.playerUser.GetItemByParentId("item_huyentinh").quantity);
+                Assert.Null(GameManager.playerUser.GetItemById("it_16301"));
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    // J28: the codex's item tab shows the first item, its filter narrows the list to weapons and
+    // a tapped row shows its item; the skill tab shows the class skills.
+    [Fact]
+    public void VoLamPho_FiltersItemsAndShowsTheTappedOne()
+    {
+        const string Codex = "HomeMenuController/VoLamPhoObj/";
+        using (var h = new Harness())
+        {
+            EnterHome(h);
+            h.Run("call HomeMenuController.TryEnableMenu VoLamPho 0", "wait 1");
+            PopupVoLamPho codex = HomeMenuController.staticScript.VoLamPhoObj.GetComponent<PopupVoLamPho>();
+            Func<int> rows = () => codex.tabItems.scrlItemsList.listItemInScroll.FindAll(r => r.activeSelf).Count;
+            Assert.Equal("Thiền Trượng", codex.tabItems.lblItemName.text);
+            Assert.Equal(7, rows());
+
+            string filter = h.Run("click " + Codex + "btnFilter", "click " + Codex + "popFilter/buttonsGroup/Child0(Clone)", "wait 1");
+            Assert.Contains(Codex + "popFilter/buttonsGroup/Child0(Clone)/Child0: Thú cưỡi", filter);
+            Assert.Equal("Vũ khí", EngineLoop.Find(Codex + "popFilter/btnFilter/Text").GetComponent<UILabel>().text);
+            Assert.False(codex.popFilter.gameObject.activeSelf);
+            Assert.Equal(3, rows());
+            Assert.Contains(Codex + "tabItems.lblItemName: Phục Ma Hoàng Kim Trượng",
+                h.Run("click " + Codex + "tabItems.scrlItemsList/Grid/001", "wait 1"));
+
+            h.Run("call PopupVoLamPho.onBtnTabClick 2", "wait 1");
+            Assert.True(codex.ctnTabs[2].gameObject.activeSelf);
+            Assert.Equal(GameManager.gameData.skills.Find(x => x.IsClassSkill).name, codex.tabSkills.lblSkillName.text);
+        }
+    }
+
     // J28: the codex opens on its item tab from the game's data and switches to its other tabs.
     [Fact]
     public void VoLamPho_OpensAndSwitchesTabs()

@@ -66,10 +66,12 @@ public sealed class Harness : IDisposable
         return copy;
     }
 
+    /// <summary>Stops the server first, so that what its sockets' closing posts is dropped with
+    /// the scene instead of reaching the next test.</summary>
     public void Dispose()
     {
-        EngineLoop.Reset();
         Server.Dispose();
+        EngineLoop.Reset();
         try { Directory.Delete(folder, true); } catch (IOException) { }
     }
 }

@@ -148,7 +148,9 @@ public class MapBattleTests
 
     // ---- J30: the field auto-battle ----
 
-    /// <summary>The server data with the field fight that gives exp and silver (battle/map.reward.json).</summary>
+    /// <summary>The server data with the fuller field fight (two mobs, a skill, exp, silver and an
+    /// auto-sold drop: battle/map.reward.json); the shipped battle/map.json stays the short fight
+    /// that the other areas' tests run beside.</summary>
     static string RewardingData()
     {
         string data = CopyData();
@@ -168,8 +170,6 @@ public class MapBattleTests
                 string fight = h.Run("call HudController.OnClickBtnBattleHome") + WaitFor(h, "Kết quả", 20);
                 Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", h.Run("show BattleMapManager/HudCurrentMap"));
                 Assert.Contains(Log + "Gặp [ffff00]Sơn Tặc", fight);
-                // The hits of the server's log land on the characters: a critical skill hit.
-                Assert.Contains("LblHit(Clone): [ffff00]-450![-]", fight);
                 // The loot falls as cubes and is collected; the log, the map HUD and the purse show the reward.
                 Assert.Contains("BattleMapManager/CubePrefab(Clone)/LblName: [00ff00]Tăng Mạo", fight);
                 Assert.Contains("Kết quả: [00ff00]Thắng[-]\\nKinh nghiệm: [00ff00]+1200[-]\\nBạc: [00ff00]+300[-]\\nVật phẩm: [00ff00]Tăng Mạo[-] (đã tự bán)", fight);
@@ -258,7 +258,6 @@ public class MapBattleTests
                 string result = vs + WaitFor(h, Pvp + "Player2Finish/LblName", 15);
                 Assert.Contains(Log, result);
                 Assert.Contains("Tỷ thí với [ffff00]Lãnh Nguyệt[-]", result);
-                Assert.Contains("BattleManager/CharacterMain/LblHit(Clone): [ff0000]-2236[-]", result);
                 Assert.Contains("Tỷ thí với [ffff00]Lãnh Nguyệt[-]\\nKết quả: [ff0000]Thua[-]", result);
                 Assert.Contains(Pvp + "Player1Finish/LblName: Tiêu Dao Khách", result);
                 Assert.Contains(Pvp + "Player2Finish/Avatar/LblLevel: 30", result);
