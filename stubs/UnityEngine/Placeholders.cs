@@ -16,7 +16,7 @@ namespace UnityEngine
         /// <summary>How many levels of placeholder objects below a scene object are placeholders
         /// themselves (their fields filled, their children made on demand); below that a field gets
         /// a plain object carrying what its type names.</summary>
-        internal const int MaxDepth = 3;
+        internal const int MaxDepth = 4;
 
         internal static Transform NewChild(Transform parent, string name)
         {
