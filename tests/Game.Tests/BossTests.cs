@@ -8,7 +8,6 @@ using Xunit;
 
 public class BossTests
 {
-    const string Login = "SdkControls/obLogin(Clone)/";
     const string Menu = "HomeMenuController/BossHoangKimMenuObj/";
     const string Fight = "PopupMenuController/PopupBossFighting/";
     const string Dialog = "SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): ";
@@ -22,6 +21,7 @@ public class BossTests
         public Home(string dataDir = null) { h = Start(dataDir); }
         public static implicit operator Harness(Home home) { return home.h; }
         public string Run(params string[] commands) { return h.Run(commands); }
+        public string WaitFor(string text, int seconds) { return h.WaitFor(text, seconds); }
         public void Dispose()
         {
             if (PopupMenuController.staticScript != null && PopupMenuController.staticScript.PopupBossFighting.onFightingBoss)
@@ -37,28 +37,8 @@ public class BossTests
     static Harness Start(string dataDir)
     {
         var h = new Harness(dataDir);
-        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
-            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
+        h.EnterHome();
         return h;
-    }
-
-    static bool Shown(string path)
-    {
-        GameObject go = EngineLoop.Find(path);
-        return go != null && go.activeInHierarchy;
-    }
-
-    /// <summary>Runs one-second frames until the output holds the text (at most the given
-    /// seconds); the socket's first message comes unasked, so each second also lets real time pass.</summary>
-    static string WaitFor(Harness h, string text, int seconds)
-    {
-        string output = string.Empty;
-        for (int i = 0; i < seconds && !output.Contains(text); i++)
-        {
-            System.Threading.Thread.Sleep(50);
-            output += h.Run("wait 1");
-        }
-        return output;
     }
 
     /// <summary>Opens the boss menu and joins the fight until the text is shown; returns what that printed.</summary>
@@ -66,7 +46,7 @@ public class BossTests
     {
         string joined = h.Run("call HomeMenuController.TryEnableMenu BossHoangKim 0", "wait 1",
             "call BossMenuController.OnClickJoinBossFight", "call ConfirmMessageController.OnClickOk");
-        return joined + WaitFor(h, until, 5);
+        return joined + h.WaitFor(until, 5);
     }
 
     /// <summary>The shipped data with the socket's first message replaced by data/ws/boss/<cmd>.json.</summary>
@@ -95,8 +75,8 @@ public class BossTests
         {
             string view = h.Run("call HomeMenuController.TryEnableMenu BossHoangKim 0", "wait 1");
             Assert.Contains(Menu + "LblStatus: Boss Hoàng Kim đã xuất hiện!", view);
-            Assert.True(Shown(Menu + "FightGroup"));
-            Assert.False(Shown(Menu + "WaitingGroup"));
+            Assert.True(Harness.Shown(Menu + "FightGroup"));
+            Assert.False(Harness.Shown(Menu + "WaitingGroup"));
 
             string last = h.Run("call BossMenuController.OnClickBtnLastFight");
             Assert.Contains("PopupMenuController/PopupTopDamage/LblTitle: Xếp hạng trận trước", last);
@@ -106,7 +86,7 @@ public class BossTests
 
             string ask = h.Run("call BossMenuController.OnClickJoinBossFight");
             Assert.Contains("SystemManager/ConfirmMessage/LblMessage: [ffff00]Boss Hoàng Kim[-] đang diễn ra. Bạn có muốn tham gia ngay?", ask);
-            string joined = h.Run("call ConfirmMessageController.OnClickOk") + WaitFor(h, "LblTop10Name", 5);
+            string joined = h.Run("call ConfirmMessageController.OnClickOk") + h.WaitFor("LblTop10Name", 5);
             Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Boss Hoàng Kim", joined);
             Assert.Contains("BattleMapManager/listCharacter0/LblName: [ff0000]Hoàng Kim Đại Vương[-]", joined);
             // The socket's update: the top ten and the boss's health; the first fight goes out at once.
@@ -120,12 +100,12 @@ public class BossTests
             Assert.Contains(Fight + "BtnOnFighting/LblStatus: [ff0000]Đang chiến đấu[-]", joined);
 
             // The fight is played, lost; the player heals for the combat time plus two seconds, then fights again.
-            string fought = joined + WaitFor(h, "Đang hồi phục", 20);
+            string fought = joined + h.WaitFor("Đang hồi phục", 20);
             Assert.Contains("Khiêu chiến Boss [ff0000]Hoàng Kim Đại Vương[-]", fought);
             Assert.Contains("Gặp [ffff00]Hoàng Kim Đại Vương[-]\\nKết quả: [ff0000]Thua[-]", fought);
             Assert.Contains(Fight + "BtnOnFighting/LblStatus: [ffff00]Đang hồi phục[-]", fought);
-            Assert.Contains(Fight + "BtnOnFighting/LblTime: 5", fought + WaitFor(h, "BtnOnFighting/LblTime: 5", 3));
-            string again = WaitFor(h, "Đang chiến đấu", 10);
+            Assert.Contains(Fight + "BtnOnFighting/LblTime: 5", fought + h.WaitFor("BtnOnFighting/LblTime: 5", 3));
+            string again = h.WaitFor("Đang chiến đấu", 10);
             Assert.Contains(Fight + "BtnOnFighting/LblStatus: [ff0000]Đang chiến đấu[-]", again);
             Assert.True(PopupMenuController.staticScript.PopupBossFighting.onFightingBoss);
         }
@@ -142,8 +122,8 @@ public class BossTests
             {
                 string view = h.Run("call HomeMenuController.TryEnableMenu BossHoangKim 0", "wait 1");
                 Assert.Contains(Menu + "LblStatus: Boss Hoàng Kim xuất hiện lúc 12:00 và 20:00 mỗi ngày.", view);
-                Assert.True(Shown(Menu + "WaitingGroup"));
-                Assert.False(Shown(Menu + "FightGroup"));
+                Assert.True(Harness.Shown(Menu + "WaitingGroup"));
+                Assert.False(Harness.Shown(Menu + "FightGroup"));
                 Assert.Contains(Menu + "WaitingGroup/LblTime: ", view);
                 string before = EngineLoop.Find(Menu + "WaitingGroup/LblTime").GetComponent<UILabel>().text;
                 h.Run("wait 2");
@@ -169,7 +149,7 @@ public class BossTests
             using (var h = new Home(data))
             {
                 Join(h);
-                WaitFor(h, "Đang hồi phục", 20);
+                h.WaitFor("Đang hồi phục", 20);
                 // The server takes the revival's 20 coin.
                 Replace(data, "boss/fight.json", "\"coin_change\": {\"change\": 0, \"remain\": -1}", "\"coin_change\": {\"change\": -20, \"remain\": 330}");
                 // Revival: the paid fight goes out before the healing time is over.
@@ -178,14 +158,14 @@ public class BossTests
                 Assert.Contains(Fight + "BtnOnFighting/LblStatus: [ff0000]Đang chiến đấu[-]", revived);
 
                 // X-damage costs 30: with 10 coin it is refused and the player keeps healing.
-                WaitFor(h, "Đang hồi phục", 20);
+                h.WaitFor("Đang hồi phục", 20);
                 GameManager.playerUser.player.coin = 10;
                 Assert.Contains(Dialog + "Không đủ KNB", h.Run("click " + Fight + "listBtnFightMode1", "wait 1"));
                 Assert.Contains(Fight + "BtnOnFighting/LblStatus: [ffff00]Đang hồi phục[-]", h.Run("wait 1") + h.Run("show " + Fight + "BtnOnFighting"));
                 // The auto modes are locked while healing; during the next fight the auto revival
                 // (20 coin) is refused with 10 coin and ticked with enough.
                 Assert.Equal("checkbox_lock", EngineLoop.Find(Fight + "listToggleAuto0").GetComponent<UIButton>().normalSprite);
-                WaitFor(h, "Đang chiến đấu", 10);
+                h.WaitFor("Đang chiến đấu", 10);
                 GameManager.playerUser.player.coin = 10;
                 h.Run("click " + Fight + "listToggleAuto0", "wait 1");
                 Assert.Equal("checkbox_none", EngineLoop.Find(Fight + "listToggleAuto0").GetComponent<UIButton>().normalSprite);
@@ -205,7 +185,7 @@ public class BossTests
             Join(h);
             Assert.Contains(Dialog + "Không thể cướp lúc này", h.Run("call PopupBossFightingController.OnClickBtnSteal", "wait 1"));
 
-            WaitFor(h, "Đang hồi phục", 20);
+            h.WaitFor("Đang hồi phục", 20);
             EngineLoop.Find(Fight + "StealTab").GetComponent<UIToggle>().value = true;
             string list = h.Run("call PopupBossFightingController.OnClickBtnSteal", "wait 1");
             Assert.Contains(Fight + "LblStealStatus: Đang cập nhật...", list);
@@ -219,7 +199,7 @@ public class BossTests
             Assert.True(EngineLoop.Find(Fight + "ScoreTab").GetComponent<UIToggle>().value);
             // While the robbery is played no other is allowed.
             Assert.Contains("Không thể cướp lúc này", h.Run("call PopupBossFightingController.OnClickSteal " + PathOf(row), "wait 1"));
-            Assert.Contains("Tỷ thí với [ffff00]Tiểu Long Nữ[-]", robbed + WaitFor(h, "Tiểu Long Nữ", 10));
+            Assert.Contains("Tỷ thí với [ffff00]Tiểu Long Nữ[-]", robbed + h.WaitFor("Tiểu Long Nữ", 10));
         }
     }
 
@@ -273,10 +253,10 @@ public class BossTests
         {
             using (var h = new Home(data))
             {
-                string ended = Join(h, "LblMapName: Boss Hoàng Kim") + WaitFor(h, "no such text", 3);
+                string ended = Join(h, "LblMapName: Boss Hoàng Kim") + h.WaitFor("no such text", 3);
                 Assert.False(PopupMenuController.staticScript.PopupBossFighting.onFightingBoss);
-                Assert.False(Shown(Fight.TrimEnd('/')));
-                Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", ended + WaitFor(h, "LblMapName: Hắc Phong Trại", 15));
+                Assert.False(Harness.Shown(Fight.TrimEnd('/')));
+                Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", ended + h.WaitFor("LblMapName: Hắc Phong Trại", 15));
             }
         }
         finally { Directory.Delete(data, true); }

@@ -21,8 +21,7 @@ public class CharacterTests
     static Harness Home(string dataDir = null)
     {
         var h = new Harness(dataDir);
-        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
-            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
+        h.EnterHome();
         return h;
     }
 
@@ -44,12 +43,6 @@ public class CharacterTests
     static TKCSingleBookObject Book(int level) { return Books.listSingleBook[level].GetComponent<TKCSingleBookObject>(); }
 
     static UIButton UpgradeButton(int row, string button) { return Books.listUpgradeBook[row].transform.Find(button).GetComponent<UIButton>(); }
-
-    static bool Shown(string path)
-    {
-        GameObject go = EngineLoop.Find(path);
-        return go != null && go.activeInHierarchy;
-    }
 
     // ---- J16: the character screen ----
 
@@ -115,8 +108,8 @@ public class CharacterTests
             string other = h.Run("call HomeMenuController.ViewOtherPlayerInfo p_200118", "wait 1");
             Assert.Contains(Menu + "LblTitle: Kiếm Khách", other);
             Assert.Contains(Menu + "BtnDetail/Child0: Kết bạn", other);
-            Assert.False(Shown(Menu + "BtnQuickEquip"));
-            Assert.False(Shown(Menu + "BtnTangKinhCac"));
+            Assert.False(Harness.Shown(Menu + "BtnQuickEquip"));
+            Assert.False(Harness.Shown(Menu + "BtnTangKinhCac"));
             Assert.Contains("Đã gửi lời mời kết bạn tới [ffff00]Kiếm Khách[-]", h.Run("call CharacterMenuController.OnClickCharacterDetail", "wait 1"));
             Assert.Equal("Tiêu Dao Khách", GameManager.playerUser.player.name);
         }
@@ -182,7 +175,7 @@ public class CharacterTests
             {
                 GameManager.playerUser.GetItemById("it_6201").quantity = 119;
                 h.Run("call HudController.OnClickAddStatsPoint");
-                Assert.False(Shown("PopupMenuController/PopupCharacterDetail"));
+                Assert.False(Harness.Shown("PopupMenuController/PopupCharacterDetail"));
                 Main.stat_point = 3;
                 h.Run("call HudController.OnClickAddStatsPoint");
                 Assert.Contains("Không đủ Tẩy Tủy Đơn", h.Run("call PopupCharacterDetailController.OnClickBtnReset", "wait 1"));
@@ -238,7 +231,7 @@ public class CharacterTests
             h.Run("call PopupPrivateSettingController.SubmitNewSetting", "wait 1");
             Assert.True(GameManager.playerUser.setting.setting_sell_item[0]);
             Assert.False(GameManager.playerUser.setting.setting_sell_item[1]);
-            Assert.False(Shown("PopupMenuController/PopupPrivateSetting"));
+            Assert.False(Harness.Shown("PopupMenuController/PopupPrivateSetting"));
 
             string stats = h.Run("call HudController.OnClickBtnStatistic", "wait 1");
             Assert.Contains("PopupMenuController/PopupBattleStatistic/LblValue: [00ff00]120[-]/giờ\\n[00ff00]30[-] giây/trận", stats);
@@ -327,10 +320,10 @@ public class CharacterTests
         using (var h = Home())
         {
             h.Run("call HudController.OnClickViewPlayerInfo", "wait 1", "click " + Info + "BtnChangeClass");
-            Assert.False(Shown(ChangeClass + "BtnConfirm"));
+            Assert.False(Harness.Shown(ChangeClass + "BtnConfirm"));
             h.Run("click " + ChangeClass + "NgaMy");
-            Assert.False(Shown(ChangeClass + "BtnMale"));
-            Assert.True(Shown(ChangeClass + "BtnConfirm"));
+            Assert.False(Harness.Shown(ChangeClass + "BtnMale"));
+            Assert.True(Harness.Shown(ChangeClass + "BtnConfirm"));
 
             Assert.Contains("Hãy tháo hết trang bị trước khi chuyển môn phái", h.Run("click " + ChangeClass + "BtnConfirm"));
             h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
@@ -340,8 +333,8 @@ public class CharacterTests
             Assert.Contains("chuyển từ môn phái [ffff00]Thiếu Lâm[-] sang [ffff00]Nga My[-]", h.Run("click " + ChangeClass + "BtnConfirm"));
             h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
             Assert.Null(GameManager.playerUser);
-            Assert.False(Shown("HudController"));
-            Assert.True(Shown("SdkControls/obLogin(Clone)"));
+            Assert.False(Harness.Shown("HudController"));
+            Assert.True(Harness.Shown("SdkControls/obLogin(Clone)"));
         }
     }
 
@@ -367,7 +360,7 @@ public class CharacterTests
                 h.Run("call HudController.OnClickViewPlayerInfo", "wait 1", "click " + Info + "BtnChangeClass", "click " + ChangeClass + "NgaMy");
                 Assert.Contains("Đồng hành của bạn đã thuộc môn phái [ffff00]Nga My[-]", h.Run("click " + ChangeClass + "BtnConfirm"));
                 h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
-                Assert.False(Shown(ChangeClass));
+                Assert.False(Harness.Shown(ChangeClass));
                 Assert.Equal(HomeMenuController.GameMenu.FollowerMenu, HomeMenuController.staticScript.historyMenu[HomeMenuController.staticScript.historyMenu.Count - 1]);
             }
         }
@@ -465,7 +458,7 @@ public class CharacterTests
                 h.Run("call TKCPopupController.ClosePopup");
                 GameManager.gameData.tangkinhcac = null;
                 Assert.Contains("Thiếu dữ liệu Tàng Kinh Các", h.Run("call CharacterMenuController.OnClickBtnTangKinhCac"));
-                Assert.False(Shown("PopupMenuController/PopupTangKinhCac"));
+                Assert.False(Harness.Shown("PopupMenuController/PopupTangKinhCac"));
             }
         }
         finally { Directory.Delete(data, true); }

@@ -17,8 +17,7 @@ public class ClockSoundTests
     /// <summary>Boot, register and enter the game: the home screen.</summary>
     static string Home(Harness h)
     {
-        return h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
-            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
+        return h.EnterHome();
     }
 
     /// <summary>Pauses or resumes the program as the host does, then runs the frames given.</summary>

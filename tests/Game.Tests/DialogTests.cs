@@ -12,14 +12,7 @@ public class DialogTests
 
     static string Home(Harness h)
     {
-        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9", "call LoginControls.regAcount", "wait 1");
-        return h.Run("call TaiKhoanControls.vaogame", "wait 3");
-    }
-
-    static bool Active(string path)
-    {
-        GameObject go = EngineLoop.Find(path);
-        return go != null && go.activeInHierarchy;
+        return h.EnterHome();
     }
 
     /// <summary>A copy of the shipped server data whose chat socket pushes <paramref name="push"/> on connect.</summary>
@@ -51,16 +44,16 @@ public class DialogTests
             string confirm = h.Run("call HomeMenuController.TryEnableMenu HuyenTinh 0");
             Assert.Contains("SystemManager/ConfirmMessage/LblMessage: Cần đạt cấp 40 và vượt qua tầng 20 để mở Huyền Tinh", confirm);
             Assert.Contains("SystemManager/ConfirmMessage/LblTitle: Thông báo", confirm);
-            Assert.False(Active("SystemManager/ConfirmMessage/BtnCancel"));
+            Assert.False(Harness.Shown("SystemManager/ConfirmMessage/BtnCancel"));
             h.Run("call ConfirmMessageController.OnClickOk");
-            Assert.False(Active("SystemManager/ConfirmMessage"));
+            Assert.False(Harness.Shown("SystemManager/ConfirmMessage"));
 
             string form = h.Run("call HomeMenuController.TryEnableMenu Inventory 0", "wait 1", "call InventoryMenuController.OnClickBtnShare");
             Assert.Contains("SystemManager/InputForm/lblTitle: Chia sẻ", form);
             Assert.Contains("SystemManager/InputForm/lblOk: Xác nhận", form);
             Assert.Contains("SystemManager/InputForm/lblCancel: Hủy", form);
             h.Run("type SystemManager/InputForm/input Đồ tốt đây", "call InputFormController.OnClickCancel");
-            Assert.False(Active("SystemManager/InputForm"));
+            Assert.False(Harness.Shown("SystemManager/InputForm"));
             Assert.Equal("", SystemManager.staticScript.InputForm.input.value);
         }
     }
@@ -78,9 +71,9 @@ public class DialogTests
                 Home(h);
                 h.Run("call HomeMenuController.TryEnableMenu Inventory 0", "wait 1");
                 Assert.Contains("ConfirmMessage/BtnCancel/Child0: Hủy", h.Run("call InventoryMenuController.OnClickExpandInventory"));
-                Assert.True(Active("SystemManager/ConfirmMessage/BtnCancel"));
+                Assert.True(Harness.Shown("SystemManager/ConfirmMessage/BtnCancel"));
                 Assert.DoesNotContain("DialogMessage", h.Run("call ConfirmMessageController.OnClickCancel", "wait 1"));
-                Assert.False(Active("SystemManager/ConfirmMessage"));
+                Assert.False(Harness.Shown("SystemManager/ConfirmMessage"));
 
                 h.Run("call InventoryMenuController.OnClickExpandInventory");
                 string failed = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
@@ -201,18 +194,18 @@ public class DialogTests
                 Assert.Contains("PopupMenuController/PopupNotificationComplete/LblDescription: Mở khóa thành tựu Tân Thủ", home);
                 Assert.Contains("HomeMenuController/AchievementObj/lblLeftWndTitle: Thành tựu",
                     h.Run("click PopupMenuController/PopupNotificationComplete/BtnOk", "wait 1"));
-                Assert.False(Active("PopupMenuController/PopupNotificationComplete"));
+                Assert.False(Harness.Shown("PopupMenuController/PopupNotificationComplete"));
 
                 string item = h.Run("call ChatManager.ActionOnClickItem it_9001", "wait 1");
                 Assert.Contains("PopupMenuController/PopupEquipmentInfo/LblName: [00aeff]Thiền Trượng[-] [ffff00]+5[-]", item);
                 Assert.Contains("PopupMenuController/PopupEquipmentInfo/ScrollInfo/Child0: [ffffff]Sát thương vật lý: +52[-]\\n[00aeff]Sức mạnh: +15[-]", item);
                 h.Run("call PopupEquipmentInfoController.ClosePopup");
-                Assert.False(Active("PopupMenuController/PopupEquipmentInfo"));
+                Assert.False(Harness.Shown("PopupMenuController/PopupEquipmentInfo"));
 
                 string help = h.Run("call HomeMenuController.TryEnableMenu SkillMenu 0", "wait 1", "call SkillMenuController.OnClickBtnHelper");
                 Assert.Contains("PopupMenuController/PopupHelper/LblInfo: Trang bị tối đa 3 võ công chủ động, nâng cấp bằng bạc.", help);
                 h.Run("call PopupHelperController.ClosePopup");
-                Assert.False(Active("PopupMenuController/PopupHelper"));
+                Assert.False(Harness.Shown("PopupMenuController/PopupHelper"));
             }
         }
         finally { Directory.Delete(data, true); }
@@ -230,7 +223,7 @@ public class DialogTests
                 h.Run("call HomeMenuController.TryEnableMenu SettingMenu 0", "wait 1");
                 File.WriteAllText(Path.Combine(data, "ws", "chat", "open.json"), Push.Replace("ACHIEVEMENT", "QUEST_DAILY"));
                 h.Run("call ChatManager.TryToReconnectChat", "wait 2");
-                Assert.False(Active("PopupMenuController/PopupNotificationComplete"));
+                Assert.False(Harness.Shown("PopupMenuController/PopupNotificationComplete"));
                 Assert.Equal(VLNotificationType.DAILY_QUEST, HomeMenuController.staticScript.notifyMessage.notifyType);
             }
         }

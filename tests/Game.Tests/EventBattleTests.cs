@@ -9,7 +9,6 @@ using Xunit;
 
 public class EventBattleTests
 {
-    const string Login = "SdkControls/obLogin(Clone)/";
     const string Act = "HomeMenuController/ActivityMenuObj/";
     const string Vt = "HomeMenuController/VanTieuMenuObj/";
     const string Confirm = "SystemManager/ConfirmMessage/LblMessage: ";
@@ -19,23 +18,8 @@ public class EventBattleTests
     static Harness Home(string dataDir = null)
     {
         var h = new Harness(dataDir);
-        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
-            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
+        h.EnterHome();
         return h;
-    }
-
-    static bool Shown(string path)
-    {
-        GameObject go = EngineLoop.Find(path);
-        return go != null && go.activeInHierarchy;
-    }
-
-    /// <summary>Runs one-second frames until the output holds the text (at most the given seconds).</summary>
-    static string WaitFor(Harness h, string text, int seconds)
-    {
-        string output = string.Empty;
-        for (int i = 0; i < seconds && !output.Contains(text); i++) output += h.Run("wait 1");
-        return output;
     }
 
     /// <summary>Runs a test on its own copy of the server data, changed by <paramref name="change"/>.</summary>
@@ -89,7 +73,7 @@ public class EventBattleTests
             Assert.Contains(Vt + "Button1/Child0: Hoàn thành ngay", started);
             Assert.Contains(Vt + "Button1/Child1: 30", started);
             Assert.Contains(Vt + "LblTimeRemain: 00:29:59", started);
-            Assert.False(Shown(Vt + "Button2"));
+            Assert.False(Harness.Shown(Vt + "Button2"));
 
             Assert.Contains(Confirm + "Dùng [ffff00]30 KNB[-] để hoàn thành vận tiêu ngay?", h.Run("call VanTieuMenuController.OnClickFastCompleteVanTieu"));
             string fast = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
@@ -118,7 +102,7 @@ public class EventBattleTests
             string searching = h.Run("call VanTieuMenuController.OnClickBtnCuopTieu");
             Assert.Contains(Vt + "LblSearching: Đang tìm xe tiêu...", searching);
             Assert.Contains(Vt + "Button2/Child1: Lượt cướp trong ngày: [00ff00]3[-]/4", searching);
-            string found = WaitFor(h, "Tiểu Long Nữ", 8);
+            string found = h.WaitFor("Tiểu Long Nữ", 8);
             Assert.Contains("/Child0: [00aeff]Lãnh Nguyệt[-]", found);
             Assert.Contains("/Child0: [ffffff]Tiểu Long Nữ[-]", found);
 
@@ -126,7 +110,7 @@ public class EventBattleTests
                 .Select(go => go.GetComponent<XeCuopTieuObject>()).First(c => c != null && c.player != null && c.player.name == "Lãnh Nguyệt");
             // The carts share one name, so the tap on the cart is the button binding's call itself.
             EngineLoop.Find(Vt.TrimEnd('/')).GetComponent<VanTieuMenuController>().OnClickCuopXeTieu(cart.gameObject);
-            string fight = h.Run("wait 1") + WaitFor(h, Reward + "LblTitle", 20);
+            string fight = h.Run("wait 1") + h.WaitFor(Reward + "LblTitle", 20);
             Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Cướp tiêu", fight);
             Assert.Contains("PopupPvp/Player2Start/InfoHero/LblName: Lãnh Nguyệt", fight);
             // Won: the silver robbed is shown once the fight has been played.
@@ -183,7 +167,7 @@ public class EventBattleTests
                 Assert.Contains(Vt + "Button1/Child0: Nâng cấp", h.Run("show " + Vt + "Button1"));
 
                 h.Run("call VanTieuMenuController.OnClickBtnCuopTieu");
-                Assert.Contains(Vt + "LblSearching: Không tìm thấy xe tiêu nào", WaitFor(h, "LblSearching: Không", 8));
+                Assert.Contains(Vt + "LblSearching: Không tìm thấy xe tiêu nào", h.WaitFor("LblSearching: Không", 8));
             }
         });
     }
@@ -231,14 +215,14 @@ public class EventBattleTests
                 Assert.Contains(Act + "groupPld/Blur/LblTimeDetail: Đang diễn ra", menu);
                 Assert.Contains(Act + "groupPvp/Blur/LblTimeDetail: Lượt khiêu chiến còn lại: 0", menu);
                 // No Tống Kim and no Vận Tiêu in the snapshot: their overlays are hidden.
-                Assert.False(Shown(Act + "groupTongKim/Blur"));
-                Assert.False(Shown(Act + "groupVanTieu/Blur"));
-                Assert.True(Shown(Act + "groupParty/Blur"));
+                Assert.False(Harness.Shown(Act + "groupTongKim/Blur"));
+                Assert.False(Harness.Shown(Act + "groupVanTieu/Blur"));
+                Assert.True(Harness.Shown(Act + "groupParty/Blur"));
 
                 string ran = h.Run("wait 4");
                 // The boss countdown turns to the ongoing text; the party's runs out and hides.
                 Assert.Contains(Act + "groupBossHk/Blur/LblTimeDetail: Đang diễn ra", ran);
-                Assert.False(Shown(Act + "groupParty/Blur"));
+                Assert.False(Harness.Shown(Act + "groupParty/Blur"));
             }
         });
         // After the day's last slot, the next is the first slot of tomorrow.
@@ -279,16 +263,16 @@ public class EventBattleTests
                 Assert.False(EngineLoop.Find(Pld + "Group2/BtnThamGia").GetComponent<UIButton>().isEnabled);
 
                 long silver = GameManager.playerUser.player.silver;
-                string boat = h.Run("call PhongLangDoManager.JoinGroup 1", "wait 1") + WaitFor(h, "Gặp [ffff00]Trại Chủ Hắc Phong", 30);
+                string boat = h.Run("call PhongLangDoManager.JoinGroup 1", "wait 1") + h.WaitFor("Gặp [ffff00]Trại Chủ Hắc Phong", 30);
                 Assert.Equal(2, Tokens());
-                Assert.False(Shown(Pld.TrimEnd('/')));
+                Assert.False(Harness.Shown(Pld.TrimEnd('/')));
                 Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Phong Lăng Độ", boat);
                 // One or two mobs a fight until two are killed (the boat's target): then the boss comes out.
                 Assert.Contains("Gặp [ffff00]Sơn Tặc", boat);
                 Assert.Contains("Kết quả: [00ff00]Thắng[-]\\nKinh nghiệm: [00ff00]+800[-]\\nBạc: [00ff00]+500[-]", boat);
                 Assert.Contains("Gặp [ffff00]Trại Chủ Hắc Phong", boat);
 
-                string back = WaitFor(h, "LblMapName: Hắc Phong Trại", 30);
+                string back = h.WaitFor("LblMapName: Hắc Phong Trại", 30);
                 Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", back);
                 // At least a mob fight and the boss fight, 500 silver each.
                 Assert.True(GameManager.playerUser.player.silver >= silver + 1000);
@@ -307,13 +291,13 @@ public class EventBattleTests
                 string view = h.Run("call HomeMenuController.TryEnableMenu PhongLangDo 0", "wait 1");
                 Assert.Contains(Pld + "LblTimeCountDown: 00:00:5", view);
                 Assert.False(EngineLoop.Find(Pld + "Group1/BtnThamGia").GetComponent<UIButton>().isEnabled);
-                Assert.True(Shown(Pld + "GroupWaitng"));
+                Assert.True(Harness.Shown(Pld + "GroupWaitng"));
 
                 // At midnight the first slot opens: the schedule is read again and the boat opens.
-                string open = WaitFor(h, "LblDetail: Phong Lăng Độ sắp khai chiến", 65);
+                string open = h.WaitFor("LblDetail: Phong Lăng Độ sắp khai chiến", 65);
                 Assert.Contains(Pld + "LblDetail: Phong Lăng Độ sắp khai chiến, hãy chuẩn bị", open);
                 h.Run("wait 1");
-                Assert.True(Shown(Pld + "GroupReady"));
+                Assert.True(Harness.Shown(Pld + "GroupReady"));
                 Assert.True(EngineLoop.Find(Pld + "Group1/BtnThamGia").GetComponent<UIButton>().isEnabled);
             }
         });
@@ -331,9 +315,9 @@ public class EventBattleTests
             using (var h = Home(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu PhongLangDo 0", "wait 1");
-                string failed = h.Run("call PhongLangDoManager.JoinGroup 1", "wait 1") + WaitFor(h, "Thuyền đã rời bến", 20);
+                string failed = h.Run("call PhongLangDoManager.JoinGroup 1", "wait 1") + h.WaitFor("Thuyền đã rời bến", 20);
                 Assert.Contains("Thuyền đã rời bến", failed);
-                Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", failed + WaitFor(h, "LblMapName: Hắc Phong Trại", 10));
+                Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", failed + h.WaitFor("LblMapName: Hắc Phong Trại", 10));
             }
         });
     }
@@ -350,7 +334,7 @@ public class EventBattleTests
         {
             string main = h.Run("call HomeMenuController.TryEnableMenu TongKim 0", "wait 1");
             Assert.Contains(Tk + "MainMenu/LblTimeStart: Tống Kim khai chiến lúc 21h hằng ngày", main);
-            Assert.True(Shown(Tk + "MainMenu/ReadyMenu"));
+            Assert.True(Harness.Shown(Tk + "MainMenu/ReadyMenu"));
 
             string rank = h.Run("call TongKimMainMenu.OnBtnXepHangClick", "wait 1");
             Assert.Contains("PopupRanking/GridTab/0/Label: Tống Kim Sơ Cấp", rank);
@@ -371,14 +355,14 @@ public class EventBattleTests
             Assert.Contains(TkInfo + "LblTitle: Tống Kim Sơ Cấp", battle);
             Assert.Contains(TkInfo + "LblKimPoint: 0/20\\nĐiểm: 0", battle);
 
-            string score = battle + WaitFor(h, "LblKimPoint: 9/20", 30);
+            string score = battle + h.WaitFor("LblKimPoint: 9/20", 30);
             Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Tống Kim", score);
             Assert.Contains(TkInfo + "LblTongPoint: 12/20\\nĐiểm: 350", score);
             Assert.Contains(TkInfo + "LblKimPoint: 9/20\\nĐiểm: 410", score);
             Assert.Contains(TkInfo + "LblDetail: Hạ gục: [00ff00]2[-]  Tử vong: [ff0000]1[-]\\nLiên trảm: [ffff00]3[-]  NPC: [ffff00]6[-]\\nĐiểm: [ffff00]180[-]", score);
             // Opening the event during the battle shows the score instead of the menus.
             h.Run("call HomeMenuController.TryEnableMenu TongKim 0");
-            Assert.False(Shown(Tk.TrimEnd('/')));
+            Assert.False(Harness.Shown(Tk.TrimEnd('/')));
         }
     }
 
@@ -390,15 +374,15 @@ public class EventBattleTests
             using (var h = Home(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu TongKim 0", "wait 1", "call TongKimMainMenu.JoinGroup 0", "wait 1", "call TongKimJoinMenu.OnBtnJoinKimClick", "wait 1");
-                WaitFor(h, "LblKimPoint: 9/20", 30);
+                h.WaitFor("LblKimPoint: 9/20", 30);
                 Write(data, "battle/tongkim.json", "{\"error\": {\"code\": \"error.100174\", \"message\": \"Hết giờ\"}}");
-                string end = WaitFor(h, "Tống Kim đã kết thúc", 30);
+                string end = h.WaitFor("Tống Kim đã kết thúc", 30);
                 Assert.Contains(Confirm + "Tống Kim đã kết thúc", end);
                 Assert.Contains("PopupMenuController/PopupTongKim/LblKilled: 2", end);
                 Assert.Contains("PopupMenuController/PopupTongKim/LblPoint: 180", end);
                 Assert.Contains("PopupMenuController/PopupTongKim/LblNpc: 6", end);
-                Assert.False(Shown(TkInfo.TrimEnd('/')));
-                Assert.Contains("LblMapName: Hắc Phong Trại", end + WaitFor(h, "LblMapName: Hắc Phong Trại", 10));
+                Assert.False(Harness.Shown(TkInfo.TrimEnd('/')));
+                Assert.Contains("LblMapName: Hắc Phong Trại", end + h.WaitFor("LblMapName: Hắc Phong Trại", 10));
             }
         });
     }
@@ -412,21 +396,21 @@ public class EventBattleTests
             {
                 string join = h.Run("call HomeMenuController.TryEnableMenu TongKim 0", "wait 1", "call TongKimMainMenu.JoinGroup 0", "wait 1");
                 Assert.Contains(Tk + "JoinMenu/TongGroup/LblProgress: [00ff00]20[-]/20", join);
-                Assert.True(Shown(Tk + "JoinMenu/TongGroup/LblFull"));
+                Assert.True(Harness.Shown(Tk + "JoinMenu/TongGroup/LblFull"));
                 Assert.False(EngineLoop.Find(Tk + "JoinMenu/TongGroup/BtnJoin").GetComponent<UIButton>().isEnabled);
                 // Tống is full and 11 ahead: its button does nothing.
                 h.Run("call TongKimJoinMenu.OnBtnJoinTongClick", "wait 1");
                 Assert.True(string.IsNullOrEmpty(TongKimManager.SessionId) || TongKimManager.staticScript.SttBattle == TongKimManager.StatusBattle.Normal);
-                Assert.True(Shown(Tk + "JoinMenu"));
+                Assert.True(Harness.Shown(Tk + "JoinMenu"));
 
                 Write(data, "tongkim/join.json", "{\"error\": {\"code\": \"error.100170\", \"message\": \"Không đủ bạc\"}}");
                 h.Run("call TongKimManager.OnBtnCloseClick");
-                Assert.True(Shown(Tk + "MainMenu"));
+                Assert.True(Harness.Shown(Tk + "MainMenu"));
                 // The join menu's own failure handler takes the player back to the main view.
                 string refused = h.Run("call TongKimMainMenu.JoinGroup 0", "wait 1");
                 Assert.DoesNotContain("JoinMenu/TongGroup/LblProgress", refused);
-                Assert.False(Shown(Tk + "JoinMenu"));
-                Assert.True(Shown(Tk + "MainMenu"));
+                Assert.False(Harness.Shown(Tk + "JoinMenu"));
+                Assert.True(Harness.Shown(Tk + "MainMenu"));
             }
         });
     }
@@ -440,12 +424,12 @@ public class EventBattleTests
             {
                 string wait = h.Run("call HomeMenuController.TryEnableMenu TongKim 0", "wait 1");
                 Assert.Contains(Tk + "MainMenu/LblTimeCountDown: 00:00:0", wait);
-                Assert.True(Shown(Tk + "MainMenu/WaitMenu"));
-                Assert.False(Shown(Tk + "MainMenu/ReadyMenu"));
+                Assert.True(Harness.Shown(Tk + "MainMenu/WaitMenu"));
+                Assert.False(Harness.Shown(Tk + "MainMenu/ReadyMenu"));
                 // The countdown runs out: the view is read again (now with the player's log).
                 Write(data, "tongkim/view.json", File.ReadAllText(Path.Combine(data, "tongkim/view.json")).Replace("3000ms", "0ms")
                     .Replace("\"log\": null", "\"log\": {\"tongkim_session_id\": \"tks_78\", \"tongkim_config_id\": \"tk_so\", \"side\": \"TONG\", \"pk\": 1, \"point\": 60, \"die\": 0, \"npc\": 2, \"lien_tram\": 1}"));
-                string resumed = WaitFor(h, TkInfo + "LblTitle", 10);
+                string resumed = h.WaitFor(TkInfo + "LblTitle", 10);
                 Assert.Contains(TkInfo + "LblTitle: Tống Kim Sơ Cấp", resumed);
                 Assert.Contains(TkInfo + "LblDetail: Hạ gục: [00ff00]1[-]", resumed);
                 Assert.Equal("tks_78", TongKimManager.SessionId);

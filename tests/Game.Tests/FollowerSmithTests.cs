@@ -7,15 +7,13 @@ using Xunit;
 
 public class FollowerSmithTests
 {
-    const string Login = "SdkControls/obLogin(Clone)/";
     const string Follower = "HomeMenuController/FollowerMenuObj/";
     const string Smith = "HomeMenuController/BlacksmithMenuObj/";
     const string Dialog = "SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): ";
 
     static void EnterHome(Harness h)
     {
-        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
-            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
+        h.EnterHome();
     }
 
     /// <summary>Opens the follower menu and recruits a follower with silver.</summary>

@@ -52,6 +52,34 @@ public sealed class Harness : IDisposable
         return Output.ToString().Substring(before);
     }
 
+    /// <summary>Registers an account from the login form and enters the game; what it printed.</summary>
+    public string EnterHome()
+    {
+        const string login = "SdkControls/obLogin(Clone)/";
+        return Run("wait 3", "type " + login + "lblId tieudao", "type " + login + "lblPass matkhau9",
+            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
+    }
+
+    /// <summary>Whether the object at a scene path exists and is active.</summary>
+    public static bool Shown(string path)
+    {
+        GameObject go = EngineLoop.Find(path);
+        return go != null && go.activeInHierarchy;
+    }
+
+    /// <summary>Runs one-second frames until the output holds the text (at most the given
+    /// seconds); a socket's messages come unasked, so each second also lets real time pass.</summary>
+    public string WaitFor(string text, int seconds)
+    {
+        string output = string.Empty;
+        for (int i = 0; i < seconds && !output.Contains(text); i++)
+        {
+            System.Threading.Thread.Sleep(50);
+            output += Run("wait 1");
+        }
+        return output;
+    }
+
     /// <summary>A copy of the server data that the server ships, for a test to change.</summary>
     public static string CopyData()
     {

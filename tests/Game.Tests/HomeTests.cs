@@ -15,19 +15,12 @@ public class HomeTests
     /// <summary>Boots, registers an account and enters the home screen.</summary>
     static void EnterHome(Harness h)
     {
-        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
-            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
+        h.EnterHome();
     }
 
     static List<HomeMenuController.GameMenu> History()
     {
         return HomeMenuController.staticScript.historyMenu;
-    }
-
-    static bool Shown(string path)
-    {
-        GameObject go = EngineLoop.Find(path);
-        return go != null && go.activeInHierarchy;
     }
 
     // J05: a menu opened over another hides it; closing goes back through the history.
@@ -39,14 +32,14 @@ public class HomeTests
             EnterHome(h);
             Assert.Contains(Settings + "labelTitle: Cài đặt", h.Run("call HomeMenuController.TryEnableMenu SettingMenu 0", "wait 1"));
             Assert.Contains("HomeMenuController/PvpMenuObj/LblMenuTitle: Khiêu Chiến", h.Run("call HomeMenuController.TryEnableMenu PvpMenu 0"));
-            Assert.False(Shown("HomeMenuController/SettingMenuObj"));
+            Assert.False(Harness.Shown("HomeMenuController/SettingMenuObj"));
             Assert.Equal(new[] { HomeMenuController.GameMenu.None, HomeMenuController.GameMenu.SettingMenu, HomeMenuController.GameMenu.PvpMenu }, History());
 
             h.Run("call HomeMenuController.OnClickCloseMenu");
-            Assert.False(Shown("HomeMenuController/PvpMenuObj"));
-            Assert.True(Shown("HomeMenuController/SettingMenuObj"));
+            Assert.False(Harness.Shown("HomeMenuController/PvpMenuObj"));
+            Assert.True(Harness.Shown("HomeMenuController/SettingMenuObj"));
             h.Run("click " + Settings + "btnClose");
-            Assert.False(Shown("HomeMenuController/SettingMenuObj"));
+            Assert.False(Harness.Shown("HomeMenuController/SettingMenuObj"));
             Assert.Equal(new[] { HomeMenuController.GameMenu.None }, History());
         }
     }
@@ -66,7 +59,7 @@ public class HomeTests
             string huyenTinh = h.Run("call HomeMenuController.TryEnableMenu HuyenTinh 0");
             Assert.Contains("SystemManager/ConfirmMessage/LblMessage: Cần đạt cấp 40 và vượt qua tầng 20 để mở Huyền Tinh", huyenTinh);
             Assert.Equal(new[] { HomeMenuController.GameMenu.None, HomeMenuController.GameMenu.SettingMenu }, History());
-            Assert.True(Shown("HomeMenuController/SettingMenuObj"));
+            Assert.True(Harness.Shown("HomeMenuController/SettingMenuObj"));
 
             // The menu on top is not pushed twice; closing at home keeps the None entry.
             h.Run("call HomeMenuController.TryEnableMenu SettingMenu 0");
@@ -113,13 +106,13 @@ public class HomeTests
             h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
             Assert.True(string.IsNullOrEmpty(ServerManager.token));
             Assert.Null(GameManager.playerUser);
-            Assert.False(Shown("HudController"));
-            Assert.True(Shown(Login.TrimEnd('/')));
+            Assert.False(Harness.Shown("HudController"));
+            Assert.True(Harness.Shown(Login.TrimEnd('/')));
 
             string again = h.Run("type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9", "call LoginControls.login", "wait 1",
                 "call TaiKhoanControls.vaogame", "wait 3");
             Assert.Contains("lblNameTaiKhoan: tieudao", again);
-            Assert.True(Shown("HudController"));
+            Assert.True(Harness.Shown("HudController"));
             Assert.Equal("Tiêu Dao Khách", GameManager.playerUser.player.name);
             Assert.Equal("Tiêu Dao Khách", EngineLoop.Find("HudController/HudAvatar/LblName").GetComponent<UILabel>().text);
             Assert.False(string.IsNullOrEmpty(ServerManager.token));
@@ -159,7 +152,7 @@ public class HomeTests
                 string empty = h.Run("call PopupGiftcode.Show", "type " + Giftcode + "inpCode", "click " + Giftcode + "btnEnter");
                 Assert.Contains(Giftcode + "lblWrongMsg: Bạn chưa nhập giftcode", empty);
                 h.Run("type " + Giftcode + "inpCode VOTHUAT2024");
-                Assert.False(Shown(Giftcode + "lblWrongMsg"));
+                Assert.False(Harness.Shown(Giftcode + "lblWrongMsg"));
 
                 string used = h.Run("click " + Giftcode + "btnEnter", "wait 1");
                 Assert.Contains(Giftcode + "lblWrongMsg: Giftcode đã được sử dụng", used);

@@ -8,20 +8,13 @@ using Xunit;
 
 public class HudTests
 {
-    const string Login = "SdkControls/obLogin(Clone)/";
     const string Report = "PopupMenuController/PopupDetailMessage/";
     const string Quick = "PopupMenuController/PopupQuick/GridButton/";
-
-    static readonly string[] EnterGame =
-    {
-        "wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9", "call LoginControls.regAcount", "wait 1",
-        "call TaiKhoanControls.vaogame", "wait 3",
-    };
 
     static Harness Home(string dataDir = null)
     {
         var h = new Harness(dataDir);
-        h.Run(EnterGame);
+        h.EnterHome();
         return h;
     }
 
@@ -183,7 +176,7 @@ public class HudTests
             string quick = h.Run("click " + Report + "GroupPk/Grid/001", "wait 1");
             Assert.Contains(Quick + "2/Label: Báo thù", quick);
 
-            string revenge = h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "2", "wait 10");
+            string revenge = h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "2", "wait 20");
             Assert.Contains("Khiêu chiến Lãnh Nguyệt thành công", revenge);
             Assert.Contains("Tỷ thí với [ffff00]Lãnh Nguyệt[-]", revenge);
             Assert.False(HudController.staticScript.InMain);

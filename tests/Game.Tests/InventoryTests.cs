@@ -8,16 +8,14 @@ using Xunit;
 
 public class InventoryTests
 {
-    const string Login = "SdkControls/obLogin(Clone)/";
     const string Inv = "HomeMenuController/InventoryMenuObj/";
     const string Up = "PopupMenuController/PopupItemUpgrade/";
 
     /// <summary>Boots, registers an account, enters the home screen and opens the inventory.</summary>
     static void OpenInventory(Harness h)
     {
-        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
-            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3",
-            "call HomeMenuController.TryEnableMenu Inventory 0", "wait 1");
+        h.EnterHome();
+        h.Run("call HomeMenuController.TryEnableMenu Inventory 0", "wait 1");
     }
 
     /// <summary>The scene path of the inventory row that shows the item.</summary>
@@ -37,12 +35,6 @@ public class InventoryTests
     static ItemScript Item(string id)
     {
         return GameManager.playerUser.GetItemById(id);
-    }
-
-    static bool Shown(string path)
-    {
-        GameObject go = EngineLoop.Find(path);
-        return go != null && go.activeInHierarchy;
     }
 
     // J19: the tabs list their items; one item is sold, a usable one used with a quantity, the bag expanded.
@@ -66,7 +58,7 @@ public class InventoryTests
 
             h.Run("call InventoryMenuController.OnClickTabMisc");
             h.Run(Pick("it_5005"));
-            Assert.True(Shown(Inv + "BtnUsing"));
+            Assert.True(Harness.Shown(Inv + "BtnUsing"));
             string popup = h.Run("call InventoryMenuController.OnClickBtnUseItem");
             Assert.Contains("PopupUsingItem/LblMenuTitle: Sử dụng vật phẩm", popup);
             Assert.Contains("PopupUsingItem/LblName: [ffffff]Hồi Huyết Đan[-]", popup);
@@ -98,11 +90,11 @@ public class InventoryTests
             Func<string[]> ids = () => scroll.listItemInScroll.Where(r => r.activeSelf)
                 .Select(r => r.GetComponent<InventroyObjectScript>().itemScript.id).OrderBy(x => x).ToArray();
             Assert.Equal(new[] { "it_5003", "it_5006", "it_5013" }, ids());
-            Assert.True(Shown(Inv + "BtnFilter") && Shown(Inv + "BtnSellQuality"));
+            Assert.True(Harness.Shown(Inv + "BtnFilter") && Harness.Shown(Inv + "BtnSellQuality"));
 
             h.Run("call InventoryMenuController.OnClickTabHuyenTinh");
             Assert.Equal(new[] { "it_5007", "it_5008" }, ids());
-            Assert.False(Shown(Inv + "BtnFilter") || Shown(Inv + "BtnSellQuality"));
+            Assert.False(Harness.Shown(Inv + "BtnFilter") || Harness.Shown(Inv + "BtnSellQuality"));
 
             h.Run("call InventoryMenuController.OnClickTabMisc");
             Assert.Contains("it_5005", ids());
@@ -112,8 +104,8 @@ public class InventoryTests
 
             // A material is not usable; selling from Misc asks for a quantity and sells that many.
             h.Run(Pick("it_5010"));
-            Assert.False(Shown(Inv + "BtnUsing"));
-            Assert.True(Shown(Inv + "BtnSell"));
+            Assert.False(Harness.Shown(Inv + "BtnUsing"));
+            Assert.True(Harness.Shown(Inv + "BtnSell"));
             Assert.Contains("PopupUsingItem/LblName: [00ff00]Cường Hóa Phù Sơ[-]", h.Run("call InventoryMenuController.OnClickBtnSellItem"));
             h.Run("type PopupMenuController/PopupUsingItem/InputQuantity 99");
             Assert.Equal("12", EngineLoop.Find("PopupMenuController/PopupUsingItem/InputQuantity").GetComponent<UIInput>().value);
@@ -142,7 +134,7 @@ public class InventoryTests
             string helm = h.Run("call PopupItemFilterController.OnClickBtnFilter PopupMenuController/PopupItemFilter/GroupType/Equipment_2");
             Assert.Contains(Inv + "BtnFilter/Label: Nón", helm);
             Assert.Equal(2, rows());
-            Assert.False(Shown("PopupMenuController/PopupItemFilter"));
+            Assert.False(Harness.Shown("PopupMenuController/PopupItemFilter"));
 
             h.Run("call InventoryMenuController.OnClickOpenFilterBox", "wait 1");
             string blue = h.Run("call PopupItemFilterController.OnClickBtnFilter PopupMenuController/PopupItemFilter/GroupQuality/Quality_2");
@@ -267,7 +259,7 @@ public class InventoryTests
                 GameManager.playerUser.player.silver = 4000;
                 string poor = h.Run("call PopupUpgradeItemController.OnClickBtnSubmit1", "wait 1");
                 Assert.Contains("LblMessage: Không đủ bạc, cần [ffff00]5000[-]. Bạn có muốn mua thêm?", poor);
-                Assert.False(Shown("PopupMenuController/PopupItemUpgrade"));
+                Assert.False(Harness.Shown("PopupMenuController/PopupItemUpgrade"));
             }
         }
         finally

@@ -8,7 +8,6 @@ using Xunit;
 
 public class MapBattleTests
 {
-    const string Login = "SdkControls/obLogin(Clone)/";
     const string Map = "HomeMenuController/MapMenuObj/";
     const string Detail = Map + "DetailMapMenu/";
     const string Confirm = "SystemManager/ConfirmMessage/LblMessage: ";
@@ -18,23 +17,8 @@ public class MapBattleTests
     static Harness Home(string dataDir = null)
     {
         var h = new Harness(dataDir);
-        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
-            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
+        h.EnterHome();
         return h;
-    }
-
-    static bool Shown(string path)
-    {
-        GameObject go = EngineLoop.Find(path);
-        return go != null && go.activeInHierarchy;
-    }
-
-    /// <summary>Runs one-second frames until the output holds the text (at most the given seconds).</summary>
-    static string WaitFor(Harness h, string text, int seconds)
-    {
-        string output = string.Empty;
-        for (int i = 0; i < seconds && !output.Contains(text); i++) output += h.Run("wait 1");
-        return output;
     }
 
     // ---- J29: world and local maps ----
@@ -59,11 +43,11 @@ public class MapBattleTests
 
             string joined = h.Run("call MapMenuController.OnClickJoinLocalMap", "wait 1");
             Assert.DoesNotContain("error", joined);
-            Assert.False(Shown(Map.TrimEnd('/')));
+            Assert.False(Harness.Shown(Map.TrimEnd('/')));
             Assert.Equal("map_biankinh_01", GameManager.playerUser.userMapInfo.current_map_id);
 
             // The field battle moves to the new stage once the fight under way ends.
-            Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Ngoại Ô Biện Kinh", WaitFor(h, "LblMapName: Ngoại Ô", 20));
+            Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Ngoại Ô Biện Kinh", h.WaitFor("LblMapName: Ngoại Ô", 20));
         }
     }
 
@@ -97,7 +81,7 @@ public class MapBattleTests
             Assert.Contains(Map + "listWorldMapObj1/LblName: Tương Dương", world);
             Assert.Contains(Map + "listWorldMapObj2/LblName: ???", world);
             Assert.Contains(Map + "LblTitle: Biện Kinh", h.Run("call MapMenuController.OnClickWorldMapObj " + Map + "listWorldMapObj0"));
-            Assert.True(Shown(Map + "LocalMapGroup"));
+            Assert.True(Harness.Shown(Map + "LocalMapGroup"));
         }
     }
 
@@ -114,13 +98,13 @@ public class MapBattleTests
             Assert.Contains(Confirm + "Bạn có muốn khiêu chiến Boss tại [ffff00]Hắc Phong Trại[-]?", h.Run("call MapMenuController.OnClickFightBoss"));
             h.Run("call ConfirmMessageController.OnClickOk");
             Assert.Equal(2, GameManager.playerUser.player.turn_boss);
-            Assert.False(Shown(Map.TrimEnd('/')));
+            Assert.False(Harness.Shown(Map.TrimEnd('/')));
 
-            string boss = WaitFor(h, "Trại Chủ Hắc Phong", 20);
+            string boss = h.WaitFor("Trại Chủ Hắc Phong", 20);
             Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Ngoại Ô Biện Kinh", boss);
             Assert.Contains("BattleMapManager/listCharacter0/LblName: [ff0000]Trại Chủ Hắc Phong[-]", boss);
             // Won, on a stage before the player's own: the field battle goes back to it.
-            Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", WaitFor(h, "LblMapName: Hắc Phong Trại", 25));
+            Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", h.WaitFor("LblMapName: Hắc Phong Trại", 25));
             Assert.Equal("map_biankinh_02", GameManager.playerUser.userMapInfo.current_map_id);
         }
     }
@@ -128,7 +112,7 @@ public class MapBattleTests
     [Fact]
     public void JoinMap_ServerFailureShowsItsMessageAndTheFieldStays()
     {
-        string data = CopyData();
+        string data = Harness.CopyData();
         try
         {
             File.WriteAllText(Path.Combine(data, "map", "join.json"),
@@ -139,7 +123,7 @@ public class MapBattleTests
                 string refused = h.Run("call MapMenuController.OnClickJoinLocalMap", "wait 1");
                 Assert.Contains("Bản đồ chưa được mở", refused);
                 Assert.DoesNotContain("Trận tiếp theo", refused);
-                Assert.True(Shown(Map.TrimEnd('/')));
+                Assert.True(Harness.Shown(Map.TrimEnd('/')));
                 Assert.Equal("map_biankinh_02", BattleManager.StaticScript.GetCurrentMap.id);
             }
         }
@@ -153,7 +137,7 @@ public class MapBattleTests
     /// that the other areas' tests run beside.</summary>
     static string RewardingData()
     {
-        string data = CopyData();
+        string data = Harness.CopyData();
         File.Copy(Path.Combine(data, "battle", "map.reward.json"), Path.Combine(data, "battle", "map.json"), true);
         return data;
     }
@@ -167,7 +151,7 @@ public class MapBattleTests
             using (var h = Home(data))
             {
                 long exp = GameManager.playerUser.mainChar.exp;
-                string fight = h.Run("call HudController.OnClickBtnBattleHome") + WaitFor(h, "Kết quả", 20);
+                string fight = h.Run("call HudController.OnClickBtnBattleHome") + h.WaitFor("Kết quả", 20);
                 Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", h.Run("show BattleMapManager/HudCurrentMap"));
                 Assert.Contains(Log + "Gặp [ffff00]Sơn Tặc", fight);
                 // The loot falls as cubes and is collected; the log, the map HUD and the purse show the reward.
@@ -178,7 +162,7 @@ public class MapBattleTests
                 Assert.Equal(exp + 1200, GameManager.playerUser.mainChar.exp);
 
                 // The loop goes on to the next fight.
-                Assert.Contains("Đang tìm quái...\\nGặp [ffff00]Sơn Tặc", WaitFor(h, "Đang tìm quái...\\nGặp", 10));
+                Assert.Contains("Đang tìm quái...\\nGặp [ffff00]Sơn Tặc", h.WaitFor("Đang tìm quái...\\nGặp", 10));
             }
         }
         finally { Directory.Delete(data, true); }
@@ -194,7 +178,7 @@ public class MapBattleTests
             {
                 // Level 26 needs 129,700 exp; the fight gives 1,200.
                 GameManager.playerUser.mainChar.exp = 129000;
-                string fight = WaitFor(h, "LblLevel: 26", 20);
+                string fight = h.WaitFor("LblLevel: 26", 20);
                 Assert.Contains("HudController/HudAvatar/LblLevel: 26", fight);
                 Assert.Equal(26, GameManager.playerUser.player.level);
                 Assert.Equal(500, GameManager.playerUser.mainChar.exp);
@@ -207,14 +191,14 @@ public class MapBattleTests
     [Fact]
     public void FieldBattle_AServerFailureShowsItsMessageAndNoFightIsPlayed()
     {
-        string data = CopyData();
+        string data = Harness.CopyData();
         try
         {
             File.WriteAllText(Path.Combine(data, "battle", "map.json"),
                 "{\"error\": {\"code\": \"error.10091\", \"message\": \"Hành trang đã đầy\"}}");
             using (var h = Home(data))
             {
-                string failed = WaitFor(h, "Hành trang đã đầy", 15);
+                string failed = h.WaitFor("Hành trang đã đầy", 15);
                 Assert.Contains("Hành trang đã đầy", failed);
                 h.Run("wait 5");
                 Assert.DoesNotContain("Kết quả", EngineLoop.Find("HudController/BattleLogGroup/LblBattleLog").GetComponent<UILabel>().text);
@@ -243,31 +227,31 @@ public class MapBattleTests
     [Fact]
     public void PvpReplay_ShowsTheVsPopupTheFightAndTheResult_AndBoastsIt()
     {
-        string data = CopyData();
+        string data = Harness.CopyData();
         try
         {
             AddDuel(data);
             using (var h = Home(data))
             {
-                string vs = h.Run("call HudController.OnClickBtnBattleHome") + WaitFor(h, Pvp + "Player2Start", 25);
+                string vs = h.Run("call HudController.OnClickBtnBattleHome") + h.WaitFor(Pvp + "Player2Start", 25);
                 Assert.Contains("BattleManager/textDetail: Trận tiếp theo: [ffff00]Lãnh Nguyệt[-]", vs);
                 Assert.Contains(Pvp + "Player1Start/InfoHero/LblName: Tiêu Dao Khách", vs);
                 Assert.Contains(Pvp + "Player2Start/InfoHero/LblName: Lãnh Nguyệt", vs);
                 Assert.Contains(Pvp + "Player2Start/InfoHero/LblForge: Lực chiến: [ffff00]1520", vs);
 
-                string result = vs + WaitFor(h, Pvp + "Player2Finish/LblName", 15);
+                string result = vs + h.WaitFor(Pvp + "Player2Finish/LblName", 15);
                 Assert.Contains(Log, result);
                 Assert.Contains("Tỷ thí với [ffff00]Lãnh Nguyệt[-]", result);
                 Assert.Contains("Tỷ thí với [ffff00]Lãnh Nguyệt[-]\\nKết quả: [ff0000]Thua[-]", result);
                 Assert.Contains(Pvp + "Player1Finish/LblName: Tiêu Dao Khách", result);
                 Assert.Contains(Pvp + "Player2Finish/Avatar/LblLevel: 30", result);
-                Assert.True(Shown(Pvp + "BtnKhoe"));
+                Assert.True(Harness.Shown(Pvp + "BtnKhoe"));
 
                 string boast = h.Run("call PopupPvpController.OnBtnKhoeClick");
                 Assert.Contains("PopupMenuController/PopInputString/LblTitle: Chia sẻ", boast);
                 h.Run("type PopupMenuController/PopInputString/LblDetail Lãnh Nguyệt quá \"mạnh\"!", "call PopupInputString.OnBtnAcceptClick", "wait 1");
-                Assert.False(Shown(Pvp.TrimEnd('/')));
-                Assert.False(Shown("PopupMenuController/PopInputString"));
+                Assert.False(Harness.Shown(Pvp.TrimEnd('/')));
+                Assert.False(Harness.Shown("PopupMenuController/PopInputString"));
             }
         }
         finally { Directory.Delete(data, true); }
@@ -276,32 +260,20 @@ public class MapBattleTests
     [Fact]
     public void PvpReplay_ALostDuelSendsThePlayerBackThreeStagesToTheFirst()
     {
-        string data = CopyData();
+        string data = Harness.CopyData();
         try
         {
             AddDuel(data);
             using (var h = Home(data))
             {
-                string back = WaitFor(h, "Trận tiếp theo: [ffff00]Lãnh Nguyệt", 25);
+                string back = h.WaitFor("Trận tiếp theo: [ffff00]Lãnh Nguyệt", 25);
                 Assert.Contains("Trận tiếp theo", back);
                 // Hắc Phong Trại is the second stage: three back is clamped at the first.
                 Assert.Equal("map_biankinh_01", GameManager.playerUser.userMapInfo.current_map_id);
-                Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Ngoại Ô Biện Kinh", WaitFor(h, "LblMapName: Ngoại Ô", 20));
+                Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Ngoại Ô Biện Kinh", h.WaitFor("LblMapName: Ngoại Ô", 20));
             }
         }
         finally { Directory.Delete(data, true); }
     }
 
-    static string CopyData()
-    {
-        string source = Path.Combine(AppContext.BaseDirectory, "data");
-        string copy = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(copy, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-        return copy;
-    }
 }

@@ -7,7 +7,6 @@ using Xunit;
 
 public class MiniGameTests
 {
-    const string Login = "SdkControls/obLogin(Clone)/";
     const string Dialog = "SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): ";
     const string Confirm = "SystemManager/ConfirmMessage/LblMessage: ";
     const string DoanChu = "HomeMenuController/DoanChuMenuObj/";
@@ -19,8 +18,7 @@ public class MiniGameTests
 
     static void EnterHome(Harness h)
     {
-        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
-            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
+        h.EnterHome();
     }
 
     /// <summary>Runs a test on its own copy of the server data, which it may change.</summary>

@@ -8,7 +8,6 @@ using Xunit;
 
 public class PvpTests
 {
-    const string Login = "SdkControls/obLogin(Clone)/";
     const string Pvp = "HomeMenuController/PvpMenuObj/";
     const string LoanDau = "HomeMenuController/LoanDauMenuObj/";
     const string SongDau = "HomeMenuController/SongDauMenuObj/";
@@ -21,23 +20,8 @@ public class PvpTests
     static Harness Home(string dataDir = null)
     {
         var h = new Harness(dataDir);
-        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
-            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
+        h.EnterHome();
         return h;
-    }
-
-    static bool Shown(string path)
-    {
-        GameObject go = EngineLoop.Find(path);
-        return go != null && go.activeInHierarchy;
-    }
-
-    /// <summary>Runs one-second frames until the output holds the text (at most the given seconds).</summary>
-    static string WaitFor(Harness h, string text, int seconds)
-    {
-        string output = string.Empty;
-        for (int i = 0; i < seconds && !output.Contains(text); i++) output += h.Run("wait 1");
-        return output;
     }
 
     /// <summary>A copy of the server data with one file's text changed.</summary>
@@ -84,7 +68,7 @@ public class PvpTests
             Assert.Contains(Pvp + "listPlayer1/LblName: Lãnh Nguyệt\\nLực chiến [D7801A]1520[-]", menu);
             Assert.Contains(Pvp + "listPlayer1/LblReward: KNB [00ff00]5[-]\\nDanh vọng [00ff00]12[-]", menu);
             Assert.Contains(Pvp + "listPlayer3/LblRank: Xếp hạng: 14", menu);
-            Assert.False(Shown(Pvp + "listPlayer4"));
+            Assert.False(Harness.Shown(Pvp + "listPlayer4"));
 
             string history = h.Run("call PvpMenuController.OnClickBtnHistory", "wait 1");
             Assert.Contains(History + "000/LblName: Lãnh Nguyệt\\n[ff00ff]Thiên Long[-]\\n[594B3F]Vừa xong[-]\\n", history);
@@ -93,10 +77,10 @@ public class PvpTests
             h.Run("call PopupPvpHistoryController.ClosePopup");
 
             h.Run("call PvpMenuController.OnClickBtnFight " + Pvp + "listPlayer1", "wait 1");
-            Assert.False(Shown(Pvp.TrimEnd('/')));
-            string vs = WaitFor(h, Replay + "Player2Start/InfoHero/LblName", 30);
+            Assert.False(Harness.Shown(Pvp.TrimEnd('/')));
+            string vs = h.WaitFor(Replay + "Player2Start/InfoHero/LblName", 30);
             Assert.Contains(Replay + "Player2Start/InfoHero/LblName: Lãnh Nguyệt", vs);
-            string result = WaitFor(h, Replay + "LblRankFinish", 20);
+            string result = h.WaitFor(Replay + "LblRankFinish", 20);
             Assert.Contains(Replay + "LblRankFinish: Xếp hạng: [00ff00]+3", result);
             Assert.Contains("Tỷ thí với [ffff00]Lãnh Nguyệt[-]\\nKết quả: [00ff00]Thắng[-]\\nKinh nghiệm: [00ff00]+0[-]\\nKNB: [00ff00]+5[-]", result);
         }
@@ -112,8 +96,8 @@ public class PvpTests
             {
                 string menu = h.Run("call HomeMenuController.TryEnableMenu PvpMenu 0", "wait 1");
                 Assert.Contains(Pvp + "LblTurnRemain: Lượt còn lại:[ff0000] 0[-]", menu);
-                Assert.True(Shown(Pvp + "BtnBuyTurn"));
-                Assert.False(Shown(Pvp + "BtnRefresh"));
+                Assert.True(Harness.Shown(Pvp + "BtnBuyTurn"));
+                Assert.False(Harness.Shown(Pvp + "BtnRefresh"));
                 Assert.Contains(Confirm + "Đã hết lượt khiêu chiến", h.Run("call PvpMenuController.OnClickBtnFight " + Pvp + "listPlayer0"));
 
                 string ask = h.Run("call ConfirmMessageController.OnClickOk", "call PvpMenuController.OnClickBtnBuyturn");
@@ -121,7 +105,7 @@ public class PvpTests
                 string bought = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
                 Assert.Contains(Pvp + "LblTurnRemain: Lượt còn lại:[00ff00] 5[-]", bought);
                 Assert.Contains("HudController/LblCoin: 330", bought);
-                Assert.True(Shown(Pvp + "BtnRefresh"));
+                Assert.True(Harness.Shown(Pvp + "BtnRefresh"));
 
                 // A rival ranked below the player (14 against 12) cannot be challenged.
                 Assert.Contains(Confirm + "Chỉ có thể khiêu chiến người có thứ hạng cao hơn",
@@ -131,7 +115,7 @@ public class PvpTests
                 string refreshed = h.Run("call PvpMenuController.OnClickBtnRefresh", "wait 1");
                 Assert.Contains(Pvp + "listPlayer0/LblName: Tiểu Long Nữ\\nLực chiến [D7801A]1760[-]", refreshed);
                 Assert.Contains(Pvp + "listPlayer1/LblRank: Xếp hạng: 10", refreshed);
-                Assert.False(Shown(Pvp + "listPlayer2"));
+                Assert.False(Harness.Shown(Pvp + "listPlayer2"));
             }
         }
         finally { Directory.Delete(data, true); }
@@ -148,7 +132,7 @@ public class PvpTests
                 h.Run("call HomeMenuController.TryEnableMenu PvpMenu 0", "wait 1");
                 string refused = h.Run("call PvpMenuController.OnClickBtnFight " + Pvp + "listPlayer1", "wait 1");
                 Assert.Contains("Đối thủ đang trong trận khác, hãy thử lại sau", refused);
-                Assert.True(Shown(Pvp.TrimEnd('/')));
+                Assert.True(Harness.Shown(Pvp.TrimEnd('/')));
                 Assert.DoesNotContain(Replay, h.Run("wait 5"));
             }
         }
@@ -183,7 +167,7 @@ public class PvpTests
             // The season rewards, from the exchange button of the cross-server tab.
             h.Run("call PvpMenuController.OnClickTabPvp", "wait 1");
             h.Run("click " + Pvp + "BtnExchange", "wait 1");
-            Assert.True(Shown(Pvp + "PopupReward"));
+            Assert.True(Harness.Shown(Pvp + "PopupReward"));
             string second = h.Run("call PvpMenuController.OnClickBtnRewardPvp " + Pvp + "PopupReward/1", "wait 1");
             Assert.Contains(Reward + "listReward0/LblDescription: Số lượng: 100", second);
             Assert.Contains(Reward + "listReward1/LblName: [ffffff]Hồi Huyết Đan[-]", second);
@@ -196,8 +180,8 @@ public class PvpTests
             Assert.Contains(Pvp + "LblTurnRemain: Lượt còn lại:[00ff00] 5[-]", bought);
             Assert.Contains("HudController/LblCoin: 330", bought);
             h.Run("call PvpMenuController.OnClickBtnFight " + Pvp + "listPlayer0", "wait 1");
-            Assert.Contains(Replay + "Player2Start/InfoHero/LblName: Thanh Phong [S1]", WaitFor(h, Replay + "Player2Start", 30));
-            string result = WaitFor(h, Replay + "LblRankFinish", 20);
+            Assert.Contains(Replay + "Player2Start/InfoHero/LblName: Thanh Phong [S1]", h.WaitFor(Replay + "Player2Start", 30));
+            string result = h.WaitFor(Replay + "LblRankFinish", 20);
             Assert.Contains(Replay + "LblRankFinish: Xếp hạng: [00ff00]+3", result);
             Assert.Contains("Tỷ thí với [ffff00]Thanh Phong [S1][-]\\nKết quả: [ff0000]Thua[-]", result);
         }
@@ -220,9 +204,9 @@ public class PvpTests
             Assert.True(FightEnabled(LoanDau + "loadDauScroll/Grid/003"));
             Assert.False(FightEnabled(LoanDau + "loadDauScroll/Grid/002"));
             Assert.False(FightEnabled(LoanDau + "loadDauScroll/Grid/004"));
-            Assert.True(Shown(LoanDau + "groupLienHoan"));
-            Assert.False(Shown(LoanDau + "groupMaxRank"));
-            Assert.False(Shown(LoanDau + "btnClaimReward"));
+            Assert.True(Harness.Shown(LoanDau + "groupLienHoan"));
+            Assert.False(Harness.Shown(LoanDau + "groupMaxRank"));
+            Assert.False(Harness.Shown(LoanDau + "btnClaimReward"));
 
             // The ranks and their rewards, in order.
             const string Ranks = "PopupMenuController/popupLoanDauRankReward/RankRewardScroll/Grid/";
@@ -235,24 +219,24 @@ public class PvpTests
 
             string log = h.Run("click " + LoanDau + "btnLog", "wait 1");
             Assert.Contains(History + "000/LblName: Vô Danh\\n[ff00ff]Cái Bang[-]\\n[594B3F]Vừa xong[-]\\n", log);
-            Assert.False(Shown(History + "001/LblRankChanged"));
+            Assert.False(Harness.Shown(History + "001/LblRankChanged"));
             h.Run("call PopupPvpHistoryController.ClosePopup");
 
             h.Run("call LoanDauMenuController.OnClickBtnFight " + LoanDau + "loadDauScroll/Grid/003", "wait 1");
-            Assert.False(Shown(LoanDau.TrimEnd('/')));
-            Assert.Contains(Replay + "Player2Start/InfoHero/LblName: Bạch Vân", WaitFor(h, Replay + "Player2Start", 30));
-            Assert.Contains(Replay + "Player2Finish/LblName: Bạch Vân", WaitFor(h, Replay + "Player2Finish", 20));
+            Assert.False(Harness.Shown(LoanDau.TrimEnd('/')));
+            Assert.Contains(Replay + "Player2Start/InfoHero/LblName: Bạch Vân", h.WaitFor(Replay + "Player2Start", 30));
+            Assert.Contains(Replay + "Player2Finish/LblName: Bạch Vân", h.WaitFor(Replay + "Player2Finish", 20));
             // The arena opens again when the fight ends.
-            WaitFor(h, LoanDau + "lblDescription", 10);
-            Assert.True(Shown(LoanDau.TrimEnd('/')));
+            h.WaitFor(LoanDau + "lblDescription", 10);
+            Assert.True(Harness.Shown(LoanDau.TrimEnd('/')));
 
             // The chained fight: the streak popup while it plays; the server ends the chain.
             string chain = h.Run("call LoanDauMenuController.OnClickBtnFightClear", "wait 1");
             Assert.Contains("PopupMenuController/PopupLoanDauFighting/LblWinstreak: Bạn đang thắng [00ff00]0[-] trận", chain);
-            Assert.Contains(Replay + "Player2Start/InfoHero/LblName: Lãnh Nguyệt", WaitFor(h, Replay + "Player2Start", 30));
-            WaitFor(h, LoanDau + "lblDescription", 30);
-            Assert.False(Shown("PopupMenuController/PopupLoanDauFighting"));
-            Assert.True(Shown(LoanDau.TrimEnd('/')));
+            Assert.Contains(Replay + "Player2Start/InfoHero/LblName: Lãnh Nguyệt", h.WaitFor(Replay + "Player2Start", 30));
+            h.WaitFor(LoanDau + "lblDescription", 30);
+            Assert.False(Harness.Shown("PopupMenuController/PopupLoanDauFighting"));
+            Assert.True(Harness.Shown(LoanDau.TrimEnd('/')));
         }
     }
 
@@ -271,9 +255,9 @@ public class PvpTests
             using (var h = Home(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu LoanDau 0", "wait 1");
-                Assert.True(Shown(LoanDau + "btnClaimReward"));
-                Assert.True(Shown(LoanDau + "groupMaxRank"));
-                Assert.False(Shown(LoanDau + "groupLienHoan"));
+                Assert.True(Harness.Shown(LoanDau + "btnClaimReward"));
+                Assert.True(Harness.Shown(LoanDau + "groupMaxRank"));
+                Assert.False(Harness.Shown(LoanDau + "groupLienHoan"));
 
                 string rank = h.Run("click " + LoanDau + "btnClaimReward", "wait 1");
                 Assert.Contains(Reward + "listReward0/LblDescription: Số lượng: 50000", rank);
@@ -298,7 +282,7 @@ public class PvpTests
             {
                 string refused = h.Run("call HomeMenuController.TryEnableMenu LoanDau 0", "wait 1");
                 Assert.Contains("Loạn Đấu chỉ mở cho đại hiệp từ cấp 30", refused);
-                Assert.False(Shown(LoanDau.TrimEnd('/')));
+                Assert.False(Harness.Shown(LoanDau.TrimEnd('/')));
             }
         }
         finally { Directory.Delete(data, true); }
@@ -316,24 +300,24 @@ public class PvpTests
             Assert.Contains(SongDau + "LblRating: 1250", menu);
             Assert.Contains(SongDau + "LblRank: 18", menu);
             Assert.Contains(SongDau + "LblTurnRemain: Lượt còn lại:[00ff00] 3[-]", menu);
-            Assert.False(Shown(SongDau + "BtnBuyTurn"));
+            Assert.False(Harness.Shown(SongDau + "BtnBuyTurn"));
 
             string finding = h.Run("click " + SongDau + "BtnFindMatch", "wait 1");
             Assert.Contains(SongDau + "LblEstimatedTime: Thời gian chờ dự kiến: 15 giây", finding);
             Assert.Contains(SongDau + "BtnFindMatch/Child0: Hủy", finding);
-            Assert.True(Shown(SongDau + "IconSearching"));
+            Assert.True(Harness.Shown(SongDau + "IconSearching"));
             Assert.Contains(SongDau + "BtnFindMatch/Child0: Bắt đầu", h.Run("click " + SongDau + "BtnFindMatch", "wait 1"));
-            Assert.False(Shown(SongDau + "IconSearching"));
+            Assert.False(Harness.Shown(SongDau + "IconSearching"));
 
             // No match within the server's estimate: the search ends by itself.
             h.Run("click " + SongDau + "BtnFindMatch", "wait 1");
-            string timeout = WaitFor(h, "Không tìm thấy đối thủ", 20);
+            string timeout = h.WaitFor("Không tìm thấy đối thủ", 20);
             Assert.Contains("Không tìm thấy đối thủ, hãy thử lại", timeout);
             Assert.Contains(SongDau + "BtnFindMatch/Child0: Bắt đầu", timeout);
 
             string top = h.Run("click " + SongDau + "BtnRanking", "wait 1");
             Assert.Contains(Ranking + "RankingScroll/Grid/000/LblName: Tiểu Long Nữ\\n[fc02fc]Cổ Mộ[-]\\nĐiểm Song Đấu: : [D7801A]1680[-]\\n", top);
-            Assert.False(Shown(Ranking + "GridTab/0"));
+            Assert.False(Harness.Shown(Ranking + "GridTab/0"));
             h.Run("call PopupRankingController.ClosePopup");
             string log = h.Run("click " + SongDau + "BtnLog", "wait 1");
             Assert.Contains(History + "001/LblRankChanged: [00ff00]+18", log);
@@ -352,13 +336,13 @@ public class PvpTests
                 h.Run("call HomeMenuController.TryEnableMenu SongDau 0", "wait 1");
                 h.Run("click " + SongDau + "BtnFindMatch", "wait 1");
                 Assert.False(EngineLoop.Find(SongDau + "BtnFindMatch").GetComponent<UIButton>().isEnabled);
-                string vs = WaitFor(h, Replay + "Player2Start", 30);
+                string vs = h.WaitFor(Replay + "Player2Start", 30);
                 // The server lists the rival first; the player is put first.
                 Assert.Contains(Replay + "Player1Start/InfoHero/LblName: Tiêu Dao Khách", vs);
                 Assert.Contains(Replay + "Player2Start/InfoHero/LblName: Tiểu Long Nữ", vs);
-                Assert.Contains(Replay + "Player2Finish/LblName: Tiểu Long Nữ", WaitFor(h, Replay + "Player2Finish", 20));
-                WaitFor(h, SongDau + "LblRating", 10);
-                Assert.True(Shown(SongDau.TrimEnd('/')));
+                Assert.Contains(Replay + "Player2Finish/LblName: Tiểu Long Nữ", h.WaitFor(Replay + "Player2Finish", 20));
+                h.WaitFor(SongDau + "LblRating", 10);
+                Assert.True(Harness.Shown(SongDau.TrimEnd('/')));
                 Assert.True(EngineLoop.Find(SongDau + "BtnFindMatch").GetComponent<UIButton>().isEnabled);
             }
         }
@@ -374,7 +358,7 @@ public class PvpTests
             using (var h = Home(data))
             {
                 Assert.Contains(Confirm + "Cần có đồng hành để tham gia Song Đấu", h.Run("call HomeMenuController.TryEnableMenu SongDau 0", "wait 1"));
-                Assert.False(Shown(SongDau.TrimEnd('/')));
+                Assert.False(Harness.Shown(SongDau.TrimEnd('/')));
                 h.Run("call ConfirmMessageController.OnClickOk");
 
                 RecruitFollower(h);
@@ -387,7 +371,7 @@ public class PvpTests
                 string bought = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
                 Assert.Contains(SongDau + "LblTurnRemain: Lượt còn lại:[00ff00] 5[-]", bought);
                 Assert.Contains("HudController/LblCoin: 320", bought);
-                Assert.False(Shown(SongDau + "BtnBuyTurn"));
+                Assert.False(Harness.Shown(SongDau + "BtnBuyTurn"));
             }
         }
         finally { Directory.Delete(data, true); }
@@ -404,7 +388,7 @@ public class PvpTests
                 RecruitFollower(h);
                 string refused = h.Run("call HomeMenuController.TryEnableMenu SongDau 0", "wait 1");
                 Assert.Contains(Confirm + "Song Đấu chỉ mở từ 20:00 đến 22:00", refused);
-                Assert.False(Shown(SongDau.TrimEnd('/')));
+                Assert.False(Harness.Shown(SongDau.TrimEnd('/')));
             }
         }
         finally { Directory.Delete(data, true); }
@@ -421,14 +405,14 @@ public class PvpTests
             // The tabs follow the boards' order, not the order the player data lists them in.
             Assert.Contains(Ranking + "GridTab/0/Label: Lực chiến", power);
             Assert.Contains(Ranking + "GridTab/1/Label: Cấp độ", power);
-            Assert.False(Shown(Ranking + "GridTab/2"));
+            Assert.False(Harness.Shown(Ranking + "GridTab/2"));
             Assert.Contains(Ranking + "RankingScroll/Grid/000/LblName: Kiếm Khách\\n[fc02fc]Thiên Long[-]\\nLực chiến: [D7801A]1890[-]\\n", power);
             Assert.Contains(Ranking + "RankingScroll/Grid/003/LblRank: 4", power);
-            Assert.False(Shown(Ranking + "RankingScroll/Grid/000/LblRank"));
+            Assert.False(Harness.Shown(Ranking + "RankingScroll/Grid/000/LblRank"));
 
             string level = h.Run("call PopupRankingController.OnClickRankingTab " + Ranking + "GridTab/1", "wait 1");
             Assert.Contains(Ranking + "RankingScroll/Grid/001/LblName: Tiểu Long Nữ\\n[fc02fc]Cổ Mộ[-]\\nCấp: [D7801A]33[-]\\n", level);
-            Assert.False(Shown(Ranking + "RankingScroll/Grid/002"));
+            Assert.False(Harness.Shown(Ranking + "RankingScroll/Grid/002"));
 
             string quick = h.Run("call PopupRankingController.OnClickPlayer " + Ranking + "RankingScroll/Grid/001", "wait 1");
             Assert.Contains("PopupMenuController/PopupQuick/GridButton/0/Label: Xem", quick);

@@ -8,7 +8,6 @@ using Xunit;
 
 public class SkillTests
 {
-    const string Login = "SdkControls/obLogin(Clone)/";
     const string Menu = "HomeMenuController/SkillMenuObj/";
     const string UpPopup = "PopupMenuController/PopupSkillUpgrade/";
     const string Book = "PopupMenuController/PopupUpgradeMatTich120/";
@@ -17,9 +16,8 @@ public class SkillTests
     /// (0 active, 1 passive, 2 all).</summary>
     static void OpenSkills(Harness h, int tab = 0)
     {
-        h.Run("wait 3", "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9",
-            "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3",
-            "call HomeMenuController.TryEnableMenu SkillMenu " + tab, "wait 1");
+        h.EnterHome();
+        h.Run("call HomeMenuController.TryEnableMenu SkillMenu " + tab, "wait 1");
     }
 
     /// <summary>The scene path of the row of a scrolled list of the skill screen that shows the skill.</summary>
@@ -51,12 +49,6 @@ public class SkillTests
     static CharacterScript Main
     {
         get { return GameManager.playerUser.mainChar; }
-    }
-
-    static bool Shown(string path)
-    {
-        GameObject go = EngineLoop.Find(path);
-        return go != null && go.activeInHierarchy;
     }
 
     static bool Enabled(string path)
@@ -143,8 +135,8 @@ public class SkillTests
             string row = Row("ListSkillScroll", "s_7006");
             Assert.Contains(Menu + "LblQuantityMatTich: 0/1", h.Run("call SkillMenuController.OnClickActiveSkillEquip " + row));
             Assert.False(Enabled(Menu + "BtnTangCap120"));
-            Assert.True(Shown(Menu + "BtnMatTich"));
-            Assert.False(Shown(Menu + "BtnUpgrade") || Shown(Menu + "BtnResetSkill"));
+            Assert.True(Harness.Shown(Menu + "BtnMatTich"));
+            Assert.False(Harness.Shown(Menu + "BtnUpgrade") || Harness.Shown(Menu + "BtnResetSkill"));
 
             Assert.Contains(Book + "0/LblItemRequire: 6/5", h.Run("call SkillMenuController.OnClickBtnMatTich"));
             Assert.Contains("PopupUpgradeMaterial/LblQuantity: x1", h.Run("call PopupUpgradeMatTich120Controller.OnClickBtnUpgradeAll " + Book + "0"));
@@ -174,8 +166,8 @@ public class SkillTests
         {
             OpenSkills(h, 2);
             h.Run("call SkillMenuController.OnClickActiveSkillEquip " + Row("ListSkillScroll", "s_7004"));
-            Assert.True(Shown(Menu + "LblHint"));
-            Assert.True(Shown(Menu + "BtnUpgrade"));
+            Assert.True(Harness.Shown(Menu + "LblHint"));
+            Assert.True(Harness.Shown(Menu + "BtnUpgrade"));
 
             h.Run("call SkillMenuController.OnClickChangeTab " + Menu + "BtnActive");
             Assert.DoesNotContain("LblName", h.Run("call SkillMenuController.OnClickActiveSkillEquip " + Menu + "SkillSlot3"));
@@ -185,7 +177,7 @@ public class SkillTests
             Assert.Contains(UpPopup + "LblSkillPoint: Điểm kỹ năng: [00ff00]0", spent);
             Assert.Equal(10, Skill("s_7001").level);
             Assert.False(Enabled(UpPopup + "BtnUpgrade"));
-            Assert.False(Shown(Menu + "BtnUpgrade"));
+            Assert.False(Harness.Shown(Menu + "BtnUpgrade"));
 
             h.Run("call PopupSkillUpgradeController.ClosePopup", "call SkillMenuController.OnClickActiveSkillEquip " + Menu + "SkillSlot1");
             Assert.True(Enabled(Menu + "BtnSwap"));
