@@ -72,7 +72,7 @@ public class Player
         ("FriendMenuObj", "FriendMenuController"), ("EventMenuObj", "SuKienManager"),
         ("MailMenuObj", "MailMenuController"), ("ActivityMenuObj", "ActivityMenuController"),
         ("MapMenuObj", "MapMenuController"), ("ShopMenuObj", "ShopMenuController"),
-        ("QuestMenuObj", "QuestMenuController"), ("PvpMenuObj", "PvpMenuController"),
+        ("QuestMenuObj", "DaTauQuestMenuController"), ("PvpMenuObj", "PvpMenuController"),
         ("BossHoangKimMenuObj", "BossMenuController"), ("PartyMenuObj", "GodTowerMenuController"),
         ("BlacksmithMenuObj", "ThoRenController"), ("SettingMenuObj", "SettingMenuController"),
         ("PhongLangDoObj", "PhongLangDoManager"), ("MysticBlackSmithObj", "MysticMenuController"),
@@ -98,6 +98,7 @@ public class Player
     public static readonly Dictionary<string, string> ScrollRows = new Dictionary<string, string>
     {
         { "PopupDetailMessage.GroupPk", "DetailMessageUserPk" },
+        { "PopupBrandController.scrlBrands", "PopupBrandItem" },
         { "PopupRewardController.ItemScroll", "RewardObjectItem" },
         { "PopupListRewardController.RewardScroll", "ListRewardObjectItem" },
         { "InventoryMenuController.ItemScroll", "InventroyObjectScript" },
@@ -115,6 +116,7 @@ public class Player
         { "PopupVoLamPho.tabSkills.scrlSkillsList", "PopupVlpSkill" },
         { "PopupVoLamPho.tabChars.scrlCharList", "PopupVlpChar" },
         { "MysticMenuController.ItemScroll", "MysticItemObject" },
+        { "ShopMenuController.ItemScroll", "ShopItemObject" },
     };
 
     /// <summary>The script that the scene's object of a field carries, by "Screen.field", where

@@ -216,6 +216,9 @@ public class CharacterTests
 
             string titles = h.Run("click " + Info + "BtnChangeTitle", "wait 1");
             Assert.Contains("PopupMenuController/PopupBrand/lblStatus: Danh hiệu đã đạt: 2", titles);
+            string chosen = h.Run("click PopupMenuController/PopupBrand/scrlBrands/Grid/001", "click PopupMenuController/PopupBrand/btnSave", "wait 1");
+            Assert.Contains("Đổi danh hiệu thành công", chosen);
+            Assert.Equal("Đạo Hiệp", GameManager.playerUser.player.achievement_name);
         }
     }
 
