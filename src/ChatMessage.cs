@@ -231,7 +231,7 @@ public class ChatMessage
                     return VLNotificationType.DAILY_QUEST;
                 case "FRIEND_REQUEST":
                     return VLNotificationType.FRIEND;
-                case "LOG_FIGHTING ":
+                case "LOG_FIGHTING":
                     return VLNotificationType.PVP;
                 case "INVENTORY_FULL":
                     return VLNotificationType.UNKNOWN;

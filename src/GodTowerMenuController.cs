@@ -105,6 +105,7 @@ public class GodTowerMenuController : MzMenuController {
 		// Highest floor first, so display position 0 is the top floor and LastIndexTowerDisplay
 		// reads its index.
 		listTowerShow.Sort(ComparePartyTowerDataDe);
+		listTowerDisplay = listTowerShow; // the rows read LastIndexTowerDisplay while they load
 		ScrollTower.GetComponent<InfiniteExpand>().LoadInfiniteScroll(listTowerShow, new List<EventDelegate>{
 			new EventDelegate(OnLoadScrollDone)
 		});

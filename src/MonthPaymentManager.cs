@@ -312,6 +312,7 @@ public class MonthPaymentManager : MzMenuController
 		JSONObject res = new JSONObject (result);
         int amount = GosuCoinNeed;
         SdkControls.It.showPayment(res.GetField("order_id").str, "Monthly" + amount + "KNB", amount, (CODE_ERROS isSuccess) => {
+            if (isSuccess.code != 1) return;
             
             JSONObject obj = new JSONObject();
             obj.AddField("type", lastTypeSend);

@@ -88,6 +88,8 @@ public class TangLongCocManager : MzMenuController
         _infoResult.current_point = _infoTlc.current_point;
         _infoResult.total_point = _infoTlc.total_point;
         _infoResult.time_delay = _infoTlc.time_delay;
+        _infoResult.point_refresh = _infoTlc.point_refresh;
+        _infoResult.coin_remain = _infoTlc.coin_remain;
         if (_infoTlc.top_tanglongcoc != null)
         {
             _infoResult.top_tanglongcoc = _infoTlc.top_tanglongcoc;

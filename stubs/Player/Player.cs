@@ -16,9 +16,9 @@ public class Player
         "DebugManager", "ServerManager", "RequestManager", "GameManager AssetBundleManager", "SystemManager", "LoginManager",
         "SdkControls", "CameraManager", "SoundManager", "TimeServerController", "HomeMenuController",
         "HudController", "PopupMenuController", "BattleManager", "ChatManager", "NotificationController",
-        "TutorialManager", "BattleMapManager", "BattleMobBossMapController", "VL_EffectsManager", "BattleCubeManager",
+        "TutorialManager", "NewbieTutorial SkillMenuTutorial PvpMenuTutorial FollowerTutorial", "BattleMapManager", "BattleMobBossMapController", "VL_EffectsManager", "BattleCubeManager",
         "IntroController", "PushNotificationManager", "HudEffectController", "PopupGiftcode", "BattlePvpController", "BattleBossHkController",
-        "BattlePldController", "BattleTongKimController",
+        "BattlePldController", "BattleTongKimController", "BattleThienTamThapController", "BattleViemDeController", "BattleToDoiController",
     };
 
     /// <summary>The objects of the home scene, which the game opens after login
@@ -98,6 +98,10 @@ public class Player
     public static readonly Dictionary<string, string> ScrollRows = new Dictionary<string, string>
     {
         { "PopupDetailMessage.GroupPk", "DetailMessageUserPk" },
+        { "FriendMenuController.FriendScroll", "FriendObject" },
+        { "MailMenuController.MailScroll", "MailObject" },
+        { "AchievementMenuController.scrollViewAchievements", "AchievementObject" },
+        { "DailyQuestManager.ScrollQuest", "DailyQuestItemDetail" },
         { "PopupBrandController.scrlBrands", "PopupBrandItem" },
         { "PopupRewardController.ItemScroll", "RewardObjectItem" },
         { "PopupListRewardController.RewardScroll", "ListRewardObjectItem" },
@@ -110,13 +114,33 @@ public class Player
         { "SkillMenuController.SkillSelectScroll", "SkillInfoObject" },
         { "PopupPvpHistoryController.HistoryScroll", "PopupPvpHistoryObject" },
         { "PopupRankingController.RankingScroll", "RankingObject" },
+        { "PopupSingleRankingController.RankingScroll", "RankingObject" },
+        { "PopupChooseFriendController.ScrollChooseFriend", "PartyFriendHelpObjectt" },
+        { "GodTowerMenuController.ScrollTower", "PartyTowerDetail" },
         { "LoanDauMenuController.loadDauScroll", "LoanDauInfiniteObject" },
         { "PopupLoanDauRankReward.RankRewardScroll", "LoanDauRankInfiObject" },
         { "PopupVoLamPho.tabItems.scrlItemsList", "PopupVlpItem" },
         { "PopupVoLamPho.tabSkills.scrlSkillsList", "PopupVlpSkill" },
         { "PopupVoLamPho.tabChars.scrlCharList", "PopupVlpChar" },
         { "MysticMenuController.ItemScroll", "MysticItemObject" },
+        { "NapXuNhanQuaManager.ScrollTichLuy", "NapXuNhanQuaItemRewardDetail" },
+        { "TieuXuNhanQuaManager.ScrollTichLuy", "NapXuNhanQuaItemRewardDetail" },
+        { "NapTichLuyManager.ScrollTichLuy", "NapTichLuyItemRewardDetail" },
+        { "TieuphiLienServerController.scrollRewardItems", "TieuphiLienServerScrollItem" },
+        { "SukienTopRank.ScrollPanel", "SukienTopRankObject" },
+        { "DoiquaNhuYManager.ScrollDoiquaNhuY", "DoiquaNhuYItemDetail" },
+        { "CongCaoManager.ScrollInfo", "CongCaoItemDetail" },
+        { "TangLongCocManager.ScrollItemTrade", "TlcItemTradeDetail" },
+        { "RewardOnlineMenuController.RewardScroll", "RewardOnlineObject" },
+        { "DailyCheckInMenuController.ItemScroll", "DailyCheckInItemObject" },
+        { "Event7DayManager.TabOther", "Event7DayQuestDetail" },
+        { "PopupVipController.ScrollAppleNp", "PopupVipObject" },
         { "ShopMenuController.ItemScroll", "ShopItemObject" },
+        { "CashShopMenuController.CashShopScroll", "CashShopItemObject" },
+        { "TradeMenuManager.KyGuiMenu", "TradeItemObject" },
+        { "PickItemTradeInventoryMenu.ItemScroll", "InventroyObjectScript" },
+        { "PopupClanController.panelClansView.scrollViewAll", "PopupClanGuildItem" },
+        { "PopupClanController.panelClansView.scrollViewFilted", "PopupClanGuildItem" },
     };
 
     /// <summary>The script that the scene's object of a field carries, by "Screen.field", where
@@ -125,6 +149,22 @@ public class Player
     {
         { "MysticMenuController.GroupHkUpgrade", "MysticRerollItemController" },
         { "MysticMenuController.GroupRemakeHKMP", "MysticRemakeHKMPController" },
+        { "SuKienManager.NapXuNhanQuaMenu", "NapXuNhanQuaManager" },
+        { "SuKienManager.TieuXuNhanQuaMenu", "TieuXuNhanQuaManager" },
+        { "SuKienManager.NapTichLuyMenu", "NapTichLuyManager" },
+        { "SuKienManager.TieuphiLienServer", "TieuphiLienServerController" },
+        { "SuKienManager.DoiquaNhuY", "DoiquaNhuYManager" },
+        { "ViemDeMenuController.BossObjectPrefab", "ViemDeItemLevelDetail" },
+        { "MatDoMenuController.ItemPrefab", "MatDoExchangeObject" },
+        { "UserGuideManager.PrefapEvent", "UserGuideItemDetail" },
+        { "TutorialManager.ClickMe", "TutorialClickMe" },
+        { "ViemDeMenuController.Player1", "PartyFriendHelpObjectt" },
+        { "ViemDeMenuController.Player2", "PartyFriendHelpObjectt" },
+        { "GodTowerMenuController.UserDetailObj", "PartyFriendHelpObjectt" },
+        { "SuKienManager.CongCaoMenu", "CongCaoManager" },
+        { "SuKienManager.TangLongCocMenu", "TangLongCocManager" },
+        { "SuKienManager.RuongThanTaiMenu", "RuongThanTaiManager" },
+        { "SuKienManager.ChiecNonKyDieuMenu", "ChiecNonKyDieuManager" },
     };
 
     /// <summary>Gives the objects of a component's fields the scripts that SceneScripts names.</summary>
@@ -145,6 +185,8 @@ public class Player
     /// a single object, its name.</summary>
     public static readonly Dictionary<string, string[]> SceneLists = new Dictionary<string, string[]>
     {
+        { "CashShopMenuController.BtnTabSpecial", new[] { "BtnSpecial" } },
+        { "CashShopMenuController.BtnTabVip", new[] { "BtnVIP" } },
         { "ThoRenController.listTabMenu", new[] { "BtnPhanGiai", "BtnRenTrangBi", "BtnPhanGiaiBK", "BtnRenTrangBiBK" } },
         { "ThoRenController.listRenBkMaterial", new[] { "Material1", "Material2" } },
         { "HuyenTinhMenuController.listTab", new[] { "0", "1", "2" } },
@@ -154,6 +196,7 @@ public class Player
         { "OneTwoThreeMenuController.ListToggleBet", new[] { "Bet1", "Bet2", "Bet3" } },
         { "OneTwoThreeMenuController.List123", new[] { "Dam", "La", "Keo" } },
         { "TuongPhungMenuController.listQuestObj", new[] { "Quest1", "Quest2", "Quest3" } },
+        { "DaTauQuestMenuController.listSelectReward", new[] { "0", "1", "2" } },
         { "TongKimMainMenu.ListGroup", new[] { "Group1", "Group2" } },
         { "PhongLangDoManager.ListGroup", new[] { "Group1", "Group2" } },
         { "VanTieuMenuController.listXe", new[] { "1", "2", "3", "4", "5" } },
@@ -169,6 +212,9 @@ public class Player
         { "TKCPopupController.listTabUpgrade", new[] { "TabUpgrade" } },
         { "TKCPopupController.listUpgradeBook", new[] { "UpgradeBook" } },
         { "PopupChangeClassController.listBtnClass", new[] { "ThieuLam", "CaiBang", "NgaMy", "DuongMon", "VoDang", "ThienVuong", "ThienNhan", "ThuyYen", "NguDoc", "ConLon" } },
+        { "NapXuNhanQuaItemRewardDetail.ListItem", new[] { "Item1", "Item2", "Item3" } },
+        { "NapXuNhanQuaItemRewardDetail.ListItemName", new[] { "Name1", "Name2", "Name3" } },
+        { "DoiquaNhuYItemDetail.ListItemRequire", new[] { "Require1", "Require2" } },
     };
 
     /// <summary>Names the placeholder objects of a list field as SceneLists gives them, and drops

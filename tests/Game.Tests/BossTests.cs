@@ -272,4 +272,312 @@ public class BossTests
         }
         finally { Directory.Delete(data, true); }
     }
+
+    // ---- J42: Thiên Tầm Tháp ----
+
+    const string Tower = "HomeMenuController/ThienTamThapMenuObj/";
+    const string Ranking = "PopupMenuController/PopupSingleRanking/RankingScroll/Grid/";
+
+    [Fact]
+    public void ThienTamThap_ShowsTheFloorAndItsRewardThenFightsIt()
+    {
+        using (var h = new Home())
+        {
+            string view = h.Run("call HomeMenuController.TryEnableMenu ThienTamThap 0", "wait 1");
+            // The rooms are sorted by index: after one floor cleared the next is the room of index 2.
+            Assert.Contains(Tower + "LblCurrentLevel: Tầng hiện tại: [ffff00]2/2[-]", view);
+            Assert.Contains(Tower + "LblScore: Tầng cao nhất: [ffff00]1[-] - Thời gian: [00ff00]12:34[-]", view);
+            Assert.Contains(Tower + "LblTurnRemain: Lượt còn lại: [00ff00]2[-]", view);
+            Assert.Contains(Tower + "GroupReward/ItemObject(Clone)/LblQuantity: 3000", view);
+            Assert.True(Harness.Shown(Tower + "BtnFight"));
+            Assert.False(Harness.Shown(Tower + "BtnReset"));
+            Assert.False(Harness.Shown(Tower + "BtnBuyTurn"));
+
+            string fought = h.Run("click " + Tower + "BtnFight") + h.WaitFor("Bạc +3000", 15);
+            Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Thiên Tầm Tháp", fought);
+            Assert.Contains("BattleMapManager/HudCurrentMap/LblExp: Kinh nghiệm +1200", fought);
+            Assert.Contains(Log, fought);
+            Assert.Contains("Kết quả: [00ff00]Thắng[-]\\nKinh nghiệm: [00ff00]+1200[-]\\nBạc: [00ff00]+3000[-]", fought);
+        }
+    }
+
+    [Fact]
+    public void ThienTamThapRanking_ListsTheTopsOfTheServerAndOfAllServers()
+    {
+        using (var h = new Home())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu ThienTamThap 0", "wait 1");
+            string own = h.Run("click " + Tower + "BtnRanking", "wait 1");
+            Assert.Contains(Ranking + "000/LblName: Kiếm Khách\\n[fc02fc]Thiên Hạ[-]\\nTầng cao nhất: [ffff00]2[-] - Thời gian: [00ff00]10:12[-]", own);
+            Assert.Contains(Ranking + "001/LblName: Tiêu Dao Khách\\nTầng cao nhất: [ffff00]1[-] - Thời gian: [00ff00]12:34[-]", own);
+            string all = h.Run("click " + Tower + "BtnRankingServer", "wait 1");
+            Assert.Contains(Ranking + "000/LblName: Độc Cô Cầu Bại\\n[fc02fc]Võ Đang[-]\\nTầng cao nhất: [ffff00]2[-] - Thời gian: [00ff00]05:01[-]", all);
+            Assert.Contains(Ranking + "000/Avatar/LblLevel: 60", all);
+        }
+    }
+
+    [Fact]
+    public void ThienTamThap_OutOfTurnsBuysOne_ResetsAClearedTower_AndRefusesWithoutCoinOrPurchases()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            Replace(data, "thientamthap/view.json", "\"turn\": 2, \"max_room\": 1", "\"turn\": 0, \"max_room\": 2");
+            using (var h = new Home(data))
+            {
+                string view = h.Run("call HomeMenuController.TryEnableMenu ThienTamThap 0", "wait 1");
+                Assert.Contains(Tower + "LblCurrentLevel: Tầng hiện tại: [ffff00]2/2[-]", view);
+                Assert.True(Harness.Shown(Tower + "BtnBuyTurn"));
+                Assert.True(Harness.Shown(Tower + "BtnReset"));
+                Assert.False(Harness.Shown(Tower + "BtnFight"));
+                Assert.False(Harness.Shown(Tower + "GroupReward"));
+
+                string ask = h.Run("click " + Tower + "BtnBuyTurn");
+                Assert.Contains("SystemManager/ConfirmMessage/LblMessage: Dùng [ffff00]20 KNB[-] để mua thêm 1 lượt? (còn 3 lượt mua)", ask);
+                string bought = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains("HudController/LblCoin: 980", bought);
+                Assert.Contains(Tower + "LblTurnRemain: Lượt còn lại: [00ff00]1[-]", bought);
+                Assert.False(Harness.Shown(Tower + "BtnBuyTurn"));
+
+                Assert.Contains("Dùng [ffff00]50 KNB[-] để vượt tháp lại từ đầu?", h.Run("click " + Tower + "BtnReset"));
+                string reset = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains("HudController/LblCoin: 950", reset);
+                Assert.Contains(Tower + "LblCurrentLevel: Tầng hiện tại: [ffff00]1/2[-]", reset);
+                Assert.Contains(Tower + "LblScore: Tầng cao nhất: [ffff00]0[-] - Thời gian: [00ff00]00:00[-]", reset);
+                Assert.True(Harness.Shown(Tower + "BtnFight"));
+                Assert.False(Harness.Shown(Tower + "BtnReset"));
+            }
+
+            Replace(data, "thientamthap/view.json", "\"turn_buy\": 3", "\"turn_buy\": 0");
+            using (var h = new Home(data))
+            {
+                h.Run("call HomeMenuController.TryEnableMenu ThienTamThap 0", "wait 1");
+                Assert.Contains(Dialog + "Đã hết lượt mua trong ngày", h.Run("click " + Tower + "BtnBuyTurn", "wait 1"));
+                GameManager.playerUser.player.coin = 10;
+                Assert.Contains("SystemManager/ConfirmMessage/LblMessage: Không đủ KNB, cần [ffff00]50 KNB[-]. Bạn có muốn nạp thêm?", h.Run("click " + Tower + "BtnReset", "wait 1"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    // ---- J41: Viêm Đế ----
+
+    const string ViemDe = "HomeMenuController/ViemDeObj/";
+    const string Friends = "PopupMenuController/PopupChooseFriend/ScrollChooseFriend/Grid/";
+
+    /// <summary>Opens Viêm Đế and selects the boss of the ladder's row, as its button would.</summary>
+    static string OpenViemDe(Harness h, string row)
+    {
+        return h.Run("call HomeMenuController.TryEnableMenu ViemDe 0", "wait 1",
+            "call ViemDeMenuController.OnSelectBoss " + ViemDe + "BossScroll/" + row);
+    }
+
+    [Fact]
+    public void ViemDe_ShowsTheLadderAndHelpers_ChoosesTwoFriendsAndBeatsTheBoss()
+    {
+        using (var h = new Home())
+        {
+            string view = OpenViemDe(h, "01");
+            Assert.Contains(ViemDe + "LblTurnRemain: Lượt còn lại: 1", view);
+            Assert.Contains(ViemDe + "LblPoint: [ffff00]1250", view);
+            Assert.Contains(ViemDe + "BossScroll/00/LblName: Ải 1", view);
+            Assert.Contains(ViemDe + "BossScroll/01/LblName: Ải 2", view);
+            Assert.Contains(ViemDe + "Player1/LblName: Kiếm Khách\\nLực chiến: [D7801A] 5200 [-]", view);
+            Assert.Contains(ViemDe + "Player2/LblName: Tiểu Long Nữ\\nLực chiến: [D7801A] 4800 [-]", view);
+            // The boss not yet beaten shows its first-completion reward.
+            Assert.Contains(ViemDe + "LblBossName: [ffff00]Hoàng Kim Đại Vương[-]", view);
+            Assert.Contains(ViemDe + "GridItem/ItemRewardObj(Clone)/LblQuantity: 20K", view);
+
+            // The friends, strongest first; picking two closes the list and takes them as helpers.
+            string list = h.Run("call ViemDeMenuController.OnBtnFriendClick", "wait 1");
+            Assert.Contains(Friends + "000/LblName: Độc Cô Cầu Bại\\nLực chiến: [D7801A] 9100 [-]", list);
+            Assert.Contains(Friends + "002/LblName: Tiểu Long Nữ", list);
+            foreach (string row in new[] { "000", "002" })
+            {
+                EngineLoop.Find(Friends + row).GetComponent<PartyFriendHelpObjectt>().OnBtnSubmitClick();
+                h.Run("call PopupChooseFriendController.OnChooseFriendClick " + Friends + row);
+            }
+            Assert.False(Harness.Shown("PopupMenuController/PopupChooseFriend"));
+            Assert.Equal("p_200301", EngineLoop.Find(ViemDe + "Player1").GetComponent<PartyFriendHelpObjectt>().partyFriendDetail.pid);
+
+            string fought = h.Run("call ViemDeMenuController.OnBtnStartBattle", "wait 1") + h.WaitFor("Số lượng: 10000", 20);
+            Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Viêm Đế", fought);
+            Assert.Contains("Tỷ thí với [ffff00]Hoàng Kim Đại Vương[-]\\nKết quả: [00ff00]Thắng[-]\\nKinh nghiệm: [00ff00]+2000[-]\\nBạc: [00ff00]+10000[-]", fought);
+            Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 10000", fought);
+        }
+    }
+
+    [Fact]
+    public void ViemDe_ALockedBossIsRefused_AndOutOfTurnsAFightIsBoughtForCoin()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            Replace(data, "viemde/view.json", "\"room_completed\": 1, \"turn\": 1", "\"room_completed\": 0, \"turn\": 0");
+            using (var h = new Home(data))
+            {
+                OpenViemDe(h, "01");
+                Assert.Contains(Dialog + "Hãy vượt qua ải trước để mở khóa", h.Run("call ViemDeMenuController.OnBtnStartBattle", "wait 1"));
+
+                h.Run("call ViemDeMenuController.OnSelectBoss " + ViemDe + "BossScroll/00");
+                GameManager.playerUser.player.coin = 10;
+                Assert.Contains("SystemManager/ConfirmMessage/LblMessage: Không đủ KNB, cần [ffff00]25 KNB[-]. Bạn có muốn nạp thêm?",
+                    h.Run("call ViemDeMenuController.OnBtnStartBattle", "wait 1"));
+                h.Run("call ConfirmMessageController.OnClickCancel");
+                GameManager.playerUser.player.coin = 350;
+                Assert.Contains("SystemManager/ConfirmMessage/LblMessage: Dùng [ffff00]25 KNB[-] để mua thêm 1 lượt?",
+                    h.Run("call ViemDeMenuController.OnBtnStartBattle", "wait 1"));
+                string fought = h.Run("call ConfirmMessageController.OnClickOk", "wait 1") + h.WaitFor("Tỷ thí với", 20);
+                Assert.Contains("HudController/LblCoin: 325", fought);
+                Assert.Contains("Tỷ thí với [ffff00]Hoàng Kim Đại Vương[-]", fought);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    // ---- J38: the party tower ----
+
+    const string Party = "HomeMenuController/PartyMenuObj/";
+
+    /// <summary>Opens the party tower and takes the helper of the list's row, as its button would.</summary>
+    static string TakeHelper(Harness h, string open, string row)
+    {
+        string shown = h.Run("call HomeMenuController.TryEnableMenu PartyMenu 0", "wait 1", open, "wait 1");
+        EngineLoop.Find(Friends + row).GetComponent<PartyFriendHelpObjectt>().OnBtnSubmitClick();
+        return shown + h.Run("call PopupChooseFriendController.OnChooseFriendClick " + Friends + row, "wait 1");
+    }
+
+    [Fact]
+    public void PartyTower_ShowsTheFloors_TakesAFriendAsHelperAndClimbs()
+    {
+        using (var h = new Home())
+        {
+            // Invited friends are left out of the list, the strongest first.
+            string shown = TakeHelper(h, "call GodTowerMenuController.OnBtnHelpNormalClick", "000");
+            Assert.Contains(Party + "LblName: [ffff00]Tầng 2[-]", shown);
+            Assert.Contains(Party + "LblTurnRemain: Lượt còn lại: 1", shown);
+            Assert.Contains(Party + "ScrollTower/Grid/000/LblName: Tầng 2", shown);
+            Assert.Contains(Party + "ScrollTower/Grid/001/LblName: Tầng 1", shown);
+            Assert.Contains(Party + "PrefapItemReward/LblQuantity: 8000", shown);
+            Assert.Contains(Friends + "000/LblName: Độc Cô Cầu Bại", shown);
+            Assert.DoesNotContain("Tiểu Long Nữ", shown);
+            // The helper is taken: the reward of the choice is added and the helper shown.
+            Assert.Contains("HudController/LblSilver: 125,900", shown);
+            Assert.Contains(Party + "UserDetailObj/LblName: Độc Cô Cầu Bại", shown);
+            Assert.True(Harness.Shown(Party + "GroupReady"));
+
+            string fought = h.Run("call GodTowerMenuController.OnBtnStartBattleClick", "wait 1") + h.WaitFor("Bạc: [00ff00]+8000", 20);
+            Assert.Contains(Party + "LblTurnRemain: Lượt còn lại: 0", fought);
+            Assert.Contains("Kết quả: [00ff00]Thắng[-]\\nKinh nghiệm: [00ff00]+900[-]\\nBạc: [00ff00]+8000[-]", fought);
+        }
+    }
+
+    [Fact]
+    public void PartyTower_AHiredHelperNeedsItsCoin_AndOutOfTurnsBuysOneWithinTheVipLimit()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            Replace(data, "party/view.json", "\"turn_party\": 1", "\"turn_party\": 0");
+            using (var h = new Home(data))
+            {
+                // The helpers for hire: the 40-coin one is refused with 10 coin.
+                GameManager.playerUser.player.coin = 10;
+                string hired = TakeHelper(h, "call GodTowerMenuController.OnBtnHelpHardClick", "000");
+                Assert.Contains("PopupMenuController/PopupChooseFriend/LblTitle: Chọn người trợ giúp", hired);
+                Assert.Contains(Friends + "000/LblName: Cao Thủ Ẩn Danh", hired);
+                Assert.Contains(Dialog + "Không đủ KNB", hired);
+                GameManager.playerUser.player.coin = 350;
+                h.Run("call PopupChooseFriendController.OnChooseFriendClick " + Friends + "000", "wait 1");
+                Assert.Contains(Party + "UserDetailObj/LblName: Cao Thủ Ẩn Danh", h.Run("show " + Party + "UserDetailObj"));
+
+                // Out of turns: a turn is bought for 15 coin (VIP 1 buys 2 a day).
+                string ask = h.Run("call GodTowerMenuController.OnBtnStartBattleClick");
+                Assert.Contains("Dùng [ffff00]15 KNB[-] để mua thêm 1 lượt?\\nVIP 1 đã mua [00ff00]0/2[-] lượt trong ngày.", ask);
+                Assert.Contains("HudController/LblCoin: 335", h.Run("call ConfirmMessageController.OnClickOk", "wait 1"));
+            }
+
+            Replace(data, "party/view.json", "\"turn_buy_party\": 0", "\"turn_buy_party\": 2");
+            using (var h = new Home(data))
+            {
+                TakeHelper(h, "call GodTowerMenuController.OnBtnHelpNormalClick", "000");
+                h.Run("call GodTowerMenuController.OnBtnStartBattleClick");
+                Assert.Contains(Dialog + "Đã hết lượt mua trong ngày", h.Run("call ConfirmMessageController.OnClickOk", "wait 1"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    // ---- J37: Boss Sát Thủ ----
+
+    const string SatThu = "PopupMenuController/PopupBossSatThu/";
+
+    /// <summary>The data where the stage's join answers that the assassin boss is there, and the
+    /// /ass/join/ socket's first message is the given one.</summary>
+    static string AssassinData(string cmd = null)
+    {
+        string data = Harness.CopyData();
+        File.WriteAllText(Path.Combine(data, "map", "join.json"), "{\"assassin\": true, \"assassin_id\": \"boss_traichu_15\"}");
+        string folder = Path.Combine(data, "ws", "ass", "join");
+        if (cmd != null) File.Copy(Path.Combine(folder, cmd + ".json"), Path.Combine(folder, "open.json"), true);
+        return data;
+    }
+
+    /// <summary>Travels to the stage where the assassin is and joins it from the HUD's button.</summary>
+    static string JoinSatThu(Harness h, string until)
+    {
+        string travelled = h.Run("call HomeMenuController.TryEnableMenu MapMenu 0",
+            "call MapMenuController.OnClickLocalMapObj HomeMenuController/MapMenuObj/LocalMapPrefab", "wait 1",
+            "call MapMenuController.OnClickJoinLocalMap", "wait 1");
+        Assert.Equal("map_biankinh_01", GameManager.AssassinMapId);
+        string ask = h.Run("call HudController.OnClickBtnBossSatThu");
+        Assert.Contains("SystemManager/ConfirmMessage/LblMessage: [ffff00]Boss Sát Thủ[-] đang diễn ra. Bạn có muốn tham gia ngay?", ask);
+        return travelled + ask + h.Run("call ConfirmMessageController.OnClickOk") + h.WaitFor(until, 10);
+    }
+
+    static void WithSatThu(string data, Action<Harness> check)
+    {
+        try
+        {
+            using (var h = new Home(data))
+            {
+                try { check(h); }
+                finally { PopupMenuController.staticScript.PopupBossSatThu.EndBossFight(); System.Threading.Thread.Sleep(300); h.Run("wait 1"); }
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    [Fact]
+    public void BossSatThu_FoundOnTheStageIsJoinedOverItsSocketAndFought()
+    {
+        WithSatThu(AssassinData(), h =>
+        {
+            string fought = JoinSatThu(h, "Đang hồi phục");
+            Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Boss Sát Thủ", fought);
+            Assert.Contains("BattleMapManager/listCharacter0/LblName: [ff0000]Trại Chủ Hắc Phong[-]", fought);
+            // The socket's update gives the boss's health; the fight goes over HTTP and is lost.
+            Assert.Equal(0.9f, EngineLoop.Find(SatThu + "HpBar").GetComponent<UISlider>().value, 3);
+            Assert.Contains(SatThu + "LblCostLeft: 20", fought);
+            Assert.Contains("Gặp [ffff00]Trại Chủ Hắc Phong[-]\\nKết quả: [ff0000]Thua[-]", fought);
+            Assert.Contains(SatThu + "BtnOnFighting/LblStatus: [ffff00]Đang hồi phục[-]", fought);
+        });
+    }
+
+    [Fact]
+    public void BossSatThuSocket_LostPointTheServersErrorAndTheLastHitAreShown()
+    {
+        WithSatThu(AssassinData("lost_point"), h =>
+            Assert.Contains(Dialog + "Bạn bị Kiếm Khách cướp mất 500 điểm", JoinSatThu(h, "cướp mất")));
+        WithSatThu(AssassinData("error"), h =>
+            Assert.Contains(Dialog + "Không đủ KNB", JoinSatThu(h, "Không đủ KNB")));
+        WithSatThu(AssassinData("last_hit"), h =>
+        {
+            // The assassin is killed by another: the stage no longer holds it and the field battle comes back.
+            string joined = JoinSatThu(h, "LblMapName: Boss Sát Thủ");
+            string after = joined.Substring(joined.IndexOf("LblMapName: Boss Sát Thủ")) + h.WaitFor("no such text", 3);
+            Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Ngoại Ô Biện Kinh", after);
+            Assert.Equal(string.Empty, GameManager.AssassinMapId);
+        });
+    }
 }

@@ -1,0 +1,322 @@
+// Buying silver (J71), top-up and VIP (J72), first charge (J73), the month card (J74), daily
+// check-in (J75), the online-time reward (J76) and the 7-day event (J77), through the player's
+// commands from the start. The publisher's payment answers that nothing was paid: only a test's
+// own call sets a paid answer, and each test puts it back.
+using System;
+using System.IO;
+using com.gosu.gosuSDK;
+using UnityEngine;
+using Xunit;
+
+public class PaymentTests
+{
+    const string Dialog = "SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): ";
+    const string Confirm = "SystemManager/ConfirmMessage/LblMessage: ";
+    const string Silver = "PopupMenuController/PopupBuySilver/";
+    const string Vip = "PopupMenuController/PopupVip/";
+    const string Month = "HomeMenuController/MonthPaymentObj/";
+    const string CheckIn = "HomeMenuController/DailyCheckInObj/";
+    const string Online = "HomeMenuController/RewardOnlineObj/";
+    const string Event7 = "HomeMenuController/Event7DayObj/";
+    const string Reward = "PopupMenuController/PopupReward/listReward0/";
+
+    /// <summary>Runs a test on its own copy of the server data, with the payment answers put back
+    /// to unpaid afterwards.</summary>
+    static void WithData(Action<string> test)
+    {
+        string data = Harness.CopyData();
+        try { test(data); }
+        finally
+        {
+            GosuSDK.TestPaymentAnswer = null;
+            GosuSDK.TestBalance = 0;
+            UM_InAppPurchaseManager.TestPurchaseSucceeds = false;
+            Directory.Delete(data, true);
+        }
+    }
+
+    static void Use(string data, string folder, string file, string instead)
+    {
+        File.Copy(Path.Combine(data, folder, instead), Path.Combine(data, folder, file), true);
+    }
+
+    // J71: the popup shows the next turn's silver and price from the config and the player's VIP
+    // tier; buying a turn adds the silver, takes the coin and uses up the last turn; a milestone
+    // is claimed.
+    [Fact]
+    public void BuySilver_BuysATurnAndClaimsAMilestone()
+    {
+        using (var h = new Harness())
+        {
+            h.EnterHome();
+            string open = h.Run("call HudController.OnClickBtnBuySilver", "wait 1");
+            Assert.Contains(Silver + "LblDetail: VIP 1 được Chiêu Tài tối đa 2 lần mỗi ngày", open);
+            Assert.Contains(Silver + "LblSilverBuy: 1,834", open);
+            Assert.Contains(Silver + "LblKnbNeed: [ffff00]Giá: 10 KNB", open);
+            Assert.Contains(Silver + "LblTurnBuy: Lượt còn lại: 1", open);
+            Assert.Contains(Silver + "LblTotalPoint: 5", open);
+
+            string bought = h.Run("call PopupBuySilverManager.OnBtnBuy1Click", "wait 1");
+            Assert.Contains("HudController/LblSilver: 128,067", bought);
+            Assert.Contains("HudController/LblCoin: 340", bought);
+            Assert.Contains(Dialog + "Bạc: [00ff00]+2667", bought);
+            Assert.Contains(Silver + "LblTurnBuy: Lượt còn lại: 0", bought);
+            Assert.Contains(Silver + "LblTotalPoint: 10", bought);
+            Assert.False(EngineLoop.Find(Silver + "BtnBuy1").GetComponent<UIButton>().isEnabled);
+
+            string bonus = h.Run("call PopupBuySilverManager.GetRewardBonus ms_10", "wait 1");
+            Assert.Contains(Reward + "LblName: [00ff00]Tinh Thiết[-]", bonus);
+        }
+    }
+
+    // J71: a refused purchase shows the server's message and leaves the turn unused; below level
+    // 10 nothing is asked.
+    [Fact]
+    public void BuySilver_RefusedOrTooLowLevel_KeepsTheTurn()
+    {
+        WithData(data =>
+        {
+            Use(data, "silver", "buy.json", "buy.fail.json");
+            using (var h = new Harness(data))
+            {
+                h.EnterHome();
+                h.Run("call HudController.OnClickBtnBuySilver", "wait 1");
+                string refused = h.Run("call PopupBuySilverManager.OnBtnBuy1Click", "wait 1");
+                Assert.Contains(Dialog + "Đã hết lượt chiêu tài hôm nay.", refused);
+                Assert.Equal(1, GameManager.playerUser.player.turn_chieutai);
+
+                GameManager.playerUser.mainChar.level = 9;
+                string low = h.Run("call PopupBuySilverManager.OnBtnBuy1Click", "wait 1");
+                Assert.Contains(Dialog + "Cần đạt cấp 10 để sử dụng tính năng này", low);
+                Assert.DoesNotContain("HudController/LblSilver", low);
+            }
+        });
+    }
+
+    // J73: with no top-up yet, the top-up button opens the first-charge rewards, whose button
+    // opens the top-up popup.
+    [Fact]
+    public void FirstCharge_ShowsItsRewardsAndOpensTopUp()
+    {
+        using (var h = new Harness())
+        {
+            h.EnterHome();
+            string first = h.Run("call HudController.OnClickNapKnb", "wait 1");
+            Assert.Contains("HomeMenuController/FirstChargeObj/00/LblQuantity: 10", first);
+            Assert.Contains("HomeMenuController/FirstChargeObj/ScrollItemFirstReward/01/LblQuantity: 5", first);
+            Assert.False(Harness.Shown("PopupMenuController/PopupVip"));
+
+            string topUp = h.Run("call FirstChargeManager.OnBtnChargeClick", "wait 1");
+            Assert.True(Harness.Shown("PopupMenuController/PopupVip"));
+            Assert.False(Harness.Shown("HomeMenuController/FirstChargeObj"));
+            Assert.Contains(Vip + "LblSale: Khuyến mãi nạp thẻ", topUp);
+        }
+    }
+
+    // J72: the packs come from the config; a pack goes to the publisher's payment panel, which
+    // answers unpaid, so the player's data is not refreshed; the VIP tab pages the tiers.
+    [Fact]
+    public void TopUp_GosuPackEndsUnpaid()
+    {
+        WithData(data =>
+        {
+            using (var h = new Harness(data))
+            {
+                h.EnterHome();
+                GosuSDK.TestBalance = 50000;
+                string open = h.Run("call HudController.OnClickNapKnb", "wait 1", "call FirstChargeManager.OnBtnChargeClick", "wait 1");
+                Assert.Contains(Vip + "ScrollAppleNp/Grid/000/LblAmount: [ffff00]200[-]", open);
+                Assert.Contains(Vip + "ScrollAppleNp/Grid/001/LblMoney: 50000", open);
+                Assert.Contains(Vip + "LblGosuCoin: 50000", open);
+                Assert.Contains(Vip + "listProgressVip0/Label: Nạp thêm [ffff00]350KNB[-] để lên [00ff00]VIP2[-]", open);
+
+                string unpaid = h.Run("call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/000", "wait 2");
+                Assert.Contains("SdkControls/obPayment(Clone)/lblGosu: 50000 Gosu", unpaid);
+                Assert.DoesNotContain(Confirm, unpaid);
+                Assert.Equal(350, GameManager.playerUser.player.coin);
+
+                string tiers = h.Run("call PopupVipController.OnClickBtnVip", "call PopupVipController.OnClickNext");
+                Assert.Contains(Vip + "LblDescription: Thêm 1 lượt chiến nhanh và 1 lượt mua boss mỗi ngày.", tiers);
+            }
+        });
+    }
+
+    // J72: too small a balance asks to top up the publisher's coin; a paid answer (set by the
+    // test) closes the panel with its message.
+    [Fact]
+    public void TopUp_TooLittleGosuOrPaidAnswer()
+    {
+        WithData(data =>
+        {
+            using (var h = new Harness(data))
+            {
+                h.EnterHome();
+                h.Run("call HudController.OnClickNapKnb", "wait 1", "call FirstChargeManager.OnBtnChargeClick", "wait 1");
+                string poor = h.Run("call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/000", "wait 1");
+                Assert.Contains(Confirm + "Không đủ số dư tài khoản. Bạn có muốn nạp thêm?", poor);
+                Assert.DoesNotContain("obPayment", poor);
+
+                GosuSDK.TestBalance = 50000;
+                GosuSDK.TestPaymentAnswer = new CODE_ERROS { code = 1, message = "Giao dịch thành công." };
+                h.Run("call ConfirmMessageController.OnClickCancel", "call HudController.OnClickNapKnb", "wait 1", "call FirstChargeManager.OnBtnChargeClick", "wait 1");
+                string paid = h.Run("call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/001", "wait 2");
+                Assert.Contains(Confirm + "Giao dịch thành công.", paid);
+            }
+        });
+    }
+
+    // J74: the card's prices and daily coin come from the config; an unpaid or unfinished payment
+    // posts no charge; a paid one charges the card and shows its days.
+    [Fact]
+    public void MonthCard_ChargedOnlyWhenPaid()
+    {
+        WithData(data =>
+        {
+            using (var h = new Harness(data))
+            {
+                h.EnterHome();
+                GosuSDK.TestBalance = 50000;
+                string open = h.Run("call HomeMenuController.TryEnableMenu MonthPayment 0", "wait 1");
+                Assert.Contains(Month + "LblCoinAddDailyNormal: Nhận [ffff00]10 KNB[-] mỗi ngày", open);
+                Assert.Contains(Month + "LblGosuGod: 120000", open);
+                Assert.Contains(Month + "LblGosuCoin: 50000", open);
+                Assert.True(Harness.Shown(Month + "GroupNone"));
+
+                string unpaid = h.Run("call MonthPaymentManager.OnBtnNapNormalClick", "wait 2");
+                Assert.Contains("SdkControls/obPayment(Clone)/lblGosu: 50000 Gosu", unpaid);
+                Assert.DoesNotContain(Month + "LblDayRemain", unpaid);
+
+                // An answer that is not a payment (the web view's page, not a paid order) charges nothing.
+                GosuSDK.TestPaymentAnswer = new CODE_ERROS { code = 2, message = "Giao dịch đang chờ xử lý." };
+                string pending = h.Run("call MonthPaymentManager.OnBtnNapNormalClick", "wait 2");
+                Assert.Contains(Confirm + "Giao dịch đang chờ xử lý.", pending);
+                Assert.DoesNotContain(Month + "LblDayRemain", pending);
+                Assert.Equal(350, GameManager.playerUser.player.coin);
+
+                GosuSDK.TestPaymentAnswer = new CODE_ERROS { code = 1, message = "Giao dịch thành công." };
+                string paid = h.Run("call MonthPaymentManager.OnBtnNapNormalClick", "wait 2");
+                Assert.Contains(Month + "LblDayRemain: 30", paid);
+                Assert.Contains("HudController/LblCoin: 650", paid);
+                Assert.Contains(Month + "LblGosuCoin: 20000", paid);
+                Assert.True(Harness.Shown(Month + "GroupActive"));
+
+                string god = h.Run("call MonthPaymentManager.OnBtnNapChiTonClick", "wait 1");
+                Assert.Contains(Confirm + "Không đủ số dư tài khoản. Bạn có muốn nạp thêm?", god);
+            }
+        });
+    }
+
+    // J75: the check-in list is the data loaded at boot; today's claim shows the reward and
+    // closes the menu, and a second claim asks nothing.
+    [Fact]
+    public void DailyCheckIn_ClaimsTodayOnce()
+    {
+        using (var h = new Harness())
+        {
+            h.EnterHome();
+            string open = h.Run("call HomeMenuController.TryEnableMenu DailyCheckIn 0", "wait 1");
+            Assert.Contains(CheckIn + "LblCountDay: Điểm danh thêm [ff0000]1[-] ngày để nhận [ffff00]KNB[-] x10", open);
+            Assert.Contains(CheckIn + "ItemScroll/Grid/006/LblTitle: 7 Ngày", open);
+            Assert.True(EngineLoop.Find(CheckIn + "ItemScroll/Grid/000/CheckMark").activeSelf);
+            Assert.True(EngineLoop.Find(CheckIn + "ItemScroll/Grid/002/BtnClaim").GetComponent<UIButton>().isEnabled);
+
+            string claimed = h.Run("call DailyCheckInMenuController.OnClickItemCheckIn", "wait 1");
+            Assert.Contains("HudController/LblSilver: 135,400", claimed);
+            Assert.Contains(Reward + "LblDescription: Số lượng: 10000", claimed);
+            Assert.False(Harness.Shown(CheckIn));
+            Assert.Equal(3, GameManager.playerUser.checkInCount);
+
+            h.Run("call HomeMenuController.TryEnableMenu DailyCheckIn 0", "wait 1");
+            Assert.DoesNotContain("PopupReward", h.Run("call DailyCheckInMenuController.OnClickItemCheckIn", "wait 1"));
+        }
+    }
+
+    // J75: a refused check-in shows the server's message and counts nothing.
+    [Fact]
+    public void DailyCheckIn_RefusedShowsTheMessage()
+    {
+        WithData(data =>
+        {
+            Use(data, "checkin", "reward.json", "reward.fail.json");
+            using (var h = new Harness(data))
+            {
+                h.EnterHome();
+                string refused = h.Run("call HomeMenuController.TryEnableMenu DailyCheckIn 0", "wait 1",
+                    "call DailyCheckInMenuController.OnClickItemCheckIn", "wait 1");
+                Assert.Contains(Dialog + "Hôm nay bạn đã điểm danh rồi.", refused);
+                Assert.Equal(2, GameManager.playerUser.checkInCount);
+                Assert.True(Harness.Shown(CheckIn));
+            }
+        });
+    }
+
+    // J76: the list shows each time's reward, only a ready one has its button, and claiming it
+    // adds the reward and closes the menu.
+    [Fact]
+    public void RewardOnline_ClaimsTheReadyReward()
+    {
+        using (var h = new Harness())
+        {
+            h.EnterHome();
+            string open = h.Run("call HomeMenuController.TryEnableMenu RewardOnline 0", "wait 1");
+            Assert.Contains(Online + "RewardScroll/Grid/000/LblTitle: 12h00", open);
+            Assert.Contains(Online + "RewardScroll/Grid/003/BtnClaim/Child0: Nhận", open);
+
+            string claimed = h.Run("click " + Online + "RewardScroll/Grid/003/BtnClaim", "wait 1");
+            Assert.Contains("HudController/LblCoin: 360", claimed);
+            Assert.Contains(Reward + "LblDescription: Số lượng: 10", claimed);
+            Assert.False(Harness.Shown(Online));
+        }
+    }
+
+    // J77: the days and their quests come from the config and the player's progress from the
+    // server; a reward is claimed and the discount item bought.
+    [Fact]
+    public void Event7Day_ClaimsARewardAndBuysTheDiscount()
+    {
+        using (var h = new Harness())
+        {
+            h.EnterHome();
+            string open = h.Run("call HomeMenuController.TryEnableMenu Event7Day 0", "wait 1",
+                "call Event7DayManager.OnBtnDayClick " + Event7 + "00", "call Event7DayManager.OnBtnQuestPhucLoiClick", "wait 1");
+            Assert.Contains(Event7 + "ScrollBtnDay/01/Label: Ngày 2", open);
+            Assert.Contains(Event7 + "ScrollBtnQuest/Child0/01/Label: Boss hành tẩu", open);
+            Assert.Contains(Event7 + "LblUdDetailPrice: Giá gốc: [s]100[/s] KNB\\nGiá ưu đãi: [ffff00]50 KNB[-]", open.Replace("\n", "\\n"));
+            Assert.Contains(Event7 + "TabOther/Grid/001/LblDetail: Phần thưởng tích lũy tiêu [ffff00]50 KNB[-] trong ngày", open);
+            Assert.Contains(Event7 + "TabOther/Grid/002/BtnAccept/Label: Chưa", open);
+
+            string claimed = h.Run("call Event7DayManager.OnBtnAcceptRewardClick " + Event7 + "TabOther/Grid/000", "wait 1");
+            Assert.Contains("HudController/LblSilver: 130,400", claimed);
+            Assert.Contains(Reward + "LblDescription: Số lượng: 5000", claimed);
+
+            string quest = h.Run("call Event7DayManager.OnBtnQuestOtherClick " + Event7 + "ScrollBtnQuest/Child0/00", "wait 1");
+            Assert.Contains(Event7 + "TabOther/Grid/000/LblDetail: Tiêu diệt [ffff00]10[-] quái vật trong ngày", quest);
+
+            string bought = h.Run("call Event7DayManager.OnBtnQuestUuDaiClick", "call Event7DayManager.OnBtnBuyItemUuDaiClick", "wait 1");
+            Assert.Contains("HudController/LblCoin: 300", bought);
+            Assert.Contains(Dialog + "KNB: [ff0000]-50", bought);
+            Assert.False(EngineLoop.Find(Event7 + "BtnUdBuy").GetComponent<UIButton>().isEnabled);
+        }
+    }
+
+    // J77: a refused purchase shows the server's message; another day's discount cannot be bought.
+    [Fact]
+    public void Event7Day_RefusedBuyAndOtherDay()
+    {
+        WithData(data =>
+        {
+            Use(data, "event7day", "buy.json", "buy.fail.json");
+            using (var h = new Harness(data))
+            {
+                h.EnterHome();
+                h.Run("call HomeMenuController.TryEnableMenu Event7Day 0", "wait 1", "call Event7DayManager.OnBtnDayClick " + Event7 + "00");
+                string refused = h.Run("call Event7DayManager.OnBtnBuyItemUuDaiClick", "wait 1");
+                Assert.Contains(Dialog + "Không đủ KNB.", refused);
+                Assert.Equal(350, GameManager.playerUser.player.coin);
+
+                h.Run("call Event7DayManager.OnBtnDayClick " + Event7 + "ScrollBtnDay/01");
+                Assert.False(EngineLoop.Find(Event7 + "BtnUdBuy").GetComponent<UIButton>().isEnabled);
+            }
+        });
+    }
+}

@@ -1,0 +1,476 @@
+// Dã Tẩu quests (J51), daily quests (J52), achievements (J53), Mật Đồ (J54), the tutorials (J55)
+// and the user guide (J56), through the player's commands from the start.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class QuestTests
+{
+    const string Quest = "HomeMenuController/QuestMenuObj/";
+    const string Confirm = "SystemManager/ConfirmMessage/LblMessage: ";
+
+    static void WithData(Action<string> test)
+    {
+        string data = Harness.CopyData();
+        try { test(data); }
+        finally { Directory.Delete(data, true); }
+    }
+
+    static void Use(string data, string folder, string file, string instead)
+    {
+        File.Copy(Path.Combine(data, folder, instead), Path.Combine(data, folder, file), true);
+    }
+
+    /// <summary>Signs in and opens a home menu.</summary>
+    static string Open(Harness h, string menu, int sub = 0)
+    {
+        h.EnterHome();
+        return h.Run("call HomeMenuController.TryEnableMenu " + menu + " " + sub, "wait 1");
+    }
+
+    static int Coin
+    {
+        get { return GameManager.playerUser.player.coin; }
+    }
+
+    // J51: the quest is shown, changed for coin, quickly completed, and its reward claimed.
+    [Fact]
+    public void DaTau_ViewChangeQuickCompleteAndReward()
+    {
+        using (var h = new Harness())
+        {
+            string view = Open(h, "QuestMenu");
+            Assert.Contains(Quest + @"LblQuest: Nhiệm vụ thứ [00ff00] 4[-]\n\nDiệt sơn tặc", view);
+            Assert.Contains(Quest + "LblProgress: Tiến độ: [ff0000]2[-]/5", view);
+            Assert.Contains(Quest + "LblCompletedQuest: [ff0000]3[-]/[00ff00]10[-]", view);
+
+            string ask = h.Run("call DaTauQuestMenuController.OnClickBtnChange");
+            Assert.Contains(Confirm + "Dùng [ffff00]10 KNB[-] để đổi nhiệm vụ khác?", ask);
+            string changed = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+            Assert.Contains(Quest + "LblProgress: Tiến độ: [ff0000]0[-]/1", changed);
+            Assert.Equal(340, Coin);
+
+            string quick = h.Run("call DaTauQuestMenuController.OnClickBtnQuickComplete");
+            Assert.Contains(Confirm + "Dùng [ffff00]20 KNB[-] để hoàn thành nhiệm vụ ngay?", quick);
+            string done = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+            Assert.Contains(Quest + "LblProgress: Tiến độ: [00ff00]1/1[-]", done);
+            Assert.Equal(330, Coin);
+            Assert.True(Harness.Shown(Quest + "BtnReward"));
+            Assert.False(Harness.Shown(Quest + "BtnCancel"));
+
+            h.Run("call DaTauQuestMenuController.OnClickBtnReward");
+            string claimed = h.Run("call DaTauQuestMenuController.OnClickSelectReward " + Quest + "0", "wait 1");
+            Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 5000", claimed);
+            Assert.Contains(Quest + "LblCompletedQuest: [00ff00]10[-]/[00ff00]10[-]", claimed);
+            Assert.False(Harness.Shown(Quest + "SelectReward"));
+        }
+    }
+
+    // J51: with ten quests done the milestone reward opens, is claimed, and the quest is reloaded.
+    [Fact]
+    public void DaTau_MilestoneRewardAfterTenQuests()
+    {
+        using (var h = new Harness())
+        {
+            Open(h, "QuestMenu");
+            Assert.False(EngineLoop.Find(Quest + "BtnRewardSeries").GetComponent<UIButton>().isEnabled);
+            h.Run("call DaTauQuestMenuController.OnClickBtnReward", "call DaTauQuestMenuController.OnClickSelectReward " + Quest + "1", "wait 1");
+            Assert.True(EngineLoop.Find(Quest + "BtnRewardSeries").GetComponent<UIButton>().isEnabled);
+            string series = h.Run("call DaTauQuestMenuController.OnClikBtnRewardSeries", "wait 1");
+            Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 3", series);
+            Assert.Equal(3, GameManager.playerUser.GetItemById("q_3").quantity);
+            Assert.Contains(Quest + @"LblQuest: Nhiệm vụ thứ [00ff00] 4[-]\n\nDiệt sơn tặc", series);
+        }
+    }
+
+    // J51: a quest that asks for equipment offers the unequipped helmets; the server's refusal is
+    // shown and the item kept, its acceptance takes the item away.
+    [Fact]
+    public void DaTau_SubmitEquipmentAndItsRefusal()
+    {
+        WithData(data =>
+        {
+            Use(data, "quest", "view.json", "change.json");
+            using (var h = new Harness(data))
+            {
+                Open(h, "QuestMenu");
+                string offered = h.Run("call DaTauQuestMenuController.OnClickBtnDoing", "wait 1");
+                Assert.Contains("PopupMenuController/PopupSelectItem", offered);
+                const string Row = "PopupMenuController/PopupSelectItem/ItemScroll/Grid/000";
+                Use(data, "quest", "submit.json", "submit.fail.json");
+                string refused = h.Run("call PopupSelectItemController.OnClickItemInventory " + Row, "call PopupSelectItemController.OnClickBtnSelect", "wait 1");
+                Assert.Contains("SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): Vật phẩm không đúng yêu cầu nhiệm vụ", refused);
+                Assert.NotNull(GameManager.playerUser.GetItemById("it_5003"));
+
+                File.WriteAllText(Path.Combine(data, "quest", "submit.json"), "{}");
+                h.Run("call DaTauQuestMenuController.OnClickBtnDoing", "wait 1");
+                h.Run("call PopupSelectItemController.OnClickItemInventory " + Row, "call PopupSelectItemController.OnClickBtnSelect", "wait 1");
+                Assert.Null(GameManager.playerUser.GetItemById("it_5003"));
+            }
+        });
+    }
+
+    // J51: too little coin stops a quick completion before it is asked; cancelling gives a new quest.
+    [Fact]
+    public void DaTau_TooLittleCoinAndCancel()
+    {
+        using (var h = new Harness())
+        {
+            Open(h, "QuestMenu");
+            GameManager.playerUser.player.coin = 19;
+            string poor = h.Run("call DaTauQuestMenuController.OnClickBtnQuickComplete", "wait 1");
+            Assert.Contains(Confirm + "Không đủ KNB, cần [ffff00]20 KNB[-]. Bạn có muốn nạp thêm?", poor);
+            h.Run("call ConfirmMessageController.OnClickCancel");
+            Assert.Equal(19, Coin);
+
+            string ask = h.Run("call DaTauQuestMenuController.OnClickBtnCancel");
+            Assert.Contains(Confirm + "Bạn có chắc chắn muốn hủy nhiệm vụ này?", ask);
+            string cancelled = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+            Assert.Contains(Quest + @"LblQuest: Nhiệm vụ thứ [00ff00] 4[-]\n\nLuyện công", cancelled);
+            h.Run("call DaTauQuestMenuController.OnClickBtnDoing", "wait 1");
+            Assert.False(Harness.Shown("HomeMenuController/QuestMenuObj"));
+        }
+    }
+
+    const string Achievement = "HomeMenuController/AchievementObj/";
+
+    /// <summary>The scene path of the achievement row that shows the achievement.</summary>
+    static string AchievementRow(string id)
+    {
+        GameObject row = EngineLoop.Find(Achievement + "scrollViewAchievements").GetComponent<InfiniteScroll>().listItemInScroll
+            .First(r => r.activeSelf && r.GetComponent<AchievementObject>().process != null && r.GetComponent<AchievementObject>().process.achievement_id == id);
+        return EngineLoop.PathOf(row.transform);
+    }
+
+    // J53: the achievements are listed, passed ones first and shown; the reward of a passed one is
+    // received once.
+    [Fact]
+    public void Achievement_ListAndReceiveReward()
+    {
+        using (var h = new Harness())
+        {
+            string list = Open(h, "Achievement");
+            Assert.Contains(Achievement + "scrollViewAchievements/Grid/000/LblName: Đạt cấp 20", list);
+            Assert.Contains(Achievement + "scrollViewAchievements/Grid/001/LblDescription: [ff0000]Hoàn thành: 12/50[-]", list);
+            Assert.Contains(Achievement + "lblCompleteStatus: [00ff00]Hoàn thành: 25/20[-]", list);
+            Assert.Contains(Achievement + "btnReceive/Child0: Nhận thưởng", list);
+
+            string received = h.Run("call AchievementMenuController.onBtnReceiveClick", "wait 1");
+            Assert.Contains("PopupMenuController/PopupReward/listReward1/LblName: [ffffff]Hồi Huyết Đan[-]", received);
+            Assert.Contains(Achievement + "btnReceive/Child0: Đã nhận", received);
+            Assert.Equal(380, Coin);
+            Assert.False(EngineLoop.Find(Achievement + "btnReceive").GetComponent<UIButton>().isEnabled);
+        }
+    }
+
+    // J53: an achievement not yet passed shows its progress with its reward locked; a server
+    // failure on the list closes the menu without a detail.
+    [Fact]
+    public void Achievement_UnpassedLockedAndFailureCloses()
+    {
+        WithData(data =>
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h, "Achievement");
+                string pvp = h.Run("click " + AchievementRow("ach_pvp"));
+                Assert.Contains(Achievement + "lblCompleteStatus: [ff0000]Hoàn thành: 12/50[-]", pvp);
+                Assert.Contains(Achievement + "lblAhievement: Võ lâm cao thủ", pvp);
+                Assert.False(EngineLoop.Find(Achievement + "btnReceive").GetComponent<UIButton>().isEnabled);
+                Assert.False(Harness.Shown(Achievement + "listItemReward1"));
+                h.Run("call HomeMenuController.OnClickCloseMenu", "wait 1");
+
+                Use(data, "achievement", "view.json", "view.fail.json");
+                string failed = h.Run("call HomeMenuController.TryEnableMenu Achievement 0", "wait 1");
+                Assert.DoesNotContain(Achievement + "lblCompleteStatus", failed);
+                Assert.False(Harness.Shown("HomeMenuController/AchievementObj"));
+            }
+        });
+    }
+
+    const string MatDo = "HomeMenuController/MatDoObj/";
+
+    static GameObject Node(int node)
+    {
+        return EngineLoop.Find(MatDo + "EventScroll/Grid").GetComponentsInChildren<MatDoExchangeObject>(true).First(n => n.itemNode == node).gameObject;
+    }
+
+    // J54: the Mật Đồ tree is shown with the points; the root is exchanged, which opens its branches.
+    [Fact]
+    public void MatDo_TreeAndExchange()
+    {
+        using (var h = new Harness())
+        {
+            string tree = Open(h, "MatDo");
+            Assert.Contains(MatDo + "LblDiamond: Mật đồ hiện có: [00ff00]25[-]", tree);
+            Assert.Contains(MatDo + "EventScroll/Grid/ItemPrefab(Clone)/LblPoint: 30", tree);
+            Assert.True(Node(1).GetComponent<MatDoExchangeObject>().canClaim);
+            Assert.False(Node(2).GetComponent<MatDoExchangeObject>().canClaim);
+
+            string ask = h.Run("call MatDoMenuController.OnClickExchangeItem " + EngineLoop.PathOf(Node(1).transform));
+            Assert.Contains(Confirm + "Dùng [ffff00]10[-] mật đồ để đổi vật phẩm này?", ask);
+            string done = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+            Assert.Contains(MatDo + "LblDiamond: Mật đồ hiện có: [00ff00]15[-]", done);
+            Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 3", done);
+            Assert.True(Node(1).GetComponent<MatDoExchangeObject>().LblClaimed.activeSelf);
+            Assert.False(Node(1).GetComponent<UIButton>().isEnabled);
+            Assert.True(Node(2).GetComponent<MatDoExchangeObject>().canClaim);
+            Assert.True(Node(3).GetComponent<MatDoExchangeObject>().canClaim);
+            Assert.False(Node(4).GetComponent<MatDoExchangeObject>().canClaim);
+        }
+    }
+
+    // J54: a node that costs more points than the player has asks nothing and sends nothing.
+    [Fact]
+    public void MatDo_TooFewPoints()
+    {
+        using (var h = new Harness())
+        {
+            Open(h, "MatDo");
+            int before = h.Output.ToString().Length;
+            EngineLoop.Find(MatDo).GetComponent<MatDoMenuController>().OnClickExchangeItem(Node(4));
+            h.Run("wait 1");
+            Assert.DoesNotContain("ConfirmMessage", h.Output.ToString().Substring(before));
+            EngineLoop.Find(MatDo).GetComponent<MatDoMenuController>().OnClickExchangeItem(Node(3));
+            Assert.Equal("Dùng [ffff00]20[-] mật đồ để đổi vật phẩm này?", EngineLoop.Find("SystemManager/ConfirmMessage/LblMessage").GetComponent<UILabel>().text);
+        }
+    }
+
+    const string Daily = "HomeMenuController/DailyQuestObj/";
+
+    static string DailyRow(string id)
+    {
+        GameObject row = EngineLoop.Find(Daily + "ScrollQuest").GetComponent<InfiniteScroll>().listItemInScroll
+            .First(r => r.activeSelf && r.GetComponent<DailyQuestItemDetail>()._item.id == id);
+        return EngineLoop.PathOf(row.transform);
+    }
+
+    // J52: the daily quests are listed with their progress; a reached one is claimed for its
+    // reward and its active points.
+    [Fact]
+    public void DailyQuest_ListAndClaim()
+    {
+        using (var h = new Harness())
+        {
+            string list = Open(h, "DailyQuest");
+            Assert.Contains(Daily + "LblActivePoint: 20", list);
+            Assert.Contains(Daily + "ScrollQuest/Grid/000/LblProgess: [00ff00]Tiến độ: 3/3[-]", list);
+            Assert.Contains(Daily + "ScrollQuest/Grid/002/LblName: Luận võ Hoa Sơn 5 trận", list);
+            Assert.Contains(Daily + "ScrollQuest/Grid/000/BtnNhan/Label: Nhận", list);
+
+            string claimed = h.Run("click " + DailyRow("dq_datau") + "/BtnNhan", "wait 1");
+            Assert.Contains(Daily + "LblActivePoint: 30", claimed);
+            Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [ffffff]Hồi Huyết Đan[-]", claimed);
+            Assert.Contains(Daily + "ScrollQuest/Grid/000/BtnNhan/Label: Đã nhận", claimed);
+            Assert.Equal(2, GameManager.playerUser.GetItemById("dq_it_1").quantity);
+        }
+    }
+
+    // J52: a quest the game data does not know is dropped; a quest not reached claims nothing; the
+    // server's refusal of a claim is shown and adds no point.
+    [Fact]
+    public void DailyQuest_UnknownDroppedAndRefusedClaim()
+    {
+        WithData(data =>
+        {
+            Use(data, "dailyquest", "reward.json", "reward.fail.json");
+            using (var h = new Harness(data))
+            {
+                Open(h, "DailyQuest");
+                Assert.Equal(3, EngineLoop.Find(Daily + "ScrollQuest").GetComponent<InfiniteScroll>().listItemInScroll.Count(r => r.activeSelf));
+                string notReached = h.Run("call DailyQuestManager.OnBtnNhanClick " + DailyRow("dq_hoason"), "wait 1");
+                Assert.DoesNotContain("PopupReward", notReached);
+
+                string refused = h.Run("click " + DailyRow("dq_datau") + "/BtnNhan", "wait 1");
+                Assert.Contains("Bạn đã nhận phần thưởng nhiệm vụ này", refused);
+                Assert.DoesNotContain(Daily + "LblActivePoint: 30", refused);
+                Assert.False(EngineLoop.Find(DailyRow("dq_datau")).GetComponent<DailyQuestItemDetail>()._item.is_rewarded);
+            }
+        });
+    }
+
+    // J52: "Làm" sends the player where the quest is done (the silver shop, the PvP menu); the
+    // reward's item is shown in its popup.
+    [Fact]
+    public void DailyQuest_DoItAndRewardItem()
+    {
+        using (var h = new Harness())
+        {
+            Open(h, "DailyQuest");
+            string item = h.Run("click " + DailyRow("dq_datau") + "/ItemObject");
+            Assert.Contains("PopupMenuController/PopupDailyQuestItem/LblName: Hồi Huyết Đan", item);
+            Assert.Contains("PopupMenuController/PopupDailyQuestItem/LblQuantity: x2", item);
+            h.Run("call PopupDailyQuestItem.OnBtnCloseClick");
+            Assert.False(Harness.Shown("PopupMenuController/PopupDailyQuestItem"));
+
+            h.Run("click " + DailyRow("dq_muabac") + "/BtnLam", "wait 1");
+            Assert.False(Harness.Shown("HomeMenuController/DailyQuestObj"));
+            Assert.True(Harness.Shown("PopupMenuController/PopupBuySilver"));
+
+            h.Run("call HomeMenuController.TryEnableMenu DailyQuest 0", "wait 1");
+            h.Run("click " + DailyRow("dq_hoason") + "/BtnLam", "wait 1");
+            Assert.True(Harness.Shown("HomeMenuController/PvpMenuObj"));
+        }
+    }
+
+    const string Guide = "HomeMenuController/UserGuideObj/";
+
+    /// <summary>The scene path of the guide's row that shows the name.</summary>
+    static string GuideRow(string name)
+    {
+        UserGuideItemDetail row = EngineLoop.Find(Guide).GetComponentsInChildren<UserGuideItemDetail>()
+            .First(r => r.LblName.GetComponent<UILabel>().text == name);
+        return EngineLoop.PathOf(row.transform);
+    }
+
+    // J56: the user guide lists the ways to level up, its tabs list the others, and a row opens
+    // the menu it names.
+    [Fact]
+    public void UserGuide_TabsAndJump()
+    {
+        using (var h = new Harness())
+        {
+            string levels = Open(h, "UserGuide");
+            Assert.Contains(Guide + "LblDetail: Các cách giúp nhân vật lên cấp nhanh", levels);
+            Assert.Contains(Guide + "GridEvent/01/LblName: Dã Tẩu", levels);
+            Assert.Contains(Guide + "GridEvent/05/LblName: Nhiệm Vụ 7 Ngày", levels);
+
+            string power = h.Run("call UserGuideManager.OnBtnUpPowerClick");
+            Assert.Contains(Guide + "LblDetail: Các cách giúp tăng sức mạnh nhân vật", power);
+            Assert.Contains(Guide + "GridEvent/04/LblName: Kỹ Năng", power);
+
+            h.Run("call UserGuideManager.OnBtnEventClick " + GuideRow("Kỹ Năng"), "wait 1");
+            Assert.False(Harness.Shown("HomeMenuController/UserGuideObj"));
+            Assert.True(Harness.Shown("HomeMenuController/SkillMenuObj"));
+        }
+    }
+
+    // J56: a longer tab adds rows that a shorter one hides again; the rows that open a popup
+    // open it (buying silver).
+    [Fact]
+    public void UserGuide_RowsHiddenAndPopupJump()
+    {
+        using (var h = new Harness())
+        {
+            Open(h, "UserGuide");
+            string midas = h.Run("call UserGuideManager.OnBtnHandsOfMidasClick");
+            Assert.Contains(Guide + "GridEvent/06/LblName: Bảo Rương", midas);
+            string fight = h.Run("call UserGuideManager.OnBtnFightClick");
+            Assert.Contains(Guide + "LblDetail: ", fight);
+            Assert.Contains(Guide + "GridEvent/04/LblName: Báo Thù", fight);
+            Assert.False(Harness.Shown(Guide + "GridEvent/05"));
+            Assert.False(Harness.Shown(Guide + "GridEvent/06"));
+
+            h.Run("call UserGuideManager.OnBtnHandsOfMidasClick");
+            h.Run("call UserGuideManager.OnBtnEventClick " + GuideRow("Mua Bạc"), "wait 1");
+            Assert.True(Harness.Shown("PopupMenuController/PopupBuySilver"));
+            Assert.False(Harness.Shown("HomeMenuController/UserGuideObj"));
+        }
+    }
+
+    const string Tutorial = "TutorialManager/";
+
+    /// <summary>A data copy whose player is a newcomer (level 12 unless given) at the check point.</summary>
+    static void Newcomer(string data, string checkPoint, int level = 12)
+    {
+        string info = Path.Combine(data, "user", "info.json");
+        File.WriteAllText(info, File.ReadAllText(info).Replace("\"level\": 25", "\"level\": " + level)
+            .Replace("\"check_point\": \"EndTutorial\"", "\"check_point\": \"" + checkPoint + "\""));
+    }
+
+    // J55: a new player's tutorial starts on the home screen and goes on at each click.
+    [Fact]
+    public void Tutorial_NewPlayerSteps()
+    {
+        WithData(data =>
+        {
+            Newcomer(data, "NewUser");
+            using (var h = new Harness(data))
+            {
+                string home = h.EnterHome();
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Ngươi tỉnh rồi sao? Ngươi bị thương rất nặng, may mà được ta cứu về.", home);
+                Assert.True(TutorialManager.staticScript.onRunning);
+                Assert.Equal("Intro", GameManager.playerUser.tutorial.check_point);
+
+                string next = h.Run("click " + Tutorial + "BtnClickMe", "wait 1");
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Kẻ thù vẫn còn quanh đây, ngươi hãy cẩn thận.", next);
+                h.Run("click " + Tutorial + "BtnClickMe", "wait 1");
+                Assert.False(Harness.Shown(Tutorial + "MessageLeft"));
+                Assert.True(Harness.Shown(Tutorial + "BlockClick"));
+            }
+        });
+    }
+
+    // J55: a player back at a saved check point resumes there; the tutorial's reward is asked of
+    // the server and the new check points are saved.
+    [Fact]
+    public void Tutorial_ResumeRewardAndCheckPoints()
+    {
+        WithData(data =>
+        {
+            Newcomer(data, "CompleteFirstQuest");
+            using (var h = new Harness(data))
+            {
+                h.EnterHome();
+                Assert.Equal("CompleteFirstQuest", GameManager.playerUser.tutorial.check_point);
+                string steps = string.Empty;
+                for (int i = 0; i < 3; i++) steps += h.Run("click " + Tutorial + "BtnClickMe", "wait 1");
+                Assert.Equal("ClaimRewardQuest", GameManager.playerUser.tutorial.check_point);
+                for (int i = 0; i < 4; i++) steps += h.Run("click " + Tutorial + "BtnClickMe", "wait 1");
+                Assert.Contains(Tutorial + "MessageRight/LblMessage: Ta có một thanh kiếm, tặng cho ngươi phòng thân.", steps);
+                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [00aeff]Thiền Trượng[-]", steps);
+                Assert.Equal("ClaimSword", GameManager.playerUser.tutorial.check_point);
+                Assert.NotNull(GameManager.playerUser.GetItemById("tut_it_1"));
+            }
+        });
+    }
+
+    // J55: the menu tutorials start when their menu opens: PvP each time, the skills only for a
+    // player at its check point with no skill equipped.
+    [Fact]
+    public void Tutorial_MenuTutorials()
+    {
+        WithData(data =>
+        {
+            Newcomer(data, "ThoRen", 15);
+            using (var h = new Harness(data))
+            {
+                h.EnterHome();
+                string pvp = h.Run("call HomeMenuController.TryEnableMenu PvpMenu 0", "wait 1");
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Khiêu chiến với người chơi khác để thể hiện sức mạnh của mình, đánh cho chúng nó nể!", pvp);
+                Assert.True(TutorialManager.staticScript.onRunning);
+                h.Run("click " + Tutorial + "BtnClickMe", "wait 1");
+                Assert.False(TutorialManager.staticScript.onRunning);
+                Assert.False(Harness.Shown(Tutorial + "BlockClick"));
+
+                string skill = h.Run("call HomeMenuController.TryEnableMenu SkillMenu 0", "wait 1");
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Xem ra thương thế của ngươi đã hoàn toàn bình phục", skill);
+                string slot = h.Run("click " + Tutorial + "BtnClickMe", "wait 1");
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Chọn ô kỹ năng", slot);
+                Assert.Equal("SkillSelect", GameManager.playerUser.tutorial.check_point);
+            }
+        });
+    }
+
+    // J55: past its check point the skill tutorial does not start, and a player above level 20
+    // never gets the newbie tutorial.
+    [Fact]
+    public void Tutorial_NotStartedPastCheckPointOrLevel()
+    {
+        WithData(data =>
+        {
+            Newcomer(data, "Intro", 21);
+            using (var h = new Harness(data))
+            {
+                string home = h.EnterHome();
+                Assert.DoesNotContain(Tutorial + "MessageLeft", home);
+                Assert.False(TutorialManager.staticScript.onRunning);
+                string skill = h.Run("call HomeMenuController.TryEnableMenu SkillMenu 0", "wait 1");
+                Assert.DoesNotContain(Tutorial + "MessageLeft", skill);
+                Assert.False(TutorialManager.staticScript.onRunning);
+            }
+        });
+    }
+}
