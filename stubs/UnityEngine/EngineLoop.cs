@@ -113,9 +113,11 @@ namespace UnityEngine
 
         public static void SendApplicationQuit() { Scene.Broadcast("OnApplicationQuit"); }
 
-        /// <summary>Destroys every object and resets the clock, for a new start in the same process.</summary>
+        /// <summary>Destroys every object, resets the clock and seeds Random with a fixed seed, for
+        /// a new start in the same process that runs as the last one did.</summary>
         public static void Reset()
         {
+            Random.InitState(0);
             Scene.Clear();
             MainThread.Clear();
             Placeholders.SceneRoots.Clear();
