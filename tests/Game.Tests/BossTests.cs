@@ -58,14 +58,6 @@ public class BossTests
         return data;
     }
 
-    static void Replace(string data, string file, string from, string to)
-    {
-        string path = Path.Combine(data, file);
-        string text = File.ReadAllText(path);
-        Assert.Contains(from, text);
-        File.WriteAllText(path, text.Replace(from, to));
-    }
-
     // ---- J36: Boss Hoàng Kim ----
 
     [Fact]
@@ -117,7 +109,7 @@ public class BossTests
         string data = Harness.CopyData();
         try
         {
-            Replace(data, "boss/view.json", "\"countdown\": 0", "\"countdown\": 3725000");
+            Harness.Replace(data, "boss/view.json", "\"countdown\": 0", "\"countdown\": 3725000");
             using (var h = new Home(data))
             {
                 string view = h.Run("call HomeMenuController.TryEnableMenu BossHoangKim 0", "wait 1");
@@ -151,7 +143,7 @@ public class BossTests
                 Join(h);
                 h.WaitFor("Đang hồi phục", 20);
                 // The server takes the revival's 20 coin.
-                Replace(data, "boss/fight.json", "\"coin_change\": {\"change\": 0, \"remain\": -1}", "\"coin_change\": {\"change\": -20, \"remain\": 330}");
+                Harness.Replace(data, "boss/fight.json", "\"coin_change\": {\"change\": 0, \"remain\": -1}", "\"coin_change\": {\"change\": -20, \"remain\": 330}");
                 // Revival: the paid fight goes out before the healing time is over.
                 string revived = h.Run("click " + Fight + "listBtnFightMode0", "wait 1");
                 Assert.Contains("HudController/LblCoin: 330", revived);
@@ -322,7 +314,7 @@ public class BossTests
         string data = Harness.CopyData();
         try
         {
-            Replace(data, "thientamthap/view.json", "\"turn\": 2, \"max_room\": 1", "\"turn\": 0, \"max_room\": 2");
+            Harness.Replace(data, "thientamthap/view.json", "\"turn\": 2, \"max_room\": 1", "\"turn\": 0, \"max_room\": 2");
             using (var h = new Home(data))
             {
                 string view = h.Run("call HomeMenuController.TryEnableMenu ThienTamThap 0", "wait 1");
@@ -348,7 +340,7 @@ public class BossTests
                 Assert.False(Harness.Shown(Tower + "BtnReset"));
             }
 
-            Replace(data, "thientamthap/view.json", "\"turn_buy\": 3", "\"turn_buy\": 0");
+            Harness.Replace(data, "thientamthap/view.json", "\"turn_buy\": 3", "\"turn_buy\": 0");
             using (var h = new Home(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu ThienTamThap 0", "wait 1");
@@ -413,7 +405,7 @@ public class BossTests
         string data = Harness.CopyData();
         try
         {
-            Replace(data, "viemde/view.json", "\"room_completed\": 1, \"turn\": 1", "\"room_completed\": 0, \"turn\": 0");
+            Harness.Replace(data, "viemde/view.json", "\"room_completed\": 1, \"turn\": 1", "\"room_completed\": 0, \"turn\": 0");
             using (var h = new Home(data))
             {
                 OpenViemDe(h, "01");
@@ -478,7 +470,7 @@ public class BossTests
         string data = Harness.CopyData();
         try
         {
-            Replace(data, "party/view.json", "\"turn_party\": 1", "\"turn_party\": 0");
+            Harness.Replace(data, "party/view.json", "\"turn_party\": 1", "\"turn_party\": 0");
             using (var h = new Home(data))
             {
                 // The helpers for hire: the 40-coin one is refused with 10 coin.
@@ -497,7 +489,7 @@ public class BossTests
                 Assert.Contains("HudController/LblCoin: 335", h.Run("call ConfirmMessageController.OnClickOk", "wait 1"));
             }
 
-            Replace(data, "party/view.json", "\"turn_buy_party\": 0", "\"turn_buy_party\": 2");
+            Harness.Replace(data, "party/view.json", "\"turn_buy_party\": 0", "\"turn_buy_party\": 2");
             using (var h = new Home(data))
             {
                 TakeHelper(h, "call GodTowerMenuController.OnBtnHelpNormalClick", "000");

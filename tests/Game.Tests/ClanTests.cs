@@ -23,14 +23,6 @@ public class ClanTests
         return h.Run("call HomeMenuController.TryEnableMenu Clan 0", "wait 1");
     }
 
-    static void Replace(string data, string file, string from, string to)
-    {
-        string path = Path.Combine(data, file);
-        string text = File.ReadAllText(path);
-        Assert.Contains(from, text);
-        File.WriteAllText(path, text.Replace(from, to));
-    }
-
     // ---- J62: clan list, search, create ----
 
     [Fact]

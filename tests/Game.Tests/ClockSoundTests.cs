@@ -59,7 +59,7 @@ public class ClockSoundTests
         string data = CopyData(d =>
         {
             Write(d, "time/server.json", "{\"time\": " + new DateTimeOffset(today.AddHours(13)).ToUnixTimeMilliseconds() + "}");
-            Replace(d, "static/config.json", "\"time\": [\"20:30\"]", "\"time\": [\"20:30\", \"tối:15\"]");
+            Harness.Replace(d, "static/config.json", "\"time\": [\"20:30\"]", "\"time\": [\"20:30\", \"tối:15\"]");
         });
         try
         {
@@ -88,7 +88,7 @@ public class ClockSoundTests
     [Fact]
     public void OfflineReport_NoBattleOrFailureShowsNoReport()
     {
-        string quiet = CopyData(d => Replace(d, "map/entrust.json", "\"battle_total\": 36", "\"battle_total\": 0"));
+        string quiet = CopyData(d => Harness.Replace(d, "map/entrust.json", "\"battle_total\": 36", "\"battle_total\": 0"));
         string failing = CopyData(d => Write(d, "map/entrust.json", "{\"error\": {\"code\": \"error.500\", \"message\": \"Máy chủ bận, vui lòng thử lại sau\"}}"));
         try
         {
@@ -217,11 +217,4 @@ public class ClockSoundTests
 
     static void Write(string data, string file, string text) { File.WriteAllText(Path.Combine(data, file), text); }
 
-    static void Replace(string data, string file, string from, string to)
-    {
-        string path = Path.Combine(data, file);
-        string text = File.ReadAllText(path);
-        Assert.Contains(from, text);
-        File.WriteAllText(path, text.Replace(from, to));
-    }
 }

@@ -96,6 +96,15 @@ public sealed class Harness : IDisposable
 
     /// <summary>Stops the server first, so that what its sockets' closing posts is dropped with
     /// the scene instead of reaching the next test.</summary>
+    /// <summary>Replaces a text in a file of a copy of the server data; the text must be there.</summary>
+    public static void Replace(string data, string file, string from, string to)
+    {
+        string path = Path.Combine(data, file);
+        string text = File.ReadAllText(path);
+        Assert.Contains(from, text);
+        File.WriteAllText(path, text.Replace(from, to));
+    }
+
     public void Dispose()
     {
         Server.Dispose();
