@@ -18,13 +18,6 @@ public class CharacterTests
     const string Tkc = "PopupMenuController/PopupTangKinhCac/";
     const string ChangeClass = "PopupMenuController/PopupChangeClass/";
 
-    static Harness Home(string dataDir = null)
-    {
-        var h = new Harness(dataDir);
-        h.EnterHome();
-        return h;
-    }
-
     /// <summary>The unequipped item of a type, of most power, that the character can wear.</summary>
     static string Strongest(ItemScript.ItemType type = ItemScript.ItemType.HELM)
     {
@@ -49,7 +42,7 @@ public class CharacterTests
     [Fact]
     public void CharacterScreen_ShowsStatsAndEquipsAnItemIntoAnEmptySlot()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string screen = h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0");
             Assert.Contains(Menu + "LblTitle: Tiêu Dao Khách", screen);
@@ -76,7 +69,7 @@ public class CharacterTests
     [Fact]
     public void CharacterSlots_UnequipAndQuickEquip()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0");
             string info = h.Run("call CharacterMenuController.OnClickCharacterSlot " + Menu + "WEAPON");
@@ -103,7 +96,7 @@ public class CharacterTests
     [Fact]
     public void OtherPlayer_IsShownReadOnlyWithAddFriend()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string other = h.Run("call HomeMenuController.ViewOtherPlayerInfo p_200118", "wait 1");
             Assert.Contains(Menu + "LblTitle: Kiếm Khách", other);
@@ -124,7 +117,7 @@ public class CharacterTests
         {
             File.WriteAllText(Path.Combine(data, "character", "frame.json"),
                 "{\"error\": {\"code\": \"error.10210\", \"message\": \"Trang bị không phù hợp\"}}");
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0", "call CharacterMenuController.OnClickCharacterSlot " + Menu + "WEAPON");
                 Assert.Contains("Trang bị không phù hợp", h.Run("call PopupCharacterSlotInfoController.OnClickBtnUnequip", "wait 1"));
@@ -140,7 +133,7 @@ public class CharacterTests
     [Fact]
     public void StatPoints_ResetUsesTheItemThenAddedPointsAreSent()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0");
             string detail = h.Run("call CharacterMenuController.OnClickCharacterDetail");
@@ -171,7 +164,7 @@ public class CharacterTests
         {
             File.WriteAllText(Path.Combine(data, "character", "addpoint.json"),
                 "{\"error\": {\"code\": \"error.10220\", \"message\": \"Không đủ điểm tiềm năng\"}}");
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 GameManager.playerUser.GetItemById("it_6201").quantity = 119;
                 h.Run("call HudController.OnClickAddStatsPoint");
@@ -201,7 +194,7 @@ public class CharacterTests
     [Fact]
     public void Profile_ShowsThePlayerRenamesAndChangesTitle()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string profile = h.Run("call HudController.OnClickViewPlayerInfo", "wait 1");
             Assert.Contains(Info + "LblName: Tiêu Dao Khách", profile);
@@ -226,7 +219,7 @@ public class CharacterTests
     [Fact]
     public void PrivateSettingsAndBattleStatistics()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string settings = h.Run("call HudController.OnClickBtnPrivateSetting");
             Assert.Contains("PopupMenuController/PopupPrivateSetting/fieldWhiteItem/Child0: Trang bị trắng", settings);
@@ -251,7 +244,7 @@ public class CharacterTests
         try
         {
             File.Copy(Path.Combine(data, "user", "rename.taken.json"), Path.Combine(data, "user", "rename.json"), true);
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HudController.OnClickViewPlayerInfo", "wait 1", "click " + Info + "BtnChangeName",
                     "type PopupMenuController/PopupChangePlayerName/InputName Kiếm Khách");
@@ -274,7 +267,7 @@ public class CharacterTests
     [Fact]
     public void Meridians_ShowTheSpotsAndActivateTheNext()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             h.Run("call HomeMenuController.TryEnableMenu KinhMach 0", "wait 1");
             string view = h.Run("call KinhMachMenuController.OnClickBtnKmType " + KinhMach + "KmTypeColumn/0");
@@ -300,7 +293,7 @@ public class CharacterTests
         try
         {
             File.Copy(Path.Combine(data, "kinhmach", "active.fail.json"), Path.Combine(data, "kinhmach", "active.json"), true);
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu KinhMach 0", "wait 1", "call KinhMachMenuController.OnClickBtnKmType " + KinhMach + "KmTypeColumn/0");
                 string failed = h.Run("call KinhMachMenuController.OnClickBtnUpgrade", "wait 1");
@@ -320,7 +313,7 @@ public class CharacterTests
     [Fact]
     public void ChangeClass_UnequipsAllThenChangesAndLogsOut()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             h.Run("call HudController.OnClickViewPlayerInfo", "wait 1", "click " + Info + "BtnChangeClass");
             Assert.False(Harness.Shown(ChangeClass + "BtnConfirm"));
@@ -350,7 +343,7 @@ public class CharacterTests
         {
             File.WriteAllText(Path.Combine(data, "character", "changeclass.json"),
                 "{\"error\": {\"code\": \"error.10230\", \"message\": \"Chưa đủ điều kiện chuyển môn phái\"}}");
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 foreach (int slot in new[] { 0, 2 }) GameManager.playerUser.CharacterUnequipItem(Main, slot, true);
                 h.Run("call HudController.OnClickViewPlayerInfo", "wait 1", "click " + Info + "BtnChangeClass", "click " + ChangeClass + "NgaMy", "click " + ChangeClass + "BtnConfirm");
@@ -375,7 +368,7 @@ public class CharacterTests
     [Fact]
     public void SkillBooks_ShowTheLevelsAndUseTheBooksOnLearn()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0");
             var power = Main.numMetaPower;
@@ -409,7 +402,7 @@ public class CharacterTests
     [Fact]
     public void SkillBooks_UpgradeOnceThenAll()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0", "call CharacterMenuController.OnClickBtnTangKinhCac");
             string view = h.Run("call TKCPopupController.ShowUpgradeBook");
@@ -450,7 +443,7 @@ public class CharacterTests
         try
         {
             File.Copy(Path.Combine(data, "tkc", "use.limit.json"), Path.Combine(data, "tkc", "use.json"), true);
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu CharacterInfo 0", "call CharacterMenuController.OnClickBtnTangKinhCac",
                     "call TKCPopupController.OnClickBtnUsingBook " + Tkc + "GroupBookUsing/1", "type PopupMenuController/PopupUsingItem/InputQuantity 2");

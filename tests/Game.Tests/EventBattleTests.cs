@@ -15,13 +15,6 @@ public class EventBattleTests
     const string Dialog = "SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): ";
     const string Reward = "PopupMenuController/PopupReward/";
 
-    static Harness Home(string dataDir = null)
-    {
-        var h = new Harness(dataDir);
-        h.EnterHome();
-        return h;
-    }
-
     /// <summary>Runs a test on its own copy of the server data, changed by <paramref name="change"/>.</summary>
     static void WithData(Action<string> change, Action<string> test)
     {
@@ -51,7 +44,7 @@ public class EventBattleTests
     [Fact]
     public void VanTieu_UpgradesStartsFinishesForCoinAndClaimsTheReward()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string view = h.Run("call HomeMenuController.TryEnableMenu VanTieu 0", "wait 1");
             Assert.Contains(Vt + "Button1/Child0: Nâng cấp", view);
@@ -91,7 +84,7 @@ public class EventBattleTests
     [Fact]
     public void VanTieu_SearchesRobsACartInABattleAndListsTheHistory()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             h.Run("call HomeMenuController.TryEnableMenu VanTieu 0", "wait 1");
             string history = h.Run("call VanTieuMenuController.OnClickBtnHistory", "wait 1");
@@ -123,7 +116,7 @@ public class EventBattleTests
     {
         WithData(data => Write(data, "vantieu/view.json", File.ReadAllText(Path.Combine(data, "vantieu/view.json")).Replace("\"turn\": [0, 0, 1]", "\"turn\": [1, 2, 1]")), data =>
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 // The free upgrade and escort are used up: both cost coin.
                 string view = h.Run("call HomeMenuController.TryEnableMenu VanTieu 0", "wait 1");
@@ -159,7 +152,7 @@ public class EventBattleTests
             Write(data, "vantieu/search.json", "{\"tieu_xa\": []}");
         }, data =>
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu VanTieu 0", "wait 1");
                 string refused = h.Run("call VanTieuMenuController.OnClickBtnVanTieu", "wait 1");
@@ -179,7 +172,7 @@ public class EventBattleTests
     {
         WithData(data => ServerTime(data, "11:00:00"), data =>
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 string menu = h.Run("call HomeMenuController.TryEnableMenu ActivityMenu 0", "wait 1");
                 Assert.Contains(Act + "LblMenuTitle: Hoạt động", menu);
@@ -209,7 +202,7 @@ public class EventBattleTests
                 " \"phonglangdo\": {\"start_time\": [\"12:00\", \"20:00\"], \"end_time\": [\"12:30\", \"20:30\"]}}");
         }, data =>
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 string menu = h.Run("call HomeMenuController.TryEnableMenu ActivityMenu 0", "wait 1");
                 Assert.Contains(Act + "groupPld/Blur/LblTimeDetail: Đang diễn ra", menu);
@@ -228,7 +221,7 @@ public class EventBattleTests
         // After the day's last slot, the next is the first slot of tomorrow.
         WithData(data => ServerTime(data, "21:00:00"), data =>
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
                 Assert.Contains(Act + "groupPld/Blur/LblTimeDetail: Bắt đầu sau 14 giờ 59 phút",
                     h.Run("call HomeMenuController.TryEnableMenu ActivityMenu 0", "wait 1"));
         });
@@ -249,7 +242,7 @@ public class EventBattleTests
     {
         WithData(data => ServerTime(data, "11:00:00"), data =>
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 string view = h.Run("call HomeMenuController.TryEnableMenu PhongLangDo 0", "wait 1");
                 Assert.Contains(Pld + "LblTimeStart: 00h, 12h khai chiến", view);
@@ -285,7 +278,7 @@ public class EventBattleTests
     {
         WithData(data => ServerTime(data, "23:59:00"), data =>
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 // The server's clock has run on a few seconds since the start.
                 string view = h.Run("call HomeMenuController.TryEnableMenu PhongLangDo 0", "wait 1");
@@ -312,7 +305,7 @@ public class EventBattleTests
             Write(data, "battle/pld.json", "{\"error\": {\"code\": \"error.100160\", \"message\": \"Thuyền đã rời bến\"}}");
         }, data =>
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu PhongLangDo 0", "wait 1");
                 string failed = h.Run("call PhongLangDoManager.JoinGroup 1", "wait 1") + h.WaitFor("Thuyền đã rời bến", 20);
@@ -330,7 +323,7 @@ public class EventBattleTests
     [Fact]
     public void TongKim_RankingJoinASideAndTheBattleWithItsLiveScore()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string main = h.Run("call HomeMenuController.TryEnableMenu TongKim 0", "wait 1");
             Assert.Contains(Tk + "MainMenu/LblTimeStart: Tống Kim khai chiến lúc 21h hằng ngày", main);
@@ -371,7 +364,7 @@ public class EventBattleTests
     {
         WithData(data => { }, data =>
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu TongKim 0", "wait 1", "call TongKimMainMenu.JoinGroup 0", "wait 1", "call TongKimJoinMenu.OnBtnJoinKimClick", "wait 1");
                 h.WaitFor("LblKimPoint: 9/20", 30);
@@ -392,7 +385,7 @@ public class EventBattleTests
     {
         WithData(data => Write(data, "tongkim/join.json", "{\"tong\": 20, \"kim\": 9, \"silver_change\": {\"change\": -20000, \"remain\": 105400}}"), data =>
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 string join = h.Run("call HomeMenuController.TryEnableMenu TongKim 0", "wait 1", "call TongKimMainMenu.JoinGroup 0", "wait 1");
                 Assert.Contains(Tk + "JoinMenu/TongGroup/LblProgress: [00ff00]20[-]/20", join);
@@ -420,7 +413,7 @@ public class EventBattleTests
     {
         WithData(data => Write(data, "tongkim/view.json", File.ReadAllText(Path.Combine(data, "tongkim/view.json")).Replace("\"countdown\": \"0ms\"", "\"countdown\": \"3000ms\"")), data =>
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 string wait = h.Run("call HomeMenuController.TryEnableMenu TongKim 0", "wait 1");
                 Assert.Contains(Tk + "MainMenu/LblTimeCountDown: 00:00:0", wait);

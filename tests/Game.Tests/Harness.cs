@@ -60,6 +60,14 @@ public sealed class Harness : IDisposable
             "call LoginControls.regAcount", "wait 1", "call TaiKhoanControls.vaogame", "wait 3");
     }
 
+    /// <summary>A harness on the given server data (or the shipped data), signed in at the home screen.</summary>
+    public static Harness AtHome(string dataDir = null)
+    {
+        var h = new Harness(dataDir);
+        h.EnterHome();
+        return h;
+    }
+
     /// <summary>Whether the object at a scene path exists and is active.</summary>
     public static bool Shown(string path)
     {
@@ -103,6 +111,14 @@ public sealed class Harness : IDisposable
         string text = File.ReadAllText(path);
         Assert.Contains(from, text);
         File.WriteAllText(path, text.Replace(from, to));
+    }
+
+    /// <summary>A copy of the server data with one text of one file replaced.</summary>
+    public static string DataWith(string file, string from, string to)
+    {
+        string data = CopyData();
+        Replace(data, file, from, to);
+        return data;
     }
 
     public void Dispose()

@@ -11,19 +11,12 @@ public class HudTests
     const string Report = "PopupMenuController/PopupDetailMessage/";
     const string Quick = "PopupMenuController/PopupQuick/GridButton/";
 
-    static Harness Home(string dataDir = null)
-    {
-        var h = new Harness(dataDir);
-        h.EnterHome();
-        return h;
-    }
-
     // ---- J06: the HUD ----
 
     [Fact]
     public void FastFight_PaysCoinAndShowsTheBattleReport()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             float expBefore = EngineLoop.Find("HudController/HudExp").GetComponent<UISlider>().value;
             string confirm = h.Run("call HudController.OnClickBtnFastFight", "wait 1");
@@ -53,7 +46,7 @@ public class HudTests
         {
             File.WriteAllText(Path.Combine(data, "map", "fastfight.json"),
                 "{\"error\": {\"code\": \"error.10120\", \"message\": \"Bản đồ này chưa thể chiến đấu nhanh\"}}");
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 GameManager.playerUser.turnFastFighting = 3;
                 Assert.Contains("Đã đạt số lần tối đa trong ngày", h.Run("call HudController.OnClickBtnFastFight", "wait 1"));
@@ -77,7 +70,7 @@ public class HudTests
     [Fact]
     public void OnlineReward_IsClaimedOnlyOnceTheCountdownEnds()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             Assert.DoesNotContain("PopupReward", h.Run("call HudController.OnClickRewardOnline", "wait 1"));
 
@@ -97,7 +90,7 @@ public class HudTests
     [Fact]
     public void PlayerInfoRefresh_RedrawsTheServersCurrencies()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             GameManager.playerUser.player.coin = 1;
             GameManager.playerUser.player.nganphieu = 0;
@@ -113,7 +106,7 @@ public class HudTests
     [Fact]
     public void ShareItem_AsksForAMessageAndPostsIt()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             HudController.staticScript.ShareAnItem(GameManager.playerUser.listItem[0]);
             Assert.Contains("SystemManager/InputForm/lblTitle: Chia sẻ", h.Run("wait 1"));
@@ -126,7 +119,7 @@ public class HudTests
     [Fact]
     public void HudButtons_OpenTheirScreens()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             Assert.Contains("PopupMenuController/PopupPlayerInfo/LblName: Tiêu Dao Khách", h.Run("call HudController.OnClickViewPlayerInfo", "wait 1"));
             Assert.Contains("PopupMenuController/PopupPrivateSetting/labelTitle: Cài đặt", h.Run("call HudController.OnClickBtnPrivateSetting", "wait 1"));
@@ -167,7 +160,7 @@ public class HudTests
     [Fact]
     public void BattleReport_RevengeOnThePlayerWhoBeatYouReplaysTheFight()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string report = Resume(h);
             Assert.Contains(Report + "LblTitle: Báo cáo chiến đấu", report);
@@ -191,7 +184,7 @@ public class HudTests
         {
             File.WriteAllText(Path.Combine(data, "friend", "revenge.json"),
                 "{\"error\": {\"code\": \"error.10300\", \"message\": \"Đối thủ đang được bảo hộ\"}}");
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 Resume(h);
                 // A friend you beat: only watch.

@@ -14,19 +14,12 @@ public class MapBattleTests
     const string Log = "HudController/BattleLogGroup/LblBattleLog: ";
     const string Pvp = "PopupMenuController/PopupPvp/";
 
-    static Harness Home(string dataDir = null)
-    {
-        var h = new Harness(dataDir);
-        h.EnterHome();
-        return h;
-    }
-
     // ---- J29: world and local maps ----
 
     [Fact]
     public void MapMenu_ShowsAStageWithItsTopBossKillersAndTravelsThere()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string local = h.Run("call HomeMenuController.TryEnableMenu MapMenu 0");
             Assert.Contains(Map + "LblTitle: Biện Kinh", local);
@@ -54,7 +47,7 @@ public class MapBattleTests
     [Fact]
     public void BossTurns_BoughtWithinTheDailyLimitAndForCoin_AndTheWorldMapLeadsBack()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             h.Run("call HomeMenuController.TryEnableMenu MapMenu 0", "call MapMenuController.OnClickLocalMapObj " + Map + "LocalMapPrefab", "wait 1");
             string ask = h.Run("call MapMenuController.OnClickBtnBuyTurnBoss");
@@ -88,7 +81,7 @@ public class MapBattleTests
     [Fact]
     public void BossFight_SpendsATurnAndFightsTheStagesBoss_AndWithoutTurnsIsRefused()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             h.Run("call HomeMenuController.TryEnableMenu MapMenu 0", "call MapMenuController.OnClickLocalMapObj " + Map + "LocalMapPrefab", "wait 1");
             GameManager.playerUser.player.turn_boss = 0;
@@ -117,7 +110,7 @@ public class MapBattleTests
         {
             File.WriteAllText(Path.Combine(data, "map", "join.json"),
                 "{\"error\": {\"code\": \"error.10110\", \"message\": \"Bản đồ chưa được mở\"}}");
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu MapMenu 0", "call MapMenuController.OnClickLocalMapObj " + Map + "LocalMapPrefab");
                 string refused = h.Run("call MapMenuController.OnClickJoinLocalMap", "wait 1");
@@ -148,7 +141,7 @@ public class MapBattleTests
         string data = RewardingData();
         try
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 long exp = GameManager.playerUser.mainChar.exp;
                 string fight = h.Run("call HudController.OnClickBtnBattleHome") + h.WaitFor("Kết quả", 20);
@@ -174,7 +167,7 @@ public class MapBattleTests
         string data = RewardingData();
         try
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 // Level 26 needs 129,700 exp; the fight gives 1,200.
                 GameManager.playerUser.mainChar.exp = 129000;
@@ -196,7 +189,7 @@ public class MapBattleTests
         {
             File.WriteAllText(Path.Combine(data, "battle", "map.json"),
                 "{\"error\": {\"code\": \"error.10091\", \"message\": \"Hành trang đã đầy\"}}");
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 string failed = h.WaitFor("Hành trang đã đầy", 15);
                 Assert.Contains("Hành trang đã đầy", failed);
@@ -231,7 +224,7 @@ public class MapBattleTests
         try
         {
             AddDuel(data);
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 string vs = h.Run("call HudController.OnClickBtnBattleHome") + h.WaitFor(Pvp + "Player2Start", 25);
                 Assert.Contains("BattleManager/textDetail: Trận tiếp theo: [ffff00]Lãnh Nguyệt[-]", vs);
@@ -264,7 +257,7 @@ public class MapBattleTests
         try
         {
             AddDuel(data);
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 string back = h.WaitFor("Trận tiếp theo: [ffff00]Lãnh Nguyệt", 25);
                 Assert.Contains("Trận tiếp theo", back);

@@ -17,24 +17,6 @@ public class PvpTests
     const string Confirm = "SystemManager/ConfirmMessage/LblMessage: ";
     const string Reward = "PopupMenuController/PopupReward/";
 
-    static Harness Home(string dataDir = null)
-    {
-        var h = new Harness(dataDir);
-        h.EnterHome();
-        return h;
-    }
-
-    /// <summary>A copy of the server data with one file's text changed.</summary>
-    static string DataWith(string file, string from, string to)
-    {
-        string data = Harness.CopyData();
-        string path = Path.Combine(data, file);
-        string text = File.ReadAllText(path);
-        Assert.Contains(from, text);
-        File.WriteAllText(path, text.Replace(from, to));
-        return data;
-    }
-
     /// <summary>A copy of the server data where a variant file (such as a.fail.json) stands for the path's file.</summary>
     static string DataUsing(string variant, string file)
     {
@@ -56,7 +38,7 @@ public class PvpTests
     [Fact]
     public void HoaSon_ShowsRivalsByRankAndTheHistory_AndAFightReplaysTheWin()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string menu = h.Run("call HomeMenuController.TryEnableMenu PvpMenu 0", "wait 1");
             Assert.Contains(Pvp + "LblMenuTitle: Khiêu Chiến", menu);
@@ -89,10 +71,10 @@ public class PvpTests
     [Fact]
     public void HoaSon_RefusesLowerRanksAndFightsWithoutTurns_RefreshesRivalsAndBuysTurns()
     {
-        string data = DataWith(Path.Combine("pvp", "join.json"), "\"turn_remain\": 5", "\"turn_remain\": 0");
+        string data = Harness.DataWith(Path.Combine("pvp", "join.json"), "\"turn_remain\": 5", "\"turn_remain\": 0");
         try
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 string menu = h.Run("call HomeMenuController.TryEnableMenu PvpMenu 0", "wait 1");
                 Assert.Contains(Pvp + "LblTurnRemain: Lượt còn lại:[ff0000] 0[-]", menu);
@@ -127,7 +109,7 @@ public class PvpTests
         string data = DataUsing(Path.Combine("pvp", "fight.fail.json"), Path.Combine("pvp", "fight.json"));
         try
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu PvpMenu 0", "wait 1");
                 string refused = h.Run("call PvpMenuController.OnClickBtnFight " + Pvp + "listPlayer1", "wait 1");
@@ -142,7 +124,7 @@ public class PvpTests
     [Fact]
     public void LienDau_BuysTurnsFightsAcrossServers_AndShowsItsRewardsAndWeeklyRankings()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string menu = h.Run("call HomeMenuController.TryEnableMenu PvpMenu 1", "wait 1");
             Assert.Contains(Pvp + "LblMenuTitle: Khiêu Chiến Liên Server", menu);
@@ -192,7 +174,7 @@ public class PvpTests
     [Fact]
     public void LoanDau_ShowsTheTableRewardsAndLog_FightsARivalAndAChain()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string view = h.Run("call HomeMenuController.TryEnableMenu LoanDau 0", "wait 1");
             Assert.Contains(LoanDau + "lblDescription: Thời gian còn lại", view);
@@ -248,11 +230,11 @@ public class PvpTests
     [Fact]
     public void LoanDau_PaysTheRankRewardAfterTheTourAndTheMaxRankReward()
     {
-        string data = DataWith(Path.Combine("loandau", "view.json"), "\"max_rank\": false,\n  \"reward_rank\": false,\n  \"reward_max\": false,\n  \"tour_ended\": false",
+        string data = Harness.DataWith(Path.Combine("loandau", "view.json"), "\"max_rank\": false,\n  \"reward_rank\": false,\n  \"reward_max\": false,\n  \"tour_ended\": false",
             "\"max_rank\": true,\n  \"reward_rank\": false,\n  \"reward_max\": false,\n  \"tour_ended\": true");
         try
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu LoanDau 0", "wait 1");
                 Assert.True(Harness.Shown(LoanDau + "btnClaimReward"));
@@ -278,7 +260,7 @@ public class PvpTests
         string data = DataUsing(Path.Combine("loandau", "view.fail.json"), Path.Combine("loandau", "view.json"));
         try
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 string refused = h.Run("call HomeMenuController.TryEnableMenu LoanDau 0", "wait 1");
                 Assert.Contains("Loạn Đấu chỉ mở cho đại hiệp từ cấp 30", refused);
@@ -293,7 +275,7 @@ public class PvpTests
     [Fact]
     public void SongDau_QueuesOverTheSocket_CancelsAndTimesOut_AndShowsRankingAndLog()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             RecruitFollower(h);
             string menu = h.Run("call HomeMenuController.TryEnableMenu SongDau 0", "wait 1");
@@ -330,7 +312,7 @@ public class PvpTests
         string data = DataUsing(Path.Combine("ws", "songdau", "join", "start.battle.json"), Path.Combine("ws", "songdau", "join", "start.json"));
         try
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 RecruitFollower(h);
                 h.Run("call HomeMenuController.TryEnableMenu SongDau 0", "wait 1");
@@ -352,10 +334,10 @@ public class PvpTests
     [Fact]
     public void SongDau_NeedsAFollowerAndTurns_AndBuysTurns()
     {
-        string data = DataWith(Path.Combine("songdau", "view.json"), "\"turn_remain\": 3", "\"turn_remain\": 0");
+        string data = Harness.DataWith(Path.Combine("songdau", "view.json"), "\"turn_remain\": 3", "\"turn_remain\": 0");
         try
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 Assert.Contains(Confirm + "Cần có đồng hành để tham gia Song Đấu", h.Run("call HomeMenuController.TryEnableMenu SongDau 0", "wait 1"));
                 Assert.False(Harness.Shown(SongDau.TrimEnd('/')));
@@ -383,7 +365,7 @@ public class PvpTests
         string data = DataUsing(Path.Combine("songdau", "view.fail.json"), Path.Combine("songdau", "view.json"));
         try
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 RecruitFollower(h);
                 string refused = h.Run("call HomeMenuController.TryEnableMenu SongDau 0", "wait 1");
@@ -399,7 +381,7 @@ public class PvpTests
     [Fact]
     public void Rankings_ShowTheServersBoardsByTab_AndARowOffersToViewOrBefriend()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string power = h.Run("call HomeMenuController.OnClickBtnRanking", "wait 1");
             // The tabs follow the boards' order, not the order the player data lists them in.

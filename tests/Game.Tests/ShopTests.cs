@@ -12,29 +12,12 @@ public class ShopTests
     const string Confirm = "SystemManager/ConfirmMessage/LblMessage: ";
     const string Dialog = "SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): ";
 
-    static Harness Home(string dataDir = null)
-    {
-        var h = new Harness(dataDir);
-        h.EnterHome();
-        return h;
-    }
-
-    static string DataWith(string file, string from, string to)
-    {
-        string data = Harness.CopyData();
-        string path = Path.Combine(data, file);
-        string text = File.ReadAllText(path);
-        Assert.Contains(from, text);
-        File.WriteAllText(path, text.Replace(from, to));
-        return data;
-    }
-
     // ---- J69: the NPC shops ----
 
     [Fact]
     public void Shop_ListsTheStock_BuysAnItem_RefreshesForCoin_AndBuysAll()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string menu = h.Run("call HomeMenuController.TryEnableMenu ShopMenu 0", "wait 1");
             Assert.Contains(Shop + "LblTitle: Cửa hàng", menu);
@@ -67,10 +50,10 @@ public class ShopTests
     [Fact]
     public void Shop_TooLittleCoinOrSilver_AsksToTopUpAndSendsNothing()
     {
-        string data = DataWith(Path.Combine("user", "info.json"), "\"coin\": 350, \"silver\": 125400", "\"coin\": 20, \"silver\": 10000");
+        string data = Harness.DataWith(Path.Combine("user", "info.json"), "\"coin\": 350, \"silver\": 125400", "\"coin\": 20, \"silver\": 10000");
         try
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu ShopMenu 0", "wait 1");
                 Assert.Contains(Confirm + "Không đủ", h.Run("call ShopMenuController.OnClickRefreshShop"));
@@ -88,7 +71,7 @@ public class ShopTests
     [Fact]
     public void OtherShops_PayInTheirPoints_ViemDeAsksAQuantity_AndSongDauListsItsStock()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             h.Run("call HomeMenuController.TryEnableMenu ShopMenu 0", "wait 1");
             string pvp = h.Run("call ShopMenuController.OnClickNextShop", "wait 1");
@@ -123,7 +106,7 @@ public class ShopTests
     [Fact]
     public void CashShop_BuysOnTheSpecialTab_PreviewsAVipBox_AndExchangesMaterial()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string menu = h.Run("call HomeMenuController.TryEnableMenu CashShop 0", "wait 1");
             Assert.Contains(Cash + "CashShopScroll/Grid/000/LblDescription: Giá gốc: [ffff00][s]100[/s][-] [*knb]\\nGiá ưu đãi: [ffff00]80[-] [*knb]\\nCòn lại: [00ff00]5[-]\\n", menu);
@@ -154,10 +137,10 @@ public class ShopTests
     [Fact]
     public void CashShop_TooFewNganPhieu_AsksToTopUpAndSendsNothing()
     {
-        string data = DataWith(Path.Combine("mall", "view.json"), "\"price\": 15, \"price_discount\": 15, \"available\": 0", "\"price\": 25, \"price_discount\": 25, \"available\": 3");
+        string data = Harness.DataWith(Path.Combine("mall", "view.json"), "\"price\": 15, \"price_discount\": 15, \"available\": 0", "\"price\": 25, \"price_discount\": 25, \"available\": 3");
         try
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu CashShop 0", "wait 1");
                 h.Run("call CashShopMenuController.OnClinkBtnBuy " + Cash + "CashShopScroll/Grid/001", "type PopupMenuController/PopupUsingItem/InputQuantity 1");
@@ -175,7 +158,7 @@ public class ShopTests
     [Fact]
     public void Trade_ListsItemsAndMaterials_BuysWithNganPhieu_CancelsAConsignment_AndExchanges()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             string menu = h.Run("call HomeMenuController.TryEnableMenu TradeMenu 0", "wait 1");
             Assert.Contains(Trade + "lblNganPhieu: 20", menu);
@@ -215,7 +198,7 @@ public class ShopTests
     [Fact]
     public void PickItem_ConsignsAWeaponAtARoundedPrice_AndReturnsToTheMarket()
     {
-        using (var h = Home())
+        using (var h = Harness.AtHome())
         {
             h.Run("call HomeMenuController.TryEnableMenu TradeMenu 0", "wait 1", "call TradeMenuManager.OnBtnKyGuiTopClick", "wait 1");
             h.Run("call TradeMenuManager.OnBtnBuyItem " + Trade + "KyGuiMenu/Grid/002", "wait 1");
@@ -240,7 +223,7 @@ public class ShopTests
         File.Copy(Path.Combine(data, "trade", "post.fail.json"), Path.Combine(data, "trade", "post.json"), true);
         try
         {
-            using (var h = Home(data))
+            using (var h = Harness.AtHome(data))
             {
                 h.Run("call HomeMenuController.TryEnableMenu TradeMenu 0", "wait 1", "call TradeMenuManager.OnBtnKyGuiTopClick", "wait 1",
                     "call TradeMenuManager.OnBtnBuyItem " + Trade + "KyGuiMenu/Grid/002", "wait 1");
