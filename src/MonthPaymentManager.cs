@@ -333,12 +333,12 @@ public class MonthPaymentManager : MzMenuController
 
 		_lastData.day_remain = _data.day_remain;
 		_lastData.type = lastTypeSend;
-		_lastData.coin_each_day = !lastTypeSend.Equals("NORMAL") ? MonthPaymentGod.coin_added : MonthPaymentNormal.coin_added;
+		_lastData.coin_each_day = !lastTypeSend.Equals("NORMAL") ? MonthPaymentGod.coin_daily : MonthPaymentNormal.coin_daily;
 
 		GameManager.playerUser.SetCoinChange (_data.coin_change, false);
 		SystemManager.staticScript.DialogMessage.ShowCoinChangeMessage (_data.coin_change);
 
-        int GosuCoinLeft = GameManager.playerUser.player.GosuCoin - GosuCoinNeed;
+        int GosuCoinLeft = GameManager.playerUser.player.GosuCoin - (TypePayment == TypeMonthly.Gosu ? GosuCoinNeed : 0);
 
         GameManager.playerUser.player.GosuCoin = GosuCoinLeft;
         LblGosuCoin.GetComponent<UILabel>().text = GosuCoinLeft.ToString();

@@ -19,6 +19,8 @@ public class Player
         "TutorialManager", "NewbieTutorial SkillMenuTutorial PvpMenuTutorial FollowerTutorial", "BattleMapManager", "BattleMobBossMapController", "VL_EffectsManager", "BattleCubeManager",
         "IntroController", "PushNotificationManager", "HudEffectController", "PopupGiftcode", "BattlePvpController", "BattleBossHkController",
         "BattlePldController", "BattleTongKimController", "BattleThienTamThapController", "BattleViemDeController", "BattleToDoiController",
+        "PopupSuKienManager", "BattleSanHeoController",
+        "ValtenoInAppPurchaseManager",
     };
 
     /// <summary>The objects of the home scene, which the game opens after login
@@ -36,7 +38,8 @@ public class Player
     /// <summary>Builds the start scene, wakes it and runs its first frame.</summary>
     public void Start()
     {
-        EngineLoop.PlaceholderComponentAdded = added => { CompletePrefab(added); NameLists(added); AddScripts(added); };
+        EngineLoop.PlaceholderComponentAdded = added => { CompletePrefab(added); NameLists(added); AddScripts(added); Link(added); };
+        Resources.SheetSprites = SpriteSheets;
         EngineLoop.HiddenAtStart = type => typeof(MzMenuController).IsAssignableFrom(type) || typeof(MzPopupController).IsAssignableFrom(type);
         var roots = new List<GameObject>();
         foreach (string classes in StartScene)
@@ -46,11 +49,19 @@ public class Player
         }
         foreach (GameObject root in roots) Configure(root);
         EngineLoop.Fill(roots.ToArray());
+        foreach (GameObject root in roots) foreach (Component c in root.GetComponents<Component>()) NameLists(c);
         foreach (GameObject root in roots)
             if (!HomeScene.Contains(root.name)) root.SetActive(true);
         EngineLoop.Frame();
         Changes();
     }
+
+    /// <summary>The sprites that a sprite sheet of the resources folder is cut into, by its path
+    /// (Resources.LoadAll): the codex's thumbnails of the characters that it shows.</summary>
+    public static readonly Dictionary<string, string[]> SpriteSheets = new Dictionary<string, string[]>
+    {
+        { "SDA/thumb_mob_boss", new[] { "thumb_soixam", "thumb_sonac", "thumb_hoangkim", "thumb_traichu" } },
+    };
 
     /// <summary>The panels of the sign-in kit: each prefab field of SdkControls, with the scripts
     /// that its prefab carries (the account-linking panel is the kit's login form again).</summary>
@@ -100,6 +111,9 @@ public class Player
         { "PopupDetailMessage.GroupPk", "DetailMessageUserPk" },
         { "FriendMenuController.FriendScroll", "FriendObject" },
         { "MailMenuController.MailScroll", "MailObject" },
+        { "PopupPrivateMessageController.scrollMessage", "PrivateMessageObject" },
+        { "FriendshipManager.RewardMenu", "FriendshipRewardItemDetail" },
+        { "FriendshipManager.FriendshipMenu", "FriendshipFriendItemDetail" },
         { "AchievementMenuController.scrollViewAchievements", "AchievementObject" },
         { "DailyQuestManager.ScrollQuest", "DailyQuestItemDetail" },
         { "PopupBrandController.scrlBrands", "PopupBrandItem" },
@@ -129,8 +143,15 @@ public class Player
         { "TieuphiLienServerController.scrollRewardItems", "TieuphiLienServerScrollItem" },
         { "SukienTopRank.ScrollPanel", "SukienTopRankObject" },
         { "DoiquaNhuYManager.ScrollDoiquaNhuY", "DoiquaNhuYItemDetail" },
+        { "MultiEventManager.ScrollMultiEvent", "MultiEventItemDetail" },
+        { "EventTrungThuController.ScrollMultiEvent", "MultiEventItemDetail" },
+        { "EventTrungThuController.ScrollRewardTrungThu", "PopupEventTrungThuObject" },
+        { "MuaChungManager.ScrollMuaChung", "MuaChungItemDetail" },
+        { "PopupMuaChungManager.ScrollListItemBuy", "MuaChungItemHistory" },
         { "CongCaoManager.ScrollInfo", "CongCaoItemDetail" },
         { "TangLongCocManager.ScrollItemTrade", "TlcItemTradeDetail" },
+        { "PopupTLCManager.ScrollDoiThuongTlc", "TlcItemDoiThuongManager" },
+        { "PopupTLCManager.ScrollTopTlc", "TlcXepHangItem" },
         { "RewardOnlineMenuController.RewardScroll", "RewardOnlineObject" },
         { "DailyCheckInMenuController.ItemScroll", "DailyCheckInItemObject" },
         { "Event7DayManager.TabOther", "Event7DayQuestDetail" },
@@ -141,6 +162,9 @@ public class Player
         { "PickItemTradeInventoryMenu.ItemScroll", "InventroyObjectScript" },
         { "PopupClanController.panelClansView.scrollViewAll", "PopupClanGuildItem" },
         { "PopupClanController.panelClansView.scrollViewFilted", "PopupClanGuildItem" },
+        { "PopupClanController.panelClanDetails.tabClanMembers.scrollView", "PopupClanMemberItem" },
+        { "PopupClanController.panelClanDetails.tabClanMessages.scrollView", "PopupClanMessageItem" },
+        { "PopupClanController.panelClanDetails.tabClanWorker.scrollView", "PopupClanShopItem" },
     };
 
     /// <summary>The script that the scene's object of a field carries, by "Screen.field", where
@@ -158,6 +182,7 @@ public class Player
         { "MatDoMenuController.ItemPrefab", "MatDoExchangeObject" },
         { "UserGuideManager.PrefapEvent", "UserGuideItemDetail" },
         { "TutorialManager.ClickMe", "TutorialClickMe" },
+        { "NewbieTutorial.BtnSlotWeapon", "CharacterSlotObject" },
         { "ViemDeMenuController.Player1", "PartyFriendHelpObjectt" },
         { "ViemDeMenuController.Player2", "PartyFriendHelpObjectt" },
         { "GodTowerMenuController.UserDetailObj", "PartyFriendHelpObjectt" },
@@ -165,6 +190,14 @@ public class Player
         { "SuKienManager.TangLongCocMenu", "TangLongCocManager" },
         { "SuKienManager.RuongThanTaiMenu", "RuongThanTaiManager" },
         { "SuKienManager.ChiecNonKyDieuMenu", "ChiecNonKyDieuManager" },
+        { "SuKienManager.BachBaoRuongMenu", "BachBaoRuongManager" },
+        { "SuKienManager.MultiEventMenu", "MultiEventManager" },
+        { "SuKienManager.MuaChungMenu", "MuaChungManager" },
+        { "SuKienManager.TrungThuMenu", "EventTrungThuController" },
+        { "SuKienManager.Trungthu2018", "Trungthu2018Manager" },
+        { "Trungthu2018Manager.objectBuocHientai", "Trungthu2018CurrentStep" },
+        { "Trungthu2018Manager.objectBuocKetiep", "Trungthu2018NextStep" },
+        { "SuKienManager.GoldenPigMenu", "SanHeoVangManager" },
     };
 
     /// <summary>Gives the objects of a component's fields the scripts that SceneScripts names.</summary>
@@ -177,12 +210,42 @@ public class Player
             if (target == null || !SceneScripts.TryGetValue(added.GetType().Name + "." + field.Name, out script)) continue;
             Type type = Game.GetType(script, true);
             if (ObjectOf(target).GetComponents<Component>().All(c => !type.IsInstanceOfType(c))) ObjectOf(target).AddComponent(type);
+            // A menu starts hidden, as in the scene, unless it hides itself when it starts.
+            if (EngineLoop.HiddenAtStart(type) && type.GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) == null) ObjectOf(target).SetActive(false);
+        }
+    }
+
+    /// <summary>The scene's references between sibling objects, by "Screen.field": the name of the
+    /// sibling of the screen's object that the field holds.</summary>
+    static readonly Dictionary<string, string> SceneLinks = new Dictionary<string, string>
+    {
+        { "Trungthu2018CurrentStep.buocKetiep", "objectBuocKetiep" },
+        { "Trungthu2018NextStep.buocHientai", "objectBuocHientai" },
+    };
+
+    /// <summary>The sprite that the scene gives the object of a field, by "Screen.field", where a
+    /// screen reads it.</summary>
+    static readonly Dictionary<string, string> SceneSprites = new Dictionary<string, string>
+    {
+        { "Trungthu2018CurrentStep.btnThuchien", "btn_active" },
+    };
+
+    /// <summary>Sets the fields that SceneLinks and SceneSprites name.</summary>
+    static void Link(Component added)
+    {
+        foreach (FieldInfo field in added.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            string key = added.GetType().Name + "." + field.Name, value;
+            if (SceneLinks.TryGetValue(key, out value) && added.transform.parent != null)
+                field.SetValue(added, added.transform.parent.Find(value).gameObject);
+            var target = field.GetValue(added) as UnityEngine.Object;
+            if (target != null && SceneSprites.TryGetValue(key, out value)) ObjectOf(target).GetComponent<UISprite>().spriteName = value;
         }
     }
 
     /// <summary>The names the scene gives the objects of a field, where a screen finds them by
     /// name, by "Screen.field": for a list or array, the names in order (it holds that many); for
-    /// a single object, its name.</summary>
+    /// a single object, its name, then the names of its children.</summary>
     public static readonly Dictionary<string, string[]> SceneLists = new Dictionary<string, string[]>
     {
         { "CashShopMenuController.BtnTabSpecial", new[] { "BtnSpecial" } },
@@ -215,6 +278,25 @@ public class Player
         { "NapXuNhanQuaItemRewardDetail.ListItem", new[] { "Item1", "Item2", "Item3" } },
         { "NapXuNhanQuaItemRewardDetail.ListItemName", new[] { "Name1", "Name2", "Name3" } },
         { "DoiquaNhuYItemDetail.ListItemRequire", new[] { "Require1", "Require2" } },
+        { "NewbieTutorial.BtnSlotWeapon", new[] { "WEAPON" } },
+        { "MultiEventItemDetail.ListItemRequire", new[] { "Require1", "Require2" } },
+        { "BachBaoRuongManager.ListItemRandomReward", new[] { "Box1", "Box2", "Box3", "Box4" } },
+        { "BachBaoRuongManager.ListLineStars", new[] { "Star1", "Star2", "Star3", "Star4", "Star5", "Star6" } },
+        { "BachBaoRuongManager.ListBtnKeyUse", new[] { "0", "1", "2" } },
+        { "PopupMultiEventManager.ListRankObj", new[] { "0", "1", "2" } },
+        { "PopupPaymentCardAppotaController.listVendor", new[] { "Viettel", "Mobi", "Vina" } },
+        { "MysticRerollItemController.listSlotItem", new[] { "0", "1", "2", "3", "4" } },
+        { "MysticRemakeHKMPController.listSlotItem", new[] { "0", "1", "2", "3", "4" } },
+        { "MysticRemakeHKMPController.listSlotMaterial", new[] { "Material" } },
+        { "PopupVoLamPho.btnTabs", new[] { "btnTabs0", "btnTabs1", "btnTabs2", "btnTabs3" } },
+        { "FollowerMenuController.listFollowerSlot", new[] { "1", "2", "3" } },
+        { "TutorialManager.listMenuTutorial", new string[0] },
+        { "SuKienManager.GridBtn", new[] { "GridBtn", "01.BtnCongCao", "02.BtnTangLongCoc", "03.BtnChiecNonKyDieu", "04.BtnRuongThanTai", "05.BtnSanHeo", "06.BtnBachBaoRuong",
+            "07.BtnNapXuNhanQua", "08.BtnTieuXuNhanQua", "09.BtnNapTichLuy", "10.BtnTieuphiLienServer", "11.BtnDoiquaNhuY", "12.BtnMultiEvent", "13.BtnMuaChung",
+            "14.BtnMatDo", "15.BtnTrungThu", "16.BtnTrongCay", "17.BtnTrungthu2018" } },
+        { "ChiecNonKyDieuManager.ListItem", new[] { "ListItem", "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "10", "11" } },
+        { "PopupRuongThanTaiManager.GridItem", new[] { "GridItem", "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "10", "11",
+            "12", "13", "14", "15", "16", "17", "18", "19", "20", "21", "22", "23" } },
     };
 
     /// <summary>Names the placeholder objects of a list field as SceneLists gives them, and drops
@@ -227,10 +309,13 @@ public class Player
             if (!SceneLists.TryGetValue(added.GetType().Name + "." + field.Name, out names)) continue;
             var single = field.GetValue(added) as UnityEngine.Object;
             if (single != null) ObjectOf(single).name = names[0];
+            if (single != null) foreach (string child in names.Skip(1)) ObjectOf(single).transform.Find(child);
             var list = field.GetValue(added) as System.Collections.IList;
             if (list == null) continue;
             var kept = list.Cast<UnityEngine.Object>().ToList();
-            foreach (UnityEngine.Object extra in kept.Skip(names.Length)) UnityEngine.Object.DestroyImmediate(ObjectOf(extra));
+            // The scene's own objects that a list refers to stay; only the placeholders go.
+            foreach (UnityEngine.Object extra in kept.Skip(names.Length))
+                if (ObjectOf(extra).transform.parent != null) UnityEngine.Object.DestroyImmediate(ObjectOf(extra));
             kept = kept.Take(names.Length).ToList();
             for (int i = 0; i < kept.Count; i++)
             {

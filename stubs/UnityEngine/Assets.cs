@@ -102,8 +102,17 @@ namespace UnityEngine
             return (T)Assets.Blank(typeof(T), path);
         }
 
+        /// <summary>The names of the sprites that a sheet under the resources folder is cut into,
+        /// by its path, as its import settings name them (the player sets them from its table).</summary>
+        public static System.Collections.Generic.Dictionary<string, string[]> SheetSprites =
+            new System.Collections.Generic.Dictionary<string, string[]>();
+
+        /// <summary>The assets of a path: the sprites of a sheet that SheetSprites names, else
+        /// blanks named by index.</summary>
         public static T[] LoadAll<T>(string path) where T : Object
         {
+            string[] names;
+            if (SheetSprites.TryGetValue(path, out names)) return Array.ConvertAll(names, n => Load<T>(n));
             var all = new T[Placeholders.ListSize];
             for (int i = 0; i < all.Length; i++) all[i] = Load<T>(path + "/" + i);
             return all;

@@ -1,5 +1,7 @@
-// The clan screen (J62) through the player's commands from the start: the clan list of a player
-// without a clan, the search, and creating a clan with its checks and the server's answer.
+// The clan screen (J62-J66) through the player's commands from the start: the clan list of a player
+// without a clan, the search, creating, editing and disbanding a clan; the detail tabs of one's own
+// clan (members, messages, worship, shop, donate, ranking), mining, the clan boss and tower, and
+// the clan war with its fight over the war socket.
 using System;
 using System.IO;
 using UnityEngine;
@@ -20,6 +22,13 @@ public class ClanTests
         PopupClanAvatarData.avatarIcon = new[] { "icon_guild_2_01", "icon_guild_2_02", "icon_guild_2_03" };
         PopupClanAvatarData.avatarBorder = new[] { "icon_guild_0_01", "icon_guild_0_02", "icon_guild_0_03" };
         PopupClanAvatarData.avatarBackground = new[] { "icon_guild_1_01", "icon_guild_1_02", "icon_guild_1_03" };
+        // The join-type lists of the create and edit forms page through the two labels that the
+        // scene puts under them, and follow no sprite.
+        foreach (PopupClanLinearList joinStyle in new[] { PopupClanController_().panelCreateClan.tabGenerator.joinStyle, PopupClanController_().panelCreateClan.tabModifier.joinStyle })
+        {
+            joinStyle.followerSprite = null;
+            joinStyle.contentParent.GetChild(1);
+        }
         return h.Run("call HomeMenuController.TryEnableMenu Clan 0", "wait 1");
     }
 
@@ -130,6 +139,652 @@ public class ClanTests
             Assert.False(Harness.Shown(Clan + "panelClanDetails.rootContainer"));
             Assert.True(Harness.Shown(Clan + "panelClansView.rootContainer"));
         }
+    }
+
+    // ---- J62: edit and disband one's own clan ----
+
+    const string Modifier = Create + "tabModifier.";
+
+    /// <summary>A copy of the server data in which the player (p_100231) is the master of the
+    /// first clan, Thiên Long Bang; <paramref name="members"/> sets how many it counts.</summary>
+    static string OwnClanData(int members = 32)
+    {
+        string data = Harness.CopyData();
+        Harness.Replace(data, "clan/view.json", "\"join_clan\": false", "\"join_clan\": true");
+        Harness.Replace(data, "clan/view.json", "\"master_id\": \"p_200001\"", "\"master_id\": \"p_100231\"");
+        Harness.Replace(data, "clan/view.json", "\"members\": 32", "\"members\": " + members);
+        return data;
+    }
+
+    [Fact]
+    public void OwnClan_MasterEditsTheSloganAndJoinType()
+    {
+        string data = OwnClanData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                string view = Open(h);
+                Assert.Contains(Clan + "labelTitle: Bang hội", view);
+                Assert.Contains(Info + "labelName: [ff00ff]Thiên Long Bang[-]", view);
+                Assert.Contains(Info + "labelJointype: Cần phê duyệt", view);
+                Assert.Equal("BANGCHU", GameManager.playerUser.player.clan_regency);
+                Assert.True(Harness.Shown(Info + "buttonModifier") && !Harness.Shown(Info + "buttonLeave"));
+
+                string edit = h.Run("click " + Info + "buttonModifier");
+                Assert.Contains(Clan + "labelTitle: Chỉnh sửa", edit);
+                Assert.Contains(Modifier + "labelClanName: Thiên Long Bang", edit);
+                Assert.Contains(Modifier + "textNotice: Chỉ có thể giải tán bang khi bang không còn thành viên nào khác.", edit);
+                Assert.True(Harness.Shown(Modifier + "buttonBreak") && !Harness.Shown(Modifier + "buttonLeave"));
+                Assert.Equal("Đồng tâm hiệp lực", EngineLoop.Find(Modifier + "inputSlogan").GetComponent<UIInput>().value);
+
+                h.Run("type " + Modifier + "inputSlogan Tiêu dao tự tại");
+                PopupClanController_().panelCreateClan.tabModifier.joinStyle.Next(); // the list's arrow
+                string saved = h.Run("click " + Modifier + "buttonSave", "wait 1");
+                Assert.Contains(Clan + "labelTitle: Bang hội", saved);
+                Assert.Contains(Info + "labelSlogan: \"Tiêu dao tự tại\"", saved);
+                Assert.Contains(Info + "labelJointype: Tự do", saved);
+                Assert.False(PopupClanController_().selectedClan.approval);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    [Fact]
+    public void DisbandClan_RefusedWhileOthersRemain_ThenAskedAndDoneForTheLoneMaster()
+    {
+        string data = OwnClanData(1);
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                h.Run("click " + Info + "buttonModifier");
+                PopupClanController_().selectedClan.members = 2;
+                Assert.Contains(Dialog + "Bang còn thành viên, không thể giải tán", h.Run("click " + Modifier + "buttonBreak", "wait 1"));
+
+                PopupClanController_().selectedClan.members = 1;
+                string ask = h.Run("click " + Modifier + "buttonBreak");
+                Assert.Contains("SystemManager/ConfirmMessage/LblMessage: Bang Thiên Long Bang sẽ bị giải tán. Bạn có chắc chắn?", ask);
+                string done = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains(Dialog + "Giải tán bang thành công", done);
+                Assert.Null(GameManager.playerUser.player.clan);
+                Assert.False(Harness.Shown("HomeMenuController/ClanObj"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    [Fact]
+    public void OwnClan_AMemberLeavesFromTheInfoTab_AndAnElderEditsButCannotDisband()
+    {
+        string data = Harness.DataWith("clan/view.json", "\"join_clan\": false", "\"join_clan\": true");
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                Assert.Equal("THANHVIEN", GameManager.playerUser.player.clan_regency);
+                Assert.True(Harness.Shown(Info + "buttonLeave") && !Harness.Shown(Info + "buttonModifier"));
+                Assert.Contains("SystemManager/ConfirmMessage/LblMessage: Bạn có chắc chắn muốn rời bang?", h.Run("click " + Info + "buttonLeave"));
+                string left = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains(Dialog + "Bạn đã rời khỏi bang Thiên Long Bang", left);
+
+                // An elder: the edit form, with leaving in place of disbanding.
+                h.Run("call HomeMenuController.OnClickCloseMenu", "wait 1");
+                Harness.Replace(data, "clan/view.json", "\"elders\": [\"p_200002\"]", "\"elders\": [\"p_100231\"]");
+                h.Run("call HomeMenuController.TryEnableMenu Clan 0", "wait 1");
+                Assert.Equal("TRUONGLAO", GameManager.playerUser.player.clan_regency);
+                string edit = h.Run("click " + Info + "buttonModifier");
+                Assert.Contains(Modifier + "textNotice: Hãy suy nghĩ kỹ trước khi rời bang.", edit);
+                Assert.True(Harness.Shown(Modifier + "buttonLeave") && !Harness.Shown(Modifier + "buttonBreak"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    // ---- J63: the detail tabs of one's own clan ----
+
+    const string Details = Clan + "panelClanDetails.";
+    const string Quick = "PopupMenuController/PopupQuick/GridButton/";
+    const string Confirm = "SystemManager/ConfirmMessage/LblMessage: ";
+    const string Members = Details + "tabClanMembers.scrollView/Grid/";
+
+    /// <summary>Turns on one tab of the clan details (the scene's tab toggles are one group).</summary>
+    static string Tab(Harness h, int index)
+    {
+        var tabs = PopupClanController_().panelClanDetails.tabButtons;
+        for (int i = 0; i < tabs.Length; i++) if (i != index) tabs[i].value = false;
+        tabs[index].value = true;
+        return h.Run("wait 1");
+    }
+
+    [Fact]
+    public void Members_TheMasterPromotesAndKicks()
+    {
+        string data = OwnClanData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                string list = Tab(h, 1);
+                Assert.Contains(Clan + "labelTitle: Thành viên", list);
+                Assert.Contains(Members + "000/labelName: Tiêu Dao Khách", list);
+                Assert.Contains(Members + "000/labelPosition: Bang chủ", list);
+                Assert.Contains(Members + "001/labelPosition: Trưởng lão", list);
+                Assert.Contains(Members + "002/labelName: Lệnh Hồ Xung", list);
+                Assert.Contains(Members + "002/labelDonate: 300", list);
+
+                string menu = h.Run("click " + Members + "002");
+                Assert.Contains(Quick + "3/Label: Thăng chức", menu);
+                Assert.Contains(Confirm + "Bạn có chắc chắn muốn thăng [ffff00]Lệnh Hồ Xung[-] lên Trưởng lão?", h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "3"));
+                Assert.Contains(Members + "002/labelPosition: Trưởng lão", h.Run("call ConfirmMessageController.OnClickOk", "wait 1"));
+                Assert.Contains("p_200004", PopupClanController_().selectedClan.elders);
+
+                h.Run("click " + Members + "001");
+                Assert.Contains(Confirm + "Bạn có chắc chắn muốn trục xuất [ffff00]Độc Cô Cầu Bại[-] khỏi bang?", h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "2"));
+                string kicked = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains(Members + "001/labelName: Lệnh Hồ Xung", kicked);
+                Assert.Equal(2, PopupClanController_().selectedClan.members);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    [Fact]
+    public void Members_HandingOverTheLeadMakesTheMasterAMemberWithoutLeaderActions()
+    {
+        string data = OwnClanData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                Tab(h, 1);
+                Assert.DoesNotContain(Quick, h.Run("click " + Members + "000")); // oneself: no menu
+                h.Run("click " + Members + "002");
+                Assert.Contains(Confirm + "Bạn có muốn chuyển quyền bang chủ cho Lệnh Hồ Xung không?", h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "4"));
+                string handed = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains(Members + "000/labelPosition: Thành viên", handed);
+                Assert.Contains(Members + "002/labelPosition: Bang chủ", handed);
+                Assert.Equal("THANHVIEN", GameManager.playerUser.player.clan_regency);
+
+                string menu = h.Run("click " + Members + "001");
+                Assert.Contains(Quick + "1/Label: Kết bạn", menu);
+                Assert.Equal(2, PopupMenuController.staticScript.PopupQuick.GridButton.transform.childCount);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    const string Messages = Details + "tabClanMessages.";
+
+    [Fact]
+    public void Messages_TheMasterReadsWritesAndApprovesAJoinRequest()
+    {
+        string data = OwnClanData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                string list = Tab(h, 2);
+                Assert.Contains(Clan + "labelTitle: Tin nhắn", list);
+                Assert.Contains(Messages + "scrollView/Grid/000/LblTitle: Họp bang", list);
+                Assert.Contains(Messages + "scrollView/Grid/001/LblContent: [988575]Dương Quá xin gia nhập bang[-]", list);
+                Assert.Contains(Messages + "scrollView/Grid/001/LblTime: [988575]Vừa xong[-]", list);
+
+                string send = "click " + Messages + "btnSendMsg";
+                Assert.Contains(Dialog + "Tiêu đề không được để trống", h.Run("click " + Messages + "btnWriteMsg", send, "wait 1"));
+                Assert.True(Harness.Shown(Messages + "ctnMessage"));
+                Assert.Contains(Dialog + "Nội dung tin nhắn không được để trống", h.Run("type " + Messages + "infMsgTitle Họp bang", send, "wait 1"));
+                h.Run("type " + Messages + "infMsgContent Mai đánh boss", send, "wait 1");
+                Assert.False(Harness.Shown(Messages + "ctnMessage"));
+
+                Assert.Contains(Quick + "1/Label: Đồng ý", h.Run("click " + Messages + "scrollView/Grid/001"));
+                h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "1", "wait 1");
+                Assert.False(Harness.Shown(Messages + "scrollView/Grid/001"));
+                Assert.Single(PopupClanController_().panelClanDetails.tabClanMessages.listClanMessage);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    const string Worship = Details + "tabClanWorship.";
+    const string Shop = Details + "tabClanWorker.";
+
+    [Fact]
+    public void WorshipAndShop_TheMasterDedicatesSilverAndSpendsThePointsInTheClanShop()
+    {
+        string data = OwnClanData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                string worship = Tab(h, 3);
+                Assert.Contains(Clan + "labelTitle: Bái tế", worship);
+                Assert.Contains(Worship + "labelClanFund: 800", worship);
+                Assert.Contains(Worship + "buttonDedicate0/Cost: 10000", worship);
+                Assert.Contains(Worship + "buttonDedicate2/Cost: 50", worship);
+                Assert.False(PopupClanController_().panelClanDetails.tabClanWorship.buttonDedicate[3].isEnabled);
+                string given = h.Run("click " + Worship + "buttonDedicate0", "wait 1");
+                Assert.Contains(Dialog + "Bái tế thành công, đã dùng 10000 Bạc", given);
+                Assert.Contains(Dialog + "Chúc mừng bang đã lên cấp 6", given);
+                Assert.Contains(Worship + "labelDedicate: 40", given);
+                Assert.Contains("HudController/LblSilver: 115,400", given);
+                Assert.False(PopupClanController_().panelClanDetails.tabClanWorship.buttonDedicate[0].isEnabled);
+
+                string shop = Tab(h, 6);
+                Assert.Contains(Shop + "lblDonate: 40[*chb]", shop);
+                Assert.Contains(Shop + "scrollView/Grid/000/lblTitle: Thần Nông Đơn", shop);
+                Assert.Contains(Shop + "scrollView/Grid/001/lblPrice: [ff0000]Hết hàng[-]", shop);
+                string buy = h.Run("click " + Shop + "scrollView/Grid/000/btnBuy", "call PopupUsingItemController.OnClickBtnUsing", "wait 1");
+                Assert.Contains(Dialog + "Đã mua: [ff00ff]Thần Nông Đơn[-] x1", buy);
+                Assert.Contains(Shop + "scrollView/Grid/000/lblPrice: Còn lại: 4", buy);
+                Assert.Equal(10, GameManager.playerUser.player.dedicate);
+
+                Assert.Contains(Confirm + "Làm mới cửa hàng bang tốn 20 điểm cống hiến.", h.Run("click " + Shop + "btnRenew"));
+                string renewed = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains(Shop + "scrollView/Grid/000/lblTitle: Chìa Khóa Bạc", renewed);
+                Assert.Equal(790, PopupClanController_().selectedClan.dedicate);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    const string Donate = Details + "tabClanDonate.";
+
+    [Fact]
+    public void DonateAndRanking_GivesSiegeOrdersAndTowerKeys_AndShowsTheTopDonors()
+    {
+        string data = OwnClanData();
+        try
+        {
+            Harness.Replace(data, "user/info.json", "{\"id\": \"it_5005\",", "{\"id\": \"it_9101\", \"parent_id\": \"item_congthanhlenh\", \"quantity\": 8, \"level\": 1}, {\"id\": \"it_9102\", \"parent_id\": \"item_chiakhoa_thap\", \"quantity\": 6, \"level\": 1},\n    {\"id\": \"it_5005\",");
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                string donate = Tab(h, 4);
+                Assert.Contains(Donate + "LblKclAvailable: Bang còn: [ffff00]10[-]\\nCó thể góp: [ffff00]8[-]", donate);
+                Assert.Contains(Donate + "LblTowerKey: [ffffff]Chìa Khóa Tháp[-] toàn bang: [ffff00]4[-]\\n[ffffff]Chìa Khóa Tháp[-] hiện có: [ffff00]6[-]", donate);
+                string quantity = "type PopupMenuController/PopupUsingItem/InputQuantity 5";
+                string given = h.Run("click " + Donate + "BtnDonate", quantity, "call PopupUsingItemController.OnClickBtnUsing", "wait 1");
+                Assert.Contains(Donate + "LblKclAvailable: Bang còn: [ffff00]15[-]\\nCó thể góp: [ffff00]3[-]", given);
+                given = h.Run("click " + Donate + "BtnDonateKey", quantity, "call PopupUsingItemController.OnClickBtnUsing", "wait 1");
+                Assert.Contains(Donate + "LblTowerKey: [ffffff]Chìa Khóa Tháp[-] toàn bang: [ffff00]9[-]\\n[ffffff]Chìa Khóa Tháp[-] hiện có: [ffff00]1[-]", given);
+
+                Tab(h, 0);
+                string rank = h.Run("click " + Info + "buttonRanking", "wait 1");
+                const string Row = Clan + "popupClanRanking/scrollView/Sample Item(Clone)/";
+                Assert.Contains(Clan + "popupClanRanking/titleBar/Text: Xếp hạng thành viên", rank);
+                int first = rank.IndexOf(Row + "clanName: [FFFFCC]Độc Cô Cầu Bại[-]"), second = rank.IndexOf(Row + "clanName: [FFFFCC]Lệnh Hồ Xung[-]"), third = rank.IndexOf(Row + "clanName: [FFFFCC]Tiêu Dao Khách[-]");
+                Assert.True(first >= 0 && first < second && second < third);
+                Assert.Contains(Row + "clanMembers: [FFFFCC]Cống hiến: 950[-]", rank);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    [Fact]
+    public void ClanTabs_RefuseWhatThePlayerCannotPay()
+    {
+        string data = OwnClanData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                Tab(h, 3);
+                GameManager.playerUser.player.coin = 40;
+                Assert.Contains(" cần 50KNB", h.Run("click " + Worship + "buttonDedicate2", "wait 1")); // the button's first label, then the price
+
+                Tab(h, 6);
+                PopupClanController_().selectedClan.dedicate = 19;
+                Assert.Contains(Confirm + "Quỹ bang không đủ, cần 20 điểm cống hiến.", h.Run("click " + Shop + "btnRenew"));
+                h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.False(PopupClanController_().panelClanDetails.tabClanWorker.itemsData.Exists(x => x.product_id == "cs_03"));
+
+                Tab(h, 4);
+                Assert.Contains(Dialog + "Bạn không có vật phẩm để góp", h.Run("click " + Donate + "BtnDonate", "wait 1"));
+                Assert.Contains(Dialog + "Không đủ [ffffff]Chìa Khóa Tháp[-]", h.Run("click " + Donate + "BtnDonateKey", "wait 1"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    // ---- J64: clan mining ----
+
+    const string Mining = Details + "tabClanMining.";
+
+    [Fact]
+    public void Mining_TheMasterMinesFinishesAtOnceClaimsProtectsAndUpgrades()
+    {
+        string data = OwnClanData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                string view = Tab(h, 7);
+                Assert.Contains(Clan + "labelTitle: Khai mỏ", view);
+                Assert.Contains(Mining + "LblQuyBang: Quỹ bang: [ffff00]800[-]", view);
+                Assert.Contains(Mining + "LblMineLevel: [00ff00]Mỏ cấp 2[-]", view);
+                Assert.Contains(Mining + "LblMessage: Mỏ của bang đang hoạt động, hãy khai thác để nhận thưởng.", view);
+                Assert.Contains(Mining + "BtnFunc3/Child0: Cướp mỏ [00ff00]4/5[-]", view);
+                Assert.Contains(Mining + "BtnFunc2/Child0: Khai thác [00ff00]2/3", view);
+
+                string started = h.Run("click " + Mining + "BtnFunc2", "wait 1");
+                Assert.Contains(Mining + "DesTimeMining: Thời gian khai thác còn lại", started);
+                Assert.Contains(Mining + "BtnFunc2/Child0: 30[*knb] Hoàn thành ngay", started);
+                Assert.Contains(Confirm + "Dùng [ffff00]30 KNB[-] để hoàn thành khai thác ngay?", h.Run("click " + Mining + "BtnFunc2"));
+                string fast = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains("HudController/LblCoin: 320", fast);
+                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [ff00ff]Thần Nông Đơn[-]", fast);
+                Assert.Contains(Mining + "BtnFunc2/Child0: Khai thác [00ff00]1/3", fast);
+
+                Assert.Contains(Confirm + "Dùng [ffff00]20 KNB[-] để bảo vệ mỏ?", h.Run("click " + Mining + "BtnProtect"));
+                string guarded = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains(Mining + "LblQuyBang: Quỹ bang: [ffff00]780[-]", guarded);
+                Assert.Contains(Mining + "LblProtectTime: Bảo vệ còn: [00ff00]", guarded);
+                Assert.False(Harness.Shown(Mining + "BtnProtect"));
+
+                string upgraded = h.Run("click " + Mining + "BtnFunc1", "wait 1");
+                Assert.Contains(Mining + "LblQuyBang: Quỹ bang: [ffff00]600[-]", upgraded);
+                Assert.Contains(Mining + "LblMineLevel: [00aeff]Mỏ cấp 3[-]", upgraded);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    [Fact]
+    public void MiningSteal_TakesADayTruyenLinhAndFightsAnotherClansMine_WithinTheTurns()
+    {
+        string data = OwnClanData();
+        try
+        {
+            Harness.Replace(data, "user/info.json", "{\"id\": \"it_5005\",", "{\"id\": \"it_9103\", \"parent_id\": \"item_daytruyenlinh\", \"quantity\": 2, \"level\": 1},\n    {\"id\": \"it_5005\",");
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                Tab(h, 7);
+                string list = h.Run("click " + Mining + "BtnFunc3", "wait 1");
+                Assert.Contains(Clan + "mine_21/Child0: [00aeff]Mỏ Hắc Phong Trại[-]", list);
+                Assert.Contains(Clan + "mine_22/Child0: [ffffff]Mỏ Hắc Y Môn[-]", list);
+                Assert.True(Harness.Shown(Mining + "BtnBack") && !Harness.Shown(Mining + "BtnFunc3"));
+
+                string fight = h.Run("click " + Clan + "mine_21", "wait 1");
+                Assert.Contains("BattleManager/textDetail: Trận tiếp theo: [ffff00]Tiểu Long Nữ[-]", fight);
+                Assert.Equal(1, GameManager.playerUser.GetItemByParentId("item_daytruyenlinh").quantity);
+                string battle = h.WaitFor("PopupPvp/Player2Finish/LblName", 30);
+                Assert.Contains("BattleManager/textDetail: Trận tiếp theo: [ffff00]Hắc Phong Trại[-]", battle);
+                Assert.Contains("PopupMenuController/PopupPvp/Player2Finish/LblName: Tiểu Long Nữ", battle);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    [Fact]
+    public void Mining_BranchesOnTheMineState_TurnsAndTheStealItem()
+    {
+        string data = OwnClanData();
+        try
+        {
+            Harness.Replace(data, "clanmine/view.json", "\"status\": \"END\"", "\"status\": \"WAITING\"");
+            Harness.Replace(data, "clanmine/view.json", "\"turn_steal\": 1", "\"turn_steal\": 5");
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                string waiting = Tab(h, 7);
+                Assert.Contains(Mining + "DesTimeMining: Khai thác đã hoàn thành", waiting);
+                Assert.Contains(Mining + "BtnFunc3/Child0: Cướp mỏ [ff0000]0/5[-]", waiting);
+                string claimed = h.Run("click " + Mining + "BtnFunc2", "wait 1");
+                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [ff00ff]Thần Nông Đơn[-]", claimed);
+                Assert.Contains(Mining + "BtnFunc2/Child0: Khai thác [00ff00]2/3", claimed);
+
+                h.Run("click " + Mining + "BtnFunc3", "wait 1");
+                Assert.Contains(Dialog + "Không đủ", h.Run("click " + Clan + "mine_21", "wait 1"));
+                GameManager.playerUser.AddItem(new ItemScript { id = "it_9103", parent_id = "item_daytruyenlinh", quantity = 1 });
+                h.Run("click " + Mining + "BtnBack", "click " + Mining + "BtnFunc3", "wait 1");
+                Assert.Contains(Dialog + "Đã hết lượt cướp mỏ trong ngày", h.Run("click " + Clan + "mine_21", "wait 1"));
+
+                Harness.Replace(data, "clanmine/view.json", "\"is_owner\": true", "\"is_owner\": false");
+                Tab(h, 0);
+                string noCastle = Tab(h, 7);
+                Assert.Contains(Mining + "LblMessage: Bang cần chiếm được thành để sở hữu mỏ.", noCastle);
+                Assert.False(Harness.Shown(Mining + "BtnFunc1") || Harness.Shown(Mining + "BtnFunc2"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    // ---- J65: clan boss and clan tower ----
+
+    const string Boss = Details + "tabClanBoss.";
+
+    [Fact]
+    public void ClanBoss_TheMasterPicksABossAndFightsIt()
+    {
+        string data = OwnClanData();
+        try
+        {
+            Harness.Replace(data, "clan/view.json", "\"level\": 5,", "\"level\": 30,");
+            Harness.Replace(data, "user/info.json", "\"dedicate\": 0, \"point_event\"", "\"dedicate\": 40, \"point_event\"");
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                string view = Tab(h, 5);
+                Assert.Contains(Clan + "labelTitle: Boss Bang", view);
+                Assert.Contains(Boss + "LblPrice: Quỹ bang: [ffff00]800 điểm", view);
+                Assert.Contains(Boss + "LblBossName: Trại Chủ Hắc Phong - Lv15", view);
+                Assert.Contains(Boss + "LblPointChoose: [ffff00]200 điểm", view);
+                Assert.Contains(Boss + "LblTurnRemain: Lượt còn lại: 1", view);
+                Assert.Contains(Boss + "LblBossName: Hoàng Kim Đại Vương - Lv50", h.Run("click " + Boss + "btnNextBoss"));
+
+                string chosen = h.Run("click " + Boss + "btnPrevBoss", "click " + Boss + "btnChoose", "wait 1");
+                Assert.Contains(Boss + "LblPrice: Điểm cống hiến: [ffff00]40 điểm", chosen);
+                Assert.Equal(600, PopupClanController_().selectedClan.dedicate);
+                Assert.True(Harness.Shown(Boss + "groupButtonActive"));
+
+                string fight = h.Run("click " + Boss + "btnFight", "wait 1") + h.WaitFor("LblHit", 10);
+                Assert.Contains("BattleManager/textDetail: Trận tiếp theo: [ffff00]BOSS Trại Chủ Hắc Phong[-]", fight);
+                Assert.Contains("BattleMapManager/listCharacter0/LblName: [ff0000]Trại Chủ Hắc Phong[-]", fight);
+                Assert.Contains("BattleManager/CharacterMain/LblHit(Clone): [ff0000]-2236[-]", fight);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    [Fact]
+    public void ClanBoss_NeedsTheClanLevelAndEnoughFundsAndPoints()
+    {
+        string data = OwnClanData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                Assert.Contains(Dialog + "Bang cần đạt cấp 30 để mở khóa tính năng này", Tab(h, 5));
+                Assert.False(PopupClanController_().panelClanDetails.tabClanBoss.isVisible);
+
+                PopupClanController_().selectedClan.level = 30;
+                Tab(h, 0);
+                Tab(h, 5);
+                PopupClanController_().selectedClan.dedicate = 49;
+                Assert.Contains(Dialog + "Quỹ bang không đủ", h.Run("click " + Boss + "btnRefreshReady", "wait 1"));
+                PopupClanController_().selectedClan.dedicate = 250;
+                string refreshed = h.Run("click " + Boss + "btnRefreshReady", "wait 1");
+                Assert.Contains(Boss + "LblBossName: Hoàng Kim Đại Vương - Lv50", refreshed);
+                Assert.Equal(200, PopupClanController_().selectedClan.dedicate);
+                Assert.Contains(Dialog + "Quỹ bang không đủ", h.Run("click " + Boss + "btnChoose", "wait 1"));
+
+                h.Run("click " + Boss + "btnNextBoss", "click " + Boss + "btnChoose", "wait 1");
+                Assert.Contains(Dialog + "Không đủ điểm cống hiến", h.Run("click " + Boss + "btnFight", "wait 1"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    const string Tower = Details + "tabClanTower.";
+
+    [Fact]
+    public void ClanTower_TheMasterUnlocksAFloorAndFightsItsBoss()
+    {
+        string data = OwnClanData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                // The boss portrait sits in its own frame in the scene, which the tab hides and shows.
+                Transform portrait = EngineLoop.Find(Tower + "ImageBoss").transform, frame = new GameObject("bossFrame").transform;
+                frame.SetParent(portrait.parent, false);
+                portrait.SetParent(frame, false);
+                string view = Tab(h, 9);
+                Assert.Contains(Clan + "labelTitle: Tháp bang", view);
+                Assert.Contains(Tower + "LblTowerName: [ff0000]Tháp Sức Mạnh - Tầng 1/3", view);
+                Assert.Contains(Tower + "LblBonus: [ff0000]+10 điểm Sức Mạnh[-]", view);
+                Assert.Contains(Tower + "LblBossName: Trại Chủ Hắc Phong", view);
+                Assert.Contains(Tower + "LblMaterial: 4/5", view);
+                Assert.True(Harness.Shown(Tower + "BtnUnlockTower") && !Harness.Shown(Tower + "BtnFight"));
+                string next = h.Run("click " + Tower + "BtnNext");
+                Assert.Contains(Tower + "LblTowerName: [ff7f00]Tháp Sinh Lực - Tầng 2/3", next);
+                Assert.False(Harness.Shown(Tower + "BtnUnlockTower") || Harness.Shown(Tower + "BtnFight")); // completed
+
+                string unlocked = h.Run("click " + Tower + "BtnPrev", "click " + Tower + "BtnUnlockTower", "wait 1");
+                Assert.Contains(Tower + "LblTurnRemain: Lượt còn lại: 2/2", unlocked);
+                Assert.True(Harness.Shown(Tower + "BtnFight"));
+                Assert.Equal(0, PopupClanController_().selectedClan.tower_key);
+
+                string fight = h.Run("click " + Tower + "BtnFight", "wait 1") + h.WaitFor("LblHit", 10);
+                Assert.Contains("BattleManager/textDetail: Trận tiếp theo: [ffff00]BOSS Trại Chủ Hắc Phong[-]", fight);
+                Assert.Contains("BattleManager/CharacterMain/LblHit(Clone): [ff0000]-2236[-]", fight);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    // ---- J66: clan war ----
+
+    const string War = Details + "tabClanWar.";
+
+    /// <summary>Opens the war tab; the scene names the seven castle buttons after the castles' codes.</summary>
+    static string OpenWar(Harness h)
+    {
+        var castles = PopupClanController_().panelClanDetails.tabClanWar.listBtnCastle;
+        for (int i = 0; i < castles.Count; i++) castles[i].gameObject.name = "castle_" + (i + 1);
+        return Tab(h, 8);
+    }
+
+    [Fact]
+    public void ClanWar_TheMasterViewsTheCastlesBidsAndCancelsTheBid()
+    {
+        string data = OwnClanData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                string view = OpenWar(h);
+                Assert.Contains(Clan + "labelTitle: Công thành", view);
+                Assert.Contains(Clan + "castle_1/Child0: - Hắc Phong Trại -", view);
+                Assert.Contains(Clan + "castle_2/Child0: - Chưa có chủ -", view);
+                Assert.True(Harness.Shown(Clan + "castle_1/Child1") && !Harness.Shown(Clan + "castle_2/Child1")); // the bidding mark
+
+                string castle = h.Run("click " + Clan + "castle_1", "wait 1");
+                Assert.Contains(Clan + "labelTitle: Thành Biện Kinh", castle);
+                Assert.Contains(War + "DesTimeRemain: Thời gian đấu thầu còn lại", castle);
+                Assert.Contains(War + "LblKclRemain: Bang còn: [ffff00]10[-]", castle);
+                Assert.Contains(War + "LblTopBid: 1. Hắc Y Môn\\n2. Cái Bang\\n", castle);
+                Assert.Contains(War + "GroupRight/LblInfo: [ffff00]S2. Hắc Phong Trại[-]\\nBang chủ: Tiểu Long Nữ\\nThành viên: 18/50\\n", castle);
+                Assert.True(Harness.Shown(War + "BtnBid") && !Harness.Shown(War + "BtnCancelBid"));
+                Assert.False(PopupClanController_().panelClanDetails.GroupTabNavigate.activeSelf);
+
+                string bid = h.Run("click " + War + "BtnBid", "type PopupMenuController/PopupUsingItem/InputQuantity 5", "call PopupUsingItemController.OnClickBtnUsing", "wait 1");
+                Assert.Contains(War + "LblRank: Hạng đấu thầu: [ffff00]2[-]", bid);
+                Assert.Contains(War + "LblBiddingKcl: Bang đã đấu thầu: [ffff00]5[-]", bid);
+                Assert.Contains(War + "LblKclRemain: Bang còn: [ffff00]5[-]", bid);
+                Assert.Contains(War + "LblTopBid: 1. Hắc Y Môn\\n2. Thiên Long Bang\\n", bid);
+                Assert.True(Harness.Shown(War + "BtnCancelBid"));
+
+                Assert.Contains(Confirm + "Bạn có chắc chắn muốn hủy đấu thầu?", h.Run("click " + War + "BtnCancelBid"));
+                string cancelled = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains(Clan + "labelTitle: Công thành", cancelled);
+                Assert.True(PopupClanController_().panelClanDetails.GroupTabNavigate.activeSelf);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    /// <summary>The castle's war under way: Thiên Long Bang (the player's) attacks Hắc Phong Trại.</summary>
+    static string WarData()
+    {
+        string data = OwnClanData();
+        Harness.Replace(data, "clanwar/bidview.json", "\"time_end_bidding\": 4102444800000, \"time_start_war\": 4102444900000", "\"time_end_bidding\": 0, \"time_start_war\": 0");
+        Harness.Replace(data, "clanwar/bidview.json", "\"owner_castle\":", "\"clan_atk\": {\"clan_id\": \"clan_01\", \"server\": \"S2\", \"name\": \"Thiên Long Bang\", \"master\": \"Tiêu Dao Khách\", \"level\": 5, \"members\": 32, \"avatar\": [0, 0, 0], \"point\": 10},\n  \"owner_castle\":");
+        return data;
+    }
+
+    [Fact]
+    public void ClanWarFight_JoinsALaneAndFightsOverTheWarSocket()
+    {
+        string data = WarData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                OpenWar(h);
+                string castle = h.Run("click " + Clan + "castle_1", "wait 1");
+                Assert.Contains(War + "DesTimeRemain: Công thành kết thúc sau", castle);
+                Assert.Contains(War + "GroupLeft/LblInfo: [ffff00]S2. Thiên Long Bang[-]\\nBang chủ: Tiêu Dao Khách\\nThành viên: 32/50\\n", castle);
+                Assert.Equal("congthanhchien_bt_congthanh_none", PopupClanController_().panelClanDetails.tabClanWar.BtnWarFight.GetComponent<UIButton>().normalSprite);
+
+                h.Run("click " + War + "BtnWarFight");
+                Assert.True(Harness.Shown(War + "PopupSelectLane"));
+                string fight = h.Run("click " + War + "BtnSelectLane0", "wait 1") + h.WaitFor("LblPlayerDamage: 6700", 30);
+                const string Popup = "PopupMenuController/PopupClanWarFighting/";
+                Assert.False(Harness.Shown("HomeMenuController/ClanObj"));
+                Assert.Contains(Popup + "LblTitle: Thủ Thành Tướng Quân", fight);
+                // the socket's live update: lane 0 of each clan
+                Assert.Contains(Popup + "LblInfo1: [ffff00]S2. Thiên Long Bang[-]\\nThành viên: [00ff00]6/50[-]", fight);
+                Assert.Contains(Popup + "LblDamage1: 125K", fight);
+                Assert.Contains(Popup + "LblDamage2: 98K", fight);
+                // the fight posted on the first message, and its result
+                Assert.Contains(Popup + "LblPlayerCount: Tiêu Dao Khách đã đánh Boss [00ff00]3[-] lần", fight);
+                Assert.Contains(Popup + "LblPlayerDamage: 6700", fight);
+                Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Công Thành Chiến", fight + h.WaitFor("LblMapName", 10));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    [Fact]
+    public void ClanWar_OneBidPerClan_AndNoWarWithoutAnAttacker()
+    {
+        string data = OwnClanData();
+        try
+        {
+            Harness.Replace(data, "clanwar/bidview.json", "\"can_bid\": true", "\"can_bid\": false");
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                OpenWar(h);
+                string bidding = h.Run("click " + Clan + "castle_2", "wait 1");
+                Assert.Contains(Clan + "labelTitle: Thành Lâm An", bidding);
+                Assert.Contains(War + "LblMessage: Mỗi bang chỉ được đấu thầu một thành.", bidding);
+                Assert.False(Harness.Shown(War + "BtnBid") || Harness.Shown(War + "LblRank"));
+
+                Harness.Replace(data, "clanwar/bidview.json", "\"time_end_bidding\": 4102444800000, \"time_start_war\": 4102444900000", "\"time_end_bidding\": 0, \"time_start_war\": 0");
+                Assert.Contains(Clan + "labelTitle: Công thành", h.Run("click " + War + "BtnBack"));
+                string war = h.Run("click " + Clan + "castle_2", "wait 1");
+                Assert.Contains(War + "LblMessage: Không đủ bang tham gia, công thành không diễn ra.", war);
+                Assert.Contains(War + "GroupLeft/LblInfo: Chưa có chủ", war);
+                Assert.False(Harness.Shown(War + "BtnWarFight"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
     }
 
     static PopupClanController PopupClanController_() { return HomeMenuController.staticScript.ClanObj.GetComponent<PopupClanController>(); }

@@ -1,5 +1,5 @@
-// Followers (J24), the blacksmith (J25), Huyền Tinh (J27) and the Võ Lâm Phổ codex (J28), through
-// the player's commands from the start.
+// Followers (J24), the blacksmith (J25), the mystic blacksmith (J26), Huyền Tinh (J27) and the
+// Võ Lâm Phổ codex (J28), through the player's commands from the start.
 using System;
 using System.IO;
 using UnityEngine;
@@ -104,6 +104,41 @@ public class FollowerSmithTests
             Assert.Contains(Dialog + "Nhận được [ff0000]Thần Nông Đơn Cao Cấp[-] x10", made);
             Assert.Equal(10, GameManager.playerUser.GetItemByParentId("item_thannongdon").quantity);
             Assert.Equal(10, GameManager.playerUser.GetItemByParentId("item_thannongdon_cc").quantity);
+        }
+    }
+
+    // J24: with two followers the player selects each by its slot, and a tapped skill of the
+    // selected follower shows its details.
+    [Fact]
+    public void Followers_SelectsEachFollowerAndShowsItsSkill()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                EnterHome(h);
+                Recruit(h);
+                string recruit = Path.Combine(data, "follower", "recruit.json");
+                File.WriteAllText(recruit, File.ReadAllText(recruit).Replace("c_300001", "c_300002").Replace("char_ngamy", "char_thieulam")
+                    .Replace("Tĩnh Huyền", "Huyền Trừng").Replace("s_800", "s_830"));
+                GameManager.playerUser.mainChar.level = 40;
+                h.Run("call FollowerMenuController.OnClickBtnRecruitment", "call PopupRecruitmentController.OnClickNormalRecruit", "wait 1");
+                Assert.Equal(3, GameManager.playerUser.characters.Count);
+
+                Assert.Contains(Follower + "LblName: [ffff00]Huyền Trừng [Thiếu Lâm][-]", h.Run("call FollowerMenuController.OnClickIconDeTu " + Follower + "2"));
+                Assert.Contains(Follower + "LblName: [ffff00]Tĩnh Huyền [Nga My][-]", h.Run("call FollowerMenuController.OnClickIconDeTu " + Follower + "1"));
+                Assert.Contains(Follower + "LblName: [ffff00]Huyền Trừng [Thiếu Lâm][-]", h.Run("call FollowerMenuController.OnClickIconDeTu " + Follower + "2"));
+
+                const string Skills = "PopupMenuController/PopupSkillFollower/";
+                string skill = h.Run("call FollowerMenuController.OnClickBtnSkillFollower", "call PopupSkillFollowerController.OnClickBtnSkillSlot " + Skills + "listSkillSlot0");
+                Assert.Contains(Skills + "LblName: " + GameManager.playerUser.GetSkillById("s_8301").GetNameWithLevel, skill);
+                Assert.True(EngineLoop.Find(Skills + "DetailGroup").activeSelf);
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
         }
     }
 
@@ -365,6 +400,169 @@ public class FollowerSmithTests
         }
     }
 
+    const string Reroll = Mystic + "GroupHkUpgrade/";
+    const string Remake = Mystic + "GroupRemakeHKMP/";
+
+    /// <summary>SmithData with five level-60 Hoàng Kim pieces to reroll, three more level-80 ones to
+    /// remake, and six Bắc Đẩu Luyện Kim Thuật.</summary>
+    static string MysticData()
+    {
+        string data = SmithData();
+        string pieces = "";
+        for (int i = 1; i <= 5; i++)
+            pieces += "{\"id\": \"it_1671" + i + "\", \"parent_id\": \"" + (i % 2 == 1 ? "item_hk_tl_vukhi" : "item_hk_tl_mu") + "\", \"quantity\": 1, \"level\": 60, \"meta_power\": " + (600 + i) + ", \"equipped\": false, \"lock_trade\": true},\n";
+        for (int i = 1; i <= 3; i++)
+            pieces += "{\"id\": \"it_1672" + i + "\", \"parent_id\": \"item_hk_tl_mu\", \"quantity\": 1, \"level\": 80, \"meta_power\": " + (700 + i) + ", \"equipped\": false, \"lock_trade\": true},\n";
+        pieces += "{\"id\": \"it_16730\", \"parent_id\": \"item_bacdauluyenkimthuat\", \"quantity\": 6, \"level\": 1, \"meta_power\": 0, \"equipped\": false, \"lock_trade\": true},\n";
+        Harness.Replace(data, Path.Combine("user", "info.json"), "{\"id\": \"it_16402\",", pieces + "{\"id\": \"it_16402\",");
+        return data;
+    }
+
+    /// <summary>Fills the five slots of a mystic group, each through the item selection popup.</summary>
+    static void FillSlots(Harness h, string controller, string group)
+    {
+        for (int i = 0; i < 5; i++)
+        {
+            h.Run("call " + controller + ".OnClickBtnSlotItem " + group + i, "wait 1");
+            PickFirst(h);
+        }
+    }
+
+    // J26: reroll: five level-60 Hoàng Kim pieces and the class picked on the wheel make a new
+    // piece, spending the config's Bắc Đẩu Luyện Kim Thuật.
+    [Fact]
+    public void MysticBlacksmith_RerollsFivePiecesForTheChosenClass()
+    {
+        string data = MysticData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                EnterHome(h);
+                string open = h.Run("call HomeMenuController.TryEnableMenu ThoRenThanBi 0", "wait 1", "call MysticMenuController.OnBtnHkUpgradeClick", "wait 1");
+                Assert.Contains(Reroll + "LblBacDau: [00ff00]6[-]/5", open);
+                Assert.False(EngineLoop.Find(Mystic + "GroupHkNormal").activeSelf);
+                Assert.False(EngineLoop.Find(Reroll + "BtnReroll").GetComponent<UIButton>().isEnabled);
+                FillSlots(h, "MysticRerollItemController", Reroll);
+                Assert.True(EngineLoop.Find(Reroll + "BtnReroll").GetComponent<UIButton>().isEnabled);
+
+                const string Wheel = Reroll + "mysticSelectClassMenu/SelectClassGroup/";
+                string wheel = h.Run("call MysticRerollItemController.OnClickBtnClassSelection", "wait 1");
+                Assert.Contains(Wheel + "ngamy/Child0: " + GameText.CLASS_NGAMY, wheel);
+                h.Run("call MysticClassSelectionController.OnClickBtnClassSelection " + Wheel + "ngamy", "wait 1");
+                Assert.False(Harness.Shown(Reroll + "mysticSelectClassMenu"));
+                Assert.Equal("create_bt_ngamy_active", EngineLoop.Find(Reroll + "btnClassSelection").GetComponent<UIButton>().normalSprite);
+
+                string made = h.Run("call MysticRerollItemController.OnClickBtnReroll", "wait 5");
+                Assert.Contains("PopupMenuController/PopupEquipmentInfo/LblName: [ffff00]Phục Ma Hoàng Kim Trượng[-]", made);
+                Assert.Contains(Reroll + "LblBacDau: [ff0000]1[-]/5", made);
+                Assert.NotNull(GameManager.playerUser.GetItemById("it_16701"));
+                for (int i = 1; i <= 5; i++) Assert.Null(GameManager.playerUser.GetItemById("it_1671" + i));
+                Assert.False(EngineLoop.Find(Reroll + "BtnReroll").GetComponent<UIButton>().isEnabled);
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    // J26 rules: a reroll without a class is refused before any request, and the server's refusal
+    // is shown with the pieces kept.
+    [Fact]
+    public void MysticBlacksmith_RerollNeedsAClassAndKeepsThePiecesWhenRefused()
+    {
+        string data = MysticData();
+        try
+        {
+            File.Copy(Path.Combine(data, "mystic", "reroll.fail.json"), Path.Combine(data, "mystic", "reroll.json"), true);
+            using (var h = new Harness(data))
+            {
+                EnterHome(h);
+                h.Run("call HomeMenuController.TryEnableMenu ThoRenThanBi 0", "wait 1", "call MysticMenuController.OnBtnHkUpgradeClick", "wait 1");
+                FillSlots(h, "MysticRerollItemController", Reroll);
+                Assert.Contains(Dialog + GameText.Bls_SelectClass, h.Run("call MysticRerollItemController.OnClickBtnReroll", "wait 1"));
+
+                h.Run("wait 3", "call MysticRerollItemController.OnClickBtnClassSelection", "wait 1",
+                    "call MysticClassSelectionController.OnClickBtnClassSelection " + Reroll + "mysticSelectClassMenu/SelectClassGroup/thieulam", "wait 1");
+                Assert.Contains("Không đủ Bắc Đẩu Luyện Kim Thuật để đúc lại", h.Run("call MysticRerollItemController.OnClickBtnReroll", "wait 3"));
+                for (int i = 1; i <= 5; i++) Assert.NotNull(GameManager.playerUser.GetItemById("it_1671" + i));
+                Assert.Equal(6, GameManager.playerUser.GetItemByParentId("item_bacdauluyenkimthuat").quantity);
+                Assert.Null(GameManager.playerUser.GetItemById("it_16701"));
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    // J26: remake: five level-80 Hoàng Kim pieces and one of each box material make the server's
+    // reward.
+    [Fact]
+    public void MysticBlacksmith_RemakesFivePiecesWithTheBoxMaterials()
+    {
+        string data = MysticData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                EnterHome(h);
+                string open = h.Run("call HomeMenuController.TryEnableMenu ThoRenThanBi 0", "wait 1", "call MysticMenuController.OnBtnRemakeHKMPClick", "wait 1");
+                Assert.Contains(Remake + "Material/Child1: [00ff00]15/1[-]", open);
+                Assert.False(EngineLoop.Find(Remake + "BtnReroll").GetComponent<UIButton>().isEnabled);
+                FillSlots(h, "MysticRemakeHKMPController", Remake);
+                Assert.True(EngineLoop.Find(Remake + "BtnReroll").GetComponent<UIButton>().isEnabled);
+
+                string made = h.Run("call MysticRemakeHKMPController.OnClickBtnRemake", "wait 5");
+                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [ffff00]Phục Ma Hoàng Kim Mạo[-]", made);
+                Assert.NotNull(GameManager.playerUser.GetItemById("it_16801"));
+                Assert.Null(GameManager.playerUser.GetItemById("it_16401"));
+                Assert.Equal(14, GameManager.playerUser.GetItemByParentId("item_manhhoangkim").quantity);
+                Assert.Equal(4, GameManager.playerUser.GetItemByParentId("item_hongtinhthach").quantity);
+                Assert.False(EngineLoop.Find(Remake + "BtnReroll").GetComponent<UIButton>().isEnabled);
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    // J26 rules: a missing box material keeps the remake shut, and the server's refusal is shown
+    // with the pieces and materials kept.
+    [Fact]
+    public void MysticBlacksmith_RemakeNeedsEveryMaterialAndKeepsAllWhenRefused()
+    {
+        string data = MysticData();
+        try
+        {
+            File.Copy(Path.Combine(data, "mystic", "remake.fail.json"), Path.Combine(data, "mystic", "remake.json"), true);
+            using (var h = new Harness(data))
+            {
+                EnterHome(h);
+                ItemScript red = GameManager.playerUser.GetItemByParentId("item_hongtinhthach");
+                GameManager.playerUser.RemoveItem(red);
+                h.Run("call HomeMenuController.TryEnableMenu ThoRenThanBi 0", "wait 1", "call MysticMenuController.OnBtnRemakeHKMPClick", "wait 1");
+                FillSlots(h, "MysticRemakeHKMPController", Remake);
+                Assert.False(EngineLoop.Find(Remake + "BtnReroll").GetComponent<UIButton>().isEnabled);
+
+                GameManager.playerUser.AddItem(red);
+                h.Run("call MysticMenuController.OnBtnHkNormalClick", "call MysticMenuController.OnBtnRemakeHKMPClick", "wait 1");
+                FillSlots(h, "MysticRemakeHKMPController", Remake);
+                Assert.True(EngineLoop.Find(Remake + "BtnReroll").GetComponent<UIButton>().isEnabled);
+                Assert.Contains("Trang bị Hoàng Kim Môn Phái không đủ điều kiện chế tạo lại", h.Run("call MysticRemakeHKMPController.OnClickBtnRemake", "wait 3"));
+                Assert.NotNull(GameManager.playerUser.GetItemById("it_16401"));
+                Assert.Equal(5, GameManager.playerUser.GetItemByParentId("item_hongtinhthach").quantity);
+                Assert.Null(GameManager.playerUser.GetItemById("it_16801"));
+            }
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
     const string Gem = "HomeMenuController/HuyenTinhMenuObj/";
 
     /// <summary>A copy of the server data where the player has reached level 40 and tower 20, with
@@ -497,6 +695,53 @@ public class FollowerSmithTests
             h.Run("call PopupVoLamPho.onBtnTabClick 2", "wait 1");
             Assert.True(codex.ctnTabs[2].gameObject.activeSelf);
             Assert.Equal(GameManager.gameData.skills.Find(x => x.IsClassSkill).name, codex.tabSkills.lblSkillName.text);
+        }
+    }
+
+    // J28: the codex's character tab, opened by its button, lists the characters that have a
+    // thumbnail, focuses the first with its animated preview, and follows a tapped row; its filter
+    // narrows the list by kind.
+    [Fact]
+    public void VoLamPho_CharacterTabListsThumbnailedCharactersAndPreviewsTheTappedOne()
+    {
+        const string Codex = "HomeMenuController/VoLamPhoObj/";
+        using (var h = new Harness())
+        {
+            EnterHome(h);
+            h.Run("call HomeMenuController.TryEnableMenu VoLamPho 0", "wait 1");
+            PopupVoLamPho codex = HomeMenuController.staticScript.VoLamPhoObj.GetComponent<PopupVoLamPho>();
+            Func<int> rows = () => codex.tabChars.scrlCharList.listItemInScroll.FindAll(r => r.activeSelf).Count;
+            string chars = h.Run("click " + Codex + "btnTabs3", "wait 2");
+            Assert.True(codex.ctnTabs[3].gameObject.activeSelf);
+            Assert.False(codex.ctnTabs[0].gameObject.activeSelf);
+            Assert.Contains(Codex + "tabChars.lblName: Sói Xám", chars);
+            Assert.Equal(4, rows());
+            Assert.Equal("thumb_sonac", EngineLoop.Find(Codex + "tabChars.scrlCharList/Grid/001").GetComponent<PopupVlpChar>().sprConcept.sprite2D.name);
+            PopupVlpCharPreview preview = codex.tabChars.previewer;
+            Assert.Equal("soixam", preview.codeDisplay);
+            Assert.StartsWith("04_soixam_", preview.spriteRenderer.sprite.name);
+            Assert.True(preview.Visible);
+
+            Assert.Contains(Codex + "tabChars.lblName: Sơn Tặc", h.Run("click " + Codex + "tabChars.scrlCharList/Grid/001", "wait 2"));
+            Assert.Equal("sonac", preview.codeDisplay);
+            Assert.StartsWith("04_sonac_", preview.spriteRenderer.sprite.name);
+
+            h.Run("click " + Codex + "btnFilter");
+            Assert.True(codex.popFilter.gameObject.activeSelf);
+            Assert.False(preview.Visible);
+            h.Run("click " + Codex + "popFilter/buttonsGroup/Child0(Clone)", "wait 1");
+            Assert.True(preview.Visible);
+            Assert.Equal(GameText.MENUPU_VLP_MOB_NORMAL, EngineLoop.Find(Codex + "popFilter/btnFilter/Text").GetComponent<UILabel>().text);
+            Assert.Equal(0, rows());
+
+            h.Run("click " + Codex + "btnTabs2", "wait 1");
+            Assert.True(codex.ctnTabs[2].gameObject.activeSelf);
+            Assert.False(codex.ctnTabs[3].gameObject.activeSelf);
+            h.Run("click " + Codex + "btnTabs3", "wait 2");
+            Assert.Equal(4, rows());
+            PopupVlpCharInfo focused = codex.tabChars.focusBorder.parent.GetComponent<PopupVlpChar>().tempCharScript;
+            Assert.Equal(focused.name, codex.tabChars.lblName.text);
+            Assert.Equal(focused.code, preview.codeDisplay);
         }
     }
 

@@ -102,8 +102,6 @@ public sealed class Harness : IDisposable
         return copy;
     }
 
-    /// <summary>Stops the server first, so that what its sockets' closing posts is dropped with
-    /// the scene instead of reaching the next test.</summary>
     /// <summary>Replaces a text in a file of a copy of the server data; the text must be there.</summary>
     public static void Replace(string data, string file, string from, string to)
     {
@@ -121,6 +119,8 @@ public sealed class Harness : IDisposable
         return data;
     }
 
+    /// <summary>Stops the server first, so that what its sockets' closing posts is dropped with
+    /// the scene instead of reaching the next test.</summary>
     public void Dispose()
     {
         Server.Dispose();

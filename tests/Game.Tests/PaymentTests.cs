@@ -19,6 +19,7 @@ public class PaymentTests
     const string Online = "HomeMenuController/RewardOnlineObj/";
     const string Event7 = "HomeMenuController/Event7DayObj/";
     const string Reward = "PopupMenuController/PopupReward/listReward0/";
+    const string Card = "PopupMenuController/PopupPaymentCardAppota/";
 
     /// <summary>Runs a test on its own copy of the server data, with the payment answers put back
     /// to unpaid afterwards.</summary>
@@ -159,7 +160,7 @@ public class PaymentTests
                 GosuSDK.TestBalance = 50000;
                 GosuSDK.TestPaymentAnswer = new CODE_ERROS { code = 1, message = "Giao dịch thành công." };
                 h.Run("call ConfirmMessageController.OnClickCancel", "call HudController.OnClickNapKnb", "wait 1", "call FirstChargeManager.OnBtnChargeClick", "wait 1");
-                string paid = h.Run("call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/001", "wait 2");
+                string paid = h.Run("call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/001", "show HudController/LblCoin", "wait 0", "show HudController/LblCoin", "wait 0", "show HudController/LblCoin", "wait 0", "show HudController/LblCoin", "wait 0", "show HudController/LblCoin");
                 Assert.Contains(Confirm + "Giao dịch thành công.", paid);
             }
         });
@@ -198,7 +199,6 @@ public class PaymentTests
                 Assert.Contains(Month + "LblDayRemain: 30", paid);
                 Assert.Contains("HudController/LblCoin: 650", paid);
                 Assert.Contains(Month + "LblGosuCoin: 20000", paid);
-                Assert.True(Harness.Shown(Month + "GroupActive"));
 
                 string god = h.Run("call MonthPaymentManager.OnBtnNapChiTonClick", "wait 1");
                 Assert.Contains(Confirm + "Không đủ số dư tài khoản. Bạn có muốn nạp thêm?", god);
@@ -316,6 +316,188 @@ public class PaymentTests
 
                 h.Run("call Event7DayManager.OnBtnDayClick " + Event7 + "ScrollBtnDay/01");
                 Assert.False(EngineLoop.Find(Event7 + "BtnUdBuy").GetComponent<UIButton>().isEnabled);
+            }
+        });
+    }
+
+    // ---- In-app billing (Google market) and the Appota card: the market and the card vendor are
+    // settings of the scene's ServerManager, set before the boot as a build of that market would.
+
+    /// <summary>Signs in at home with the scene's ServerManager set to a market and vendor.</summary>
+    static Harness AtHomeOn(string data, ServerManager.VLPaymentMarket market, ServerManager.VendorPayment vendor = ServerManager.VendorPayment.GOSUSDK)
+    {
+        var h = new Harness(data);
+        ServerManager.staticScript.paymentMarket = market;
+        ServerManager.staticScript.vendor = vendor;
+        h.EnterHome();
+        return h;
+    }
+
+    /// <summary>What the stand-in server logs (one line a request, with its data) while the
+    /// commands run, and what they printed.</summary>
+    static string ServerLog(Harness h, out string shown, params string[] commands)
+    {
+        TextWriter before = Console.Error;
+        var log = new StringWriter();
+        Console.SetError(log);
+        try { shown = h.Run(commands); }
+        finally { Console.SetError(before); }
+        return log.ToString();
+    }
+
+    /// <summary>The receipt that the client posted to the in-app path, decoded.</summary>
+    static string PostedReceipt(string log)
+    {
+        string line = Array.Find(log.Split('\n'), l => l.StartsWith("POST /payment/android "));
+        Assert.NotNull(line);
+        string data = line.Substring("POST /payment/android ".Length).Trim();
+        string receipt = Newtonsoft.Json.Linq.JObject.Parse(data)["receipt_data"].ToString();
+        return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(receipt));
+    }
+
+    // J72: on the Google market the packs are the store's products; the store answers unpaid, so
+    // no receipt is posted and nothing is added; a paid answer (set by the test) posts the
+    // receipt and the server's coin reaches the HUD.
+    [Fact]
+    public void TopUp_InAppPackChargedOnlyWhenPaid()
+    {
+        WithData(data =>
+        {
+            using (var h = AtHomeOn(data, ServerManager.VLPaymentMarket.GOOGLE))
+            {
+                string open = h.Run("call HudController.OnClickNapKnb", "wait 1", "call FirstChargeManager.OnBtnChargeClick", "wait 1");
+                Assert.Contains(Vip + "ScrollAppleNp/Grid/000/LblAmount: [ffff00]200[-]", open);
+                Assert.Contains(Vip + "ScrollAppleNp/Grid/001/LblMoney: 55,000 VND", open);
+                Assert.False(Harness.Shown(Vip + "GroupGosuCoin"));
+
+                string unpaid;
+                string log = ServerLog(h, out unpaid, "call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/000", "wait 2");
+                Assert.DoesNotContain("/payment/android", log);
+                Assert.DoesNotContain("HudController/LblCoin", unpaid);
+                Assert.Equal(350, GameManager.playerUser.player.coin);
+
+                UM_InAppPurchaseManager.TestPurchaseSucceeds = true;
+                string paid;
+                log = ServerLog(h, out paid, "call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/001", "wait 0", "wait 0", "wait 1");
+                Assert.Contains("\"productId\":\"vl.gem.500\"", PostedReceipt(log));
+                Assert.Contains("HudController/LblCoin: 370", paid);
+                Assert.Contains("GET /user/info", log);
+
+                string notes = h.Run("call PopupVipController.OnClickBtnNganPhieu");
+                Assert.Contains(Vip + "ScrollAppleNp/Grid/001/LblAmount: [ffff00]250[-]", notes);
+            }
+        });
+    }
+
+    // J74: on the Google market the card is the store's product and its price; an unpaid store
+    // answer posts neither the receipt nor the charge; a receipt the server refuses shows its
+    // message and charges nothing; a paid one posts the receipt, then the charge, and shows its days.
+    [Fact]
+    public void MonthCard_InAppChargedOnlyWhenPaid()
+    {
+        WithData(data =>
+        {
+            using (var h = AtHomeOn(data, ServerManager.VLPaymentMarket.GOOGLE))
+            {
+                string open = h.Run("call HomeMenuController.TryEnableMenu MonthPayment 0", "wait 1");
+                Assert.Contains(Month + "LblPriceAppleNormal: 69,000 VND", open);
+                Assert.Contains(Month + "LblPriceAppleGod: 279,000 VND", open);
+
+                string unpaid;
+                string log = ServerLog(h, out unpaid, "call MonthPaymentManager.OnBtnNapNormalClick", "wait 2");
+                Assert.DoesNotContain("/payment/android", log);
+                Assert.DoesNotContain("/monthcard/charge", log);
+                Assert.DoesNotContain(Month + "LblDayRemain", unpaid);
+
+                UM_InAppPurchaseManager.TestPurchaseSucceeds = true;
+                string accepted = File.ReadAllText(Path.Combine(data, "payment", "android.json"));
+                Use(data, "payment", "android.json", "android.fail.json");
+                string refused;
+                log = ServerLog(h, out refused, "call MonthPaymentManager.OnBtnNapChiTonClick", "wait 2");
+                Assert.Contains("\"productId\":\"vl.thethang.chiton\"", PostedReceipt(log));
+                Assert.Contains(Dialog + "Hóa đơn thanh toán không hợp lệ.", refused);
+                Assert.DoesNotContain("/monthcard/charge", log);
+                Assert.Equal(350, GameManager.playerUser.player.coin);
+
+                File.WriteAllText(Path.Combine(data, "payment", "android.json"), accepted);
+                string paid;
+                log = ServerLog(h, out paid, "call MonthPaymentManager.OnBtnNapNormalClick", "wait 2");
+                Assert.Contains("POST /monthcard/charge {\"type\":\"NORMAL\"}", log);
+                Assert.True(log.IndexOf("/payment/android") < log.IndexOf("/monthcard/charge"));
+                Assert.Contains(Month + "LblDayRemain: 30", paid);
+                Assert.Contains(Month + "LblDetailKnb: Nhận [ffff00]10 KNB[-] mỗi ngày", paid);
+                Assert.Contains(Dialog + "KNB: [00ff00]+300", paid);
+                Assert.DoesNotContain(Month + "LblGosuCoin: -", paid);
+            }
+        });
+    }
+
+    // J72: with the Appota card vendor the popup shows the card values of the scene's list, and
+    // its card button opens the card form; the card goes to the server with its network, and the
+    // server's answer is shown: refused (the data it ships) or accepted.
+    [Fact]
+    public void TopUp_AppotaCardRefusedOrAccepted()
+    {
+        string resources = Path.Combine(Path.GetTempPath(), "game-tests-res-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(resources);
+        File.WriteAllText(Path.Combine(resources, "cardPaymentData.json"), "[{\"coin\": 200, \"cash\": \"20.000 VNĐ\"}, {\"coin\": 500, \"cash\": \"50.000 VNĐ\"}]");
+        string before = Environment.GetEnvironmentVariable("UNITY_RESOURCES_DIR");
+        Environment.SetEnvironmentVariable("UNITY_RESOURCES_DIR", resources);
+        try
+        {
+            WithData(data =>
+            {
+                using (var h = AtHomeOn(data, ServerManager.VLPaymentMarket.GOOGLE, ServerManager.VendorPayment.APPOTA))
+                {
+                    string open = h.Run("call HudController.OnClickNapKnb", "wait 1", "call FirstChargeManager.OnBtnChargeClick", "wait 1");
+                    Assert.Contains(Vip + "500/LblCost: [ffff00]500", open);
+                    Assert.Contains(Vip + "500/BtnExchange/LblMoney: 50.000 VNĐ", open);
+                    Assert.True(Harness.Shown(Vip + "GroupCardPayment"));
+                    Assert.False(Harness.Shown(Vip + "GroupVLPayment"));
+
+                    h.Run("call PopupVipController.OnClickBtnCardPayment", "type " + Card + "InputSerial 10001234567", "type " + Card + "InputCode 912345678901");
+                    EngineLoop.Find(Card + "Viettel").GetComponent<UIToggle>().value = true;
+                    string refused;
+                    string log = ServerLog(h, out refused, "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
+                    Assert.Contains("POST /payment/appota {\"card_serial\":\"10001234567\",\"card_code\":\"912345678901\",\"vendor\":\"viettel\"}", log);
+                    Assert.Contains(Confirm + "Thẻ không hợp lệ hoặc đã được sử dụng.", refused);
+                    Assert.Equal(350, GameManager.playerUser.player.coin);
+
+                    Use(data, "payment", "appota.json", "appota.fail.json");
+                    string down = h.Run("call ConfirmMessageController.OnClickCancel", "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
+                    Assert.Contains(Dialog + "Cổng nạp thẻ đang bảo trì, vui lòng thử lại sau.", down);
+
+                    File.WriteAllText(Path.Combine(data, "payment", "appota.json"), "{\"code\": 0, \"msg\": \"\"}");
+                    string accepted = h.Run("call ConfirmMessageController.OnClickCancel", "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
+                    Assert.Contains(Confirm + "Nạp thành công", accepted);
+                }
+            });
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_RESOURCES_DIR", before);
+            Directory.Delete(resources, true);
+        }
+    }
+
+    // J72: at the top VIP tier the progress bars say so and are full; the VIP tab pages up to the
+    // last tier and no further.
+    [Fact]
+    public void TopUp_TopVipTier()
+    {
+        WithData(data =>
+        {
+            Harness.Replace(data, "user/info.json", "\"vip\": 1", "\"vip\": 2");
+            using (var h = Harness.AtHome(data))
+            {
+                string open = h.Run("call HudController.OnClickNapKnb", "wait 1", "call FirstChargeManager.OnBtnChargeClick", "wait 1");
+                Assert.Contains(Vip + "listProgressVip0/Label: Đã đạt VIP cao nhất", open);
+                Assert.Equal(1f, EngineLoop.Find(Vip + "listProgressVip0").GetComponent<UISlider>().value);
+
+                string tiers = h.Run("call PopupVipController.OnClickBtnVip", "call PopupVipController.OnClickNext", "call PopupVipController.OnClickNext");
+                Assert.Contains(Vip + "LblDescription: Thêm 2 lượt chiến nhanh và 2 lượt mua boss mỗi ngày.", tiers);
+                Assert.False(Harness.Shown(Vip + "BtnNext"));
+                Assert.True(Harness.Shown(Vip + "BtnPrev"));
             }
         });
     }

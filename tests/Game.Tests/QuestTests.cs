@@ -238,6 +238,29 @@ public class QuestTests
         }
     }
 
+    // J54: the server's refusal of an exchange is shown as its message; the points and the node
+    // stay as they were.
+    [Fact]
+    public void MatDo_ExchangeRefused()
+    {
+        WithData(data =>
+        {
+            File.WriteAllText(Path.Combine(data, "matdo", "exchange.json"),
+                "{\"error\": {\"code\": \"error.10701\", \"message\": \"Sự kiện Mật Đồ đã kết thúc\"}}");
+            using (var h = new Harness(data))
+            {
+                Open(h, "MatDo");
+                h.Run("call MatDoMenuController.OnClickExchangeItem " + EngineLoop.PathOf(Node(1).transform));
+                string refused = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains("Sự kiện Mật Đồ đã kết thúc", refused);
+                Assert.DoesNotContain("PopupReward", refused);
+                Assert.DoesNotContain(MatDo + "LblDiamond", refused);
+                Assert.True(Node(1).GetComponent<MatDoExchangeObject>().canClaim);
+                Assert.False(Node(2).GetComponent<MatDoExchangeObject>().canClaim);
+            }
+        });
+    }
+
     const string Daily = "HomeMenuController/DailyQuestObj/";
 
     static string DailyRow(string id)
@@ -423,6 +446,18 @@ public class QuestTests
                 Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [00aeff]Thiền Trượng[-]", steps);
                 Assert.Equal("ClaimSword", GameManager.playerUser.tutorial.check_point);
                 Assert.NotNull(GameManager.playerUser.GetItemById("tut_it_1"));
+
+                // The sword is equipped through the character menu's weapon slot.
+                Assert.Contains(Tutorial + "MessageRight/LblMessage: ", Pointer(h, "PopupRewardController.ClosePopup"));
+                Pointer(h, "HomeMenuController.TryEnableMenu CharacterInfo 0");
+                string weapons = Pointer(h);
+                Assert.Contains("PopupMenuController/PopupSelectItem", weapons);
+                Assert.Contains("PopupMenuController/PopupSelectItem/SelectedItem/LblName: [00aeff]Thiền Trượng[-] [ffff00]+2[-]",
+                    Pointer(h, "PopupSelectItemController.OnClickItemInventory PopupMenuController/PopupSelectItem/ItemScroll/Grid/000"));
+                Pointer(h, "PopupSelectItemController.OnClickBtnSelect");
+                Assert.True(GameManager.playerUser.GetItemById("it_5006").equipped);
+                Assert.False(Harness.Shown("HomeMenuController/CharacterMenuObj"));
+                Assert.Equal("EquipedItem", GameManager.playerUser.tutorial.check_point);
             }
         });
     }
@@ -470,6 +505,89 @@ public class QuestTests
                 string skill = h.Run("call HomeMenuController.TryEnableMenu SkillMenu 0", "wait 1");
                 Assert.DoesNotContain(Tutorial + "MessageLeft", skill);
                 Assert.False(TutorialManager.staticScript.onRunning);
+            }
+        });
+    }
+
+    /// <summary>Runs what the button that the tutorial points at is bound to in the scene, as the
+    /// pointer replays it, then clicks the pointer, which goes on to the next step.</summary>
+    static string Pointer(Harness h, string binding = null)
+    {
+        if (binding == null) return h.Run("click " + Tutorial + "BtnClickMe", "wait 1");
+        return h.Run(binding.StartsWith("click ") ? binding : "call " + binding, "click " + Tutorial + "BtnClickMe", "wait 1");
+    }
+
+    // J55: the follower tutorial starts when the follower menu opens for a player with no
+    // follower, leads through a recruitment to its effect, saves its check point, and ends.
+    [Fact]
+    public void Tutorial_FollowerMenuRecruits()
+    {
+        using (var h = new Harness())
+        {
+            h.EnterHome();
+            string open = h.Run("call HomeMenuController.TryEnableMenu FollowerMenu 0", "wait 1");
+            Assert.Contains(Tutorial + "MessageLeft/LblMessage: Ta thật bất tài, không thể điều tra ra được chân tướng kẻ thù.", open);
+            Assert.True(TutorialManager.staticScript.onRunning);
+            Pointer(h);
+            string recruit = Pointer(h);
+            Assert.Contains(Tutorial + "MessageRight/LblMessage: Hãy tiến hành chiêu mộ bạn đồng hành", recruit);
+            Assert.False(Harness.Shown(Tutorial + "MessageLeft"));
+
+            Pointer(h, "FollowerMenuController.OnClickBtnRecruitment");
+            Assert.True(Harness.Shown("PopupMenuController/PopupRecruitment"));
+            string recruited = Pointer(h, "PopupRecruitmentController.OnClickNormalRecruit");
+            Assert.Contains(Tutorial + "MessageLeft/LblMessage: Nhấn Xuất chiến", recruited);
+            Assert.Equal("ChieuMoDeTu", GameManager.playerUser.tutorial.check_point);
+            Assert.Equal(2, GameManager.playerUser.characters.Count);
+
+            string deployed = Pointer(h, "FollowerMenuController.OnClickBtnUsingFollower");
+            Assert.Contains(Tutorial + "MessageLeft/LblMessage: Có phúc cùng hưởng có họa cùng chịu", deployed);
+            Assert.True(GameManager.playerUser.GetCharacterById("c_300001").follower);
+            Pointer(h);
+            Assert.False(TutorialManager.staticScript.onRunning);
+            Assert.False(Harness.Shown(Tutorial + "BlockClick"));
+
+            h.Run("call HomeMenuController.OnClickCloseMenu", "call HomeMenuController.TryEnableMenu FollowerMenu 0", "wait 1");
+            Assert.False(TutorialManager.staticScript.onRunning);
+        }
+    }
+
+    // J55: the newbie tutorial leads a new player through the real menus: the Dã Tẩu quest, "Do
+    // it" to the map, the boss fight that it waits for, then the quest's reward from the
+    // completion popup, saving its check points on the way.
+    [Fact]
+    public void Tutorial_NewbieQuestBossFightAndReward()
+    {
+        WithData(data =>
+        {
+            Newcomer(data, "NewUser");
+            using (var h = new Harness(data))
+            {
+                h.EnterHome();
+                Pointer(h);
+                Pointer(h);
+                string quest = Pointer(h, "HomeMenuController.TryEnableMenu QuestMenu 0");
+                Assert.Contains(Tutorial + "MessageRight/LblMessage: Hãy nhận nhiệm vụ Dã Tẩu và đi tiêu diệt Boss.", quest);
+                Assert.Contains(Quest + "LblProgress: Tiến độ: [ff0000]2[-]/5", quest);
+                Assert.Contains("HomeMenuController/MapMenuObj/LblTitle: Biện Kinh", Pointer(h, "DaTauQuestMenuController.OnClickBtnDoing"));
+                Assert.Contains(Confirm + "Bạn có muốn khiêu chiến Boss tại [ffff00]Hắc Phong Trại[-]?", Pointer(h, "HudController.OnClickQuickBoss"));
+                string fight = Pointer(h, "ConfirmMessageController.OnClickOk");
+                Assert.Equal("Intro", GameManager.playerUser.tutorial.check_point);
+                fight += h.WaitFor("PopupNotificationComplete/LblName", 40);
+                Assert.Contains("BattleMapManager/listCharacter0/LblName: [ff0000]Trại Chủ Hắc Phong[-]", fight);
+                Assert.Contains("PopupMenuController/PopupNotificationComplete/LblName: [ffff00]Hoàn thành nhiệm vụ Dã Tẩu[-]", fight);
+                Assert.Equal("CompleteFirstQuest", GameManager.playerUser.tutorial.check_point);
+                Assert.True(TutorialManager.staticScript.onRunning);
+
+                Pointer(h, "click PopupMenuController/PopupNotificationComplete/BtnOk");
+                Assert.True(Harness.Shown("HomeMenuController/QuestMenuObj"));
+                Pointer(h, "DaTauQuestMenuController.OnClickBtnReward");
+                string reward = Pointer(h, "DaTauQuestMenuController.OnClickSelectReward " + Quest + "0");
+                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 5000", reward);
+                Assert.Equal("ClaimRewardQuest", GameManager.playerUser.tutorial.check_point);
+                string next = Pointer(h, "PopupRewardController.ClosePopup");
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Làm tốt lắm! Nhưng với sức lực hiện giờ", next);
+                Assert.False(Harness.Shown("HomeMenuController/QuestMenuObj"));
             }
         });
     }

@@ -112,8 +112,12 @@ public class SocialTests
             string quick = h.Run("call FriendMenuController.OnClickFriendObject " + Rows + "000", "wait 1");
             Assert.Contains(Quick + "1/Label: Đồng ý", quick);
             Assert.Contains(Quick + "2/Label: Từ chối", quick);
-            h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "1", "wait 2");
-            Assert.False(Harness.Shown(Rows + "000"));
+            // The history lists the requests, then the TI_THI fight logs; a PVP log is left out.
+            Assert.Contains(Rows + "001/LblName: Bạch Vân\\n[fc02fc]Thiên Long[-]\\nLực chiến: [D7801A]980[-]\\nĐã tỷ thí với bạn lúc", history);
+            Assert.DoesNotContain("Vô Danh", history);
+            string accepted = h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "1", "wait 2");
+            Assert.Contains(Rows + "000/LblName: Bạch Vân", accepted);
+            Assert.False(Harness.Shown(Rows + "001"));
 
             // Closing the menu sets the friend badge to the requests left: none.
             h.Run("call FriendMenuController.DisableMenu", "wait 1");
@@ -135,6 +139,99 @@ public class SocialTests
             Assert.False(Harness.Shown(Rows + "001"));
             Assert.True(Harness.Shown(Rows + "000"));
         }
+    }
+
+    /// <summary>Makes a path of a copy of the server data answer a failure with this message.</summary>
+    static void Fails(string data, string file, string message)
+    {
+        File.WriteAllText(Path.Combine(data, file), "{\"error\": {\"code\": \"error.400\", \"message\": \"" + message + "\"}}");
+    }
+
+    [Fact]
+    public void Friends_SearchANameThenAddAStranger()
+    {
+        using (var h = Harness.AtHome())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu FriendMenu 0", "wait 2", "call FriendMenuController.EnableMenu 2", "wait 1");
+            Assert.True(Harness.Shown("HomeMenuController/FriendMenuObj/InputField"));
+            string found = h.Run("type HomeMenuController/FriendMenuObj/InputField Lãnh", "call FriendMenuController.OnClickSearchFriend", "wait 2");
+            Assert.Contains(Rows + "000/LblName: Lãnh Hàn Băng\\n[fc02fc]Băng Cung[-]\\nLực chiến: [D7801A]1250[-]", found);
+            Assert.Contains(Rows + "001/LblName: Lãnh Tâm\\n[fc02fc][-]\\nLực chiến: [D7801A]640[-]", found);
+
+            string quick = h.Run("call FriendMenuController.OnClickFriendObject " + Rows + "000", "wait 1");
+            Assert.Contains(Quick + "1/Label: Kết bạn", quick);
+            string added = h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "1", "wait 2");
+            Assert.Contains("LblMessage(Clone): Đã gửi lời mời kết bạn tới [ffff00]Lãnh Hàn Băng[-]", added);
+        }
+    }
+
+    [Fact]
+    public void Friends_RejectARequestAndChallengeAFriend()
+    {
+        using (var h = Harness.AtHome())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu FriendMenu 0", "wait 2", "call FriendMenuController.EnableMenu 3", "wait 2",
+                "call FriendMenuController.OnClickFriendObject " + Rows + "000", "wait 1");
+            string rejected = h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "2", "wait 2");
+            Assert.Contains(Rows + "000/LblName: Bạch Vân", rejected);
+            h.Run("call HomeMenuController.OnClickCloseMenu", "wait 1");
+            Assert.False(Harness.Shown("NotificationController/BadgeFRIEND"));
+
+            h.Run("call HomeMenuController.TryEnableMenu FriendMenu 0", "wait 2", "call FriendMenuController.OnClickFriendObject " + Rows + "001", "wait 1");
+            h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "2");
+            string battle = h.WaitFor("PopupPvp/Player2Start/InfoHero/LblName", 30);
+            Assert.Contains("Đang tỷ thí với [ffff00]Bạch Vân[-]", battle);
+            Assert.Contains("PopupMenuController/PopupPvp/Player2Start/InfoHero/LblName: Bạch Vân", battle);
+            Assert.False(Harness.Shown("HomeMenuController/FriendMenuObj"));
+        }
+    }
+
+    [Fact]
+    public void Foes_TheBlacklistOffersRevenge()
+    {
+        using (var h = Harness.AtHome())
+        {
+            string foes = h.Run("call HomeMenuController.TryEnableMenu FriendMenu 0", "wait 2", "call FriendMenuController.EnableMenu 1", "wait 2");
+            Assert.Contains(Rows + "000/LblName: Hắc Sát\\n[fc02fc]Huyết Ảnh[-]\\nLực chiến: [D7801A]1400[-]", foes);
+            Assert.Contains(Rows + "001/LblName: Độc Cô Hành", foes);
+            string quick = h.Run("call FriendMenuController.OnClickFriendObject " + Rows + "000", "wait 1");
+            Assert.Contains(Quick + "1/Label: Báo thù", quick);
+            Assert.Contains(Quick + "2/Label: Kết bạn", quick);
+            h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "1");
+            string battle = h.WaitFor("PopupPvp/Player2Start/InfoHero/LblName", 30);
+            Assert.Contains("Đang tỷ thí với [ffff00]Hắc Sát[-]", battle);
+            Assert.Contains("PopupMenuController/PopupPvp/Player1Start/InfoHero/LblName: Tiêu Dao Khách", battle);
+        }
+    }
+
+    [Fact]
+    public void Friends_ServerFailuresShowTheirMessage()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            Fails(data, "friend/search.json", "Không tìm thấy người chơi");
+            Fails(data, "friend/challenge.json", "Bạn đã hết lượt tỷ thí hôm nay");
+            Fails(data, "friend/add.json", "Danh sách bạn bè đã đầy");
+            using (var h = Harness.AtHome(data))
+            {
+                h.Run("call HomeMenuController.TryEnableMenu FriendMenu 0", "wait 2", "call FriendMenuController.OnClickFriendObject " + Rows + "001", "wait 1");
+                string challenge = h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "2", "wait 3");
+                Assert.Contains("LblMessage(Clone): Bạn đã hết lượt tỷ thí hôm nay", challenge);
+                Assert.True(Harness.Shown("HomeMenuController/FriendMenuObj"));
+
+                string search = h.Run("call FriendMenuController.EnableMenu 2", "wait 1", "type HomeMenuController/FriendMenuObj/InputField Ai",
+                    "call FriendMenuController.OnClickSearchFriend", "wait 2");
+                Assert.Contains("LblMessage(Clone): Không tìm thấy người chơi", search);
+                Assert.False(Harness.Shown(Rows + "000"));
+
+                string add = h.Run("call FriendMenuController.EnableMenu 1", "wait 2", "call FriendMenuController.OnClickFriendObject " + Rows + "000", "wait 1",
+                    "call PopupQuickButtonController.OnClickButton " + Quick + "2", "wait 2");
+                Assert.Contains("LblMessage(Clone): Danh sách bạn bè đã đầy", add);
+                Assert.DoesNotContain("Đã gửi lời mời kết bạn", add);
+            }
+        }
+        finally { Directory.Delete(data, true); }
     }
 
     // ---- J59 mail ----
@@ -159,5 +256,190 @@ public class SocialTests
             Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 100", claimed);
             Assert.True(Harness.Shown("PopupMenuController/PopupReward"));
         }
+    }
+
+    const string Letter = "PopupMenuController/PopupPrivateMessage/";
+    const string NewPM = "PopupMenuController/PopupNewPM/";
+
+    [Fact]
+    public void Mail_PrivateMessageDetailReplyThenDelete()
+    {
+        using (var h = Harness.AtHome())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu MailMenu 0", "wait 2");
+            string tab = h.Run("call MailMenuController.OnClickChangeTab HomeMenuController/MailMenuObj/BtnPrivate", "wait 1");
+            Assert.Contains(Mails + "000/LblTitle: [ffffff]Thư từ Bạch Vân[-]", tab);
+            Assert.Contains(Mails + "001/LblTitle: [ffffff]Thư từ Lãnh Nguyệt[-]", tab);
+            Assert.Contains(Mails + "000/BtnReward/Label: Chi tiết", tab);
+
+            // The conversation, newest first: mine on the right, the partner's on the left.
+            string detail = h.Run("call MailMenuController.OnClickBtnReward " + Mails + "000", "wait 2");
+            Assert.Contains(Letter + "LblMenuTitle: Bạch Vân", detail);
+            Assert.Contains(Letter + "scrollMessage/Grid/000/lblContent: Được, hẹn giờ Tuất.", detail);
+            Assert.Contains(Letter + "scrollMessage/Grid/001/lblContent: Tối nay đi Hắc Phong Trại nhé?", detail);
+            Assert.True(Harness.Shown(Letter + "scrollMessage/Grid/000/lblTimeMine"));
+            Assert.True(Harness.Shown(Letter + "scrollMessage/Grid/001/lblTimeFriend"));
+
+            // A reply with nothing typed is refused; a typed one closes both popups.
+            string reply = h.Run("call PopupPrivateMessageController.OnClickBtnReply", "wait 1");
+            Assert.Contains(NewPM + "LblMenuTitle: Trả lời", reply);
+            Assert.Contains(NewPM + "lblInfo: Người nhận: [ffff00]Bạch Vân[-]", reply);
+            Assert.Contains("LblMessage(Clone): Hãy nhập nội dung", h.Run("call PopupNewPMController.OnClickBtnSend", "wait 1"));
+            Assert.True(Harness.Shown(NewPM));
+            h.Run("type " + NewPM + "input Hẹn gặp ở Hắc Phong Trại", "call PopupNewPMController.OnClickBtnSend", "wait 2");
+            Assert.False(Harness.Shown(NewPM));
+            Assert.False(Harness.Shown(Letter));
+
+            // Deleting the conversation, once confirmed, takes it off the list.
+            h.Run("call MailMenuController.OnClickBtnReward " + Mails + "000", "wait 2");
+            string ask = h.Run("call PopupPrivateMessageController.OnClickBtnDelete", "wait 1");
+            Assert.Contains("SystemManager/ConfirmMessage/LblMessage: Bạn có muốn xóa cuộc trò chuyện với [00ff00]Bạch Vân[-]?", ask);
+            string deleted = h.Run("call ConfirmMessageController.OnClickOk", "wait 2");
+            Assert.False(Harness.Shown(Letter));
+            Assert.Contains(Mails + "000/LblTitle: [ffffff]Thư từ Lãnh Nguyệt[-]", deleted);
+            Assert.False(Harness.Shown(Mails + "001"));
+        }
+    }
+
+    [Fact]
+    public void Mail_SendAFriendAMessageAndJoinAParty()
+    {
+        using (var h = Harness.AtHome())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu FriendMenu 0", "wait 2", "call FriendMenuController.OnClickFriendObject " + Rows + "001", "wait 1");
+            string pm = h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "1", "wait 1");
+            Assert.Contains(NewPM + "LblMenuTitle: Nhắn tin", pm);
+            Assert.Contains(NewPM + "lblInfo: Người nhận: [ffff00]Bạch Vân[-]", pm);
+            h.Run("type " + NewPM + "input Chào Bạch Vân", "call PopupNewPMController.OnClickBtnSend", "wait 2");
+            Assert.False(Harness.Shown(NewPM));
+
+            h.Run("call HomeMenuController.TryEnableMenu MailMenu 0", "wait 2");
+            string party = h.Run("call MailMenuController.OnClickChangeTab HomeMenuController/MailMenuObj/BtnParty", "wait 1");
+            Assert.Contains(Mails + "000/LblTitle: [ffffff]Mời vào tổ đội[-]", party);
+            Assert.Contains(Mails + "000/BtnReward/Label: Tham gia", party);
+            Assert.Contains("LblMessage(Clone): Tham gia tổ đội thành công", h.Run("call MailMenuController.OnClickBtnReward " + Mails + "000", "wait 2"));
+        }
+    }
+
+    [Fact]
+    public void Mail_ServerFailuresShowTheirMessage()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            Fails(data, "party/join.json", "Tổ đội đã đủ người");
+            Fails(data, "mail/reply.json", "Người chơi đã chặn tin nhắn");
+            Fails(data, "mail/reward.json", "Thư đã hết hạn");
+            using (var h = Harness.AtHome(data))
+            {
+                h.Run("call HomeMenuController.TryEnableMenu MailMenu 0", "wait 2", "call MailMenuController.OnClickChangeTab HomeMenuController/MailMenuObj/BtnParty", "wait 1");
+                Assert.Contains("LblMessage(Clone): Tổ đội đã đủ người", h.Run("call MailMenuController.OnClickBtnReward " + Mails + "000", "wait 2"));
+                Assert.DoesNotContain("Tham gia tổ đội thành công", h.Run("wait 1"));
+
+                h.Run("call MailMenuController.OnClickChangeTab HomeMenuController/MailMenuObj/BtnPrivate", "wait 1",
+                    "call MailMenuController.OnClickBtnReward " + Mails + "000", "wait 2", "call PopupPrivateMessageController.OnClickBtnReply", "wait 1");
+                string reply = h.Run("type " + NewPM + "input Có ở đó không?", "call PopupNewPMController.OnClickBtnSend", "wait 2");
+                Assert.Contains("LblMessage(Clone): Người chơi đã chặn tin nhắn", reply);
+                Assert.True(Harness.Shown(NewPM));
+                Assert.True(Harness.Shown(Letter));
+                h.Run("call PopupNewPMController.ClosePopup", "call PopupPrivateMessageController.ClosePopup", "wait 1");
+
+                string reward = h.Run("call MailMenuController.OnClickChangeTab HomeMenuController/MailMenuObj/BtnReward", "wait 1",
+                    "call MailMenuController.OnClickBtnReward " + Mails + "000", "wait 2");
+                Assert.Contains("LblMessage(Clone): Thư đã hết hạn", reward);
+                Assert.DoesNotContain("HudController/LblSilver", reward);
+                Assert.True(Harness.Shown(Mails + "000/BtnReward"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    // ---- J60 friendship code ----
+
+    const string Invite = "HomeMenuController/FriendshipObj/";
+
+    [Fact]
+    public void Friendship_ClaimAMilestoneCopyTheCodeAndEnterOne()
+    {
+        using (var h = Harness.AtHome())
+        {
+            string view = h.Run("call HomeMenuController.TryEnableMenu Friendship 0", "wait 2");
+            Assert.Contains(Invite + "LblMyCode: TDK2026", view);
+            Assert.Contains(Invite + "RewardMenu/Grid/000/LblCountMember: [00ff00]2/1", view);
+            Assert.Contains(Invite + "RewardMenu/Grid/001/LblCountMember: [ff0000]2/3", view);
+            Assert.Contains(Invite + "RewardMenu/Grid/002/LblVip: [ffff00]VIP1", view);
+            Assert.Contains(Invite + "RewardMenu/Grid/003/LblVip: [ffff00]VIP2", view);
+
+            string claimed = h.Run("call FriendshipManager.OnBtnAcceptRewardClick " + Invite + "RewardMenu/Grid/000", "wait 2");
+            Assert.Contains("HudController/LblSilver: 127,400", claimed);
+            Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 2000", claimed);
+
+            string members = h.Run("call FriendshipManager.OnBtnFriendshipClick", "wait 1");
+            Assert.Contains(Invite + "FriendshipMenu/Grid/000/LblDetail: Tiểu Yến\\n[fc02fc]Băng Cung[-]\\n[ffff00]VIP1[-]\\n", members);
+            Assert.Contains(Invite + "FriendshipMenu/Grid/001/LblDetail: Mộ Dung Phục\\n[ffff00]VIP0[-]\\n", members);
+
+            // The player's own code is copied, pasted into the field and sent.
+            h.Run("call FriendshipManager.OnBtnCodeClick", "call FriendshipManager.OnBtnCopyClick", "call FriendshipManager.OnBtnInputCodeClick", "wait 1",
+                "call FriendshipManager.OnBtnPasteClick");
+            Assert.Equal("TDK2026", EngineLoop.Find(Invite + "InputCode").GetComponent<UIInput>().value);
+            string entered = h.Run("call FriendshipManager.OnBtnOkInputCodeClick", "wait 2");
+            Assert.Contains("HudController/LblCoin: 370", entered);
+            Assert.True(Harness.Shown(Invite + "LblInputCodeSuccess"));
+            Assert.False(Harness.Shown(Invite + "BtnSendCode"));
+
+            // Every milestone left is short of members: closing leaves no badge.
+            h.Run("call FriendshipManager.OnBtnCloseClick", "wait 1");
+            Assert.False(Harness.Shown("NotificationController/BadgeCODE_FRIEND"));
+        }
+    }
+
+    [Fact]
+    public void FriendshipRules_LevelTooHighBlankCodeAndTheBadge()
+    {
+        using (var h = Harness.AtHome(Harness.DataWith("static/config.json", "\"min_level\": 30", "\"min_level\": 20")))
+        {
+            h.Run("call HomeMenuController.TryEnableMenu Friendship 2", "wait 2");
+            Assert.Equal("Chỉ nhân vật dưới cấp 21 mới được nhập mã mời", EngineLoop.Find(Invite + "LblLevelRequired").GetComponent<UILabel>().text);
+            Assert.True(Harness.Shown(Invite + "LblLevelRequired"));
+            Assert.False(Harness.Shown(Invite + "InputCode"));
+            Assert.False(Harness.Shown(Invite + "BtnSendCode"));
+
+            // An unclaimed milestone that has its members counts on the badge when the screen closes.
+            h.Run("call FriendshipManager.OnBtnCloseClick", "wait 1");
+            Assert.True(Harness.Shown("NotificationController/BadgeCODE_FRIEND"));
+        }
+        using (var h = Harness.AtHome())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu Friendship 2", "wait 2");
+            Assert.True(Harness.Shown(Invite + "InputCode"));
+            string blank = h.Run("type " + Invite + "InputCode    ", "call FriendshipManager.OnBtnOkInputCodeClick", "wait 2");
+            Assert.DoesNotContain("LblSilver", blank);
+            Assert.DoesNotContain("PopupReward", blank);
+        }
+    }
+
+    [Fact]
+    public void Friendship_ServerFailuresShowTheirMessage()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            Fails(data, "friendship/code.json", "Mã mời không tồn tại");
+            Fails(data, "friendship/reward.json", "Chưa đủ số người được mời");
+            using (var h = Harness.AtHome(data))
+            {
+                h.Run("call HomeMenuController.TryEnableMenu Friendship 0", "wait 2");
+                string reward = h.Run("call FriendshipManager.OnBtnAcceptRewardClick " + Invite + "RewardMenu/Grid/000", "wait 2");
+                Assert.Contains("LblMessage(Clone): Chưa đủ số người được mời", reward);
+                Assert.DoesNotContain("LblSilver", reward);
+
+                string code = h.Run("call FriendshipManager.OnBtnInputCodeClick", "wait 1", "type " + Invite + "InputCode SAIMA01",
+                    "call FriendshipManager.OnBtnOkInputCodeClick", "wait 2");
+                Assert.Contains("LblMessage(Clone): Mã mời không tồn tại", code);
+                Assert.False(Harness.Shown(Invite + "LblInputCodeSuccess"));
+                Assert.True(Harness.Shown(Invite + "BtnSendCode"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
     }
 }
