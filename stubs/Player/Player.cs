@@ -203,11 +203,11 @@ public class Player
     /// <summary>Gives the objects of a component's fields the scripts that SceneScripts names.</summary>
     static void AddScripts(Component added)
     {
-        foreach (FieldInfo field in added.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        foreach (var (key, holder, field) in Fields(added))
         {
             string script;
-            var target = field.GetValue(added) as UnityEngine.Object;
-            if (target == null || !SceneScripts.TryGetValue(added.GetType().Name + "." + field.Name, out script)) continue;
+            var target = field.GetValue(holder) as UnityEngine.Object;
+            if (target == null || !SceneScripts.TryGetValue(key, out script)) continue;
             Type type = Game.GetType(script, true);
             if (ObjectOf(target).GetComponents<Component>().All(c => !type.IsInstanceOfType(c))) ObjectOf(target).AddComponent(type);
             // A menu starts hidden, as in the scene, unless it hides itself when it starts.
@@ -230,22 +230,60 @@ public class Player
         { "Trungthu2018CurrentStep.btnThuchien", "btn_active" },
     };
 
-    /// <summary>Sets the fields that SceneLinks and SceneSprites name.</summary>
+    /// <summary>The frame that the scene puts around the object of a field, by "Screen.field":
+    /// the name of an object between it and its parent, which a screen hides and shows.</summary>
+    static readonly Dictionary<string, string> SceneFrames = new Dictionary<string, string>
+    {
+        { "PopupClanController.panelClanDetails.tabClanTower.ImageBoss", "BossFrame" },
+    };
+
+    /// <summary>Sets the fields that SceneLinks and SceneSprites name, and the frames of SceneFrames.</summary>
     static void Link(Component added)
     {
-        foreach (FieldInfo field in added.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        foreach (var (key, holder, field) in Fields(added))
         {
-            string key = added.GetType().Name + "." + field.Name, value;
+            string value;
             if (SceneLinks.TryGetValue(key, out value) && added.transform.parent != null)
-                field.SetValue(added, added.transform.parent.Find(value).gameObject);
-            var target = field.GetValue(added) as UnityEngine.Object;
+                field.SetValue(holder, added.transform.parent.Find(value).gameObject);
+            var target = field.GetValue(holder) as UnityEngine.Object;
             if (target != null && SceneSprites.TryGetValue(key, out value)) ObjectOf(target).GetComponent<UISprite>().spriteName = value;
+            if (target != null && SceneFrames.TryGetValue(key, out value))
+            {
+                Transform frame = new GameObject(value).transform, framed = ObjectOf(target).transform;
+                frame.SetParent(framed.parent, false);
+                framed.SetParent(frame, false);
+            }
+        }
+    }
+
+    /// <summary>The fields that the tables name, by key: "Screen.field", "Screen.nested.field"
+    /// through the [Serializable] classes of the game that it holds, and, for a component on the
+    /// object of a field of its parent's screen, also "Parent.object.field" (as ScrollRows names a
+    /// list: "Parent.object" is the object's name).</summary>
+    static IEnumerable<(string key, object holder, FieldInfo field)> Fields(Component added)
+    {
+        var owners = new List<string> { added.GetType().Name };
+        if (added.transform.parent != null)
+            owners.AddRange(added.transform.parent.GetComponents<Component>().Select(o => o.GetType().Name + "." + added.gameObject.name));
+        return owners.SelectMany(owner => Fields(added, owner, 0)).ToList();
+    }
+
+    static IEnumerable<(string key, object holder, FieldInfo field)> Fields(object holder, string prefix, int nesting)
+    {
+        foreach (FieldInfo field in holder.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            yield return (prefix + "." + field.Name, holder, field);
+            object value = field.GetValue(holder);
+            if (nesting < 3 && value != null && field.FieldType.Assembly == Game && field.FieldType.IsClass
+                && field.FieldType.IsDefined(typeof(SerializableAttribute), false) && !(value is UnityEngine.Object))
+                foreach (var inner in Fields(value, prefix + "." + field.Name, nesting + 1)) yield return inner;
         }
     }
 
     /// <summary>The names the scene gives the objects of a field, where a screen finds them by
-    /// name, by "Screen.field": for a list or array, the names in order (it holds that many); for
-    /// a single object, its name, then the names of its children.</summary>
+    /// name, by "Screen.field": for a list or array, the names in order (it holds that many), first
+    /// among their siblings; for a single object, its name (it comes first among its siblings),
+    /// then the names of its children.</summary>
     public static readonly Dictionary<string, string[]> SceneLists = new Dictionary<string, string[]>
     {
         { "CashShopMenuController.BtnTabSpecial", new[] { "BtnSpecial" } },
@@ -288,6 +326,7 @@ public class Player
         { "MysticRerollItemController.listSlotItem", new[] { "0", "1", "2", "3", "4" } },
         { "MysticRemakeHKMPController.listSlotItem", new[] { "0", "1", "2", "3", "4" } },
         { "MysticRemakeHKMPController.listSlotMaterial", new[] { "Material" } },
+        { "PopupVlpFilter.btnDefault", new[] { "btnDefault" } },
         { "PopupVoLamPho.btnTabs", new[] { "btnTabs0", "btnTabs1", "btnTabs2", "btnTabs3" } },
         { "FollowerMenuController.listFollowerSlot", new[] { "1", "2", "3" } },
         { "TutorialManager.listMenuTutorial", new string[0] },
@@ -297,20 +336,37 @@ public class Player
         { "ChiecNonKyDieuManager.ListItem", new[] { "ListItem", "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "10", "11" } },
         { "PopupRuongThanTaiManager.GridItem", new[] { "GridItem", "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "10", "11",
             "12", "13", "14", "15", "16", "17", "18", "19", "20", "21", "22", "23" } },
+        // The clan emblem atlas and its three lists (pattern, background, border); the join-type
+        // lists page through their two labels and follow no sprite.
+        { "PopupClanLinearList.itemsAtlas", new[] { "icon_guild_0_01", "icon_guild_0_02", "icon_guild_0_03",
+            "icon_guild_1_01", "icon_guild_1_02", "icon_guild_1_03", "icon_guild_2_01", "icon_guild_2_02", "icon_guild_2_03" } },
+        { "PopupClanController.panelChangeAvatar.linearList0.spriteItemName", new[] { "icon_guild_2_01", "icon_guild_2_02", "icon_guild_2_03" } },
+        { "PopupClanController.panelChangeAvatar.linearList1.spriteItemName", new[] { "icon_guild_1_01", "icon_guild_1_02", "icon_guild_1_03" } },
+        { "PopupClanController.panelChangeAvatar.linearList2.spriteItemName", new[] { "icon_guild_0_01", "icon_guild_0_02", "icon_guild_0_03" } },
+        { "PopupClanController.panelCreateClan.tabGenerator.joinStyle.followerSprite", new string[0] },
+        { "PopupClanController.panelCreateClan.tabGenerator.joinStyle.contentParent", new[] { "Container", "Item_00", "Item_01" } },
+        { "PopupClanController.panelCreateClan.tabModifier.joinStyle.followerSprite", new string[0] },
+        { "PopupClanController.panelCreateClan.tabModifier.joinStyle.contentParent", new[] { "Container", "Item_00", "Item_01" } },
+        { "PopupClanController.panelClanDetails.tabClanWar.listBtnCastle", new[] { "castle_1", "castle_2", "castle_3", "castle_4", "castle_5", "castle_6", "castle_7" } },
     };
 
     /// <summary>Names the placeholder objects of a list field as SceneLists gives them, and drops
     /// the others.</summary>
     static void NameLists(Component added)
     {
-        foreach (FieldInfo field in added.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        foreach (var (key, holder, field) in Fields(added))
         {
             string[] names;
-            if (!SceneLists.TryGetValue(added.GetType().Name + "." + field.Name, out names)) continue;
-            var single = field.GetValue(added) as UnityEngine.Object;
-            if (single != null) ObjectOf(single).name = names[0];
+            if (!SceneLists.TryGetValue(key, out names)) continue;
+            var single = field.GetValue(holder) as UnityEngine.Object;
+            // A field of names holds them; an atlas, the names of its sprites; a single object
+            // with no names is one the scene leaves empty.
+            if (field.FieldType == typeof(string[])) { field.SetValue(holder, names); continue; }
+            if (single is UIAtlas atlas) { atlas.spriteList = names.Select(n => new UISpriteData { name = n }).ToList(); continue; }
+            if (single != null && names.Length == 0) { UnityEngine.Object.DestroyImmediate(ObjectOf(single)); field.SetValue(holder, null); continue; }
+            if (single != null) { ObjectOf(single).name = names[0]; ObjectOf(single).transform.SetSiblingIndex(0); }
             if (single != null) foreach (string child in names.Skip(1)) ObjectOf(single).transform.Find(child);
-            var list = field.GetValue(added) as System.Collections.IList;
+            var list = field.GetValue(holder) as System.Collections.IList;
             if (list == null) continue;
             var kept = list.Cast<UnityEngine.Object>().ToList();
             // The scene's own objects that a list refers to stay; only the placeholders go.
@@ -326,7 +382,7 @@ public class Player
             {
                 Array array = Array.CreateInstance(field.FieldType.GetElementType(), kept.Count);
                 for (int i = 0; i < kept.Count; i++) array.SetValue(kept[i], i);
-                field.SetValue(added, array);
+                field.SetValue(holder, array);
             }
             else
                 while (list.Count > names.Length) list.RemoveAt(list.Count - 1);

@@ -14,21 +14,10 @@ public class ClanTests
     const string Create = Clan + "panelCreateClan.";
     const string Dialog = "SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): ";
 
-    /// <summary>Signs in and opens the clan screen. The emblem tables come from the sprites of the
-    /// scene's emblem atlas, which the placeholder atlas does not hold, so they are given here.</summary>
+    /// <summary>Signs in and opens the clan screen.</summary>
     static string Open(Harness h)
     {
         h.EnterHome();
-        PopupClanAvatarData.avatarIcon = new[] { "icon_guild_2_01", "icon_guild_2_02", "icon_guild_2_03" };
-        PopupClanAvatarData.avatarBorder = new[] { "icon_guild_0_01", "icon_guild_0_02", "icon_guild_0_03" };
-        PopupClanAvatarData.avatarBackground = new[] { "icon_guild_1_01", "icon_guild_1_02", "icon_guild_1_03" };
-        // The join-type lists of the create and edit forms page through the two labels that the
-        // scene puts under them, and follow no sprite.
-        foreach (PopupClanLinearList joinStyle in new[] { PopupClanController_().panelCreateClan.tabGenerator.joinStyle, PopupClanController_().panelCreateClan.tabModifier.joinStyle })
-        {
-            joinStyle.followerSprite = null;
-            joinStyle.contentParent.GetChild(1);
-        }
         return h.Run("call HomeMenuController.TryEnableMenu Clan 0", "wait 1");
     }
 
@@ -185,6 +174,37 @@ public class ClanTests
                 Assert.Contains(Info + "labelSlogan: \"Tiêu dao tự tại\"", saved);
                 Assert.Contains(Info + "labelJointype: Tự do", saved);
                 Assert.False(PopupClanController_().selectedClan.approval);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    [Fact]
+    public void OwnClan_MasterPicksANewEmblemFromTheSceneEmblemLists()
+    {
+        string data = OwnClanData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                h.Run("click " + Info + "buttonModifier");
+                string lists = h.Run("click " + Create + "buttonAvatar");
+                const string Avatar = Clan + "panelChangeAvatar.";
+                Assert.Contains(Clan + "labelTitle: Chọn biểu tượng bang", lists);
+                Assert.Contains(Avatar + "linearList2/labelTitle: Viền", lists);
+                var avatarLists = PopupClanController_().panelChangeAvatar.linearList;
+                avatarLists[0].Next(); // the lists' arrows
+                avatarLists[2].Previous();
+                string picked = h.Run("wait 0.1");
+                Assert.Contains(Avatar + "linearList0/labelCurrent: 2/3", picked);
+                Assert.Contains(Avatar + "linearList2/labelCurrent: 3/3", picked);
+
+                string form = h.Run("click " + Avatar + "buttonDone");
+                Assert.Contains(Clan + "labelTitle: Chỉnh sửa", form);
+                Assert.Equal("icon_guild_2_02", PopupClanController_().panelCreateClan.avatarPreview.GetChild(0).GetComponent<UISprite>().spriteName);
+                h.Run("click " + Modifier + "buttonSave", "wait 1");
+                Assert.Equal(new[] { 1, 0, 2 }, PopupClanController_().selectedClan.avatar);
             }
         }
         finally { Directory.Delete(data, true); }
@@ -637,10 +657,6 @@ public class ClanTests
             using (var h = new Harness(data))
             {
                 Open(h);
-                // The boss portrait sits in its own frame in the scene, which the tab hides and shows.
-                Transform portrait = EngineLoop.Find(Tower + "ImageBoss").transform, frame = new GameObject("bossFrame").transform;
-                frame.SetParent(portrait.parent, false);
-                portrait.SetParent(frame, false);
                 string view = Tab(h, 9);
                 Assert.Contains(Clan + "labelTitle: Tháp bang", view);
                 Assert.Contains(Tower + "LblTowerName: [ff0000]Tháp Sức Mạnh - Tầng 1/3", view);
@@ -669,11 +685,9 @@ public class ClanTests
 
     const string War = Details + "tabClanWar.";
 
-    /// <summary>Opens the war tab; the scene names the seven castle buttons after the castles' codes.</summary>
+    /// <summary>Opens the war tab, whose seven castle buttons the scene names after the castles' codes.</summary>
     static string OpenWar(Harness h)
     {
-        var castles = PopupClanController_().panelClanDetails.tabClanWar.listBtnCastle;
-        for (int i = 0; i < castles.Count; i++) castles[i].gameObject.name = "castle_" + (i + 1);
         return Tab(h, 8);
     }
 

@@ -700,7 +700,7 @@ public class FollowerSmithTests
 
     // J28: the codex's character tab, opened by its button, lists the characters that have a
     // thumbnail, focuses the first with its animated preview, and follows a tapped row; its filter
-    // narrows the list by kind.
+    // narrows the list by kind and "all" widens it again.
     [Fact]
     public void VoLamPho_CharacterTabListsThumbnailedCharactersAndPreviewsTheTappedOne()
     {
@@ -733,6 +733,8 @@ public class FollowerSmithTests
             Assert.True(preview.Visible);
             Assert.Equal(GameText.MENUPU_VLP_MOB_NORMAL, EngineLoop.Find(Codex + "popFilter/btnFilter/Text").GetComponent<UILabel>().text);
             Assert.Equal(0, rows());
+            h.Run("click " + Codex + "btnFilter", "click " + Codex + "popFilter/btnDefault", "wait 2");
+            Assert.Equal(4, rows());
 
             h.Run("click " + Codex + "btnTabs2", "wait 1");
             Assert.True(codex.ctnTabs[2].gameObject.activeSelf);

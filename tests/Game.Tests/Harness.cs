@@ -88,16 +88,20 @@ public sealed class Harness : IDisposable
         return output;
     }
 
-    /// <summary>A copy of the server data that the server ships, for a test to change.</summary>
+    /// <summary>A copy of the server data that the server ships, for a test to change, with the
+    /// tests' variants of its files beside them (such as a/b.fail.json, for a/b.json).</summary>
     public static string CopyData()
     {
-        string source = Path.Combine(AppContext.BaseDirectory, "data");
         string copy = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        foreach (string source in new[] { "data", "testdata" })
         {
-            string target = Path.Combine(copy, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
+            string folder = Path.Combine(AppContext.BaseDirectory, source);
+            foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(copy, Path.GetRelativePath(folder, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
         }
         return copy;
     }
