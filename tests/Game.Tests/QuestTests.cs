@@ -134,6 +134,28 @@ public class QuestTests
         }
     }
 
+    // J51: the server's refusal of a quick completion is shown as its message; the coin and the
+    // quest's progress stay as they were.
+    [Fact]
+    public void DaTau_QuickCompleteRefused()
+    {
+        WithData(data =>
+        {
+            Use(data, "quest", "quick.json", "quick.fail.json");
+            using (var h = new Harness(data))
+            {
+                Open(h, "QuestMenu");
+                int coin = Coin;
+                h.Run("call DaTauQuestMenuController.OnClickBtnQuickComplete");
+                string refused = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+                Assert.Contains("SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): Nhiệm vụ đã hoàn thành, không thể hoàn thành nhanh", refused);
+                Assert.DoesNotContain(Quest + "LblProgress", refused);
+                Assert.Equal(coin, Coin);
+                Assert.False(Harness.Shown(Quest + "BtnReward"));
+            }
+        });
+    }
+
     const string Achievement = "HomeMenuController/AchievementObj/";
 
     /// <summary>The scene path of the achievement row that shows the achievement.</summary>
@@ -588,6 +610,74 @@ public class QuestTests
                 string next = Pointer(h, "PopupRewardController.ClosePopup");
                 Assert.Contains(Tutorial + "MessageLeft/LblMessage: Làm tốt lắm! Nhưng với sức lực hiện giờ", next);
                 Assert.False(Harness.Shown("HomeMenuController/QuestMenuObj"));
+            }
+        });
+    }
+
+    // J55: past the sword the newbie tutorial leads to the second boss, the weapon's upgrade, the
+    // fast fight, the smith, the daily quests and on to the skills, saving its check points.
+    [Fact]
+    public void Tutorial_NewbieBoss2UpgradeFastFightSmithAndDailyQuest()
+    {
+        WithData(data =>
+        {
+            Newcomer(data, "EquipedItem");
+            using (var h = new Harness(data))
+            {
+                h.EnterHome();
+                Assert.Contains("HomeMenuController/MapMenuObj/LocalMapGroup/LocalMapPrefab(Clone)/LblName: Hắc Phong Trại",
+                    Pointer(h, "HomeMenuController.TryEnableMenu MapMenu 0"));
+                Pointer(h);
+                Assert.Contains(Confirm + "Bạn có muốn khiêu chiến Boss tại [ffff00]Hắc Phong Trại[-]?", Pointer(h, "HudController.OnClickQuickBoss"));
+                Pointer(h, "ConfirmMessageController.OnClickOk");
+                string smith = h.WaitFor(Tutorial + "MessageLeft/LblMessage", 40);
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Chào đại hiệp! Ta là thợ rèn ở đây.", smith);
+                Assert.Equal("FinishBoss2", GameManager.playerUser.tutorial.check_point);
+
+                // The weapon is upgraded through its slot in the character menu. The tutorial's
+                // own slot button is a separate placeholder whose empty slot opens the change list,
+                // so the test presses the menu's weapon slot and closes that list.
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Trang bị tốt cần được cường hóa", Pointer(h));
+                Pointer(h, "HomeMenuController.TryEnableMenu CharacterInfo 0");
+                string slot = Pointer(h, "CharacterMenuController.OnClickCharacterSlot HomeMenuController/CharacterMenuObj/WEAPON");
+                Assert.Contains("PopupMenuController/PopupCharacterSlotInfo/LblName: [00aeff]Thiền Trượng[-] [ffff00]+3[-]", slot);
+                h.Run("call PopupSelectItemController.ClosePopup");
+                string upgrade = Pointer(h, "PopupCharacterSlotInfoController.OnClickBtnUpgrade");
+                Assert.Contains("PopupMenuController/PopupItemUpgrade/LblEnhanceCost1: [00ff00]125,400[-] / [00ff00]5,000", upgrade);
+                Assert.Equal("UpgradeItem", GameManager.playerUser.tutorial.check_point);
+                string enhanced = Pointer(h, "PopupUpgradeItemController.OnClickBtnSubmit1");
+                Assert.Contains("HudController/LblSilver: 120,400", enhanced);
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Cường hóa thành công! Muốn có thêm bạc và kinh nghiệm, hãy dùng Chiến đấu nhanh.", enhanced);
+                Assert.False(Harness.Shown("HomeMenuController/CharacterMenuObj"));
+
+                Pointer(h);
+                Assert.Contains(Confirm + "Chiến đấu nhanh để nhận ngay phần thưởng [00ff00]2[-] giờ, giá [ffff00]10 KNB[-]?",
+                    Pointer(h, "HudController.OnClickBtnFastFight"));
+                string report = Pointer(h, "ConfirmMessageController.OnClickOk");
+                Assert.Contains("PopupMenuController/PopupDetailMessage/LblTitle: Báo cáo chiến đấu", report);
+                Assert.Equal(340, Coin);
+                Assert.Equal("FastFighting", GameManager.playerUser.tutorial.check_point);
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Khi hành trang đầy, hãy đến chỗ ta.", Pointer(h));
+
+                string forge = Pointer(h, "HomeMenuController.TryEnableMenu ThoRenThanBi 0");
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Ta có thể rèn trang bị mới từ nguyên liệu của ngươi.", forge);
+                Assert.Contains("HomeMenuController/MysticBlackSmithObj/ItemScroll/Grid/000/LblName: [ffff00]Vũ Khí Hoàng Kim[-]", forge);
+                Pointer(h);
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Rèn đồ càng nhiều, cơ hội nhận trang bị quý càng lớn.", Pointer(h));
+                Assert.Equal("ThoRen", GameManager.playerUser.tutorial.check_point);
+
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Mỗi ngày hãy hoàn thành nhiệm vụ hằng ngày để nhận thưởng.", Pointer(h));
+                Pointer(h);
+                string daily = Pointer(h, "HomeMenuController.TryEnableMenu DailyQuest 0");
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Nhiệm vụ hoàn thành sẽ nhận được điểm năng động và nhiều phần thưởng.", daily);
+                Assert.Contains(Daily + "ScrollQuest/Grid/000/LblName: Hoàn thành 3 nhiệm vụ Dã Tẩu", daily);
+                Assert.Equal("DailyQuest", GameManager.playerUser.tutorial.check_point);
+
+                Pointer(h);
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Đây là nơi học và nâng cấp kỹ năng.", Pointer(h));
+                Assert.True(Harness.Shown("HomeMenuController/SkillMenuObj"));
+                Assert.False(Harness.Shown("HomeMenuController/DailyQuestObj"));
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Hãy chọn ô kỹ năng đầu tiên.", Pointer(h));
             }
         });
     }
