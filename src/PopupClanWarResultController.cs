@@ -60,9 +60,7 @@ public class PopupClanWarResultController : MzPopupController
 		LoadGroupInfoCastle (GroupLeft, result.clan_atk);
 
 
-		// win is fixed at false, so the right (owner) side always gets "pvp_win" and the left
-		// (attacker) side "pvp_lose".
-		bool win = false;
+		bool win = result.clan_atk != null && result.clan_atk.clan_id == result.clan_win;
 		AtlasManager.LoadSprite (GroupRight.transform.Find ("Scale/Result").gameObject, !win ? "pvp_win" : "pvp_lose", true);
 		AtlasManager.LoadSprite (GroupLeft.transform.Find ("Scale/Result").gameObject, !win ? "pvp_lose" : "pvp_win", true);
 	}

@@ -49,7 +49,7 @@ public class Player
         }
         foreach (GameObject root in roots) Configure(root);
         EngineLoop.Fill(roots.ToArray());
-        foreach (GameObject root in roots) foreach (Component c in root.GetComponents<Component>()) NameLists(c);
+        foreach (GameObject root in roots) foreach (Component c in root.GetComponents<Component>()) { NameLists(c); Link(c); }
         foreach (GameObject root in roots)
             if (!HomeScene.Contains(root.name)) root.SetActive(true);
         EngineLoop.Frame();
@@ -182,7 +182,6 @@ public class Player
         { "MatDoMenuController.ItemPrefab", "MatDoExchangeObject" },
         { "UserGuideManager.PrefapEvent", "UserGuideItemDetail" },
         { "TutorialManager.ClickMe", "TutorialClickMe" },
-        { "NewbieTutorial.BtnSlotWeapon", "CharacterSlotObject" },
         { "ViemDeMenuController.Player1", "PartyFriendHelpObjectt" },
         { "ViemDeMenuController.Player2", "PartyFriendHelpObjectt" },
         { "GodTowerMenuController.UserDetailObj", "PartyFriendHelpObjectt" },
@@ -215,12 +214,13 @@ public class Player
         }
     }
 
-    /// <summary>The scene's references between sibling objects, by "Screen.field": the name of the
-    /// sibling of the screen's object that the field holds.</summary>
+    /// <summary>The scene's references between objects, by "Screen.field": the name of the
+    /// sibling of the screen's object that the field holds, or a scene path (one with '/').</summary>
     static readonly Dictionary<string, string> SceneLinks = new Dictionary<string, string>
     {
         { "Trungthu2018CurrentStep.buocKetiep", "objectBuocKetiep" },
         { "Trungthu2018NextStep.buocHientai", "objectBuocHientai" },
+        { "NewbieTutorial.BtnSlotWeapon", "HomeMenuController/CharacterMenuObj/WEAPON" },
     };
 
     /// <summary>The sprite that the scene gives the object of a field, by "Screen.field", where a
@@ -243,7 +243,9 @@ public class Player
         foreach (var (key, holder, field) in Fields(added))
         {
             string value;
-            if (SceneLinks.TryGetValue(key, out value) && added.transform.parent != null)
+            if (SceneLinks.TryGetValue(key, out value) && value.Contains("/"))
+                field.SetValue(holder, EngineLoop.Find(value));
+            else if (SceneLinks.TryGetValue(key, out value) && added.transform.parent != null)
                 field.SetValue(holder, added.transform.parent.Find(value).gameObject);
             var target = field.GetValue(holder) as UnityEngine.Object;
             if (target != null && SceneSprites.TryGetValue(key, out value)) ObjectOf(target).GetComponent<UISprite>().spriteName = value;
@@ -316,7 +318,6 @@ public class Player
         { "NapXuNhanQuaItemRewardDetail.ListItem", new[] { "Item1", "Item2", "Item3" } },
         { "NapXuNhanQuaItemRewardDetail.ListItemName", new[] { "Name1", "Name2", "Name3" } },
         { "DoiquaNhuYItemDetail.ListItemRequire", new[] { "Require1", "Require2" } },
-        { "NewbieTutorial.BtnSlotWeapon", new[] { "WEAPON" } },
         { "MultiEventItemDetail.ListItemRequire", new[] { "Require1", "Require2" } },
         { "BachBaoRuongManager.ListItemRandomReward", new[] { "Box1", "Box2", "Box3", "Box4" } },
         { "BachBaoRuongManager.ListLineStars", new[] { "Star1", "Star2", "Star3", "Star4", "Star5", "Star6" } },
@@ -348,6 +349,11 @@ public class Player
         { "PopupClanController.panelCreateClan.tabModifier.joinStyle.followerSprite", new string[0] },
         { "PopupClanController.panelCreateClan.tabModifier.joinStyle.contentParent", new[] { "Container", "Item_00", "Item_01" } },
         { "PopupClanController.panelClanDetails.tabClanWar.listBtnCastle", new[] { "castle_1", "castle_2", "castle_3", "castle_4", "castle_5", "castle_6", "castle_7" } },
+        { "PopupClanWarResultController.listLblClan", new[] { "LblClanDef", "LblClanAtk" } },
+        { "PopupClanWarResultController.listLblTower", new[] { "LblTower0", "LblTower1", "LblTower2" } },
+        { "PopupClanWarResultController.listLblAtk", new[] { "LblAtk0", "LblAtk1", "LblAtk2" } },
+        { "PopupClanWarResultController.listLblDef", new[] { "LblDef0", "LblDef1", "LblDef2" } },
+        { "PopupFilterItem.ListBtn", new[] { "00", "01", "02" } },
     };
 
     /// <summary>Names the placeholder objects of a list field as SceneLists gives them, and drops

@@ -1,7 +1,7 @@
 // The clan screen (J62-J66) through the player's commands from the start: the clan list of a player
 // without a clan, the search, creating, editing and disbanding a clan; the detail tabs of one's own
 // clan (members, messages, worship, shop, donate, ranking), mining, the clan boss and tower, and
-// the clan war with its fight over the war socket.
+// the clan war with its fight over the war socket, its end and its result.
 using System;
 using System.IO;
 using UnityEngine;
@@ -540,6 +540,10 @@ public class ClanTests
                 string battle = h.WaitFor("PopupPvp/Player2Finish/LblName", 30);
                 Assert.Contains("BattleManager/textDetail: Trận tiếp theo: [ffff00]Hắc Phong Trại[-]", battle);
                 Assert.Contains("PopupMenuController/PopupPvp/Player2Finish/LblName: Tiểu Long Nữ", battle);
+                // the won raid's reward, shown as the fight ends
+                string reward = battle + h.WaitFor("PopupReward/listReward0/LblDescription", 5);
+                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [ffff00]Bạc[-]", reward);
+                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 1500", reward);
             }
         }
         finally { Directory.Delete(data, true); }
@@ -796,6 +800,52 @@ public class ClanTests
                 Assert.Contains(War + "LblMessage: Không đủ bang tham gia, công thành không diễn ra.", war);
                 Assert.Contains(War + "GroupLeft/LblInfo: Chưa có chủ", war);
                 Assert.False(Harness.Shown(War + "BtnWarFight"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
+    [Fact]
+    public void ClanWarEnd_TheSocketsEndgameStopsTheFight_AndTheCastleShowsTheResult()
+    {
+        string data = WarData();
+        try
+        {
+            string socket = Path.Combine(data, "ws", "clan", "war", "socket");
+            File.Copy(Path.Combine(socket, "endgame.json"), Path.Combine(socket, "open.json"), true);
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                OpenWar(h);
+                h.Run("click " + Clan + "castle_1", "wait 1", "click " + War + "BtnWarFight");
+                string ended = h.Run("click " + War + "BtnSelectLane0", "wait 1") + h.WaitFor("Gặp [ffff00]Sơn Tặc", 15);
+                // the endgame message stops the fight at once: no war map, the field battle comes back
+                Assert.DoesNotContain("LblMapName: Công Thành Chiến", ended);
+                Assert.DoesNotContain("LblPlayerDamage", ended);
+                Assert.Contains("HudController/BattleLogGroup/LblBattleLog: ", ended);
+
+                // the war is over: Thiên Long Bang took the castle
+                Harness.Replace(data, "clanwar/bidview.json", "\"time_end_war\": 4102445000000", "\"time_end_war\": 0");
+                Harness.Replace(data, "clanwar/bidview.json", "\"owner_castle\":", "\"match_result\": {\"clan_win\": \"clan_01\", \"clan_owner_score\": [5, 40000, 12345], \"clan_atk_score\": [125000, 80000, 30000],\n    \"clan_owner\": {\"clan_id\": \"clan_02\", \"server\": \"S2\", \"name\": \"Hắc Phong Trại\", \"master\": \"Tiểu Long Nữ\", \"level\": 3, \"members\": 18, \"avatar\": [1, 1, 1]},\n    \"clan_atk\": {\"clan_id\": \"clan_01\", \"server\": \"S2\", \"name\": \"Thiên Long Bang\", \"master\": \"Tiêu Dao Khách\", \"level\": 5, \"members\": 32, \"avatar\": [0, 0, 0]}},\n  \"owner_castle\":");
+                h.Run("call HomeMenuController.TryEnableMenu Clan 0", "wait 1");
+                OpenWar(h);
+                h.Run("click " + Clan + "castle_1", "wait 1");
+                Assert.Equal("pvp_win", EngineLoop.Find(War + "GroupLeft/Result").GetComponent<UISprite>().spriteName);
+                Assert.Equal("pvp_lose", EngineLoop.Find(War + "GroupRight/Result").GetComponent<UISprite>().spriteName);
+                Assert.False(Harness.Shown(War + "BtnWarFight"));
+
+                string result = h.Run("click " + War + "BtnResult", "wait 1");
+                const string Result = "PopupMenuController/PopupClanWarResult/";
+                Assert.Contains(Result + "LblClanDef: S2. Hắc Phong Trại", result);
+                Assert.Contains(Result + "LblClanAtk: S2. Thiên Long Bang", result);
+                Assert.Contains(Result + "LblTower0: Thủ Thành Tướng Quân", result);
+                Assert.Contains(Result + "LblTower2: Thủ Thành Giáo Úy", result);
+                Assert.Contains(Result + "LblAtk0: 125,000", result);
+                Assert.Contains(Result + "LblDef0: 05", result);
+                Assert.Contains(Result + "LblDef2: 12,345", result);
+                // the attacker won: the left side wears the win mark
+                Assert.Equal("pvp_win", EngineLoop.Find(Result + "GroupLeft/Scale/Result").GetComponent<UISprite>().spriteName);
+                Assert.Equal("pvp_lose", EngineLoop.Find(Result + "GroupRight/Scale/Result").GetComponent<UISprite>().spriteName);
             }
         }
         finally { Directory.Delete(data, true); }

@@ -257,6 +257,44 @@ public class EventShopTests
         }
     }
 
+    const string Picker = "PopupMenuController/PopupTradeItem/";
+
+    /// <summary>Runs player commands with the server's request log captured; what the server was
+    /// sent, and what the commands printed.</summary>
+    static string ServerLog(Harness h, out string shown, params string[] commands)
+    {
+        TextWriter before = Console.Error;
+        var log = new StringWriter();
+        Console.SetError(log);
+        try { shown = h.Run(commands); }
+        finally { Console.SetError(before); }
+        return log.ToString();
+    }
+
+    // J86 rule: with materials for several trades the row's button opens the quantity picker,
+    // which holds the choice within what the materials allow (4 here); the trade sends the count
+    // and adds its points and uses its materials that many times.
+    [Fact]
+    public void MultiEvent_SeveralTradesAtOncePickedUpToWhatTheMaterialsAllow()
+    {
+        using (var h = Harness.AtHome(Harness.DataWith("exchange/view.json", "\"quantity\": [3, 1]", "\"quantity\": [1, 1]")))
+        {
+            h.Run("call HomeMenuController.TryEnableMenu EventMenu 8", "wait 2");
+            h.Run("call MultiEventManager.OnBtnAcceptRewardClick " + Multi + "ScrollMultiEvent/Grid/000", "wait 1");
+            Assert.True(Harness.Shown(Picker));
+            h.Run("type " + Picker + "InputQuantity 9", "wait 1");
+            Assert.Equal("4", EngineLoop.Find(Picker + "InputQuantity").GetComponent<UIInput>().value);
+            Assert.False(Enabled(Picker + "BtnAdd"));
+            string shown;
+            string sent = ServerLog(h, out shown, "call PopupTradeItemReward.MinusQuantity", "call PopupTradeItemReward.OnClickBtnUsing", "wait 2");
+            Assert.Contains("POST /exchange/trade {\"index\":0,\"quantity\":3}", sent);
+            Assert.False(Harness.Shown(Picker));
+            Assert.Contains(Multi + "LblCurrentPoint: Điểm tích lũy: [ffff00]30[-]", shown);
+            Assert.Contains(Multi + "ScrollMultiEvent/Grid/000/Require1/Label: [00ff00] 2[-][00ff00]/1[-]", shown);
+            Assert.Contains(Multi + "ScrollMultiEvent/Grid/000/Require2/Label: [00ff00] 1[-][00ff00]/1[-]", shown);
+        }
+    }
+
     const string MuaChung = Hub + "MuaChungMenu/";
     const string Bought = "PopupSuKienManager/MuaChungPopup/";
 
@@ -361,13 +399,35 @@ public class EventShopTests
         }
     }
 
+    // J88 rule: the quantity picker of the festival exchange is held to the day's turns left (5)
+    // though the materials allow 7; trading several uses that many turns at once.
+    [Fact]
+    public void TrungThu_SeveralTradesAtOnceAreHeldToTheTurnsLeft()
+    {
+        string data = Harness.DataWith("trungthu/view.json", "\"turn_exchange\": 1,", "\"turn_exchange\": 5,");
+        Harness.Replace(data, "trungthu/view.json", "\"quantity\": [3]", "\"quantity\": [1]");
+        using (var h = Harness.AtHome(data))
+        {
+            h.Run("call HomeMenuController.TryEnableMenu EventMenu 12", "wait 2");
+            h.Run("call EventTrungThuController.OnBtnAcceptRewardClick " + TrungThu + "ScrollMultiEvent/Grid/000", "wait 1");
+            Assert.True(Harness.Shown(Picker));
+            h.Run("type " + Picker + "InputQuantity 7", "wait 1");
+            Assert.Equal("5", EngineLoop.Find(Picker + "InputQuantity").GetComponent<UIInput>().value);
+            Assert.False(Enabled(Picker + "BtnAdd"));
+            string shown;
+            string sent = ServerLog(h, out shown, "call PopupTradeItemReward.MinusQuantity", "call PopupTradeItemReward.OnClickBtnUsing", "wait 2");
+            Assert.Contains("POST /trungthu/exchange {\"index\":0,\"quantity\":4}", sent);
+            Assert.Contains(TrungThu + "LblCurrentPoint: Điểm sự kiện: [ffff00]124[-]\\nLượt đổi trong ngày: [00ff00]1/5[-]", shown);
+            Assert.Contains(TrungThu + "ScrollMultiEvent/Grid/000/Require1/Label: [00ff00] 3[-][00ff00]/1[-]", shown);
+        }
+    }
+
     const string T18 = Hub + "Trungthu2018/";
 
-    /// <summary>Opens the hub, then the Trung thu 2018 tab (whose screen hides itself when the
-    /// hub first shows); what the tab printed.</summary>
+    /// <summary>Opens the hub straight onto the Trung thu 2018 tab; what the tab printed. (The
+    /// tab's Start hides it in the call's frame; the event list's answer then opens it.)</summary>
     static string OpenTrungthu2018(Harness h)
     {
-        h.Run("call HomeMenuController.TryEnableMenu EventMenu 0", "wait 2", "call HomeMenuController.OnClickCloseMenu", "wait 1");
         return h.Run("call HomeMenuController.TryEnableMenu EventMenu 17", "wait 2");
     }
 

@@ -389,6 +389,33 @@ public class PaymentTests
         });
     }
 
+    // J72/J74: on the Apple market the packs and the month card's prices come from the Apple
+    // list of the config (inapp_products), in dollars; the store answers unpaid, so no receipt is
+    // posted and nothing is added.
+    [Fact]
+    public void TopUp_AppleMarketUsesItsOwnListUnpaid()
+    {
+        WithData(data =>
+        {
+            using (var h = AtHomeOn(data, ServerManager.VLPaymentMarket.APPLE))
+            {
+                string open = h.Run("call HudController.OnClickNapKnb", "wait 1", "call FirstChargeManager.OnBtnChargeClick", "wait 1");
+                Assert.Contains(Vip + "ScrollAppleNp/Grid/001/LblAmount: [ffff00]500[-]", open);
+                Assert.Contains(Vip + "ScrollAppleNp/Grid/001/LblMoney: 2.49 $", open);
+
+                string unpaid;
+                string log = ServerLog(h, out unpaid, "call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/001", "wait 2");
+                Assert.DoesNotContain("/payment/android", log);
+                Assert.DoesNotContain("HudController/LblCoin", unpaid);
+                Assert.Equal(350, GameManager.playerUser.player.coin);
+
+                string month = h.Run("call PopupVipController.ClosePopup", "call HomeMenuController.TryEnableMenu MonthPayment 0", "wait 1");
+                Assert.Contains(Month + "LblPriceAppleNormal: 2.99$", month);
+                Assert.Contains(Month + "LblPriceAppleGod: 11.99$", month);
+            }
+        });
+    }
+
     // J74: on the Google market the card is the store's product and its price; an unpaid store
     // answer posts neither the receipt nor the charge; a receipt the server refuses shows its
     // message and charges nothing; a paid one posts the receipt, then the charge, and shows its days.
@@ -438,12 +465,7 @@ public class PaymentTests
     [Fact]
     public void TopUp_AppotaCardRefusedOrAccepted()
     {
-        string resources = Path.Combine(Path.GetTempPath(), "game-tests-res-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(resources);
-        File.WriteAllText(Path.Combine(resources, "cardPaymentData.json"), "[{\"coin\": 200, \"cash\": \"20.000 VNĐ\"}, {\"coin\": 500, \"cash\": \"50.000 VNĐ\"}]");
-        string before = Environment.GetEnvironmentVariable("UNITY_RESOURCES_DIR");
-        Environment.SetEnvironmentVariable("UNITY_RESOURCES_DIR", resources);
-        try
+        WithCardList(() =>
         {
             WithData(data =>
             {
@@ -472,12 +494,60 @@ public class PaymentTests
                     Assert.Contains(Confirm + "Nạp thành công", accepted);
                 }
             });
-        }
+        });
+    }
+
+    /// <summary>Runs a test with the card values the scene's list (cardPaymentData) holds, in its
+    /// own resources folder.</summary>
+    static void WithCardList(Action test)
+    {
+        string resources = Path.Combine(Path.GetTempPath(), "game-tests-res-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(resources);
+        File.WriteAllText(Path.Combine(resources, "cardPaymentData.json"), "[{\"coin\": 200, \"cash\": \"20.000 VNĐ\"}, {\"coin\": 500, \"cash\": \"50.000 VNĐ\"}]");
+        string before = Environment.GetEnvironmentVariable("UNITY_RESOURCES_DIR");
+        Environment.SetEnvironmentVariable("UNITY_RESOURCES_DIR", resources);
+        try { test(); }
         finally
         {
             Environment.SetEnvironmentVariable("UNITY_RESOURCES_DIR", before);
             Directory.Delete(resources, true);
         }
+    }
+
+    // J72: with the publisher's card vendor the card form asks the server for an order, then the
+    // publisher's card top-up with it: that answers unpaid, so its refusal is shown and nothing is
+    // added; a paid answer (set by the test) shows the success; an order the server refuses shows
+    // its message and reaches no top-up.
+    [Fact]
+    public void TopUp_GosuCardUnpaidOrPaid()
+    {
+        WithCardList(() => WithData(data =>
+        {
+            using (var h = AtHomeOn(data, ServerManager.VLPaymentMarket.GOSU, ServerManager.VendorPayment.GOSUCARD))
+            {
+                string open = h.Run("call HudController.OnClickNapKnb", "wait 1", "call FirstChargeManager.OnBtnChargeClick", "wait 1");
+                Assert.Contains(Vip + "200/BtnExchange/LblMoney: 20.000 VNĐ", open);
+                Assert.True(Harness.Shown(Vip + "GroupCardPayment"));
+
+                h.Run("call PopupVipController.OnClickBtnCardPayment", "type " + Card + "InputSerial 20001234567", "type " + Card + "InputCode 812345678901");
+                EngineLoop.Find(Card + "Mobi").GetComponent<UIToggle>().value = true;
+                string unpaid;
+                string log = ServerLog(h, out unpaid, "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
+                Assert.Contains("GET /payment/cardorder", log);
+                Assert.Contains(Confirm + "Giao dịch không thành công: chưa thanh toán.", unpaid);
+                Assert.DoesNotContain("HudController/LblCoin", unpaid);
+                Assert.Equal(350, GameManager.playerUser.player.coin);
+
+                GosuSDK.TestPaymentAnswer = new CODE_ERROS { code = 0, message = string.Empty };
+                string paid = h.Run("call ConfirmMessageController.OnClickCancel", "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
+                Assert.Contains(Confirm + "Nạp thành công", paid);
+
+                Use(data, "payment", "cardorder.json", "cardorder.fail.json");
+                string down = h.Run("call ConfirmMessageController.OnClickCancel", "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
+                Assert.Contains(Dialog + "Không tạo được đơn nạp thẻ, vui lòng thử lại sau.", down);
+                Assert.DoesNotContain(Confirm, down);
+            }
+        }));
     }
 
     // J72: at the top VIP tier the progress bars say so and are full; the VIP tab pages up to the

@@ -456,6 +456,9 @@ public class QuestTests
         WithData(data =>
         {
             Newcomer(data, "CompleteFirstQuest");
+            // A new player has no weapon yet: the weapon slot opens the list to choose one.
+            Harness.Replace(data, "user/info.json", "\"frame\": [\"it_5001\",", "\"frame\": [\"\",");
+            Harness.Replace(data, "user/info.json", "\"meta_power\": 260, \"equipped\": true", "\"meta_power\": 260, \"equipped\": false");
             using (var h = new Harness(data))
             {
                 h.EnterHome();
@@ -474,8 +477,10 @@ public class QuestTests
                 Pointer(h, "HomeMenuController.TryEnableMenu CharacterInfo 0");
                 string weapons = Pointer(h);
                 Assert.Contains("PopupMenuController/PopupSelectItem", weapons);
+                GameObject sword = EngineLoop.Find("PopupMenuController/PopupSelectItem/ItemScroll").GetComponent<InfiniteScroll>().listItemInScroll
+                    .First(r => r.activeSelf && r.GetComponent<SelectItemRowObject>().itemScript.id == "it_5006");
                 Assert.Contains("PopupMenuController/PopupSelectItem/SelectedItem/LblName: [00aeff]Thiền Trượng[-] [ffff00]+2[-]",
-                    Pointer(h, "PopupSelectItemController.OnClickItemInventory PopupMenuController/PopupSelectItem/ItemScroll/Grid/000"));
+                    Pointer(h, "PopupSelectItemController.OnClickItemInventory " + EngineLoop.PathOf(sword.transform)));
                 Pointer(h, "PopupSelectItemController.OnClickBtnSelect");
                 Assert.True(GameManager.playerUser.GetItemById("it_5006").equipped);
                 Assert.False(Harness.Shown("HomeMenuController/CharacterMenuObj"));
@@ -634,14 +639,13 @@ public class QuestTests
                 Assert.Contains(Tutorial + "MessageLeft/LblMessage: Chào đại hiệp! Ta là thợ rèn ở đây.", smith);
                 Assert.Equal("FinishBoss2", GameManager.playerUser.tutorial.check_point);
 
-                // The weapon is upgraded through its slot in the character menu. The tutorial's
-                // own slot button is a separate placeholder whose empty slot opens the change list,
-                // so the test presses the menu's weapon slot and closes that list.
+                // The weapon is upgraded through its slot in the character menu: the pointer on
+                // the menu's weapon slot opens the equipped weapon.
                 Assert.Contains(Tutorial + "MessageLeft/LblMessage: Trang bị tốt cần được cường hóa", Pointer(h));
                 Pointer(h, "HomeMenuController.TryEnableMenu CharacterInfo 0");
-                string slot = Pointer(h, "CharacterMenuController.OnClickCharacterSlot HomeMenuController/CharacterMenuObj/WEAPON");
+                string slot = Pointer(h);
                 Assert.Contains("PopupMenuController/PopupCharacterSlotInfo/LblName: [00aeff]Thiền Trượng[-] [ffff00]+3[-]", slot);
-                h.Run("call PopupSelectItemController.ClosePopup");
+                Assert.False(Harness.Shown("PopupMenuController/PopupSelectItem"));
                 string upgrade = Pointer(h, "PopupCharacterSlotInfoController.OnClickBtnUpgrade");
                 Assert.Contains("PopupMenuController/PopupItemUpgrade/LblEnhanceCost1: [00ff00]125,400[-] / [00ff00]5,000", upgrade);
                 Assert.Equal("UpgradeItem", GameManager.playerUser.tutorial.check_point);
@@ -678,6 +682,115 @@ public class QuestTests
                 Assert.True(Harness.Shown("HomeMenuController/SkillMenuObj"));
                 Assert.False(Harness.Shown("HomeMenuController/DailyQuestObj"));
                 Assert.Contains(Tutorial + "MessageLeft/LblMessage: Hãy chọn ô kỹ năng đầu tiên.", Pointer(h));
+            }
+        });
+    }
+
+    // J55: from the skill check point the newbie tutorial leads through the skill slot, skill
+    // points and the passive skill to the follower; resumed after the recruitment, through the
+    // third boss, its reward, quick equip, the 7-day event, the clan and activity to PvP; resumed
+    // there, through the mail's reward to its end, saving its check points on the way. (Opening
+    // the follower or the PvP menu also starts that menu's own tutorial, which takes the pointer
+    // over, so the test resumes from the saved check point as a second start would.)
+    [Fact]
+    public void Tutorial_NewbieSkillsFollowerBoss3AndTourToEnd()
+    {
+        WithData(data =>
+        {
+            Newcomer(data, "SkillSelect", 15);
+            using (var h = new Harness(data))
+            {
+                const string Skill = "HomeMenuController/SkillMenuObj/";
+                h.EnterHome();
+                Assert.True(Harness.Shown("HomeMenuController/SkillMenuObj"));
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Hãy dùng điểm kỹ năng để nâng cấp kỹ năng.",
+                    Pointer(h, "SkillMenuController.OnClickActiveSkillEquip " + Skill + "SkillSlot1"));
+                Assert.Contains("PopupMenuController/PopupSkillUpgrade/LblSkillPoint: Điểm kỹ năng: [00ff00]2", Pointer(h, "SkillMenuController.OnClickUpgrade"));
+                string added = Pointer(h, "PopupSkillUpgradeController.OnClickBtnUpgrade");
+                Assert.Contains(Skill + "LblName: La Hán Trận - Cấp 9", added);
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Tốt lắm! Kỹ năng càng cao, uy lực càng mạnh.", added);
+                Assert.Equal("AddSkillPoint", GameManager.playerUser.tutorial.check_point);
+
+                Pointer(h);
+                Assert.False(Harness.Shown("PopupMenuController/PopupSkillUpgrade"));
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Kỹ năng bị động giúp tăng thuộc tính cho ngươi.",
+                    Pointer(h, "SkillMenuController.OnClickChangeTab " + Skill + "BtnPassive"));
+                Pointer(h, "SkillMenuController.OnClickActiveSkillEquip " + Skill + "Passive");
+                Assert.Contains(Skill + "SkillSelectScroll/Grid/000/LblName: Kim Chung Tráo", Pointer(h, "SkillMenuController.OnClickBtnChange"));
+                Pointer(h, "SkillMenuController.OnClickSkillSelectObject " + Skill + "SkillSelectScroll/Grid/000");
+                Assert.Equal("PassiveSelect", GameManager.playerUser.tutorial.check_point);
+                Assert.Contains(Skill + "LblName: Kim Chung Tráo - Cấp 2", Pointer(h, "SkillMenuController.OnClickActiveSkillEquip " + Skill + "Passive"));
+                Pointer(h, "SkillMenuController.OnClickUpgrade");
+                string passive = Pointer(h, "PopupSkillUpgradeController.OnClickBtnUpgrade");
+                Assert.Contains(Skill + "LblName: Kim Chung Tráo - Cấp 3", passive);
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Xong rồi! Ngươi đã sẵn sàng cho những thử thách tiếp theo.", passive);
+                Assert.Equal("AddPassivePoint", GameManager.playerUser.tutorial.check_point);
+                Assert.Contains(Tutorial + "MessageRight/LblMessage: Một mình hành tẩu thật nguy hiểm, hãy chiêu mộ đồng hành.", Pointer(h));
+                Assert.False(Harness.Shown("HomeMenuController/SkillMenuObj"));
+
+                // Resumed after the recruitment: the third boss and the quest's reward.
+                Harness.Replace(data, "user/info.json", "\"check_point\": \"SkillSelect\"", "\"check_point\": \"ChieuMoDeTu\"");
+                h.Restart();
+                h.Run("wait 3", "call TaiKhoanControls.vaogame", "wait 3");
+                Assert.Contains(Quest + "LblProgress: Tiến độ: [ff0000]2[-]/5", Pointer(h, "HomeMenuController.TryEnableMenu QuestMenu 0"));
+                Pointer(h, "DaTauQuestMenuController.OnClickBtnDoing");
+                Assert.Contains(Confirm + "Bạn có muốn khiêu chiến Boss tại [ffff00]Hắc Phong Trại[-]?", Pointer(h, "HudController.OnClickQuickBoss"));
+                Pointer(h, "ConfirmMessageController.OnClickOk");
+                string fight = h.WaitFor("PopupNotificationComplete/LblName", 40);
+                Assert.Contains("BattleMapManager/listCharacter0/LblName: [ff0000]Trại Chủ Hắc Phong[-]", fight);
+                Assert.Contains("PopupMenuController/PopupNotificationComplete/LblName: [ffff00]Hoàn thành nhiệm vụ Dã Tẩu[-]", fight);
+                Assert.Equal("CompleteDaTau2", GameManager.playerUser.tutorial.check_point);
+                Pointer(h, "click PopupMenuController/PopupNotificationComplete/BtnOk");
+                Pointer(h, "DaTauQuestMenuController.OnClickBtnReward");
+                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 5000",
+                    Pointer(h, "DaTauQuestMenuController.OnClickSelectReward " + Quest + "0"));
+                Assert.Equal("ClaimRewardDaTau2", GameManager.playerUser.tutorial.check_point);
+
+                // Quick equip, then the tour of the 7-day event, the clan and activity.
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Đại hiệp, ngươi vừa nhận được trang bị mới đó!", Pointer(h, "PopupRewardController.ClosePopup"));
+                Pointer(h);
+                Pointer(h, "HomeMenuController.TryEnableMenu CharacterInfo 0");
+                Assert.Equal("QuickEquipItem", GameManager.playerUser.tutorial.check_point);
+                string equipped = Pointer(h, "CharacterMenuController.OnClickBtnQuickEquip");
+                Assert.Contains("HomeMenuController/CharacterMenuObj/HELM/ItemObject/LblLevel: +10", equipped);
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Trang bị nhanh giúp thay ngay những món tốt nhất.", equipped);
+                Pointer(h);
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Đăng nhập 7 ngày liên tiếp để nhận nhiều quà hấp dẫn.", Pointer(h, "HomeMenuController.TryEnableMenu Event7Day 0"));
+                Assert.Equal("Event7Day", GameManager.playerUser.tutorial.check_point);
+                Pointer(h);
+                Assert.False(Harness.Shown("HomeMenuController/Event7DayObj"));
+                string clan = Pointer(h, "HomeMenuController.TryEnableMenu Clan 0");
+                Assert.Contains("HomeMenuController/ClanObj/panelClansView.scrollViewAll/Grid/000/labelName: Thiên Long Bang", clan);
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Gia nhập bang hội để cùng huynh đệ hành tẩu giang hồ.", clan);
+                Assert.Equal("Clan", GameManager.playerUser.tutorial.check_point);
+                Pointer(h);
+                string activity = Pointer(h, "HomeMenuController.TryEnableMenu ActivityMenu 0");
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Tham gia các hoạt động mỗi ngày để nhận thêm phần thưởng.", activity);
+                Assert.Equal("Activity", GameManager.playerUser.tutorial.check_point);
+                Pointer(h);
+
+                // The PvP menu's own tutorial starts and takes the pointer over.
+                string pvp = Pointer(h, "HomeMenuController.TryEnableMenu PvpMenu 0");
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Khiêu chiến với người chơi khác để thể hiện sức mạnh của mình", pvp);
+                Assert.Equal("Activity", GameManager.playerUser.tutorial.check_point);
+
+                // Resumed at PvP: the mail's reward and the end.
+                Harness.Replace(data, "user/info.json", "\"check_point\": \"ChieuMoDeTu\"", "\"check_point\": \"PvP\"");
+                h.Restart();
+                h.Run("wait 3", "call TaiKhoanControls.vaogame", "wait 3");
+                string mail = Pointer(h, "HomeMenuController.TryEnableMenu MailMenu 0");
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Có quà đang chờ đại hiệp trong hộp thư.", mail);
+                Assert.Contains("HomeMenuController/MailMenuObj/MailScroll/Grid/000/BtnReward/Label: Nhận",
+                    Pointer(h, "MailMenuController.OnClickChangeTab HomeMenuController/MailMenuObj/BtnReward"));
+                string claimed = Pointer(h, "MailMenuController.OnClickBtnReward HomeMenuController/MailMenuObj/MailScroll/Grid/000");
+                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [ffff00]Bạc[-]", claimed);
+                Assert.Contains(Tutorial + "MessageLeft/LblMessage: Hãy nhận quà trong thư. Chúc đại hiệp hành tẩu giang hồ thuận lợi!", claimed);
+                Assert.Equal("AcceptMail", GameManager.playerUser.tutorial.check_point);
+                Assert.True(TutorialManager.staticScript.onRunning);
+                Pointer(h);
+                Assert.False(TutorialManager.staticScript.onRunning);
+                Assert.False(Harness.Shown(Tutorial + "BlockClick"));
+                Assert.False(Harness.Shown(Tutorial + "MessageLeft"));
             }
         });
     }

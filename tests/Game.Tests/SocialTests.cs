@@ -91,6 +91,45 @@ public class SocialTests
         finally { Directory.Delete(data, true); }
     }
 
+    [Fact]
+    public void ChatKinds_ShareItemExchangeAssassinAndPopupFromTheServer()
+    {
+        string data = Harness.CopyData();
+        string open = Path.Combine(data, "ws", "chat", "open.json");
+        try
+        {
+            File.WriteAllText(open, "{\"kind\": \"share_item\", \"user\": \"Kiếm Khách\", \"pid\": \"p_200118\", \"time\": ${NOW}, \"toRoom\": \"PUBLIC\", " +
+                "\"message\": \"Ai mua không?\", \"itemId\": \"item_thientruong\", \"itemName\": \"Thiền Trượng\", \"quality\": \"PURPLE\"}");
+            using (var h = Harness.AtHome(data))
+            {
+                string shared = h.Run("call ChatManager.OnClickEnableMenu", "call ChatManager.OnClickBtnPublic", "wait 1");
+                Assert.Contains("[url=item|item_thientruong]", shared);
+                Assert.Contains("[Thiền Trượng][-] Ai mua không?", shared);
+            }
+
+            File.WriteAllText(open, "{\"kind\": \"warning\", \"action\": \"EXCHANGE_SERVICE\", \"message\": \"Đổi bạc thành công\", \"time\": 1}");
+            using (var h = new Harness(data))
+            {
+                Assert.Contains("LblMessage(Clone): Đổi bạc thành công", h.EnterHome());
+            }
+
+            File.WriteAllText(open, "{\"kind\": \"warning\", \"action\": \"BOSS_ASSASSIN\", \"message\": \"Sát thủ xuất hiện tại Hắc Phong Trại\", \"map_id\": \"map_biankinh_02\", \"time\": 1}");
+            using (var h = new Harness(data))
+            {
+                Assert.Contains("SystemManager/NewsMessage/LblNews: ", h.EnterHome());
+                Assert.Contains("Sát thủ xuất hiện tại Hắc Phong Trại", EngineLoop.Find("SystemManager/NewsMessage/LblNews").GetComponent<UILabel>().text);
+                Assert.Equal("map_biankinh_02", GameManager.AssassinMapId);
+            }
+
+            File.WriteAllText(open, "{\"kind\": \"popup\", \"message\": \"Máy chủ sẽ bảo trì lúc 23 giờ\", \"time\": 1}");
+            using (var h = new Harness(data))
+            {
+                Assert.Contains(": Máy chủ sẽ bảo trì lúc 23 giờ", h.EnterHome());
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
     // ---- J58 friends and foes ----
 
     const string Rows = "HomeMenuController/FriendMenuObj/FriendScroll/Grid/";
@@ -117,7 +156,7 @@ public class SocialTests
             Assert.DoesNotContain("Vô Danh", history);
             string accepted = h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "1", "wait 2");
             Assert.Contains(Rows + "000/LblName: Bạch Vân", accepted);
-            Assert.False(Harness.Shown(Rows + "001"));
+            Assert.Contains(Rows + "001/LblName: Hắc Sát", accepted);
 
             // Closing the menu sets the friend badge to the requests left: none.
             h.Run("call FriendMenuController.DisableMenu", "wait 1");
@@ -201,6 +240,53 @@ public class SocialTests
             string battle = h.WaitFor("PopupPvp/Player2Start/InfoHero/LblName", 30);
             Assert.Contains("Đang tỷ thí với [ffff00]Hắc Sát[-]", battle);
             Assert.Contains("PopupMenuController/PopupPvp/Player1Start/InfoHero/LblName: Tiêu Dao Khách", battle);
+        }
+    }
+
+    [Fact]
+    public void Foes_AKillLogNamesTheMapAndOpensTheKillersInfo()
+    {
+        using (var h = Harness.AtHome())
+        {
+            // The CUU_SAT log comes after the requests and the TI_THI log, with the map's name.
+            string history = h.Run("call HomeMenuController.TryEnableMenu FriendMenu 0", "wait 2", "call FriendMenuController.EnableMenu 3", "wait 2");
+            int row = history.IndexOf(Rows + "002/LblName: Hắc Sát\\n[fc02fc]Huyết Ảnh[-]\\nLực chiến: [D7801A]1400[-]\\nĐã hạ gục bạn lúc ");
+            Assert.True(row >= 0, history);
+            Assert.StartsWith("tại Hắc Phong Trại\\n", history.Substring(history.IndexOf("trước ", row) + 6));
+
+            // Its row offers only the killer's info, which opens read-only with an add-friend button.
+            string quick = h.Run("call FriendMenuController.OnClickFriendObject " + Rows + "002", "wait 1");
+            Assert.Contains(Quick + "0/Label: Thông tin", quick);
+            string info = h.Run("call PopupQuickButtonController.OnClickButton " + Quick + "0", "wait 2");
+            Assert.Contains("HomeMenuController/CharacterMenuObj/BtnDetail/Child0: Kết bạn", info);
+        }
+    }
+
+    const string Filter = "PopupMenuController/PopupFilterItemTrade/";
+
+    [Fact]
+    public void Friends_FilterByClassThenBackToAll()
+    {
+        using (var h = Harness.AtHome())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu FriendMenu 0", "wait 2");
+            string popup = h.Run("call FriendMenuController.OnClicBtnFilter", "wait 1");
+            Assert.Contains(Filter + "LbTitle: Lọc", popup);
+            Assert.Contains(Filter + "GridButton/03/Child0: Nga My", popup);
+            Assert.Contains(Filter + "GridButton/08/Child0: Thúy Yên", popup);
+
+            // Nga My keeps Bạch Vân only; the Thiếu Lâm friend is left out.
+            string ngaMy = h.Run("call PopupFilterItem.OnBtnItemClick " + Filter + "GridButton/03", "wait 1");
+            Assert.Contains("HomeMenuController/FriendMenuObj/BtnFilter/Child0: Nga My", ngaMy);
+            Assert.Contains(Rows + "000/LblName: Bạch Vân", ngaMy);
+            Assert.False(Harness.Shown(Rows + "001"));
+            Assert.False(Harness.Shown(Filter));
+
+            string all = h.Run("call FriendMenuController.OnClicBtnFilter", "wait 1", "call PopupFilterItem.OnBtnItemClick " + Filter + "00", "wait 1");
+            Assert.Contains("HomeMenuController/FriendMenuObj/BtnFilter/Child0: Tất cả", all);
+            Assert.Contains(Rows + "000/LblName: Lãnh Nguyệt", all);
+            Assert.True(Harness.Shown(Rows + "001"));
+            Assert.StartsWith("Bạch Vân", EngineLoop.Find(Rows + "001/LblName").GetComponent<UILabel>().text);
         }
     }
 
