@@ -18,13 +18,7 @@ public class EventBattleTests
     /// <summary>Runs a test on its own copy of the server data, changed by <paramref name="change"/>.</summary>
     static void WithData(Action<string> change, Action<string> test)
     {
-        string data = Harness.CopyData();
-        try
-        {
-            change(data);
-            test(data);
-        }
-        finally { Directory.Delete(data, true); }
+        Harness.WithData(data => { change(data); test(data); });
     }
 
     static void Write(string data, string path, string json)

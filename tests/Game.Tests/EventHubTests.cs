@@ -13,14 +13,6 @@ public class EventHubTests
     const string Dialog = "SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): ";
     const string Tlc = Hub + "TangLongCocMenu/";
 
-    /// <summary>Runs a test on its own copy of the server data, which it may change.</summary>
-    static void WithData(Action<string> test)
-    {
-        string data = Harness.CopyData();
-        try { test(data); }
-        finally { Directory.Delete(data, true); }
-    }
-
     static string EndTime(long milliseconds)
     {
         DateTime end = MzConverter.TimeStampMillisecondsToDateTimeLocalTime(milliseconds);
@@ -106,7 +98,7 @@ public class EventHubTests
     [Fact]
     public void TangLongCoc_MissingMaterialAndServerRefusal()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             File.Copy(Path.Combine(data, "tlc", "trade.fail.json"), Path.Combine(data, "tlc", "trade.json"), true);
             using (var h = new Harness(data))
@@ -281,7 +273,7 @@ public class EventHubTests
     [Fact]
     public void SanHeoVang_NoTurnHidesTheFight_AndARefusedBattleShowsItsMessage()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             Harness.Replace(data, "sanheo/view.json", "\"turn\": 2", "\"turn\": 0");
             File.Copy(Path.Combine(data, "sanheo", "battle.fail.json"), Path.Combine(data, "sanheo", "battle.json"), true);
@@ -311,7 +303,7 @@ public class EventHubTests
     [Fact]
     public void ChiecNonKyDieu_PaidSpinWrongGuessAndTooLittleCoin()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             Harness.Replace(data, "lucky/view.json", "\"turn_remain\": 1", "\"turn_remain\": 0");
             Harness.Replace(data, "lucky/rotate.json", "]}", "], \"coin_change\": {\"change\": -20, \"remain\": 320}}");

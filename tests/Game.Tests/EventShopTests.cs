@@ -259,18 +259,6 @@ public class EventShopTests
 
     const string Picker = "PopupMenuController/PopupTradeItem/";
 
-    /// <summary>Runs player commands with the server's request log captured; what the server was
-    /// sent, and what the commands printed.</summary>
-    static string ServerLog(Harness h, out string shown, params string[] commands)
-    {
-        TextWriter before = Console.Error;
-        var log = new StringWriter();
-        Console.SetError(log);
-        try { shown = h.Run(commands); }
-        finally { Console.SetError(before); }
-        return log.ToString();
-    }
-
     // J86 rule: with materials for several trades the row's button opens the quantity picker,
     // which holds the choice within what the materials allow (4 here); the trade sends the count
     // and adds its points and uses its materials that many times.
@@ -286,7 +274,7 @@ public class EventShopTests
             Assert.Equal("4", EngineLoop.Find(Picker + "InputQuantity").GetComponent<UIInput>().value);
             Assert.False(Enabled(Picker + "BtnAdd"));
             string shown;
-            string sent = ServerLog(h, out shown, "call PopupTradeItemReward.MinusQuantity", "call PopupTradeItemReward.OnClickBtnUsing", "wait 2");
+            string sent = h.ServerLog(out shown, "call PopupTradeItemReward.MinusQuantity", "call PopupTradeItemReward.OnClickBtnUsing", "wait 2");
             Assert.Contains("POST /exchange/trade {\"index\":0,\"quantity\":3}", sent);
             Assert.False(Harness.Shown(Picker));
             Assert.Contains(Multi + "LblCurrentPoint: Điểm tích lũy: [ffff00]30[-]", shown);
@@ -415,7 +403,7 @@ public class EventShopTests
             Assert.Equal("5", EngineLoop.Find(Picker + "InputQuantity").GetComponent<UIInput>().value);
             Assert.False(Enabled(Picker + "BtnAdd"));
             string shown;
-            string sent = ServerLog(h, out shown, "call PopupTradeItemReward.MinusQuantity", "call PopupTradeItemReward.OnClickBtnUsing", "wait 2");
+            string sent = h.ServerLog(out shown, "call PopupTradeItemReward.MinusQuantity", "call PopupTradeItemReward.OnClickBtnUsing", "wait 2");
             Assert.Contains("POST /trungthu/exchange {\"index\":0,\"quantity\":4}", sent);
             Assert.Contains(TrungThu + "LblCurrentPoint: Điểm sự kiện: [ffff00]124[-]\\nLượt đổi trong ngày: [00ff00]1/5[-]", shown);
             Assert.Contains(TrungThu + "ScrollMultiEvent/Grid/000/Require1/Label: [00ff00] 3[-][00ff00]/1[-]", shown);

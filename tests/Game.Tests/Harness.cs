@@ -123,6 +123,31 @@ public sealed class Harness : IDisposable
         return data;
     }
 
+    /// <summary>Runs a test on its own copy of the server data, which it may change.</summary>
+    public static void WithData(Action<string> test)
+    {
+        string data = CopyData();
+        try { test(data); }
+        finally { Directory.Delete(data, true); }
+    }
+
+    /// <summary>Answers a path of a data copy with another of its files (a failure, another branch).</summary>
+    public static void Use(string data, string folder, string file, string instead)
+    {
+        File.Copy(Path.Combine(data, folder, instead), Path.Combine(data, folder, file), true);
+    }
+
+    /// <summary>Runs commands; what the server logged of its requests meanwhile.</summary>
+    public string ServerLog(out string shown, params string[] commands)
+    {
+        TextWriter before = Console.Error;
+        var log = new StringWriter();
+        Console.SetError(log);
+        try { shown = Run(commands); }
+        finally { Console.SetError(before); }
+        return log.ToString();
+    }
+
     /// <summary>Stops the server first, so that what its sockets' closing posts is dropped with
     /// the scene instead of reaching the next test.</summary>
     public void Dispose()

@@ -21,20 +21,6 @@ public class MiniGameTests
         h.EnterHome();
     }
 
-    /// <summary>Runs a test on its own copy of the server data, which it may change.</summary>
-    static void WithData(Action<string> test)
-    {
-        string data = Harness.CopyData();
-        try { test(data); }
-        finally { Directory.Delete(data, true); }
-    }
-
-    /// <summary>Answers a path with another of its data files (a failure, another branch).</summary>
-    static void Use(string data, string folder, string file, string instead)
-    {
-        File.Copy(Path.Combine(data, folder, instead), Path.Combine(data, folder, file), true);
-    }
-
     static void Toggle(string path)
     {
         EngineLoop.Find(path).GetComponent<UIToggle>().value = true;
@@ -90,9 +76,9 @@ public class MiniGameTests
     [Fact]
     public void DoanChu_LockedLettersWrongAnswerCoinAndServerError()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
-            Use(data, "doanchu", "answer.json", "answer.fail.json");
+            Harness.Use(data, "doanchu", "answer.json", "answer.fail.json");
             string help = Path.Combine(data, "doanchu", "helpappear.json");
             File.WriteAllText(help, File.ReadAllText(help).Replace("\"user_answer\": \"V\"", "\"user_answer\": \"VOL\""));
             using (var h = new Harness(data))
@@ -176,9 +162,9 @@ public class MiniGameTests
     [Fact]
     public void OanTuTi_TimeOutRefundDrawAndLevelLimit()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
-            Use(data, Path.Combine("ws", "oantuti", "join"), "start.json", "start.wait.json");
+            Harness.Use(data, Path.Combine("ws", "oantuti", "join"), "start.json", "start.wait.json");
             using (var h = new Harness(data))
             {
                 EnterHome(h);
@@ -191,7 +177,7 @@ public class MiniGameTests
                 Assert.True(EngineLoop.Find(Ott + "View1").activeSelf);
                 h.Run("call HomeMenuController.OnClickCloseMenu", "wait 1");
 
-                Use(data, Path.Combine("ws", "oantuti", "join"), "start.json", "start.draw.json");
+                Harness.Use(data, Path.Combine("ws", "oantuti", "join"), "start.json", "start.draw.json");
                 string draw = PlayOtt(h, "Dam");
                 Assert.Contains(Ott + "PlayerEnemy/Label: Kiếm Khách", draw);
                 h.Run("wait 3");
@@ -242,7 +228,7 @@ public class MiniGameTests
     [Fact]
     public void DuLong_AutoSpinStopsWhenShortAndRefusedSpinChargesNothing()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             string spin = Path.Combine(data, "dulong", "spin.json");
             File.WriteAllText(spin, File.ReadAllText(spin).Replace("\"change\": 1500", "\"change\": 0"));
@@ -258,7 +244,7 @@ public class MiniGameTests
                 Assert.True(EngineLoop.Find(DuLong).GetComponent<DuLongMenuController>().btnAuto.isEnabled);
                 h.Run("call ConfirmMessageController.OnClickCancel");
 
-                Use(data, "dulong", "spin.json", "spin.fail.json");
+                Harness.Use(data, "dulong", "spin.json", "spin.fail.json");
                 GameManager.playerUser.player.nganphieu = 1000;
                 string refused = h.Run("click " + DuLong + "btnSpin", "wait 2");
                 Assert.Contains(Dialog + "Du Long đang bảo trì, hãy quay lại sau", refused);
@@ -302,9 +288,9 @@ public class MiniGameTests
     [Fact]
     public void XoSo_OneTicketDailyLimitServerErrorAndNoSettings()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
-            Use(data, "xoso", "play.json", "play.one.json");
+            Harness.Use(data, "xoso", "play.json", "play.one.json");
             using (var h = new Harness(data))
             {
                 EnterHome(h);
@@ -319,7 +305,7 @@ public class MiniGameTests
                 Assert.Contains(Confirm + "Không thế mua quá số lần còn lại", h.Run("call PopupRewardController.ClosePopup", "click " + XoSo + "btn10Times"));
                 h.Run("call ConfirmMessageController.OnClickOk");
 
-                Use(data, "xoso", "play.json", "play.fail.json");
+                Harness.Use(data, "xoso", "play.json", "play.fail.json");
                 string refused = h.Run("click " + XoSo + "btn1Time", "wait 1");
                 Assert.Contains(Dialog + "Không đủ KNB để mua vé", refused);
                 Assert.Contains(XoSo + "lblTurnRemain: Số lần mua trong ngày: 6/20", h.Run("show " + XoSo + "lblTurnRemain"));
@@ -369,9 +355,9 @@ public class MiniGameTests
     [Fact]
     public void HoaDang_MaterialTurnsRewardListServerErrorAndOutOfEvent()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
-            Use(data, "hoadang", "use.json", "use.many.json");
+            Harness.Use(data, "hoadang", "use.json", "use.many.json");
             using (var h = new Harness(data))
             {
                 EnterHome(h);
@@ -390,7 +376,7 @@ public class MiniGameTests
                 Assert.Contains(Confirm + "Không thế thắp quá số lần còn lại", h.Run("call PopupListRewardController.ClosePopup", "click " + HoaDang + "btnType1Use2"));
                 h.Run("call ConfirmMessageController.OnClickOk");
 
-                Use(data, "hoadang", "use.json", "use.fail.json");
+                Harness.Use(data, "hoadang", "use.json", "use.fail.json");
                 string refused = h.Run("click " + HoaDang + "btnType2Use1", "wait 1");
                 Assert.Contains(Dialog + "Sự kiện Hoa Đăng đã kết thúc", refused);
                 Assert.Equal(3, GameManager.playerUser.GetItemByParentId("item_hoadang_vang").quantity);
@@ -456,7 +442,7 @@ public class MiniGameTests
     [Fact]
     public void TuongPhung_LevelTokenBonusAndServerError()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             using (var h = new Harness(data))
             {
@@ -488,7 +474,7 @@ public class MiniGameTests
                 Assert.True(EngineLoop.Find(TuongPhung + "btnReward").activeSelf);
 
                 h.Run("call HomeMenuController.OnClickCloseMenu", "wait 1");
-                Use(data, "tuongphung", "view.json", "view.fail.json");
+                Harness.Use(data, "tuongphung", "view.json", "view.fail.json");
                 string closed = h.Run("call HomeMenuController.TryEnableMenu TuongPhung 0", "wait 1");
                 Assert.Contains("Sự kiện Tương Phùng chưa mở", closed);
                 Assert.False(EngineLoop.Find(TuongPhung.TrimEnd('/')).activeSelf);

@@ -25,20 +25,16 @@ public class PaymentTests
     /// to unpaid afterwards.</summary>
     static void WithData(Action<string> test)
     {
-        string data = Harness.CopyData();
-        try { test(data); }
-        finally
+        Harness.WithData(data =>
         {
-            GosuSDK.TestPaymentAnswer = null;
-            GosuSDK.TestBalance = 0;
-            UM_InAppPurchaseManager.TestPurchaseSucceeds = false;
-            Directory.Delete(data, true);
-        }
-    }
-
-    static void Use(string data, string folder, string file, string instead)
-    {
-        File.Copy(Path.Combine(data, folder, instead), Path.Combine(data, folder, file), true);
+            try { test(data); }
+            finally
+            {
+                GosuSDK.TestPaymentAnswer = null;
+                GosuSDK.TestBalance = 0;
+                UM_InAppPurchaseManager.TestPurchaseSucceeds = false;
+            }
+        });
     }
 
     // J71: the popup shows the next turn's silver and price from the config and the player's VIP
@@ -77,7 +73,7 @@ public class PaymentTests
     {
         WithData(data =>
         {
-            Use(data, "silver", "buy.json", "buy.fail.json");
+            Harness.Use(data, "silver", "buy.json", "buy.fail.json");
             using (var h = new Harness(data))
             {
                 h.EnterHome();
@@ -237,7 +233,7 @@ public class PaymentTests
     {
         WithData(data =>
         {
-            Use(data, "checkin", "reward.json", "reward.fail.json");
+            Harness.Use(data, "checkin", "reward.json", "reward.fail.json");
             using (var h = new Harness(data))
             {
                 h.EnterHome();
@@ -305,7 +301,7 @@ public class PaymentTests
     {
         WithData(data =>
         {
-            Use(data, "event7day", "buy.json", "buy.fail.json");
+            Harness.Use(data, "event7day", "buy.json", "buy.fail.json");
             using (var h = new Harness(data))
             {
                 h.EnterHome();
@@ -331,18 +327,6 @@ public class PaymentTests
         ServerManager.staticScript.vendor = vendor;
         h.EnterHome();
         return h;
-    }
-
-    /// <summary>What the stand-in server logs (one line a request, with its data) while the
-    /// commands run, and what they printed.</summary>
-    static string ServerLog(Harness h, out string shown, params string[] commands)
-    {
-        TextWriter before = Console.Error;
-        var log = new StringWriter();
-        Console.SetError(log);
-        try { shown = h.Run(commands); }
-        finally { Console.SetError(before); }
-        return log.ToString();
     }
 
     /// <summary>The receipt that the client posted to the in-app path, decoded.</summary>
@@ -371,14 +355,14 @@ public class PaymentTests
                 Assert.False(Harness.Shown(Vip + "GroupGosuCoin"));
 
                 string unpaid;
-                string log = ServerLog(h, out unpaid, "call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/000", "wait 2");
+                string log = h.ServerLog(out unpaid, "call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/000", "wait 2");
                 Assert.DoesNotContain("/payment/android", log);
                 Assert.DoesNotContain("HudController/LblCoin", unpaid);
                 Assert.Equal(350, GameManager.playerUser.player.coin);
 
                 UM_InAppPurchaseManager.TestPurchaseSucceeds = true;
                 string paid;
-                log = ServerLog(h, out paid, "call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/001", "wait 0", "wait 0", "wait 1");
+                log = h.ServerLog(out paid, "call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/001", "wait 0", "wait 0", "wait 1");
                 Assert.Contains("\"productId\":\"vl.gem.500\"", PostedReceipt(log));
                 Assert.Contains("HudController/LblCoin: 370", paid);
                 Assert.Contains("GET /user/info", log);
@@ -404,7 +388,7 @@ public class PaymentTests
                 Assert.Contains(Vip + "ScrollAppleNp/Grid/001/LblMoney: 2.49 $", open);
 
                 string unpaid;
-                string log = ServerLog(h, out unpaid, "call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/001", "wait 2");
+                string log = h.ServerLog(out unpaid, "call PopupVipController.OnClickBtnExchange " + Vip + "ScrollAppleNp/Grid/001", "wait 2");
                 Assert.DoesNotContain("/payment/android", log);
                 Assert.DoesNotContain("HudController/LblCoin", unpaid);
                 Assert.Equal(350, GameManager.playerUser.player.coin);
@@ -431,16 +415,16 @@ public class PaymentTests
                 Assert.Contains(Month + "LblPriceAppleGod: 279,000 VND", open);
 
                 string unpaid;
-                string log = ServerLog(h, out unpaid, "call MonthPaymentManager.OnBtnNapNormalClick", "wait 2");
+                string log = h.ServerLog(out unpaid, "call MonthPaymentManager.OnBtnNapNormalClick", "wait 2");
                 Assert.DoesNotContain("/payment/android", log);
                 Assert.DoesNotContain("/monthcard/charge", log);
                 Assert.DoesNotContain(Month + "LblDayRemain", unpaid);
 
                 UM_InAppPurchaseManager.TestPurchaseSucceeds = true;
                 string accepted = File.ReadAllText(Path.Combine(data, "payment", "android.json"));
-                Use(data, "payment", "android.json", "android.fail.json");
+                Harness.Use(data, "payment", "android.json", "android.fail.json");
                 string refused;
-                log = ServerLog(h, out refused, "call MonthPaymentManager.OnBtnNapChiTonClick", "wait 2");
+                log = h.ServerLog(out refused, "call MonthPaymentManager.OnBtnNapChiTonClick", "wait 2");
                 Assert.Contains("\"productId\":\"vl.thethang.chiton\"", PostedReceipt(log));
                 Assert.Contains(Dialog + "Hóa đơn thanh toán không hợp lệ.", refused);
                 Assert.DoesNotContain("/monthcard/charge", log);
@@ -448,7 +432,7 @@ public class PaymentTests
 
                 File.WriteAllText(Path.Combine(data, "payment", "android.json"), accepted);
                 string paid;
-                log = ServerLog(h, out paid, "call MonthPaymentManager.OnBtnNapNormalClick", "wait 2");
+                log = h.ServerLog(out paid, "call MonthPaymentManager.OnBtnNapNormalClick", "wait 2");
                 Assert.Contains("POST /monthcard/charge {\"type\":\"NORMAL\"}", log);
                 Assert.True(log.IndexOf("/payment/android") < log.IndexOf("/monthcard/charge"));
                 Assert.Contains(Month + "LblDayRemain: 30", paid);
@@ -480,12 +464,12 @@ public class PaymentTests
                     h.Run("call PopupVipController.OnClickBtnCardPayment", "type " + Card + "InputSerial 10001234567", "type " + Card + "InputCode 912345678901");
                     EngineLoop.Find(Card + "Viettel").GetComponent<UIToggle>().value = true;
                     string refused;
-                    string log = ServerLog(h, out refused, "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
+                    string log = h.ServerLog(out refused, "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
                     Assert.Contains("POST /payment/appota {\"card_serial\":\"10001234567\",\"card_code\":\"912345678901\",\"vendor\":\"viettel\"}", log);
                     Assert.Contains(Confirm + "Thẻ không hợp lệ hoặc đã được sử dụng.", refused);
                     Assert.Equal(350, GameManager.playerUser.player.coin);
 
-                    Use(data, "payment", "appota.json", "appota.fail.json");
+                    Harness.Use(data, "payment", "appota.json", "appota.fail.json");
                     string down = h.Run("call ConfirmMessageController.OnClickCancel", "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
                     Assert.Contains(Dialog + "Cổng nạp thẻ đang bảo trì, vui lòng thử lại sau.", down);
 
@@ -532,7 +516,7 @@ public class PaymentTests
                 h.Run("call PopupVipController.OnClickBtnCardPayment", "type " + Card + "InputSerial 20001234567", "type " + Card + "InputCode 812345678901");
                 EngineLoop.Find(Card + "Mobi").GetComponent<UIToggle>().value = true;
                 string unpaid;
-                string log = ServerLog(h, out unpaid, "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
+                string log = h.ServerLog(out unpaid, "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
                 Assert.Contains("GET /payment/cardorder", log);
                 Assert.Contains(Confirm + "Giao dịch không thành công: chưa thanh toán.", unpaid);
                 Assert.DoesNotContain("HudController/LblCoin", unpaid);
@@ -542,7 +526,7 @@ public class PaymentTests
                 string paid = h.Run("call ConfirmMessageController.OnClickCancel", "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
                 Assert.Contains(Confirm + "Nạp thành công", paid);
 
-                Use(data, "payment", "cardorder.json", "cardorder.fail.json");
+                Harness.Use(data, "payment", "cardorder.json", "cardorder.fail.json");
                 string down = h.Run("call ConfirmMessageController.OnClickCancel", "call PopupPaymentCardAppotaController.OnClickSubmitCard", "wait 1");
                 Assert.Contains(Dialog + "Không tạo được đơn nạp thẻ, vui lòng thử lại sau.", down);
                 Assert.DoesNotContain(Confirm, down);

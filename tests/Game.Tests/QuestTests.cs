@@ -11,18 +11,6 @@ public class QuestTests
     const string Quest = "HomeMenuController/QuestMenuObj/";
     const string Confirm = "SystemManager/ConfirmMessage/LblMessage: ";
 
-    static void WithData(Action<string> test)
-    {
-        string data = Harness.CopyData();
-        try { test(data); }
-        finally { Directory.Delete(data, true); }
-    }
-
-    static void Use(string data, string folder, string file, string instead)
-    {
-        File.Copy(Path.Combine(data, folder, instead), Path.Combine(data, folder, file), true);
-    }
-
     /// <summary>Signs in and opens a home menu.</summary>
     static string Open(Harness h, string menu, int sub = 0)
     {
@@ -90,16 +78,16 @@ public class QuestTests
     [Fact]
     public void DaTau_SubmitEquipmentAndItsRefusal()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
-            Use(data, "quest", "view.json", "change.json");
+            Harness.Use(data, "quest", "view.json", "change.json");
             using (var h = new Harness(data))
             {
                 Open(h, "QuestMenu");
                 string offered = h.Run("call DaTauQuestMenuController.OnClickBtnDoing", "wait 1");
                 Assert.Contains("PopupMenuController/PopupSelectItem", offered);
                 const string Row = "PopupMenuController/PopupSelectItem/ItemScroll/Grid/000";
-                Use(data, "quest", "submit.json", "submit.fail.json");
+                Harness.Use(data, "quest", "submit.json", "submit.fail.json");
                 string refused = h.Run("call PopupSelectItemController.OnClickItemInventory " + Row, "call PopupSelectItemController.OnClickBtnSelect", "wait 1");
                 Assert.Contains("SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): Vật phẩm không đúng yêu cầu nhiệm vụ", refused);
                 Assert.NotNull(GameManager.playerUser.GetItemById("it_5003"));
@@ -139,9 +127,9 @@ public class QuestTests
     [Fact]
     public void DaTau_QuickCompleteRefused()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
-            Use(data, "quest", "quick.json", "quick.fail.json");
+            Harness.Use(data, "quest", "quick.json", "quick.fail.json");
             using (var h = new Harness(data))
             {
                 Open(h, "QuestMenu");
@@ -192,7 +180,7 @@ public class QuestTests
     [Fact]
     public void Achievement_UnpassedLockedAndFailureCloses()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             using (var h = new Harness(data))
             {
@@ -204,7 +192,7 @@ public class QuestTests
                 Assert.False(Harness.Shown(Achievement + "listItemReward1"));
                 h.Run("call HomeMenuController.OnClickCloseMenu", "wait 1");
 
-                Use(data, "achievement", "view.json", "view.fail.json");
+                Harness.Use(data, "achievement", "view.json", "view.fail.json");
                 string failed = h.Run("call HomeMenuController.TryEnableMenu Achievement 0", "wait 1");
                 Assert.DoesNotContain(Achievement + "lblCompleteStatus", failed);
                 Assert.False(Harness.Shown("HomeMenuController/AchievementObj"));
@@ -265,7 +253,7 @@ public class QuestTests
     [Fact]
     public void MatDo_ExchangeRefused()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             File.WriteAllText(Path.Combine(data, "matdo", "exchange.json"),
                 "{\"error\": {\"code\": \"error.10701\", \"message\": \"Sự kiện Mật Đồ đã kết thúc\"}}");
@@ -318,9 +306,9 @@ public class QuestTests
     [Fact]
     public void DailyQuest_UnknownDroppedAndRefusedClaim()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
-            Use(data, "dailyquest", "reward.json", "reward.fail.json");
+            Harness.Use(data, "dailyquest", "reward.json", "reward.fail.json");
             using (var h = new Harness(data))
             {
                 Open(h, "DailyQuest");
@@ -429,7 +417,7 @@ public class QuestTests
     [Fact]
     public void Tutorial_NewPlayerSteps()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             Newcomer(data, "NewUser");
             using (var h = new Harness(data))
@@ -453,7 +441,7 @@ public class QuestTests
     [Fact]
     public void Tutorial_ResumeRewardAndCheckPoints()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             Newcomer(data, "CompleteFirstQuest");
             // A new player has no weapon yet: the weapon slot opens the list to choose one.
@@ -494,7 +482,7 @@ public class QuestTests
     [Fact]
     public void Tutorial_MenuTutorials()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             Newcomer(data, "ThoRen", 15);
             using (var h = new Harness(data))
@@ -521,7 +509,7 @@ public class QuestTests
     [Fact]
     public void Tutorial_NotStartedPastCheckPointOrLevel()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             Newcomer(data, "Intro", 21);
             using (var h = new Harness(data))
@@ -585,7 +573,7 @@ public class QuestTests
     [Fact]
     public void Tutorial_NewbieQuestBossFightAndReward()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             Newcomer(data, "NewUser");
             using (var h = new Harness(data))
@@ -624,7 +612,7 @@ public class QuestTests
     [Fact]
     public void Tutorial_NewbieBoss2UpgradeFastFightSmithAndDailyQuest()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             Newcomer(data, "EquipedItem");
             using (var h = new Harness(data))
@@ -695,7 +683,7 @@ public class QuestTests
     [Fact]
     public void Tutorial_NewbieSkillsFollowerBoss3AndTourToEnd()
     {
-        WithData(data =>
+        Harness.WithData(data =>
         {
             Newcomer(data, "SkillSelect", 15);
             using (var h = new Harness(data))
