@@ -228,6 +228,7 @@ public class Player
     static readonly Dictionary<string, string> SceneSprites = new Dictionary<string, string>
     {
         { "Trungthu2018CurrentStep.btnThuchien", "btn_active" },
+        { "PopupVlpItem.borderEffect", "border_set_01" },
     };
 
     /// <summary>The frame that the scene puts around the object of a field, by "Screen.field":
@@ -328,6 +329,7 @@ public class Player
         { "MysticRemakeHKMPController.listSlotItem", new[] { "0", "1", "2", "3", "4" } },
         { "MysticRemakeHKMPController.listSlotMaterial", new[] { "Material" } },
         { "PopupVlpFilter.btnDefault", new[] { "btnDefault" } },
+        { "PopupVlpItem.borderEffect.mAtlas", new[] { "border_set_01", "border_set_02", "border_set_03" } },
         { "PopupVoLamPho.btnTabs", new[] { "btnTabs0", "btnTabs1", "btnTabs2", "btnTabs3" } },
         { "FollowerMenuController.listFollowerSlot", new[] { "1", "2", "3" } },
         { "TutorialManager.listMenuTutorial", new string[0] },
