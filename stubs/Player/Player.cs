@@ -244,10 +244,8 @@ public class Player
         foreach (var (key, holder, field) in Fields(added))
         {
             string value;
-            if (SceneLinks.TryGetValue(key, out value) && value.Contains("/"))
-                field.SetValue(holder, EngineLoop.Find(value));
-            else if (SceneLinks.TryGetValue(key, out value) && added.transform.parent != null)
-                field.SetValue(holder, added.transform.parent.Find(value).gameObject);
+            if (SceneLinks.TryGetValue(key, out value))
+                field.SetValue(holder, value.Contains("/") ? EngineLoop.Find(value) : added.transform.parent.Find(value).gameObject);
             var target = field.GetValue(holder) as UnityEngine.Object;
             if (target != null && SceneSprites.TryGetValue(key, out value)) ObjectOf(target).GetComponent<UISprite>().spriteName = value;
             if (target != null && SceneFrames.TryGetValue(key, out value))

@@ -130,6 +130,41 @@ public class SocialTests
         finally { Directory.Delete(data, true); }
     }
 
+    [Fact]
+    public void ChatNotifyGoesToTheSystemRoomAndTheClanRoomOfAClanMember()
+    {
+        string data = Harness.DataWith("user/info.json", "\"clan\": \"\", \"clan_name\": \"\"", "\"clan\": \"clan_01\", \"clan_name\": \"Thiên Long Bang\"");
+        try
+        {
+            // A notify with an action is a line of the System room, not a badge (a warning sets those).
+            File.WriteAllText(Path.Combine(data, "ws", "chat", "open.json"),
+                "{\"kind\": \"notify\", \"action\": \"QUEST\", \"number\": 3, \"pid\": \"system\", \"message\": \"Nhiệm vụ mới đã mở\", \"time\": ${NOW}}");
+            using (var h = new Harness(data))
+            {
+                Assert.DoesNotContain("NotificationController/BadgeQUEST/label: 3", h.EnterHome());
+                string system = h.Run("call ChatManager.OnClickEnableMenu", "call ChatManager.OnClickBtnSystem", "wait 1");
+                Assert.Contains("[url=playerId|system][u][ffff00] Hệ thống[-]:[/u][/url]", system);
+                Assert.Contains("[FFCC9E]Nhiệm vụ mới đã mở[-]\\n", system);
+                Assert.NotEqual("3", EngineLoop.Find("NotificationController/BadgeQUEST/label").GetComponent<UILabel>().text);
+
+                // A clan member's Clan tab is enabled; what is sent there comes back to the clan room only.
+                Assert.True(EngineLoop.Find("ChatManager/BtnClan").GetComponent<UIButton>().isEnabled);
+                string clan = h.Run("call ChatManager.OnClickBtnClan", "wait 1");
+                Assert.Contains(Chat + "[ffff00]Kênh Bang - [ff00ff] Thiên Long Bang[-]: [-] \\n", clan);
+                Assert.DoesNotContain("Nhiệm vụ mới", clan);
+                string mine = h.Run("type ChatManager/InputChatBox Tối nay đánh boss bang", "call ChatManager.OnClickBtnSend", "wait 1");
+                if (!mine.Contains("Tối nay đánh boss bang"))
+                {
+                    mine = h.WaitFor("Tối nay đánh boss bang", 5);
+                }
+                Assert.Contains(Chat + "[ffff00]Kênh Bang - [ff00ff] Thiên Long Bang[-]: [-] \\n[url=playerId|100001][u]tieudao:[/u][/url]", mine);
+                Assert.Contains("[FFCC9E]Tối nay đánh boss bang[-]\\n", mine);
+                Assert.DoesNotContain("Tối nay đánh boss bang", h.Run("call ChatManager.OnClickBtnPublic", "wait 1"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
     // ---- J58 friends and foes ----
 
     const string Rows = "HomeMenuController/FriendMenuObj/FriendScroll/Grid/";
