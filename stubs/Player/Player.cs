@@ -38,8 +38,9 @@ public class Player
     /// <summary>Builds the start scene, wakes it and runs its first frame.</summary>
     public void Start()
     {
-        EngineLoop.PlaceholderComponentAdded = added => { CompletePrefab(added); NameLists(added); AddScripts(added); Link(added); };
+        EngineLoop.PlaceholderComponentAdded = added => { CompletePrefab(added); NameLists(added); AddScripts(added); Link(added); Number(added); };
         Resources.SheetSprites = SpriteSheets;
+        Animation.ClipEvents = ClipEvents;
         EngineLoop.HiddenAtStart = type => typeof(MzMenuController).IsAssignableFrom(type) || typeof(MzPopupController).IsAssignableFrom(type);
         var roots = new List<GameObject>();
         foreach (string classes in StartScene)
@@ -61,6 +62,14 @@ public class Player
     public static readonly Dictionary<string, string[]> SpriteSheets = new Dictionary<string, string[]>
     {
         { "SDA/thumb_mob_boss", new[] { "thumb_soixam", "thumb_sonac", "thumb_hoangkim", "thumb_traichu" } },
+    };
+
+    /// <summary>The events of the animation clips that scripts rely on, by the script on the
+    /// clip's object: the methods that a clip played there calls on it, in order, when it ends
+    /// (Oẳn tù tì's hand turns to the hand played, then shows the result).</summary>
+    public static readonly Dictionary<string, string[]> ClipEvents = new Dictionary<string, string[]>
+    {
+        { "HandJob123", new[] { "SwitchSprite", "EndAnimation" } },
     };
 
     /// <summary>The panels of the sign-in kit: each prefab field of SdkControls, with the scripts
@@ -168,7 +177,8 @@ public class Player
     };
 
     /// <summary>The script that the scene's object of a field carries, by "Screen.field", where
-    /// the screen reaches it by another type than the field's (a GameObject field, a base class).</summary>
+    /// the screen reaches it by another type than the field's (a GameObject field, a base class);
+    /// "Child/Script" where it is on a child of that object, found among its children.</summary>
     public static readonly Dictionary<string, string> SceneScripts = new Dictionary<string, string>
     {
         { "MysticMenuController.GroupHkUpgrade", "MysticRerollItemController" },
@@ -197,6 +207,7 @@ public class Player
         { "Trungthu2018Manager.objectBuocHientai", "Trungthu2018CurrentStep" },
         { "Trungthu2018Manager.objectBuocKetiep", "Trungthu2018NextStep" },
         { "SuKienManager.GoldenPigMenu", "SanHeoVangManager" },
+        { "TaiKhoanControls.btnBaovetaikhoan", "Lock/UI2DSprite" },
     };
 
     /// <summary>Gives the objects of a component's fields the scripts that SceneScripts names.</summary>
@@ -207,10 +218,12 @@ public class Player
             string script;
             var target = field.GetValue(holder) as UnityEngine.Object;
             if (target == null || !SceneScripts.TryGetValue(key, out script)) continue;
-            Type type = Game.GetType(script, true);
-            if (ObjectOf(target).GetComponents<Component>().All(c => !type.IsInstanceOfType(c))) ObjectOf(target).AddComponent(type);
+            string[] steps = script.Split('/');
+            GameObject on = steps.Length > 1 ? ObjectOf(target).transform.Find(steps[0]).gameObject : ObjectOf(target);
+            Type type = Game.GetType(steps.Last()) ?? typeof(UIWidget).Assembly.GetType(steps.Last(), true);
+            if (on.GetComponents<Component>().All(c => !type.IsInstanceOfType(c))) on.AddComponent(type);
             // A menu starts hidden, as in the scene, unless it hides itself when it starts.
-            if (EngineLoop.HiddenAtStart(type) && type.GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) == null) ObjectOf(target).SetActive(false);
+            if (EngineLoop.HiddenAtStart(type) && type.GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) == null) on.SetActive(false);
         }
     }
 
@@ -222,6 +235,26 @@ public class Player
         { "Trungthu2018NextStep.buocHientai", "objectBuocHientai" },
         { "NewbieTutorial.BtnSlotWeapon", "HomeMenuController/CharacterMenuObj/WEAPON" },
     };
+
+    /// <summary>The numbers that the scene gives a field of each object of a list, in the list's
+    /// order, by "Screen.list.field": the group that a row's button passes back to its screen.</summary>
+    static readonly Dictionary<string, int[]> SceneNumbers = new Dictionary<string, int[]>
+    {
+        { "PhongLangDoManager.ListGroup.Group", new[] { 1, 2 } },
+        { "TongKimMainMenu.ListGroup.Group", new[] { 0, 1 } },
+    };
+
+    /// <summary>Sets the numbers that SceneNumbers names on the objects of a list.</summary>
+    static void Number(Component added)
+    {
+        foreach (var (key, holder, field) in Fields(added))
+            foreach (var numbers in SceneNumbers.Where(n => n.Key.StartsWith(key + ".")))
+            {
+                var list = (System.Collections.IList)field.GetValue(holder);
+                for (int i = 0; i < numbers.Value.Length; i++)
+                    list[i].GetType().GetField(numbers.Key.Substring(key.Length + 1)).SetValue(list[i], numbers.Value[i]);
+            }
+    }
 
     /// <summary>The sprite that the scene gives the object of a field, by "Screen.field", where a
     /// screen reads it.</summary>
@@ -357,6 +390,8 @@ public class Player
         { "PopupClanWarResultController.listLblAtk", new[] { "LblAtk0", "LblAtk1", "LblAtk2" } },
         { "PopupClanWarResultController.listLblDef", new[] { "LblDef0", "LblDef1", "LblDef2" } },
         { "PopupFilterItem.ListBtn", new[] { "00", "01", "02" } },
+        { "AchievementMenuController.listItemReward", new[] { "0", "1", "2", "3" } },
+        { "SettingMenuController.areaGiftcode", new[] { "areaGiftcode", "Label", "BtnVoLamPho" } },
     };
 
     /// <summary>Names the placeholder objects of a list field as SceneLists gives them, and drops
@@ -545,17 +580,19 @@ public class Player
         output.WriteLine(EngineLoop.PathOf(label.transform) + ": " + label.text.Replace("\r", "").Replace("\n", "\\n"));
     }
 
-    /// <summary>The active labels under a path (all of them for an empty path).</summary>
+    /// <summary>The active labels under a path (all of them for an empty path; under the one
+    /// object that a path with a "Name#2" step picks).</summary>
     static List<UILabel> Labels(string path)
     {
         var list = new List<UILabel>();
+        Transform picked = path.Contains("#") ? Require(path).transform : null;
         foreach (GameObject go in EngineLoop.AllObjects())
         {
             if (!go.activeInHierarchy) continue;
             UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
             if (label == null) continue;
             string p = EngineLoop.PathOf(go.transform);
-            if (path.Length == 0 || p == path || p.StartsWith(path.TrimEnd('/') + "/")) list.Add(label);
+            if (picked != null ? go.transform.IsChildOf(picked) : path.Length == 0 || p == path || p.StartsWith(path.TrimEnd('/') + "/")) list.Add(label);
         }
         return list;
     }

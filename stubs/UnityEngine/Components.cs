@@ -1,5 +1,6 @@
 // Stand-in for Unity's built-in components that the code touches: renderers, animation, audio,
-// camera, 2D colliders and physics, particles. They hold what is set; nothing is drawn or played.
+// camera, 2D colliders and physics, particles. They hold what is set; nothing is drawn or played,
+// but a played animation clip calls its events (the player's table) when it ends.
 using System;
 using System.Collections.Generic;
 
@@ -45,9 +46,25 @@ namespace UnityEngine
             }
         }
 
-        public bool Play() { playing = "default"; return true; }
+        /// <summary>The methods that a clip calls on a script of its object when it ends (its
+        /// events), by the script's class: the player's table of the events that scripts rely on.</summary>
+        public static Dictionary<string, string[]> ClipEvents = new Dictionary<string, string[]>();
 
-        public bool Play(string animation) { playing = animation; return true; }
+        public bool Play() { return Play("default"); }
+
+        public bool Play(string animation)
+        {
+            playing = animation;
+            foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+                if (ClipEvents.TryGetValue(script.GetType().Name, out string[] events)) script.StartCoroutine(Ended(this[animation].length, script, events));
+            return true;
+        }
+
+        static System.Collections.IEnumerator Ended(float length, MonoBehaviour script, string[] events)
+        {
+            yield return new WaitForSeconds(length);
+            foreach (string method in events) Scene.Call(script, method);
+        }
     }
 
     public class Animator : Behaviour

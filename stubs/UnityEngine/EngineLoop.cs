@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop, for the start program and the tests: builds scene objects,
 // runs frames of simulated time, and sends the application messages.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -87,7 +88,9 @@ namespace UnityEngine
             for (int i = 0; i < frames && !QuitRequested; i++) Frame();
         }
 
-        /// <summary>Finds a live object by a path of names from a root object ("Root/Child/Leaf").</summary>
+        /// <summary>Finds a live object by a path of names from a root object ("Root/Child/Leaf");
+        /// a step "Name#2" below the root is the second of the active children so named, counted
+        /// from 1 in the children's order.</summary>
         public static GameObject Find(string path)
         {
             string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
@@ -95,7 +98,14 @@ namespace UnityEngine
             {
                 if (go.destroyed || go.transform.parent != null || go.name != parts[0]) continue;
                 if (parts.Length == 1) return go;
-                Transform child = go.transform.Find(parts[1]);
+                Transform child = go.transform;
+                foreach (string step in parts[1].Split('/'))
+                {
+                    int hash = step.LastIndexOf('#'), nth;
+                    if (hash < 0 || !int.TryParse(step.Substring(hash + 1), out nth)) child = child.Find(step);
+                    else child = child.children.Where(c => !c.destroyed && c.gameObject.activeSelf && c.name == step.Substring(0, hash)).Skip(nth - 1).FirstOrDefault();
+                    if (child == null) break;
+                }
                 if (child != null) return child.gameObject;
             }
             return null;

@@ -28,7 +28,8 @@ namespace UnityEngine
         }
 
         /// <summary>Fills the null or empty serialized reference fields of a component; null
-        /// strings, arrays and lists become empty, as Unity's deserialization leaves none null.</summary>
+        /// strings, arrays and lists become empty, as Unity's deserialization leaves none null,
+        /// but a list or array of a class without [Serializable], which Unity does not serialize.</summary>
         internal static void Fill(Component c)
         {
             if (!(c is Transform)) FillFields(c, c.GetType(), typeof(MonoBehaviour), c.gameObject, "", 0);
@@ -48,7 +49,7 @@ namespace UnityEngine
                     Type element = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
                     if (!Fillable(element))
                     {
-                        if (value == null) f.SetValue(target, t.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(t));
+                        if (value == null && Serialized(element)) f.SetValue(target, t.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(t));
                         continue;
                     }
                     var list = (IList)value;
@@ -81,6 +82,13 @@ namespace UnityEngine
                     FillFields(value, t, typeof(object), owner, name + ".", nesting + 1);
                 }
             }
+        }
+
+        /// <summary>Whether Unity serializes a list of this type: of a class of the game only where
+        /// it is [Serializable].</summary>
+        static bool Serialized(Type t)
+        {
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.Assembly == typeof(Object).Assembly || t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static bool IsNull(object value)

@@ -379,6 +379,8 @@ public class BossTests
             // The boss not yet beaten shows its first-completion reward.
             Assert.Contains(ViemDe + "LblBossName: [ffff00]Hoàng Kim Đại Vương[-]", view);
             Assert.Contains(ViemDe + "GridItem/ItemRewardObj(Clone)/LblQuantity: 20K", view);
+            // The reward items share one name: "#2" is the second.
+            Assert.Contains(ViemDe + "GridItem/ItemRewardObj(Clone)/LblQuantity: 5", h.Run("show " + ViemDe + "GridItem/ItemRewardObj(Clone)#2"));
 
             // The friends, strongest first; picking two closes the list and takes them as helpers.
             string list = h.Run("call ViemDeMenuController.OnBtnFriendClick", "wait 1");

@@ -414,6 +414,22 @@ public class ClanTests
         finally { Directory.Delete(data, true); }
     }
 
+    // The shop's list starts unset (its rows' class is not serialized): the first open asks for it.
+    [Fact]
+    public void Shop_TheFirstOpenListsTheItems()
+    {
+        string data = OwnClanData();
+        try
+        {
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                Assert.Contains(Shop + "scrollView/Grid/000/lblTitle: Thần Nông Đơn", Tab(h, 6));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
     const string Donate = Details + "tabClanDonate.";
 
     [Fact]

@@ -3,7 +3,6 @@
 // upgrade, run, robbery and history (J43), and the activities timetable (J44).
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -93,11 +92,8 @@ public class EventBattleTests
             Assert.Contains("/Child0: [00aeff]Lãnh Nguyệt[-]", found);
             Assert.Contains("/Child0: [ffffff]Tiểu Long Nữ[-]", found);
 
-            XeCuopTieuObject cart = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
-                .Select(go => go.GetComponent<XeCuopTieuObject>()).First(c => c != null && c.player != null && c.player.name == "Lãnh Nguyệt");
-            // The carts share one name, so the tap on the cart is the button binding's call itself.
-            EngineLoop.Find(Vt.TrimEnd('/')).GetComponent<VanTieuMenuController>().OnClickCuopXeTieu(cart.gameObject);
-            string fight = h.Run("wait 1") + h.WaitFor(Reward + "LblTitle", 20);
+            // The carts share one name, the first of them unloaded: "#1" is the first one shown.
+            string fight = h.Run("call VanTieuMenuController.OnClickCuopXeTieu " + Vt + "SelectCuopTieu/XeCuopTieu(Clone)#1", "wait 1") + h.WaitFor(Reward + "LblTitle", 20);
             Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Cướp tiêu", fight);
             Assert.Contains("PopupPvp/Player2Start/InfoHero/LblName: Lãnh Nguyệt", fight);
             // Won: the silver robbed is shown once the fight has been played.
@@ -250,7 +246,8 @@ public class EventBattleTests
                 Assert.False(EngineLoop.Find(Pld + "Group2/BtnThamGia").GetComponent<UIButton>().isEnabled);
 
                 long silver = GameManager.playerUser.player.silver;
-                string boat = h.Run("call PhongLangDoManager.JoinGroup 1", "wait 1") + h.WaitFor("Gặp [ffff00]Trại Chủ Hắc Phong", 30);
+                // The first boat's join button (its group is 1).
+                string boat = h.Run("call PhongLangDoGroupDetail.OnBtnJoinClick", "wait 1") + h.WaitFor("Gặp [ffff00]Trại Chủ Hắc Phong", 30);
                 Assert.Equal(2, Tokens());
                 Assert.False(Harness.Shown(Pld.TrimEnd('/')));
                 Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Phong Lăng Độ", boat);
@@ -350,6 +347,20 @@ public class EventBattleTests
             // Opening the event during the battle shows the score instead of the menus.
             h.Run("call HomeMenuController.TryEnableMenu TongKim 0");
             Assert.False(Harness.Shown(Tk.TrimEnd('/')));
+        }
+    }
+
+    [Fact]
+    public void TongKim_TheSecondTiersCardJoinsThatTier()
+    {
+        using (var h = Harness.AtHome())
+        {
+            GameManager.playerUser.mainChar.level = 45;
+            h.Run("call HomeMenuController.TryEnableMenu TongKim 0", "wait 1");
+            // The card's join button is enabled at level 45; the tap is its binding's call itself.
+            Assert.True(EngineLoop.Find(Tk + "MainMenu/Group2/BtnJoin").GetComponent<UIButton>().isEnabled);
+            EngineLoop.Find(Tk + "MainMenu/Group2").GetComponent<TongKimMainGroupDetail>().OnBtnJoinGroupClick();
+            Assert.Contains("Tống Kim Cao Cấp", h.Run("wait 1", "show " + Tk + "JoinMenu/GroupType"));
         }
     }
 

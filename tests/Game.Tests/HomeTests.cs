@@ -86,7 +86,8 @@ public class HomeTests
         }
     }
 
-    // J11: the settings page shows the contacts, switches the sound and logs out to the sign-in form.
+    // J11: the settings page shows the contacts, opens Võ Lâm Phổ, switches the sound and logs out
+    // to the sign-in form.
     [Fact]
     public void Settings_ShowsContactsSwitchesSoundAndLogsOut()
     {
@@ -97,6 +98,9 @@ public class HomeTests
             Assert.Contains(Settings + "areaQuit/Child0: Tài khoản: tieudao", page);
             Assert.Contains(Settings + "areaInfo/Child0: Hỗ trợ: 1900 6868", page);
             Assert.Contains(Settings + "areaInfo/Child1: Hỗ trợ: hotro@vothuat.vn", page);
+            Assert.Contains("HomeMenuController/VoLamPhoObj/lblTitle: Võ Lâm Phổ", h.Run("click " + Settings + "areaGiftcode/BtnVoLamPho", "wait 1"));
+            Assert.Equal(HomeMenuController.GameMenu.VoLamPho, History()[History().Count - 1]);
+            h.Run("call HomeMenuController.OnClickCloseMenu");
 
             h.Run("call SettingMenuController.SetMusicSFX false", "click " + Settings + "btnClose", "call HomeMenuController.TryEnableMenu SettingMenu 0");
             Assert.False(SoundManager.staticScript.StatusOfSounds);

@@ -145,9 +145,11 @@ public class MiniGameTests
             Assert.Contains(Ott + "PlayerEnemy/Avatar/LblLevel: 27", match);
             Assert.Equal(300, GameManager.playerUser.player.coin);
 
-            h.Run("wait 3");
-            Assert.Equal(GameText.OTT_WIN, HandResult("Hand1"));
-            Assert.Equal(GameText.OTT_LOSE, HandResult("Hand2"));
+            // The hands' clip ends: each turns to the hand played and shows its result.
+            string result = h.Run("wait 3");
+            Assert.Contains(Ott + "Hand1/LblResult: " + GameText.OTT_WIN, result);
+            Assert.Contains(Ott + "Hand2/LblResult: " + GameText.OTT_LOSE, result);
+            Assert.Equal("ott_la", EngineLoop.Find(Ott + "Hand2").GetComponent<UISprite>().spriteName);
             Assert.Equal(395, GameManager.playerUser.player.coin);
             Assert.True(EngineLoop.Find(Ott + "BtnNextGame").activeSelf);
 

@@ -61,7 +61,8 @@ public class PaymentTests
             Assert.Contains(Silver + "LblTotalPoint: 10", bought);
             Assert.False(EngineLoop.Find(Silver + "BtnBuy1").GetComponent<UIButton>().isEnabled);
 
-            string bonus = h.Run("call PopupBuySilverManager.GetRewardBonus ms_10", "wait 1");
+            // The milestones share one name: "#2" is the second.
+            string bonus = h.Run("click " + Silver + "GridListItem/PrefapReward(Clone)#2", "wait 1");
             Assert.Contains(Reward + "LblName: [00ff00]Tinh Thiết[-]", bonus);
         }
     }

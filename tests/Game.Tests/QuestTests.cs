@@ -166,6 +166,8 @@ public class QuestTests
             Assert.Contains(Achievement + "scrollViewAchievements/Grid/001/LblDescription: [ff0000]Hoàn thành: 12/50[-]", list);
             Assert.Contains(Achievement + "lblCompleteStatus: [00ff00]Hoàn thành: 25/20[-]", list);
             Assert.Contains(Achievement + "btnReceive/Child0: Nhận thưởng", list);
+            // A reward slot, named by its index, shows its item.
+            Assert.Contains("PopupMenuController/PopupItemInfo/LblName: [ffffff]Hồi Huyết Đan[-]", h.Run("click " + Achievement + "1"));
 
             string received = h.Run("call AchievementMenuController.onBtnReceiveClick", "wait 1");
             Assert.Contains("PopupMenuController/PopupReward/listReward1/LblName: [ffffff]Hồi Huyết Đan[-]", received);
@@ -189,7 +191,7 @@ public class QuestTests
                 Assert.Contains(Achievement + "lblCompleteStatus: [ff0000]Hoàn thành: 12/50[-]", pvp);
                 Assert.Contains(Achievement + "lblAhievement: Võ lâm cao thủ", pvp);
                 Assert.False(EngineLoop.Find(Achievement + "btnReceive").GetComponent<UIButton>().isEnabled);
-                Assert.False(Harness.Shown(Achievement + "listItemReward1"));
+                Assert.False(Harness.Shown(Achievement + "1"));
                 h.Run("call HomeMenuController.OnClickCloseMenu", "wait 1");
 
                 Harness.Use(data, "achievement", "view.json", "view.fail.json");
@@ -232,19 +234,17 @@ public class QuestTests
         }
     }
 
-    // J54: a node that costs more points than the player has asks nothing and sends nothing.
+    // J54: a node that costs more points than the player has asks nothing and sends nothing. The
+    // nodes share one name: "#4" is the fourth.
     [Fact]
     public void MatDo_TooFewPoints()
     {
         using (var h = new Harness())
         {
             Open(h, "MatDo");
-            int before = h.Output.ToString().Length;
-            EngineLoop.Find(MatDo).GetComponent<MatDoMenuController>().OnClickExchangeItem(Node(4));
-            h.Run("wait 1");
-            Assert.DoesNotContain("ConfirmMessage", h.Output.ToString().Substring(before));
-            EngineLoop.Find(MatDo).GetComponent<MatDoMenuController>().OnClickExchangeItem(Node(3));
-            Assert.Equal("Dùng [ffff00]20[-] mật đồ để đổi vật phẩm này?", EngineLoop.Find("SystemManager/ConfirmMessage/LblMessage").GetComponent<UILabel>().text);
+            const string exchange = "call MatDoMenuController.OnClickExchangeItem " + MatDo + "EventScroll/Grid/ItemPrefab(Clone)#";
+            Assert.DoesNotContain("ConfirmMessage", h.Run(exchange + "4", "wait 1"));
+            Assert.Contains(Confirm + "Dùng [ffff00]20[-] mật đồ để đổi vật phẩm này?", h.Run(exchange + "3"));
         }
     }
 

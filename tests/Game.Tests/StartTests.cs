@@ -119,6 +119,9 @@ public class SignInPathTests
             h.Run("type SdkControls/obNhapCode(Clone)/txtCode " + code, "call NhapCodeControls.handle_activeCode", "wait 1");
             Assert.Equal(1, SdkControls.It._profile.SmsStatus);
             Assert.False(EngineLoop.Find("SdkControls/obTaikhoan(Clone)/btnBaovetaikhoan").GetComponent<UIButton>().enabled);
+            // The protected account's panel shows the lock on its protect button.
+            Assert.Same(EngineLoop.Find("SdkControls/obTaikhoan(Clone)").GetComponent<TaiKhoanControls>().UILockTaiKhoan,
+                EngineLoop.Find("SdkControls/obTaikhoan(Clone)/btnBaovetaikhoan/Lock").GetComponent<UI2DSprite>().sprite2D);
             Assert.Equal("false", PlayerPrefs.GetString("RegFastAcount"));
         }
     }
