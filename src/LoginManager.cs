@@ -156,6 +156,10 @@ public class LoginManager : MonoBehaviour
             {
                 homeScene[i].SendMessage("Start");
             }
+            // The battle loads its main character and starts fighting once (BattleManager.FirstLoadMain):
+            // a second entry does so for the new player, and the home scene's set-up waits for that load.
+            BattleManager.StaticScript.CharacterMain.GetComponent<BattleCharacterManager>().LoadInfoCard(GameManager.playerUser.mainChar, GameManager.playerUser.player.id);
+            BattleManager.StaticScript.ShowNextBattle();
         }
         homeOpened = true;
     }

@@ -76,14 +76,14 @@ public class TangLongCocManager : MzMenuController
     }
 
     /// <summary>
-    /// Copies only selected fields into a fresh result, so coin_remain, silver_remain, item and
-    /// point_refresh from the response are not kept here; the two nested blocks keep the last
-    /// values when the response omits them.
+    /// Copies only selected fields into a fresh result, so silver_remain and item from the
+    /// response are not kept here; the two nested blocks keep the last values when the response
+    /// omits them.
     /// </summary>
     private void OnRequestGetTlcSuccess(string result)
     {
         TlcResult _infoTlc = MzConverter.JsonToObject<TlcResult>(result);
-        _infoResult = new TlcResult();
+        _infoResult = new TlcResult { top_tanglongcoc = _infoResult.top_tanglongcoc, point_exchange_item = _infoResult.point_exchange_item };
         _infoResult.items_exchange = _infoTlc.items_exchange;
         _infoResult.current_point = _infoTlc.current_point;
         _infoResult.total_point = _infoTlc.total_point;

@@ -90,6 +90,9 @@ public class EventHubTests
             Assert.Contains(Tlc + "LblCoin: [fbf223]10[-](+5 điểm)", refresh);
             Assert.Contains(Tlc + "ScrollItemTrade/Grid/000/LblItem2: x20,000", refresh);
             Assert.Equal(340, GameManager.playerUser.player.coin);
+            // The refresh's answer has no reward list or ranking: the reward popup keeps the last ones.
+            Assert.Contains("PopupSuKienManager/TlcPopup/ScrollDoiThuongTlc/Grid/000/LblName: Bí Phổ Thần Bí",
+                h.Run("call TangLongCocManager.OnBtnDoiThuongClick", "call PopupTLCManager.OnGroupChangeValue", "wait 1"));
         }
     }
 

@@ -116,6 +116,8 @@ public class HomeTests
             Assert.Equal("Tiêu Dao Khách", GameManager.playerUser.player.name);
             Assert.Equal("Tiêu Dao Khách", EngineLoop.Find("HudController/HudAvatar/LblName").GetComponent<UILabel>().text);
             Assert.False(string.IsNullOrEmpty(ServerManager.token));
+            // The HUD shows the reloaded player's strength and health, as after the first login.
+            Assert.Equal(GameManager.playerUser.mainChar.numMetaPower.ToString(), EngineLoop.Find("HudController/HudMetaPower").GetComponent<UILabel>().text);
         }
     }
 
