@@ -38,6 +38,13 @@ public class UIToggle : MonoBehaviour
         EventDelegate.Execute(onChange);
     }
 
+    /// <summary>A tap: turns the toggle on (one outside a group flips), when it is enabled and its
+    /// object is shown.</summary>
+    public void Press()
+    {
+        if (enabled && gameObject.activeInHierarchy) Set(group == 0 ? !mIsActive : true);
+    }
+
     /// <summary>The toggle of the group that is on, or null.</summary>
     public static UIToggle GetActiveToggle(int group)
     {

@@ -15,7 +15,7 @@ public class Player
     {
         "DebugManager", "ServerManager", "RequestManager", "GameManager AssetBundleManager", "SystemManager", "LoginManager",
         "SdkControls", "CameraManager", "SoundManager", "TimeServerController", "HomeMenuController",
-        "HudController", "PopupMenuController", "BattleManager", "ChatManager", "NotificationController",
+        "HudController ChatManager", "PopupMenuController", "BattleManager", "NotificationController",
         "TutorialManager", "NewbieTutorial SkillMenuTutorial PvpMenuTutorial FollowerTutorial", "BattleMapManager", "BattleMobBossMapController", "VL_EffectsManager", "BattleCubeManager",
         "IntroController", "PushNotificationManager", "HudEffectController", "PopupGiftcode", "BattlePvpController", "BattleBossHkController",
         "BattlePldController", "BattleTongKimController", "BattleThienTamThapController", "BattleViemDeController", "BattleToDoiController",
@@ -25,7 +25,7 @@ public class Player
 
     /// <summary>The objects of the home scene, which the game opens after login
     /// (LoginManager.OpenHomeScene): inactive until then.</summary>
-    public static readonly string[] HomeScene = { "HomeMenuController", "HudController", "BattleManager", "ChatManager" };
+    public static readonly string[] HomeScene = { "HomeMenuController", "HudController", "BattleManager" };
 
     readonly TextWriter output;
     readonly Dictionary<UILabel, string> shown = new Dictionary<UILabel, string>();
@@ -40,7 +40,8 @@ public class Player
     {
         EngineLoop.PlaceholderComponentAdded = added => { CompletePrefab(added); NameLists(added); AddScripts(added); Link(added); };
         Resources.SheetSprites = SpriteSheets;
-        EngineLoop.HiddenAtStart = type => typeof(MzMenuController).IsAssignableFrom(type) || typeof(MzPopupController).IsAssignableFrom(type);
+        EngineLoop.HiddenAtStart = type => typeof(MzMenuController).IsAssignableFrom(type) || typeof(MzPopupController).IsAssignableFrom(type)
+            || typeof(VL_BaseUIEffect).IsAssignableFrom(type);
         var roots = new List<GameObject>();
         foreach (string classes in StartScene)
         {
@@ -238,7 +239,27 @@ public class Player
         { "PopupClanController.panelClanDetails.tabClanTower.ImageBoss", "BossFrame" },
     };
 
-    /// <summary>Sets the fields that SceneLinks and SceneSprites name, and the frames of SceneFrames.</summary>
+    /// <summary>The toggles of the scene and the handlers it binds, by the object: "Screen.field"
+    /// (each object of a list field), or "Screen.field/child" for an object under it. The toggle's
+    /// group (0: none) and whether it starts on; then, where the scene binds one, the list that
+    /// runs the handler ("onClick" of its UIButton or "onChange" of its UIToggle) and the screen's
+    /// method, given the object where it takes one.</summary>
+    static readonly (string key, int group, bool on, string list, string method)[] SceneToggles =
+    {
+        ("PopupTLCManager.TgDoiThuong", 0, false, "onChange", "OnGroupChangeValue"),
+        ("KinhMachMenuController.KmTypePrefab", 1, false, "onClick", "OnClickBtnKmType"),
+        ("PopupUpgradeItemController.TabThuyTinh/0", 5032, true, "onClick", "OnBtnGroupThuyTinhClick"),
+        ("PopupUpgradeItemController.TabThuyTinh/1", 5032, false, "onClick", "OnBtnGroupThuyTinhClick"),
+        ("PopupUpgradeItemController.TabThuyTinh/2", 5032, false, "onClick", "OnBtnGroupThuyTinhClick"),
+        ("PopupClanController.panelClanDetails.tabButtons", 2, false, null, null),
+        ("OneTwoThreeMenuController.ListToggleBet", 3, false, null, null),
+        ("OneTwoThreeMenuController.List123", 4, false, null, null),
+        ("PopupBossFightingController.ScoreTab", 5, false, null, null),
+        ("PopupBossFightingController.StealTab", 5, false, null, null),
+    };
+
+    /// <summary>Sets the fields that SceneLinks and SceneSprites name, the frames of SceneFrames
+    /// and the toggles of SceneToggles.</summary>
     static void Link(Component added)
     {
         foreach (var (key, holder, field) in Fields(added))
@@ -253,6 +274,21 @@ public class Player
                 Transform frame = new GameObject(value).transform, framed = ObjectOf(target).transform;
                 frame.SetParent(framed.parent, false);
                 framed.SetParent(frame, false);
+            }
+            foreach (var t in SceneToggles)
+            {
+                if (t.key != key && !t.key.StartsWith(key + "/")) continue;
+                var objects = field.GetValue(holder) as System.Collections.IList ?? new[] { target };
+                foreach (UnityEngine.Object o in objects)
+                {
+                    GameObject go = t.key == key ? ObjectOf(o) : ObjectOf(o).transform.Find(t.key.Substring(key.Length + 1)).gameObject;
+                    UIToggle toggle = go.GetComponent<UIToggle>();
+                    toggle.group = t.group;
+                    toggle.value = t.on;
+                    if (t.method == null) continue;
+                    var given = added.GetType().GetMethod(t.method).GetParameters().Length > 0 ? new UnityEngine.Object[] { go } : new UnityEngine.Object[0];
+                    (t.list == "onChange" ? toggle.onChange : go.GetComponent<UIButton>().onClick).Add(new EventDelegate((MonoBehaviour)added, t.method, given));
+                }
             }
         }
     }
@@ -485,11 +521,15 @@ public class Player
         return go;
     }
 
+    /// <summary>A tap on the object: its toggle turns on (or flips), then its button runs.</summary>
     void Click(string path)
     {
-        UIButton button = Require(path).GetComponent<UIButton>();
-        if (button == null) throw new ArgumentException("no button at " + path);
-        button.Press();
+        GameObject go = Require(path);
+        var toggle = (UIToggle)go.GetComponent(typeof(UIToggle));
+        var button = (UIButton)go.GetComponent(typeof(UIButton));
+        if (toggle == null && button == null) throw new ArgumentException("no button or toggle at " + path);
+        if (toggle != null) toggle.Press();
+        if (button != null) button.Press();
     }
 
     void Type(string rest)

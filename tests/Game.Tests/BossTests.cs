@@ -178,8 +178,7 @@ public class BossTests
             Assert.Contains(Dialog + "Không thể cướp lúc này", h.Run("call PopupBossFightingController.OnClickBtnSteal", "wait 1"));
 
             h.WaitFor("Đang hồi phục", 20);
-            EngineLoop.Find(Fight + "StealTab").GetComponent<UIToggle>().value = true;
-            string list = h.Run("call PopupBossFightingController.OnClickBtnSteal", "wait 1");
+            string list = h.Run("click " + Fight + "StealTab", "call PopupBossFightingController.OnClickBtnSteal", "wait 1");
             Assert.Contains(Fight + "LblStealStatus: Đang cập nhật...", list);
             Assert.Contains("LblName: Kiếm Khách - Lv.32\\nThiên Long", list);
             Assert.Contains("LblName: Tiểu Long Nữ - Lv.30\\nCổ Mộ", list);

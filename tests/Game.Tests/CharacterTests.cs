@@ -223,8 +223,7 @@ public class CharacterTests
         {
             string settings = h.Run("call HudController.OnClickBtnPrivateSetting");
             Assert.Contains("PopupMenuController/PopupPrivateSetting/fieldWhiteItem/Child0: Trang bị trắng", settings);
-            EngineLoop.Find("PopupMenuController/PopupPrivateSetting/fieldWhiteItem/Child1").GetComponent<UIToggle>().value = true;
-            h.Run("call PopupPrivateSettingController.SubmitNewSetting", "wait 1");
+            h.Run("click PopupMenuController/PopupPrivateSetting/fieldWhiteItem/Child1", "call PopupPrivateSettingController.SubmitNewSetting", "wait 1");
             Assert.True(GameManager.playerUser.setting.setting_sell_item[0]);
             Assert.False(GameManager.playerUser.setting.setting_sell_item[1]);
             Assert.False(Harness.Shown("PopupMenuController/PopupPrivateSetting"));
@@ -269,8 +268,8 @@ public class CharacterTests
     {
         using (var h = Harness.AtHome())
         {
-            h.Run("call HomeMenuController.TryEnableMenu KinhMach 0", "wait 1");
-            string view = h.Run("call KinhMachMenuController.OnClickBtnKmType " + KinhMach + "KmTypeColumn/0");
+            // Opening loads the first type through its button.
+            string view = h.Run("call HomeMenuController.TryEnableMenu KinhMach 0", "wait 1");
             Assert.Contains(KinhMach + "LblLevel: Tầng 1", view);
             Assert.Contains(KinhMach + "LblProgress: Tiến độ 2/20", view);
             Assert.Contains(KinhMach + "LblCost: 4/2", view);
@@ -282,6 +281,7 @@ public class CharacterTests
             Assert.Contains(KinhMach + "LblProgress: Tiến độ 3/20", active);
             Assert.Contains(KinhMach + "LblCost: 2/2", active);
             Assert.Equal(2, GameManager.playerUser.GetItemById("it_6202").quantity);
+            Assert.Contains(KinhMach + "LblProgress: Tiến độ 1/20", h.Run("click " + KinhMach + "KmTypeColumn/1"));
         }
     }
 
@@ -295,7 +295,7 @@ public class CharacterTests
             File.Copy(Path.Combine(data, "kinhmach", "active.fail.json"), Path.Combine(data, "kinhmach", "active.json"), true);
             using (var h = Harness.AtHome(data))
             {
-                h.Run("call HomeMenuController.TryEnableMenu KinhMach 0", "wait 1", "call KinhMachMenuController.OnClickBtnKmType " + KinhMach + "KmTypeColumn/0");
+                h.Run("call HomeMenuController.TryEnableMenu KinhMach 0", "wait 1");
                 string failed = h.Run("call KinhMachMenuController.OnClickBtnUpgrade", "wait 1");
                 Assert.Contains("Đả thông kinh mạch thất bại", failed);
                 Assert.Contains(KinhMach + "LblCost: 2/2", failed);

@@ -106,7 +106,9 @@ public class ClanTests
             Assert.False(tabs[2].gameObject.activeSelf);
             Assert.True(Harness.Shown(Info + "buttonJoin") && Harness.Shown(Info + "buttonBack"));
 
-            string joined = h.Run("click " + Info + "buttonJoin", "wait 1");
+            // Joining restarts the chat for the clan's room.
+            string joined;
+            Assert.Contains("WS closed /chat/", h.ServerLog(out joined, "click " + Info + "buttonJoin", "wait 1"));
             Assert.Contains(Dialog + "Bạn đã trở thành thành viên của bang Hắc Phong Trại", joined);
         }
     }
@@ -270,13 +272,10 @@ public class ClanTests
     const string Confirm = "SystemManager/ConfirmMessage/LblMessage: ";
     const string Members = Details + "tabClanMembers.scrollView/Grid/";
 
-    /// <summary>Turns on one tab of the clan details (the scene's tab toggles are one group).</summary>
+    /// <summary>Taps one tab of the clan details (the scene's tab toggles are one group).</summary>
     static string Tab(Harness h, int index)
     {
-        var tabs = PopupClanController_().panelClanDetails.tabButtons;
-        for (int i = 0; i < tabs.Length; i++) if (i != index) tabs[i].value = false;
-        tabs[index].value = true;
-        return h.Run("wait 1");
+        return h.Run("click " + Details + "tabButtons" + index, "wait 1");
     }
 
     [Fact]

@@ -201,6 +201,7 @@ public class ClockSoundTests
         {
             Home(h);
             GameObject effect = HudEffectController.staticScript.LevelUpeffect.gameObject;
+            Assert.False(effect.activeSelf);
             Assert.Contains("HudController/HudAvatar/LblLevel: 26", Pause(h, false, "wait 1"));
             Assert.True(effect.activeSelf);
             h.Run("wait 1.5");

@@ -213,8 +213,8 @@ public class EventHubTests
         using (var h = Harness.AtHome())
         {
             h.Run("call HomeMenuController.TryEnableMenu EventMenu 0", "wait 2", Tab("02.BtnTangLongCoc"), "wait 1");
-            // Opening turns the reward tab's toggle on; its binding is the toggle's onChange.
-            string open = h.Run("call TangLongCocManager.OnBtnDoiThuongClick", "call PopupTLCManager.OnGroupChangeValue", "wait 1");
+            // Opening turns the reward tab's toggle on, and its onChange fills the tab.
+            string open = h.Run("call TangLongCocManager.OnBtnDoiThuongClick", "wait 1");
             Assert.True(EngineLoop.Find(TlcPopup + "TgDoiThuong").GetComponent<UIToggle>().value);
             Assert.Contains(TlcPopup + "LblPoint: " + GameText.EVT_TLC_CURRENT_POINT + ": [fbf223]40", open);
             Assert.Contains(TlcPopup + "ScrollDoiThuongTlc/Grid/000/LblName: Bí Phổ Thần Bí", open);
@@ -230,9 +230,8 @@ public class EventHubTests
             Assert.Contains(TlcPopup + "ScrollDoiThuongTlc/Grid/000/LblName: Huyền Tinh", traded);
             Assert.Contains(GameManager.playerUser.listItem, x => x.parent_id == "item_bipho");
 
-            // The ranking tab.
-            EngineLoop.Find(TlcPopup + "TgDoiThuong").GetComponent<UIToggle>().value = false;
-            string top = h.Run("call PopupTLCManager.OnGroupChangeValue", "wait 1");
+            // A tap on the toggle turns it off: the ranking tab.
+            string top = h.Run("click " + TlcPopup + "TgDoiThuong", "wait 1");
             Assert.Contains(TlcPopup + "LblPoint: " + GameText.EVT_TLC_ALLPOINT + ": [fbf223]120", top);
             Assert.Contains(TlcPopup + "ScrollTopTlc/Grid/000/LblName: KiemKhach", top);
             Assert.Contains(TlcPopup + "ScrollTopTlc/Grid/001/LblRank: " + GameText.EVT_TLC_RANK + " 2", top);

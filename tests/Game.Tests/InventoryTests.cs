@@ -334,10 +334,7 @@ public class InventoryTests
             Assert.Contains("Bạn nhận được 2", h.Run("call PopupUpgradeMaterialController.OnClickOk", "wait 1"));
             Assert.Equal(3, Item("it_5020").quantity);
 
-            // The crystal groups are toggles of one group, named 0 (green) to 2 (purple), as the prefab holds them.
-            var green = EngineLoop.Find(Up + "TabThuyTinh/0").GetComponent<UIToggle>();
-            green.group = 5032;
-            green.value = true;
+            // The crystal groups are toggles of one group, named 0 (green) to 2 (purple), the green one on.
             string crystals = h.Run("call PopupUpgradeItemController.OnClickSwitchMenu " + Up + "BtnThuyTinh", "wait 1");
             Assert.Contains(Up + "ListGroupThuyTinh0/LblItemRequire: [00ff00]7[-]/[00ff00]3", crystals);
             Assert.Contains("LblMessage(Clone): Nâng cấp thất bại", h.Run("call PopupUpgradeItemController.OnBtnUpgradeCrystalClick " + Up + "1", "wait 1"));
@@ -346,6 +343,7 @@ public class InventoryTests
             string merged = h.Run("call PopupUpgradeMaterialController.OnClickOk", "wait 1");
             Assert.Contains("Bạn nhận được 2 [00aeff]Thủy Tinh Trung[-]", merged);
             Assert.Equal(1, Item("it_5011").quantity);
+            Assert.Contains("/item/crystalview {\"type\":\"PURPLE\"}", h.ServerLog(out _, "click " + Up + "TabThuyTinh/2", "wait 1"));
         }
     }
 

@@ -21,9 +21,10 @@ public class MiniGameTests
         h.EnterHome();
     }
 
-    static void Toggle(string path)
+    /// <summary>A tap on a toggle (the bets and the hands are each one group).</summary>
+    static void Toggle(Harness h, string path)
     {
-        EngineLoop.Find(path).GetComponent<UIToggle>().value = true;
+        h.Run("click " + path);
     }
 
     static string Letter(int index)
@@ -115,8 +116,8 @@ public class MiniGameTests
     static string PlayOtt(Harness h, string hand)
     {
         h.Run("call HomeMenuController.TryEnableMenu OneTwoThree 0", "wait 1");
-        Toggle(Ott + "Bet2");
-        Toggle(Ott + hand);
+        Toggle(h, Ott + "Bet2");
+        Toggle(h, Ott + hand);
         return h.Run("call OneTwoThreeMenuController.OnClickBtnPlay", "wait 1");
     }
 
@@ -426,7 +427,7 @@ public class MiniGameTests
             Assert.Equal(2, GameManager.playerUser.GetItemByParentId("item_tuongphungtinvat").quantity);
             Assert.True(EngineLoop.Find(TuongPhung + "btnClaim").GetComponent<UIButton>().isEnabled);
 
-            Toggle(TuongPhung + "togSpecialReward");
+            Toggle(h, TuongPhung + "togSpecialReward");
             string claim = h.Run("call TuongPhungMenuController.OnClickBtnClaimReward", "wait 1");
             Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 30", claim);
             Assert.Contains("HudController/LblSilver: 155,400", claim);

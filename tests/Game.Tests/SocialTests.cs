@@ -10,7 +10,7 @@ using Xunit;
 
 public class SocialTests
 {
-    const string Chat = "ChatManager/ChatLogObject: ";
+    const string Chat = "HudController/ChatLogObject: ";
 
     /// <summary>Another player on the chat socket: sends one frame, as a second client would.</summary>
     static void OtherClientSays(Harness h, string frame)
@@ -31,17 +31,18 @@ public class SocialTests
         using (var h = new Harness())
         {
             string open = h.EnterHome();
-            h.Run("call ChatManager.OnClickEnableMenu", "wait 1");
+            // The HUD's chat tab opens the chat on the HUD's object, on the socket opened at login.
+            Assert.DoesNotContain("WS open /chat/", h.ServerLog(out _, "call HudController.OnClickBtnChatGroup", "wait 1"));
             Assert.Contains(Chat + "[ffff00]Kênh Thế giới: [-] \\n[url=playerId|p_200118][u]Kiếm Khách:[/u][/url]", open);
             Assert.Contains("Chúc mọi người một ngày vui vẻ![-]\\n", open);
 
             string local = h.Run("call ChatManager.OnClickBtnLocal", "wait 1",
-                "type ChatManager/InputChatBox Xin chào các bạn :)", "call ChatManager.OnClickBtnSend");
+                "type HudController/InputChatBox Xin chào các bạn :)", "call ChatManager.OnClickBtnSend");
             Assert.Contains("Ai đi Hắc Phong Trại cùng không?", local);
             string mine = h.WaitFor("Xin chào các bạn", 5);
             Assert.Contains("[url=playerId|100001][u]tieudao:[/u][/url]", mine);
             Assert.Contains("[FFCC9E]Xin chào các bạn :)[-]\\n", mine);
-            Assert.Equal("", EngineLoop.Find("ChatManager/InputChatBox").GetComponent<UIInput>().value);
+            Assert.Equal("", EngineLoop.Find("HudController/InputChatBox").GetComponent<UIInput>().value);
 
             h.Run("call ChatManager.OnClickBtnPublic", "wait 1");
             OtherClientSays(h, "{\"text\": \"Có ai bán Huyền Tinh không?\", \"toRoom\": \"PUBLIC\"}");
@@ -58,20 +59,20 @@ public class SocialTests
         {
             h.EnterHome();
             h.Run("call ChatManager.OnClickEnableMenu", "wait 1");
-            string tooLong = h.Run("type ChatManager/InputChatBox " + new string('a', 69), "call ChatManager.OnClickBtnSend", "wait 1");
+            string tooLong = h.Run("type HudController/InputChatBox " + new string('a', 69), "call ChatManager.OnClickBtnSend", "wait 1");
             Assert.Contains("LblMessage(Clone): Tin nhắn quá dài", tooLong);
-            Assert.Equal(new string('a', 69), EngineLoop.Find("ChatManager/InputChatBox").GetComponent<UIInput>().value);
+            Assert.Equal(new string('a', 69), EngineLoop.Find("HudController/InputChatBox").GetComponent<UIInput>().value);
 
             // Quotes and backslashes are dropped before the limit: 68 letters and a quote go out.
-            h.Run("type ChatManager/InputChatBox \"" + new string('b', 68) + "\\", "call ChatManager.OnClickBtnSend");
+            h.Run("type HudController/InputChatBox \"" + new string('b', 68) + "\\", "call ChatManager.OnClickBtnSend");
             Assert.Contains("[FFCC9E]" + new string('b', 68) + "[-]", h.WaitFor(new string('b', 68), 5));
 
             // A blank message sends nothing; the System tab hides the input; without a clan the
             // Clan tab is disabled.
-            Assert.DoesNotContain(Chat, h.Run("type ChatManager/InputChatBox    ", "call ChatManager.OnClickBtnSend", "wait 2"));
+            Assert.DoesNotContain(Chat, h.Run("type HudController/InputChatBox    ", "call ChatManager.OnClickBtnSend", "wait 2"));
             Assert.Contains(Chat + "[ffff00]Kênh Hệ thống: [-] \\n", h.Run("call ChatManager.OnClickBtnSystem"));
-            Assert.False(Harness.Shown("ChatManager/GroupChatInput"));
-            Assert.False(EngineLoop.Find("ChatManager/BtnClan").GetComponent<UIButton>().isEnabled);
+            Assert.False(Harness.Shown("HudController/GroupChatInput"));
+            Assert.False(EngineLoop.Find("HudController/BtnClan").GetComponent<UIButton>().isEnabled);
         }
     }
 
@@ -148,11 +149,11 @@ public class SocialTests
                 Assert.NotEqual("3", EngineLoop.Find("NotificationController/BadgeQUEST/label").GetComponent<UILabel>().text);
 
                 // A clan member's Clan tab is enabled; what is sent there comes back to the clan room only.
-                Assert.True(EngineLoop.Find("ChatManager/BtnClan").GetComponent<UIButton>().isEnabled);
+                Assert.True(EngineLoop.Find("HudController/BtnClan").GetComponent<UIButton>().isEnabled);
                 string clan = h.Run("call ChatManager.OnClickBtnClan", "wait 1");
                 Assert.Contains(Chat + "[ffff00]Kênh Bang - [ff00ff] Thiên Long Bang[-]: [-] \\n", clan);
                 Assert.DoesNotContain("Nhiệm vụ mới", clan);
-                string mine = h.Run("type ChatManager/InputChatBox Tối nay đánh boss bang", "call ChatManager.OnClickBtnSend", "wait 1");
+                string mine = h.Run("type HudController/InputChatBox Tối nay đánh boss bang", "call ChatManager.OnClickBtnSend", "wait 1");
                 if (!mine.Contains("Tối nay đánh boss bang"))
                 {
                     mine = h.WaitFor("Tối nay đánh boss bang", 5);
