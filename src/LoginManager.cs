@@ -39,7 +39,7 @@ public class LoginManager : MonoBehaviour
     /// The root objects of the home scene, closed until a player is loaded.
     /// </summary>
     static readonly List<GameObject> homeScene = new List<GameObject>();
-    static bool homeOpened;
+    bool homeOpened;
 
     void Awake()
     {

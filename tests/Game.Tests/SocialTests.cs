@@ -39,7 +39,7 @@ public class SocialTests
             string local = h.Run("call ChatManager.OnClickBtnLocal", "wait 1",
                 "type HudController/InputChatBox Xin chào các bạn :)", "call ChatManager.OnClickBtnSend");
             Assert.Contains("Ai đi Hắc Phong Trại cùng không?", local);
-            string mine = h.WaitFor("Xin chào các bạn", 5);
+            string mine = local + h.WaitFor("Xin chào các bạn", 5);
             Assert.Contains("[url=playerId|100001][u]tieudao:[/u][/url]", mine);
             Assert.Contains("[FFCC9E]Xin chào các bạn :)[-]\\n", mine);
             Assert.Equal("", EngineLoop.Find("HudController/InputChatBox").GetComponent<UIInput>().value);
@@ -64,8 +64,8 @@ public class SocialTests
             Assert.Equal(new string('a', 69), EngineLoop.Find("HudController/InputChatBox").GetComponent<UIInput>().value);
 
             // Quotes and backslashes are dropped before the limit: 68 letters and a quote go out.
-            h.Run("type HudController/InputChatBox \"" + new string('b', 68) + "\\", "call ChatManager.OnClickBtnSend");
-            Assert.Contains("[FFCC9E]" + new string('b', 68) + "[-]", h.WaitFor(new string('b', 68), 5));
+            string sent = h.Run("type HudController/InputChatBox \"" + new string('b', 68) + "\\", "call ChatManager.OnClickBtnSend");
+            Assert.Contains("[FFCC9E]" + new string('b', 68) + "[-]", sent + h.WaitFor(new string('b', 68), 5));
 
             // A blank message sends nothing; the System tab hides the input; without a clan the
             // Clan tab is disabled.
