@@ -120,7 +120,8 @@ public sealed class GameServerHost : IDisposable
         return fields;
     }
 
-    /// <summary>/a/b answers data/a/b.raw.json as-is, data/a/b.twice.json enveloped twice, data/a/b.json enveloped.</summary>
+    /// <summary>/a/b answers data/a/b.raw.json as-is, data/a/b.twice.json enveloped twice (its
+    /// "version" also on the inner envelope), data/a/b.json enveloped.</summary>
     string FromDataFile(string path)
     {
         string rel = path.Trim('/');
@@ -133,7 +134,7 @@ public sealed class GameServerHost : IDisposable
             }
             if (File.Exists(file + ".twice.json"))
             {
-                return Envelope(Envelope(ReadDataFile(file + ".twice.json")));
+                return Envelope(Envelope(ReadDataFile(file + ".twice.json"), true));
             }
             if (File.Exists(file + ".json"))
             {
@@ -162,8 +163,10 @@ public sealed class GameServerHost : IDisposable
         return new JsonObject { ["error"] = new JsonObject { ["code"] = code, ["message"] = message } };
     }
 
-    /// <summary>{"status","error","data":Base64(json)}; a top-level "error" object makes it a failure.</summary>
-    static string Envelope(string json)
+    /// <summary>{"status","error","data":Base64(json)}; a top-level "error" object makes it a failure.
+    /// withVersion puts the json's "version" beside them: the client keeps the battle data's inner
+    /// envelope and checks that version at the next start.</summary>
+    static string Envelope(string json, bool withVersion = false)
     {
         int error = 0;
         JsonNode node = null;
@@ -188,6 +191,10 @@ public sealed class GameServerHost : IDisposable
             ["error"] = error,
             ["data"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(json)),
         };
+        if (withVersion)
+        {
+            envelope["version"] = node?["version"]?.DeepClone();
+        }
         return envelope.ToJsonString(JsonText);
     }
 

@@ -125,60 +125,40 @@ public class MapBattleTests
 
     // ---- J30: the field auto-battle ----
 
-    /// <summary>The server data with the fuller field fight (two mobs, a skill, exp, silver and an
-    /// auto-sold drop: battle/map.reward.json); the shipped battle/map.json stays the short fight
-    /// that the other areas' tests run beside.</summary>
-    static string RewardingData()
-    {
-        string data = Harness.CopyData();
-        File.Copy(Path.Combine(data, "battle", "map.reward.json"), Path.Combine(data, "battle", "map.json"), true);
-        return data;
-    }
-
     [Fact]
     public void FieldBattle_StartsAtHomeAndPlaysTheFightWithItsLogLootAndExp()
     {
-        string data = RewardingData();
-        try
+        using (var h = Harness.AtHome())
         {
-            using (var h = Harness.AtHome(data))
-            {
-                long exp = GameManager.playerUser.mainChar.exp;
-                string fight = h.Run("call HudController.OnClickBtnBattleHome") + h.WaitFor("Kết quả", 20);
-                Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", h.Run("show BattleMapManager/HudCurrentMap"));
-                Assert.Contains(Log + "Gặp [ffff00]Sơn Tặc", fight);
-                // The loot falls as cubes and is collected; the log, the map HUD and the purse show the reward.
-                Assert.Contains("BattleMapManager/CubePrefab(Clone)/LblName: [00ff00]Tăng Mạo", fight);
-                Assert.Contains("Kết quả: [00ff00]Thắng[-]\\nKinh nghiệm: [00ff00]+1200[-]\\nBạc: [00ff00]+300[-]\\nVật phẩm: [00ff00]Tăng Mạo[-] (đã tự bán)", fight);
-                Assert.Contains("BattleMapManager/HudCurrentMap/LblExp: Kinh nghiệm +1200", fight);
-                Assert.Contains("HudController/LblSilver: 125,700", fight);
-                Assert.Equal(exp + 1200, GameManager.playerUser.mainChar.exp);
+            long exp = GameManager.playerUser.mainChar.exp;
+            string fight = h.Run("call HudController.OnClickBtnBattleHome") + h.WaitFor("Kết quả", 20);
+            Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", h.Run("show BattleMapManager/HudCurrentMap"));
+            Assert.Contains(Log + "Gặp [ffff00]Sơn Tặc", fight);
+            // The loot falls as cubes and is collected; the log, the map HUD and the purse show the reward.
+            Assert.Contains("BattleMapManager/CubePrefab(Clone)/LblName: [00ff00]Tăng Mạo", fight);
+            Assert.Contains("Kết quả: [00ff00]Thắng[-]\\nKinh nghiệm: [00ff00]+1200[-]\\nBạc: [00ff00]+300[-]\\nVật phẩm: [00ff00]Tăng Mạo[-] (đã tự bán)", fight);
+            Assert.Contains("BattleMapManager/HudCurrentMap/LblExp: Kinh nghiệm +1200", fight);
+            Assert.Contains("HudController/LblSilver: 125,700", fight);
+            Assert.Equal(exp + 1200, GameManager.playerUser.mainChar.exp);
 
-                // The loop goes on to the next fight.
-                Assert.Contains("Đang tìm quái...\\nGặp [ffff00]Sơn Tặc", h.WaitFor("Đang tìm quái...\\nGặp", 10));
-            }
+            // The loop goes on to the next fight.
+            Assert.Contains("Đang tìm quái...\\nGặp [ffff00]Sơn Tặc", h.WaitFor("Đang tìm quái...\\nGặp", 10));
         }
-        finally { Directory.Delete(data, true); }
     }
 
     [Fact]
     public void FieldBattle_ExpPastTheThresholdLevelsUp()
     {
-        string data = RewardingData();
-        try
+        using (var h = Harness.AtHome())
         {
-            using (var h = Harness.AtHome(data))
-            {
-                // Level 26 needs 129,700 exp; the fight gives 1,200.
-                GameManager.playerUser.mainChar.exp = 129000;
-                string fight = h.WaitFor("LblLevel: 26", 20);
-                Assert.Contains("HudController/HudAvatar/LblLevel: 26", fight);
-                Assert.Equal(26, GameManager.playerUser.player.level);
-                Assert.Equal(500, GameManager.playerUser.mainChar.exp);
-                Assert.Equal(15, GameManager.playerUser.mainChar.stat_point);
-            }
+            // Level 26 needs 129,700 exp; the fight gives 1,200.
+            GameManager.playerUser.mainChar.exp = 129000;
+            string fight = h.WaitFor("LblLevel: 26", 20);
+            Assert.Contains("HudController/HudAvatar/LblLevel: 26", fight);
+            Assert.Equal(26, GameManager.playerUser.player.level);
+            Assert.Equal(500, GameManager.playerUser.mainChar.exp);
+            Assert.Equal(15, GameManager.playerUser.mainChar.stat_point);
         }
-        finally { Directory.Delete(data, true); }
     }
 
     [Fact]

@@ -635,10 +635,10 @@ public class QuestTests
                 Assert.Contains("PopupMenuController/PopupCharacterSlotInfo/LblName: [00aeff]Thiền Trượng[-] [ffff00]+3[-]", slot);
                 Assert.False(Harness.Shown("PopupMenuController/PopupSelectItem"));
                 string upgrade = Pointer(h, "PopupCharacterSlotInfoController.OnClickBtnUpgrade");
-                Assert.Contains("PopupMenuController/PopupItemUpgrade/LblEnhanceCost1: [00ff00]125,400[-] / [00ff00]5,000", upgrade);
+                Assert.Contains("PopupMenuController/PopupItemUpgrade/LblEnhanceCost1: [00ff00]126,000[-] / [00ff00]5,000", upgrade);
                 Assert.Equal("UpgradeItem", GameManager.playerUser.tutorial.check_point);
                 string enhanced = Pointer(h, "PopupUpgradeItemController.OnClickBtnSubmit1");
-                Assert.Contains("HudController/LblSilver: 120,400", enhanced);
+                Assert.Contains("HudController/LblSilver: 121,000", enhanced);
                 Assert.Contains(Tutorial + "MessageLeft/LblMessage: Cường hóa thành công! Muốn có thêm bạc và kinh nghiệm, hãy dùng Chiến đấu nhanh.", enhanced);
                 Assert.False(Harness.Shown("HomeMenuController/CharacterMenuObj"));
 

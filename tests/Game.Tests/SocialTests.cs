@@ -468,7 +468,7 @@ public class SocialTests
                 string reward = h.Run("call MailMenuController.OnClickChangeTab HomeMenuController/MailMenuObj/BtnReward", "wait 1",
                     "call MailMenuController.OnClickBtnReward " + Mails + "000", "wait 2");
                 Assert.Contains("LblMessage(Clone): Thư đã hết hạn", reward);
-                Assert.DoesNotContain("HudController/LblSilver", reward);
+                Assert.DoesNotContain("HudController/LblSilver: 125,500", reward);
                 Assert.True(Harness.Shown(Mails + "000/BtnReward"));
             }
         }

@@ -52,8 +52,8 @@ public class StartTests
         }
     }
 
-    /// <summary>Cached check-in data is reused while its version is current and downloaded again
-    /// when the server names a newer one.</summary>
+    /// <summary>Cached check-in and battle data are reused while their versions are current; the
+    /// check-in is downloaded again when the server names a newer one.</summary>
     [Fact]
     public void Boot_ReusesCachedDataWhileUpToDate()
     {
@@ -61,14 +61,17 @@ public class StartTests
         string prefs = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Guid.NewGuid().ToString("N"));
         try
         {
-            int firstReward = Boot(data, prefs);
+            string log;
+            int firstReward = Boot(data, prefs, out log);
+            Assert.Contains("GET /battle/data", log);
             string checkin = Path.Combine(data, "checkin", "config.json");
             File.WriteAllText(checkin, File.ReadAllText(checkin).Replace("\"change\": 10000", "\"change\": 77777"));
-            Assert.Equal(firstReward, Boot(data, prefs));
+            Assert.Equal(firstReward, Boot(data, prefs, out log));
+            Assert.DoesNotContain("GET /battle/data", log);
 
             string init = Path.Combine(data, "init", "data.json");
             File.WriteAllText(init, File.ReadAllText(init).Replace("\"checkin\", \"version\": \"1.0.0\"", "\"checkin\", \"version\": \"1.0.1\""));
-            Assert.Equal(77777, Boot(data, prefs));
+            Assert.Equal(77777, Boot(data, prefs, out log));
         }
         finally
         {
@@ -78,8 +81,8 @@ public class StartTests
     }
 
     /// <summary>Boots with the given server data and saved-data folder; the first check-in
-    /// reward's silver.</summary>
-    static int Boot(string data, string prefs)
+    /// reward's silver, and what the server logged meanwhile.</summary>
+    static int Boot(string data, string prefs, out string log)
     {
         using (var h = new Harness(data, start: false))
         {
@@ -87,7 +90,8 @@ public class StartTests
             PlayerPrefs.Reload();
             GameManager.itemCheckInData = null;
             h.Player.Start();
-            h.Run("wait 3");
+            string shown;
+            log = h.ServerLog(out shown, "wait 3");
             return (int)GameManager.itemCheckInData.list_reward[0].silver_change.change;
         }
     }
