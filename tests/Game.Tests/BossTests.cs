@@ -289,7 +289,7 @@ public class BossTests
             Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Thiên Tầm Tháp", fought);
             Assert.Contains("BattleMapManager/HudCurrentMap/LblExp: Kinh nghiệm +1200", fought);
             Assert.Contains(Log, fought);
-            Assert.Contains("Kết quả: [00ff00]Thắng[-]\\nKinh nghiệm: [00ff00]+1200[-]\\nBạc: [00ff00]+3000[-]", fought);
+            Assert.Contains("Kết quả: [00ff00]Thắng[-]\\nKinh nghiệm: [00ff00]+1200[-]\\nBạc: [00ff00]+3000[-]\\nVật phẩm: [ffffff]Hồi Huyết Đan[-]x2", fought);
         }
     }
 
@@ -457,6 +457,9 @@ public class BossTests
             Assert.Contains("HudController/LblSilver: 125,900", shown);
             Assert.Contains(Party + "UserDetailObj/LblName: Độc Cô Cầu Bại", shown);
             Assert.True(Harness.Shown(Party + "GroupReady"));
+            // A refresh of the helpers for hire brings others.
+            h.Run("call GodTowerMenuController.OnBtnHelpHardClick", "wait 1");
+            Assert.Contains(Friends + "000/LblName: Vô Danh Kiếm", h.Run("call PopupChooseFriendController.OnBtnRefreshClick", "wait 1"));
 
             string fought = h.Run("call GodTowerMenuController.OnBtnStartBattleClick", "wait 1") + h.WaitFor("Bạc: [00ff00]+8000", 20);
             Assert.Contains(Party + "LblTurnRemain: Lượt còn lại: 0", fought);

@@ -761,7 +761,10 @@ public class ClanTests
 
                 h.Run("click " + War + "BtnWarFight");
                 Assert.True(Harness.Shown(War + "PopupSelectLane"));
-                string fight = h.Run("click " + War + "BtnSelectLane0", "wait 1") + h.WaitFor("LblPlayerDamage: 6700", 30);
+                string fight;
+                // The fake attackers around the boss are drawn from the static characters.
+                Assert.DoesNotContain("Exception", h.ServerLog(out fight, "click " + War + "BtnSelectLane0", "wait 5"));
+                fight += h.WaitFor("LblPlayerDamage: 6700", 30);
                 const string Popup = "PopupMenuController/PopupClanWarFighting/";
                 Assert.False(Harness.Shown("HomeMenuController/ClanObj"));
                 Assert.Contains(Popup + "LblTitle: Thủ Thành Tướng Quân", fight);

@@ -181,7 +181,7 @@ public class EventHubTests
 
     const string Chest = "PopupSuKienManager/RuongThanTaiPopup/";
 
-    // J82: the silver chest lays out its rewards with the one already won covered; its first
+    // J82: the silver chest lays out its 24 rewards with the one already won covered; its first
     // opening needs no key, lands on its reward, and the next one asks a key the player lacks.
     [Fact]
     public void RuongThanTai_OpenChestForReward()
@@ -193,7 +193,7 @@ public class EventHubTests
             Assert.Contains(Chest + "LblTitle: " + GameText.EVT_RTT_SILVER_CHEST, open);
             Assert.Contains(Chest + "LblQuantity: [00ff00]0[-]/0", open);
             Assert.True(Harness.Shown(Chest + "GridItem/item_01/che_00"));
-            Assert.False(Harness.Shown(Chest + "GridItem/item_02"));
+            Assert.True(Harness.Shown(Chest + "GridItem/item_23"));
 
             string reward = h.Run("call PopupRuongThanTaiManager.OnBtnStartClick", "wait 8");
             Assert.Contains(Reward + "listReward0/LblDescription: Số lượng: 5", reward);

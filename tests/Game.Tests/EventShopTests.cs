@@ -234,6 +234,7 @@ public class EventShopTests
             Assert.Contains(Rank + "0/LblDetail: Kiếm Khách \\n Tổng điểm: [ffff00]900[-]", rank);
             Assert.Contains(Rank + "2/LblDetail: \\n Tổng điểm: [ffff00]0[-]", rank);
             Assert.Contains(Reward + "listReward0/LblDescription: Số lượng: 10", h.Run("call PopupMultiEventManager.OnBtnViewRankClick " + Rank + "0", "wait 1"));
+            Assert.Contains(Reward + "listReward0/LblDescription: Số lượng: 2", h.Run("call PopupMultiEventManager.OnBtnViewRankClick " + Rank + "2", "wait 1"));
         }
     }
 

@@ -212,6 +212,20 @@ public class FollowerSmithTests
         }
     }
 
+    // J25: a forge before the breakdown's effect ends: the effect's closing message counts what the
+    // forge gave.
+    [Fact]
+    public void Blacksmith_ForgeDuringTheBreakdownEffectIsCountedInItsMessage()
+    {
+        using (var h = new Harness())
+        {
+            EnterHome(h);
+            h.Run("call HomeMenuController.TryEnableMenu BlacksmithMenu 0", "wait 1", "call ThoRenController.OnBtnTuDongClick",
+                "call ThoRenController.OnBtnDungLuyenClick", "wait 1", "click " + Smith + "BtnRenTrangBi");
+            Assert.Contains("Đã nhận x1 [00ff00]Tăng Mạo[-]", h.Run("call ThoRenController.OnBtnGroupGreenClick", "wait 6"));
+        }
+    }
+
     // J25 rules: a failed forge still spends its material, and a full bag stops the forge.
     [Fact]
     public void Blacksmith_FailedForgeSpendsMaterialAndFullBagRefuses()

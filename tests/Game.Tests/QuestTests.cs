@@ -56,7 +56,8 @@ public class QuestTests
         }
     }
 
-    // J51: with ten quests done the milestone reward opens, is claimed, and the quest is reloaded.
+    // J51: with ten quests done the milestone reward opens, is claimed, and the quest is reloaded;
+    // its "go" leads to the quest's stage.
     [Fact]
     public void DaTau_MilestoneRewardAfterTenQuests()
     {
@@ -70,6 +71,7 @@ public class QuestTests
             Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 3", series);
             Assert.Equal(3, GameManager.playerUser.GetItemById("q_3").quantity);
             Assert.Contains(Quest + @"LblQuest: Nhiệm vụ thứ [00ff00] 4[-]\n\nDiệt sơn tặc", series);
+            Assert.Contains("HomeMenuController/MapMenuObj/DetailMapMenu/LblName: Hắc Phong Trại", h.Run("call DaTauQuestMenuController.OnClickBtnDoing", "wait 1"));
         }
     }
 

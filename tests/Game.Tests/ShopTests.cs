@@ -93,11 +93,13 @@ public class ShopTests
             h.Run("call ShopMenuController.OnClickBuyItem " + Shop + "ItemScroll/Grid/000", "type PopupMenuController/PopupUsingItem/InputQuantity 4");
             string bought = h.Run("call PopupUsingItemController.OnClickBtnUsing", "wait 1");
             Assert.Contains(Shop + "LblSilver: 10", bought);
-            Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [ff00ff]Mật Tịch Sơ Cấp[-]", bought);
+            Assert.Contains(Dialog + "Mua thành công [ff00ff]Mật Tịch Sơ Cấp[-]", bought);
 
             string songdau = h.Run("call ShopMenuController.OnClickNextShop", "wait 1");
             Assert.Contains(Shop + "LblTitle: Cửa hàng Song Đấu", songdau);
             Assert.Contains(Shop + "ItemScroll/Grid/001/LblName: [ff00ff]Thoái Cốt Đơn[-]", songdau);
+            h.Run("call ShopMenuController.OnClickBuyItem " + Shop + "ItemScroll/Grid/000", "type PopupMenuController/PopupUsingItem/InputQuantity 3");
+            Assert.Contains(Dialog + "Mua thành công [ff00ff]Tẩy Tủy Đơn[-]", h.Run("call PopupUsingItemController.OnClickBtnUsing", "wait 1"));
         }
     }
 

@@ -34,6 +34,10 @@ public class SocialTests
             h.Run("call ChatManager.OnClickEnableMenu", "wait 1");
             Assert.Contains(Chat + "[ffff00]Kênh Thế giới: [-] \\n[url=playerId|p_200118][u]Kiếm Khách:[/u][/url]", open);
             Assert.Contains("Chúc mọi người một ngày vui vẻ![-]\\n", open);
+            // A tap on a name opens that player's profile.
+            string profile = h.Run("call ChatManager.ActionOnClickPlayer p_200118", "wait 1");
+            Assert.Contains("PopupMenuController/PopupOtherPlayerInfo/LblName: Kiếm Khách", profile);
+            Assert.Contains("PopupOtherPlayerInfo/LblDescription: Bang hội: [ff00ff]Thiên Long[-]\\nLực chiến: [ffff00]2140[-]\\nDanh hiệu: [00ff00]Hiệp Khách Giang Hồ[-]\\nMôn phái: Thiếu Lâm", profile);
 
             string local = h.Run("call ChatManager.OnClickBtnLocal", "wait 1",
                 "type ChatManager/InputChatBox Xin chào các bạn :)", "call ChatManager.OnClickBtnSend");
