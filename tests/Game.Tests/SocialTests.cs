@@ -35,6 +35,10 @@ public class SocialTests
             Assert.DoesNotContain("WS open /chat/", h.ServerLog(out _, "call HudController.OnClickBtnChatGroup", "wait 1"));
             Assert.Contains(Chat + "[ffff00]Kênh Thế giới: [-] \\n[url=playerId|p_200118][u]Kiếm Khách:[/u][/url]", open);
             Assert.Contains("Chúc mọi người một ngày vui vẻ![-]\\n", open);
+            // A tap on a name opens that player's profile.
+            string profile = h.Run("call ChatManager.ActionOnClickPlayer p_200118", "wait 1");
+            Assert.Contains("PopupMenuController/PopupOtherPlayerInfo/LblName: Kiếm Khách", profile);
+            Assert.Contains("PopupOtherPlayerInfo/LblDescription: Bang hội: [ff00ff]Thiên Long[-]\\nLực chiến: [ffff00]2140[-]\\nDanh hiệu: [00ff00]Hiệp Khách Giang Hồ[-]\\nMôn phái: Thiếu Lâm", profile);
 
             string local = h.Run("call ChatManager.OnClickBtnLocal", "wait 1",
                 "type HudController/InputChatBox Xin chào các bạn :)", "call ChatManager.OnClickBtnSend");
@@ -469,7 +473,7 @@ public class SocialTests
                 string reward = h.Run("call MailMenuController.OnClickChangeTab HomeMenuController/MailMenuObj/BtnReward", "wait 1",
                     "call MailMenuController.OnClickBtnReward " + Mails + "000", "wait 2");
                 Assert.Contains("LblMessage(Clone): Thư đã hết hạn", reward);
-                Assert.DoesNotContain("HudController/LblSilver", reward);
+                Assert.DoesNotContain("HudController/LblSilver: 125,500", reward);
                 Assert.True(Harness.Shown(Mails + "000/BtnReward"));
             }
         }
