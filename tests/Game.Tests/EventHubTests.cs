@@ -90,6 +90,9 @@ public class EventHubTests
             Assert.Contains(Tlc + "LblCoin: [fbf223]10[-](+5 điểm)", refresh);
             Assert.Contains(Tlc + "ScrollItemTrade/Grid/000/LblItem2: x20,000", refresh);
             Assert.Equal(340, GameManager.playerUser.player.coin);
+            // The refresh's answer has no reward list or ranking: the reward popup keeps the last ones.
+            Assert.Contains("PopupSuKienManager/TlcPopup/ScrollDoiThuongTlc/Grid/000/LblName: Bí Phổ Thần Bí",
+                h.Run("call TangLongCocManager.OnBtnDoiThuongClick", "call PopupTLCManager.OnGroupChangeValue", "wait 1"));
         }
     }
 
@@ -181,7 +184,7 @@ public class EventHubTests
 
     const string Chest = "PopupSuKienManager/RuongThanTaiPopup/";
 
-    // J82: the silver chest lays out its rewards with the one already won covered; its first
+    // J82: the silver chest lays out its 24 rewards with the one already won covered; its first
     // opening needs no key, lands on its reward, and the next one asks a key the player lacks.
     [Fact]
     public void RuongThanTai_OpenChestForReward()
@@ -193,7 +196,7 @@ public class EventHubTests
             Assert.Contains(Chest + "LblTitle: " + GameText.EVT_RTT_SILVER_CHEST, open);
             Assert.Contains(Chest + "LblQuantity: [00ff00]0[-]/0", open);
             Assert.True(Harness.Shown(Chest + "GridItem/item_01/che_00"));
-            Assert.False(Harness.Shown(Chest + "GridItem/item_02"));
+            Assert.True(Harness.Shown(Chest + "GridItem/item_23"));
 
             string reward = h.Run("call PopupRuongThanTaiManager.OnBtnStartClick", "wait 8");
             Assert.Contains(Reward + "listReward0/LblDescription: Số lượng: 5", reward);
@@ -213,8 +216,8 @@ public class EventHubTests
         using (var h = Harness.AtHome())
         {
             h.Run("call HomeMenuController.TryEnableMenu EventMenu 0", "wait 2", Tab("02.BtnTangLongCoc"), "wait 1");
-            // Opening turns the reward tab's toggle on; its binding is the toggle's onChange.
-            string open = h.Run("call TangLongCocManager.OnBtnDoiThuongClick", "call PopupTLCManager.OnGroupChangeValue", "wait 1");
+            // Opening turns the reward tab's toggle on, and its onChange fills the tab.
+            string open = h.Run("call TangLongCocManager.OnBtnDoiThuongClick", "wait 1");
             Assert.True(EngineLoop.Find(TlcPopup + "TgDoiThuong").GetComponent<UIToggle>().value);
             Assert.Contains(TlcPopup + "LblPoint: " + GameText.EVT_TLC_CURRENT_POINT + ": [fbf223]40", open);
             Assert.Contains(TlcPopup + "ScrollDoiThuongTlc/Grid/000/LblName: Bí Phổ Thần Bí", open);
@@ -230,9 +233,8 @@ public class EventHubTests
             Assert.Contains(TlcPopup + "ScrollDoiThuongTlc/Grid/000/LblName: Huyền Tinh", traded);
             Assert.Contains(GameManager.playerUser.listItem, x => x.parent_id == "item_bipho");
 
-            // The ranking tab.
-            EngineLoop.Find(TlcPopup + "TgDoiThuong").GetComponent<UIToggle>().value = false;
-            string top = h.Run("call PopupTLCManager.OnGroupChangeValue", "wait 1");
+            // A tap on the toggle turns it off: the ranking tab.
+            string top = h.Run("click " + TlcPopup + "TgDoiThuong", "wait 1");
             Assert.Contains(TlcPopup + "LblPoint: " + GameText.EVT_TLC_ALLPOINT + ": [fbf223]120", top);
             Assert.Contains(TlcPopup + "ScrollTopTlc/Grid/000/LblName: KiemKhach", top);
             Assert.Contains(TlcPopup + "ScrollTopTlc/Grid/001/LblRank: " + GameText.EVT_TLC_RANK + " 2", top);

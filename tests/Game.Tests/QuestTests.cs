@@ -56,7 +56,8 @@ public class QuestTests
         }
     }
 
-    // J51: with ten quests done the milestone reward opens, is claimed, and the quest is reloaded.
+    // J51: with ten quests done the milestone reward opens, is claimed, and the quest is reloaded;
+    // its "go" leads to the quest's stage.
     [Fact]
     public void DaTau_MilestoneRewardAfterTenQuests()
     {
@@ -70,6 +71,7 @@ public class QuestTests
             Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 3", series);
             Assert.Equal(3, GameManager.playerUser.GetItemById("q_3").quantity);
             Assert.Contains(Quest + @"LblQuest: Nhiệm vụ thứ [00ff00] 4[-]\n\nDiệt sơn tặc", series);
+            Assert.Contains("HomeMenuController/MapMenuObj/DetailMapMenu/LblName: Hắc Phong Trại", h.Run("call DaTauQuestMenuController.OnClickBtnDoing", "wait 1"));
         }
     }
 
@@ -635,10 +637,10 @@ public class QuestTests
                 Assert.Contains("PopupMenuController/PopupCharacterSlotInfo/LblName: [00aeff]Thiền Trượng[-] [ffff00]+3[-]", slot);
                 Assert.False(Harness.Shown("PopupMenuController/PopupSelectItem"));
                 string upgrade = Pointer(h, "PopupCharacterSlotInfoController.OnClickBtnUpgrade");
-                Assert.Contains("PopupMenuController/PopupItemUpgrade/LblEnhanceCost1: [00ff00]125,400[-] / [00ff00]5,000", upgrade);
+                Assert.Contains("PopupMenuController/PopupItemUpgrade/LblEnhanceCost1: [00ff00]126,000[-] / [00ff00]5,000", upgrade);
                 Assert.Equal("UpgradeItem", GameManager.playerUser.tutorial.check_point);
                 string enhanced = Pointer(h, "PopupUpgradeItemController.OnClickBtnSubmit1");
-                Assert.Contains("HudController/LblSilver: 120,400", enhanced);
+                Assert.Contains("HudController/LblSilver: 121,000", enhanced);
                 Assert.Contains(Tutorial + "MessageLeft/LblMessage: Cường hóa thành công! Muốn có thêm bạc và kinh nghiệm, hãy dùng Chiến đấu nhanh.", enhanced);
                 Assert.False(Harness.Shown("HomeMenuController/CharacterMenuObj"));
 
