@@ -276,7 +276,7 @@ public class Player
     /// (each object of a list field), or "Screen.field/child" for an object under it. The toggle's
     /// group (0: none) and whether it starts on; then, where the scene binds one, the list that
     /// runs the handler ("onClick" of its UIButton or "onChange" of its UIToggle) and the screen's
-    /// method, given the object where it takes one.</summary>
+    /// method, given the object where it takes one. An "onClick" of group 0 is a plain button's.</summary>
     static readonly (string key, int group, bool on, string list, string method)[] SceneToggles =
     {
         ("PopupTLCManager.TgDoiThuong", 0, false, "onChange", "OnGroupChangeValue"),
@@ -284,6 +284,8 @@ public class Player
         ("PopupUpgradeItemController.TabThuyTinh/0", 5032, true, "onClick", "OnBtnGroupThuyTinhClick"),
         ("PopupUpgradeItemController.TabThuyTinh/1", 5032, false, "onClick", "OnBtnGroupThuyTinhClick"),
         ("PopupUpgradeItemController.TabThuyTinh/2", 5032, false, "onClick", "OnBtnGroupThuyTinhClick"),
+        ("TongKimMainGroupDetail.BtnJoin", 0, false, "onClick", "OnBtnJoinGroupClick"),
+        ("PhongLangDoGroupDetail.BtnThamGia", 0, false, "onClick", "OnBtnJoinClick"),
         ("PopupClanController.panelClanDetails.tabButtons", 2, false, null, null),
         ("OneTwoThreeMenuController.ListToggleBet", 3, false, null, null),
         ("OneTwoThreeMenuController.List123", 4, false, null, null),
@@ -315,9 +317,9 @@ public class Player
                 foreach (UnityEngine.Object o in objects)
                 {
                     GameObject go = t.key == key ? ObjectOf(o) : ObjectOf(o).transform.Find(t.key.Substring(key.Length + 1)).gameObject;
-                    UIToggle toggle = go.GetComponent<UIToggle>();
-                    toggle.group = t.group;
-                    toggle.value = t.on;
+                    // A button's onClick with group 0 is a plain button's: it has no toggle.
+                    UIToggle toggle = t.list == "onClick" && t.group == 0 ? null : go.GetComponent<UIToggle>();
+                    if (toggle != null) { toggle.group = t.group; toggle.value = t.on; }
                     if (t.method == null) continue;
                     var given = added.GetType().GetMethod(t.method).GetParameters().Length > 0 ? new UnityEngine.Object[] { go } : new UnityEngine.Object[0];
                     (t.list == "onChange" ? toggle.onChange : go.GetComponent<UIButton>().onClick).Add(new EventDelegate((MonoBehaviour)added, t.method, given));

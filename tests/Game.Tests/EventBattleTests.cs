@@ -246,8 +246,7 @@ public class EventBattleTests
                 Assert.False(EngineLoop.Find(Pld + "Group2/BtnThamGia").GetComponent<UIButton>().isEnabled);
 
                 long silver = GameManager.playerUser.player.silver;
-                // The first boat's join button (its group is 1).
-                string boat = h.Run("call PhongLangDoGroupDetail.OnBtnJoinClick", "wait 1") + h.WaitFor("Gặp [ffff00]Trại Chủ Hắc Phong", 30);
+                string boat = h.Run("click " + Pld + "Group1/BtnThamGia", "wait 1") + h.WaitFor("Gặp [ffff00]Trại Chủ Hắc Phong", 30);
                 Assert.Equal(2, Tokens());
                 Assert.False(Harness.Shown(Pld.TrimEnd('/')));
                 Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Phong Lăng Độ", boat);
@@ -357,10 +356,8 @@ public class EventBattleTests
         {
             GameManager.playerUser.mainChar.level = 45;
             h.Run("call HomeMenuController.TryEnableMenu TongKim 0", "wait 1");
-            // The card's join button is enabled at level 45; the tap is its binding's call itself.
-            Assert.True(EngineLoop.Find(Tk + "MainMenu/Group2/BtnJoin").GetComponent<UIButton>().isEnabled);
-            EngineLoop.Find(Tk + "MainMenu/Group2").GetComponent<TongKimMainGroupDetail>().OnBtnJoinGroupClick();
-            Assert.Contains("Tống Kim Cao Cấp", h.Run("wait 1", "show " + Tk + "JoinMenu/GroupType"));
+            // The card's join button is enabled at level 45.
+            Assert.Contains("Tống Kim Cao Cấp", h.Run("click " + Tk + "MainMenu/Group2/BtnJoin", "wait 1", "show " + Tk + "JoinMenu/GroupType"));
         }
     }
 
