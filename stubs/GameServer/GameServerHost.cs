@@ -93,7 +93,7 @@ public sealed class GameServerHost : IDisposable
         }
         else
         {
-            answer = FromDataFile(path);
+            answer = FromDataFile(path, data);
         }
         ctx.Response.ContentType = "application/json; charset=utf-8";
         await ctx.Response.WriteAsync(answer);
@@ -120,13 +120,19 @@ public sealed class GameServerHost : IDisposable
         return fields;
     }
 
-    /// <summary>/a/b answers data/a/b.raw.json as-is, data/a/b.twice.json enveloped twice, data/a/b.json enveloped.</summary>
-    string FromDataFile(string path)
+    /// <summary>/a/b answers data/a/b.V.json enveloped where the request's data holds a value V that
+    /// has such a file, else data/a/b.raw.json as-is, data/a/b.twice.json enveloped twice, data/a/b.json enveloped.</summary>
+    string FromDataFile(string path, string data)
     {
         string rel = path.Trim('/');
         if (rel.Length > 0)
         {
             string file = Path.Combine(dataDir, rel.Replace('/', Path.DirectorySeparatorChar));
+            string own = FileOfValue(file, data);
+            if (own != null)
+            {
+                return Envelope(ReadDataFile(own));
+            }
             if (File.Exists(file + ".raw.json"))
             {
                 return ReadDataFile(file + ".raw.json");
@@ -141,6 +147,27 @@ public sealed class GameServerHost : IDisposable
             }
         }
         return Envelope(Failure("error.404", "no data file for " + path).ToJsonString(JsonText));
+    }
+
+    /// <summary>file.V.json for the first string value V of the request's JSON fields that has one; else null.</summary>
+    static string FileOfValue(string file, string data)
+    {
+        JsonObject fields = null;
+        try
+        {
+            fields = JsonNode.Parse(data ?? "") as JsonObject;
+        }
+        catch (JsonException)
+        {
+        }
+        foreach (KeyValuePair<string, JsonNode> field in fields ?? new JsonObject())
+        {
+            if (field.Value is JsonValue value && value.TryGetValue(out string text) && File.Exists(file + "." + text + ".json"))
+            {
+                return file + "." + text + ".json";
+            }
+        }
+        return null;
     }
 
     /// <summary>The file's text with ${BASE} and ${WS} replaced by this server's addresses and

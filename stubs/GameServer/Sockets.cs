@@ -1,5 +1,6 @@
 // The stand-in game server (not the real one): the six WebSocket paths. Each text frame's "cmd"
-// is answered with data/ws/<path>/<cmd>.json; chat frames go on to every chat client.
+// is answered with data/ws/<path>/<cmd>.json, and a file sent is followed by its numbered
+// follow-ups (<cmd>.1.json, ...) sent unasked; chat frames go on to every chat client.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -15,6 +16,9 @@ using Microsoft.AspNetCore.Http;
 public sealed class Sockets
 {
     static readonly string[] Paths = { "/chat/", "/boss/", "/ass/join/", "/clan/war/socket/", "/oantuti/join/", "/songdau/join/" };
+
+    /// <summary>The wait before each follow-up of a file sent.</summary>
+    static readonly TimeSpan FollowUpDelay = TimeSpan.FromSeconds(1);
 
     readonly GameServerHost host;
     readonly SignIn signIn;
@@ -151,12 +155,30 @@ public sealed class Sockets
         }
     }
 
+    /// <summary>Sends the file, then, without holding up the client's frames, its follow-ups
+    /// (open.1.json, open.2.json, ... after open.json) in order, FollowUpDelay apart.</summary>
     async Task SendFile(Client client, string file)
     {
         string text = host.ReadDataFile(file);
         if (text != null)
         {
             await Send(client, text);
+            _ = SendFollowUps(client, file.Substring(0, file.Length - ".json".Length));
+        }
+    }
+
+    async Task SendFollowUps(Client client, string stem)
+    {
+        try
+        {
+            for (int n = 1; File.Exists(stem + "." + n + ".json"); n++)
+            {
+                await Task.Delay(FollowUpDelay, stopping);
+                await Send(client, host.ReadDataFile(stem + "." + n + ".json"));
+            }
+        }
+        catch (Exception e) when (e is WebSocketException || e is OperationCanceledException || e is ObjectDisposedException)
+        {
         }
     }
 

@@ -13,12 +13,15 @@ public class BossTests
     const string Dialog = "SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): ";
     const string Log = "HudController/BattleLogGroup/LblBattleLog: ";
 
-    /// <summary>The harness after sign-in at the home screen; the socket's own answers still on
-    /// their way when a test ends are delivered before the next test starts.</summary>
+    /// <summary>The harness after sign-in at the home screen, by default on a copy of the shipped
+    /// data whose boss socket sends its opening update only (the event runs on until the test ends
+    /// it); the socket's own answers still on their way when a test ends are delivered before the
+    /// next test starts.</summary>
     sealed class Home : IDisposable
     {
         readonly Harness h;
-        public Home(string dataDir = null) { h = Start(dataDir); }
+        readonly string copy;
+        public Home(string dataDir = null) { copy = dataDir == null ? DataWithSocketMessage(null) : null; h = Start(dataDir ?? copy); }
         public static implicit operator Harness(Home home) { return home.h; }
         public string Run(params string[] commands) { return h.Run(commands); }
         public string WaitFor(string text, int seconds) { return h.WaitFor(text, seconds); }
@@ -31,6 +34,7 @@ public class BossTests
                 h.Run("wait 1");
             }
             h.Dispose();
+            if (copy != null) Directory.Delete(copy, true);
         }
     }
 
@@ -49,12 +53,14 @@ public class BossTests
         return joined + h.WaitFor(until, 5);
     }
 
-    /// <summary>The shipped data with the socket's first message replaced by data/ws/boss/<cmd>.json.</summary>
+    /// <summary>The shipped data with the socket's first message replaced by data/ws/boss/<cmd>.json
+    /// (kept for a null cmd), and no follow-ups.</summary>
     static string DataWithSocketMessage(string cmd)
     {
         string data = Harness.CopyData();
         string folder = Path.Combine(data, "ws", "boss");
-        File.Copy(Path.Combine(folder, cmd + ".json"), Path.Combine(folder, "open.json"), true);
+        Harness.NoFollowUps(data, Path.Combine("ws", "boss"), "open.json");
+        if (cmd != null) File.Copy(Path.Combine(folder, cmd + ".json"), Path.Combine(folder, "open.json"), true);
         return data;
     }
 
@@ -135,7 +141,7 @@ public class BossTests
     [Fact]
     public void RevivalAndXDamage_FightAgainForCoinWhileHealing_AndTooLittleCoinIsRefused()
     {
-        string data = Harness.CopyData();
+        string data = DataWithSocketMessage(null);
         try
         {
             using (var h = new Home(data))
@@ -240,15 +246,20 @@ public class BossTests
     [Fact]
     public void SocketEndgame_EndsTheFightAndTheFieldBattleComesBack()
     {
-        string data = DataWithSocketMessage("endgame");
+        // The shipped socket follows its update unasked with the join, another's last hit and the
+        // endgame (the chat says nothing: the ticker shows the last hit alone).
+        string data = Harness.CopyData();
+        Harness.NoFollowUps(data, Path.Combine("ws", "chat"), "open.json");
+        File.Delete(Path.Combine(data, "ws", "chat", "open.json"));
         try
         {
             using (var h = new Home(data))
             {
-                string ended = Join(h, "LblMapName: Boss Hoàng Kim") + h.WaitFor("no such text", 3);
+                string ended = Join(h, "LblMapName: Boss Hoàng Kim") + h.WaitFor("LblMapName: Hắc Phong Trại", 120);
+                Assert.Contains("SystemManager/NewsMessage/LblNews: [000000]Người chơi Kiếm Khách đã tiêu diệt Hoàng Kim Đại Vương Lv.3", ended);
+                Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", ended);
                 Assert.False(PopupMenuController.staticScript.PopupBossFighting.onFightingBoss);
                 Assert.False(Harness.Shown(Fight.TrimEnd('/')));
-                Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", ended + h.WaitFor("LblMapName: Hắc Phong Trại", 15));
             }
         }
         finally { Directory.Delete(data, true); }
@@ -504,14 +515,16 @@ public class BossTests
 
     const string SatThu = "PopupMenuController/PopupBossSatThu/";
 
-    /// <summary>The data where the stage's join answers that the assassin boss is there, and the
-    /// /ass/join/ socket's first message is the given one.</summary>
+    /// <summary>A copy of the shipped data (where joining map_biankinh_01 answers that the assassin
+    /// boss is there); with a cmd, the /ass/join/ socket's first message is that one and the chat
+    /// sends no notices (none names the stage again).</summary>
     static string AssassinData(string cmd = null)
     {
         string data = Harness.CopyData();
-        File.WriteAllText(Path.Combine(data, "map", "join.json"), "{\"assassin\": true, \"assassin_id\": \"boss_traichu_15\"}");
+        if (cmd == null) return data;
+        Harness.NoFollowUps(data, Path.Combine("ws", "chat"), "open.json");
         string folder = Path.Combine(data, "ws", "ass", "join");
-        if (cmd != null) File.Copy(Path.Combine(folder, cmd + ".json"), Path.Combine(folder, "open.json"), true);
+        File.Copy(Path.Combine(folder, cmd + ".json"), Path.Combine(folder, "open.json"), true);
         return data;
     }
 
@@ -545,6 +558,9 @@ public class BossTests
     {
         WithSatThu(AssassinData(), h =>
         {
+            // The chat's notice names the stage (on the ticker); joining it answers that the assassin is there.
+            h.WaitFor("[ff0000]Boss Sát Thủ[-] xuất hiện tại [ffff00]Ngoại Ô Biện Kinh[-]!", 60);
+            Assert.Equal("map_biankinh_01", GameManager.AssassinMapId);
             string fought = JoinSatThu(h, "Đang hồi phục");
             Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Boss Sát Thủ", fought);
             Assert.Contains("BattleMapManager/listCharacter0/LblName: [ff0000]Trại Chủ Hắc Phong[-]", fought);

@@ -15,10 +15,12 @@ public class DialogTests
         return h.EnterHome();
     }
 
-    /// <summary>A copy of the shipped server data whose chat socket pushes <paramref name="push"/> on connect.</summary>
+    /// <summary>A copy of the shipped server data whose chat socket pushes <paramref name="push"/> on
+    /// connect, and none of the shipped notices after it.</summary>
     static string DataPushing(string push)
     {
         string copy = Harness.CopyData();
+        Harness.NoFollowUps(copy, Path.Combine("ws", "chat"), "open.json");
         File.WriteAllText(Path.Combine(copy, "ws", "chat", "open.json"), push);
         return copy;
     }

@@ -31,6 +31,8 @@ public sealed class Harness : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(folder, "data"));
         PlayerPrefs.Reload();
         EngineLoop.Reset();
+        // The assassin boss that a last test's stage or chat notice gave is not known to a new start.
+        GameManager.AssassinId = GameManager.AssassinMapId = null;
         Player = new Player(Output);
         if (start) Player.Start();
     }
@@ -135,6 +137,14 @@ public sealed class Harness : IDisposable
     public static void Use(string data, string folder, string file, string instead)
     {
         File.Copy(Path.Combine(data, folder, instead), Path.Combine(data, folder, file), true);
+    }
+
+    /// <summary>Drops from a data copy the follow-ups that a socket sends unasked after one of its
+    /// files (open.1.json, open.2.json, ... after open.json).</summary>
+    public static void NoFollowUps(string data, string folder, string file)
+    {
+        foreach (string followUp in Directory.GetFiles(Path.Combine(data, folder), Path.GetFileNameWithoutExtension(file) + ".*.json"))
+            File.Delete(followUp);
     }
 
     /// <summary>Runs commands; what the server logged of its requests meanwhile.</summary>

@@ -108,7 +108,7 @@ public class MapBattleTests
         string data = Harness.CopyData();
         try
         {
-            File.WriteAllText(Path.Combine(data, "map", "join.json"),
+            File.WriteAllText(Path.Combine(data, "map", "join.map_biankinh_01.json"),
                 "{\"error\": {\"code\": \"error.10110\", \"message\": \"Bản đồ chưa được mở\"}}");
             using (var h = Harness.AtHome(data))
             {

@@ -275,60 +275,63 @@ public class PvpTests
     [Fact]
     public void SongDau_QueuesOverTheSocket_CancelsAndTimesOut_AndShowsRankingAndLog()
     {
-        using (var h = Harness.AtHome())
-        {
-            RecruitFollower(h);
-            string menu = h.Run("call HomeMenuController.TryEnableMenu SongDau 0", "wait 1");
-            Assert.Contains(SongDau + "LblRating: 1250", menu);
-            Assert.Contains(SongDau + "LblRank: 18", menu);
-            Assert.Contains(SongDau + "LblTurnRemain: Lượt còn lại:[00ff00] 3[-]", menu);
-            Assert.False(Harness.Shown(SongDau + "BtnBuyTurn"));
-
-            string finding = h.Run("click " + SongDau + "BtnFindMatch", "wait 1");
-            Assert.Contains(SongDau + "LblEstimatedTime: Thời gian chờ dự kiến: 15 giây", finding);
-            Assert.Contains(SongDau + "BtnFindMatch/Child0: Hủy", finding);
-            Assert.True(Harness.Shown(SongDau + "IconSearching"));
-            Assert.Contains(SongDau + "BtnFindMatch/Child0: Bắt đầu", h.Run("click " + SongDau + "BtnFindMatch", "wait 1"));
-            Assert.False(Harness.Shown(SongDau + "IconSearching"));
-
-            // No match within the server's estimate: the search ends by itself.
-            h.Run("click " + SongDau + "BtnFindMatch", "wait 1");
-            string timeout = h.WaitFor("Không tìm thấy đối thủ", 20);
-            Assert.Contains("Không tìm thấy đối thủ, hãy thử lại", timeout);
-            Assert.Contains(SongDau + "BtnFindMatch/Child0: Bắt đầu", timeout);
-
-            string top = h.Run("click " + SongDau + "BtnRanking", "wait 1");
-            Assert.Contains(Ranking + "RankingScroll/Grid/000/LblName: Tiểu Long Nữ\\n[fc02fc]Cổ Mộ[-]\\nĐiểm Song Đấu: : [D7801A]1680[-]\\n", top);
-            Assert.False(Harness.Shown(Ranking + "GridTab/0"));
-            h.Run("call PopupRankingController.ClosePopup");
-            string log = h.Run("click " + SongDau + "BtnLog", "wait 1");
-            Assert.Contains(History + "001/LblRankChanged: [00ff00]+18", log);
-        }
-    }
-
-    [Fact]
-    public void SongDau_AMatchFoundPlaysTheBattleWithThePlayerFirst_ThenReopensTheMenu()
-    {
-        string data = DataUsing(Path.Combine("ws", "songdau", "join", "start.battle.json"), Path.Combine("ws", "songdau", "join", "start.json"));
+        // No rival is found: no battle follows the start, whose estimate is 15 seconds.
+        string data = Harness.DataWith(Path.Combine("ws", "songdau", "join", "start.json"), "\"end_looking\": 301000", "\"end_looking\": 16000");
+        Harness.NoFollowUps(data, Path.Combine("ws", "songdau", "join"), "start.json");
         try
         {
             using (var h = Harness.AtHome(data))
             {
                 RecruitFollower(h);
-                h.Run("call HomeMenuController.TryEnableMenu SongDau 0", "wait 1");
+                string menu = h.Run("call HomeMenuController.TryEnableMenu SongDau 0", "wait 1");
+                Assert.Contains(SongDau + "LblRating: 1250", menu);
+                Assert.Contains(SongDau + "LblRank: 18", menu);
+                Assert.Contains(SongDau + "LblTurnRemain: Lượt còn lại:[00ff00] 3[-]", menu);
+                Assert.False(Harness.Shown(SongDau + "BtnBuyTurn"));
+
+                string finding = h.Run("click " + SongDau + "BtnFindMatch", "wait 1");
+                Assert.Contains(SongDau + "LblEstimatedTime: Thời gian chờ dự kiến: 15 giây", finding);
+                Assert.Contains(SongDau + "BtnFindMatch/Child0: Hủy", finding);
+                Assert.True(Harness.Shown(SongDau + "IconSearching"));
+                Assert.Contains(SongDau + "BtnFindMatch/Child0: Bắt đầu", h.Run("click " + SongDau + "BtnFindMatch", "wait 1"));
+                Assert.False(Harness.Shown(SongDau + "IconSearching"));
+
+                // No match within the server's estimate: the search ends by itself.
                 h.Run("click " + SongDau + "BtnFindMatch", "wait 1");
-                Assert.False(EngineLoop.Find(SongDau + "BtnFindMatch").GetComponent<UIButton>().isEnabled);
-                string vs = h.WaitFor(Replay + "Player2Start", 30);
-                // The server lists the rival first; the player is put first.
-                Assert.Contains(Replay + "Player1Start/InfoHero/LblName: Tiêu Dao Khách", vs);
-                Assert.Contains(Replay + "Player2Start/InfoHero/LblName: Tiểu Long Nữ", vs);
-                Assert.Contains(Replay + "Player2Finish/LblName: Tiểu Long Nữ", h.WaitFor(Replay + "Player2Finish", 20));
-                h.WaitFor(SongDau + "LblRating", 10);
-                Assert.True(Harness.Shown(SongDau.TrimEnd('/')));
-                Assert.True(EngineLoop.Find(SongDau + "BtnFindMatch").GetComponent<UIButton>().isEnabled);
+                string timeout = h.WaitFor("Không tìm thấy đối thủ", 20);
+                Assert.Contains("Không tìm thấy đối thủ, hãy thử lại", timeout);
+                Assert.Contains(SongDau + "BtnFindMatch/Child0: Bắt đầu", timeout);
+
+                string top = h.Run("click " + SongDau + "BtnRanking", "wait 1");
+                Assert.Contains(Ranking + "RankingScroll/Grid/000/LblName: Tiểu Long Nữ\\n[fc02fc]Cổ Mộ[-]\\nĐiểm Song Đấu: : [D7801A]1680[-]\\n", top);
+                Assert.False(Harness.Shown(Ranking + "GridTab/0"));
+                h.Run("call PopupRankingController.ClosePopup");
+                string log = h.Run("click " + SongDau + "BtnLog", "wait 1");
+                Assert.Contains(History + "001/LblRankChanged: [00ff00]+18", log);
             }
         }
         finally { Directory.Delete(data, true); }
+    }
+
+    [Fact]
+    public void SongDau_AMatchFoundPlaysTheBattleWithThePlayerFirst_ThenReopensTheMenu()
+    {
+        using (var h = Harness.AtHome())
+        {
+            RecruitFollower(h);
+            h.Run("call HomeMenuController.TryEnableMenu SongDau 0", "wait 1");
+            // The server answers the start, then sends the battle of the rival found unasked.
+            Assert.Contains(SongDau + "BtnFindMatch/Child0: Hủy", h.Run("click " + SongDau + "BtnFindMatch", "wait 1"));
+            string vs = h.WaitFor(Replay + "Player2Start", 60);
+            Assert.False(EngineLoop.Find(SongDau + "BtnFindMatch").GetComponent<UIButton>().isEnabled);
+            // The server lists the rival first; the player is put first.
+            Assert.Contains(Replay + "Player1Start/InfoHero/LblName: Tiêu Dao Khách", vs);
+            Assert.Contains(Replay + "Player2Start/InfoHero/LblName: Tiểu Long Nữ", vs);
+            Assert.Contains(Replay + "Player2Finish/LblName: Tiểu Long Nữ", h.WaitFor(Replay + "Player2Finish", 20));
+            h.WaitFor(SongDau + "LblRating", 10);
+            Assert.True(Harness.Shown(SongDau.TrimEnd('/')));
+            Assert.True(EngineLoop.Find(SongDau + "BtnFindMatch").GetComponent<UIButton>().isEnabled);
+        }
     }
 
     [Fact]

@@ -96,6 +96,8 @@ public class SocialTests
     {
         string data = Harness.CopyData();
         string open = Path.Combine(data, "ws", "chat", "open.json");
+        // Only these pushes: the shipped notices after them (another assassin's stage) are dropped.
+        Harness.NoFollowUps(data, Path.Combine("ws", "chat"), "open.json");
         try
         {
             File.WriteAllText(open, "{\"kind\": \"share_item\", \"user\": \"Kiếm Khách\", \"pid\": \"p_200118\", \"time\": ${NOW}, \"toRoom\": \"PUBLIC\", " +
