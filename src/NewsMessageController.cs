@@ -63,6 +63,8 @@ public class NewsMessageController : MonoBehaviour
 			onPlaying = true;
 			timeShow = 0f;
 			GetComponent<UIWidget>().alpha = 1f;
+			// A fade-out still running from the last message would close the ticker under this one.
+			GetComponent<TweenAlpha>().enabled = false;
 			base.gameObject.SetActive(value: true);
 			Bg.GetComponent<TweenWidth>().ResetToBeginning();
 			Bg.GetComponent<TweenWidth>().PlayForward();

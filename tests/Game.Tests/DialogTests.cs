@@ -39,6 +39,11 @@ public class DialogTests
         {
             string home = Home(h);
             Assert.Contains("SystemManager/NewsMessage/LblNews: [000000][ffffff][u][ffff00] Hệ thống[-][/u]:  [FFCC9E]Chào mừng đại hiệp trở lại giang hồ", home);
+            // A news message that comes while the ticker fades out is shown all the same.
+            var fade = EngineLoop.Find("SystemManager/NewsMessage").GetComponent<TweenAlpha>();
+            for (int i = 0; i < 600 && !(fade.enabled && fade.onFinished.Count > 0); i++) h.Run("wait 0.1");
+            Assert.True(fade.enabled);
+            Assert.Contains("SystemManager/NewsMessage/LblNews: [000000]Tin_mới", h.Run("call NewsMessageController.ShowMessage Tin_mới", "wait 5"));
 
             Assert.Contains("SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): Tính năng sẽ có trong phiên bản tới",
                 h.Run("call HomeMenuController.OnClickBtnEventNextVersion"));
