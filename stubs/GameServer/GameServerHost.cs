@@ -35,6 +35,11 @@ public sealed class GameServerHost : IDisposable
     readonly SignIn signIn;
     readonly Sockets sockets;
 
+    /// <summary>The clock, in seconds, that the sockets' follow-ups keep: real time, unless the
+    /// program that hosts the server gives its own (the player's simulated clock) and calls
+    /// SendDue as that clock moves.</summary>
+    public Func<double> Clock = () => Environment.TickCount64 / 1000.0;
+
     public string BaseUrl { get; }
     public string WsUrl { get { return "ws" + BaseUrl.Substring("http".Length); } }
 
@@ -61,6 +66,31 @@ public sealed class GameServerHost : IDisposable
 
         string address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
         BaseUrl = address.TrimEnd('/');
+    }
+
+    /// <summary>Starts the server on the settings of the environment: GAME_SERVER_PORT,
+    /// GAME_SERVER_DATA (data folder), GAME_SERVER_STATE (accounts folder).</summary>
+    public static GameServerHost FromSettings()
+    {
+        string portText = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
+        int port = string.IsNullOrEmpty(portText) ? DefaultPort : int.Parse(portText);
+        string dataDir = Environment.GetEnvironmentVariable("GAME_SERVER_DATA");
+        if (string.IsNullOrEmpty(dataDir))
+        {
+            dataDir = Path.Combine(AppContext.BaseDirectory, "data");
+        }
+        string stateDir = Environment.GetEnvironmentVariable("GAME_SERVER_STATE");
+        if (string.IsNullOrEmpty(stateDir))
+        {
+            stateDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game-standin");
+        }
+        return Start(port, dataDir, stateDir);
+    }
+
+    /// <summary>Sends the sockets' follow-ups that are due on the clock; how many were sent.</summary>
+    public int SendDue()
+    {
+        return sockets.SendDue().GetAwaiter().GetResult();
     }
 
     public void Dispose()

@@ -1,8 +1,10 @@
 // The stand-in game server (not the real one): the six WebSocket paths. Each text frame's "cmd"
 // is answered with data/ws/<path>/<cmd>.json, and a file sent is followed by its numbered
-// follow-ups (<cmd>.1.json, ...) sent unasked; chat frames go on to every chat client.
+// follow-ups (<cmd>.1.json, ...) sent unasked, a second apart on the host's clock, until the client
+// sends its next cmd; chat frames go on to every chat client, from the player of user/info.json.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.WebSockets;
@@ -17,18 +19,21 @@ public sealed class Sockets
 {
     static readonly string[] Paths = { "/chat/", "/boss/", "/ass/join/", "/clan/war/socket/", "/oantuti/join/", "/songdau/join/" };
 
-    /// <summary>The wait before each follow-up of a file sent.</summary>
-    static readonly TimeSpan FollowUpDelay = TimeSpan.FromSeconds(1);
+    /// <summary>The seconds before each follow-up of a file sent.</summary>
+    const double FollowUpDelay = 1;
 
     readonly GameServerHost host;
     readonly SignIn signIn;
     readonly CancellationToken stopping;
-    readonly ConcurrentDictionary<Client, bool> chatClients = new ConcurrentDictionary<Client, bool>();
+    readonly ConcurrentDictionary<Client, bool> clients = new ConcurrentDictionary<Client, bool>();
 
     sealed class Client
     {
         public WebSocket Socket;
+        public bool Chat;
         public readonly SemaphoreSlim SendGate = new SemaphoreSlim(1, 1);
+        /// <summary>The follow-ups still to send, in order: each one's time on the host's clock and file.</summary>
+        public readonly List<KeyValuePair<double, string>> FollowUps = new List<KeyValuePair<double, string>>();
     }
 
     public Sockets(GameServerHost host, SignIn signIn, CancellationToken stopping)
@@ -51,11 +56,8 @@ public sealed class Sockets
         bool chat = prefix == "/chat/";
         Console.Error.WriteLine("WS open " + path);
 
-        Client client = new Client { Socket = await ctx.WebSockets.AcceptWebSocketAsync() };
-        if (chat)
-        {
-            chatClients[client] = true;
-        }
+        Client client = new Client { Socket = await ctx.WebSockets.AcceptWebSocketAsync(), Chat = chat };
+        clients[client] = true;
         try
         {
             await SendFile(client, Path.Combine(folder, "open.json"));
@@ -83,11 +85,15 @@ public sealed class Sockets
                 string cmd = frame["cmd"]?.ToString();
                 if (!string.IsNullOrEmpty(cmd))
                 {
+                    lock (client.FollowUps)
+                    {
+                        client.FollowUps.Clear();
+                    }
                     await SendFile(client, Path.Combine(folder, cmd + ".json"));
                 }
                 if (chat && frame["text"] != null)
                 {
-                    await Broadcast(ChatMessage(frame, signIn.ByGameToken(token), token));
+                    await Broadcast(ChatMessage(frame, signIn.ByGameToken(token) != null, token));
                 }
             }
             if (client.Socket.State == WebSocketState.CloseReceived)
@@ -100,7 +106,7 @@ public sealed class Sockets
         }
         finally
         {
-            chatClients.TryRemove(client, out bool _);
+            clients.TryRemove(client, out bool _);
             client.Socket.Dispose();
             Console.Error.WriteLine("WS closed " + path);
         }
@@ -126,24 +132,34 @@ public sealed class Sockets
         }
     }
 
-    static JsonObject ChatMessage(JsonObject frame, Account account, string token)
+    /// <summary>A chat frame as the chat clients get it: sent by the player that user/info gives
+    /// when the token is a signed-in account's, else by the token.</summary>
+    JsonObject ChatMessage(JsonObject frame, bool signedIn, string token)
     {
+        JsonNode player = null;
+        try
+        {
+            player = !signedIn ? null : JsonNode.Parse(host.ReadDataFile(Path.Combine(host.DataDir, "user", "info.json")) ?? "null")?["player"];
+        }
+        catch (JsonException)
+        {
+        }
         return new JsonObject
         {
             ["kind"] = "talk",
-            ["user"] = account?.Name ?? token,
+            ["user"] = player?["name"]?.ToString() ?? token,
             ["time"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
             ["message"] = frame["text"]?.ToString(),
             ["toRoom"] = frame["toRoom"]?.ToString(),
             ["toClan"] = frame["toClan"]?.ToString() == "true",
-            ["pid"] = account?.Id.ToString() ?? "",
+            ["pid"] = player?["id"]?.ToString() ?? "",
         };
     }
 
     async Task Broadcast(JsonObject message)
     {
         string text = message.ToJsonString(GameServerHost.JsonText);
-        foreach (Client other in chatClients.Keys)
+        foreach (Client other in clients.Keys.Where(c => c.Chat))
         {
             try
             {
@@ -155,31 +171,56 @@ public sealed class Sockets
         }
     }
 
-    /// <summary>Sends the file, then, without holding up the client's frames, its follow-ups
-    /// (open.1.json, open.2.json, ... after open.json) in order, FollowUpDelay apart.</summary>
+    /// <summary>Sends the file, and keeps its follow-ups (open.1.json, open.2.json, ... after
+    /// open.json) to send in order, FollowUpDelay apart from now on the host's clock.</summary>
     async Task SendFile(Client client, string file)
     {
+        double now = host.Clock();
         string text = host.ReadDataFile(file);
         if (text != null)
         {
             await Send(client, text);
-            _ = SendFollowUps(client, file.Substring(0, file.Length - ".json".Length));
+            string stem = file.Substring(0, file.Length - ".json".Length);
+            lock (client.FollowUps)
+            {
+                for (int n = 1; File.Exists(stem + "." + n + ".json"); n++)
+                {
+                    client.FollowUps.Add(new KeyValuePair<double, string>(now + n * FollowUpDelay, stem + "." + n + ".json"));
+                }
+            }
         }
     }
 
-    async Task SendFollowUps(Client client, string stem)
+    /// <summary>Sends each follow-up whose time has come on the host's clock, in order; how many were sent.</summary>
+    public async Task<int> SendDue()
     {
-        try
+        double now = host.Clock();
+        int sent = 0;
+        foreach (Client client in clients.Keys)
         {
-            for (int n = 1; File.Exists(stem + "." + n + ".json"); n++)
+            while (true)
             {
-                await Task.Delay(FollowUpDelay, stopping);
-                await Send(client, host.ReadDataFile(stem + "." + n + ".json"));
+                string file;
+                lock (client.FollowUps)
+                {
+                    if (client.FollowUps.Count == 0 || client.FollowUps[0].Key > now)
+                    {
+                        break;
+                    }
+                    file = client.FollowUps[0].Value;
+                    client.FollowUps.RemoveAt(0);
+                }
+                try
+                {
+                    await Send(client, host.ReadDataFile(file));
+                    sent++;
+                }
+                catch (Exception e) when (e is WebSocketException || e is OperationCanceledException || e is ObjectDisposedException)
+                {
+                }
             }
         }
-        catch (Exception e) when (e is WebSocketException || e is OperationCanceledException || e is ObjectDisposedException)
-        {
-        }
+        return sent;
     }
 
     async Task Send(Client client, string text)

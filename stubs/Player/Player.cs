@@ -516,6 +516,14 @@ public class Player
                 typeof(HomeMenuController).GetField(menu.field).SetValue(home, EngineLoop.CreateSceneChild(root, menu.field, true, Game.GetType(menu.menu, true)));
     }
 
+    /// <summary>Puts the stand-in server's socket follow-ups on the simulated clock: each frame
+    /// first sends those that are due and waits for them to arrive.</summary>
+    public static void KeepClock(GameServerHost server)
+    {
+        server.Clock = () => Time.time;
+        EngineLoop.BeforeFrame = () => { for (int sent = server.SendDue(); sent > 0; sent--) MainThread.Expect(); };
+    }
+
     public void Stop()
     {
         EngineLoop.SendApplicationQuit();

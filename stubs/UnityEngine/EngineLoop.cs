@@ -20,6 +20,10 @@ namespace UnityEngine
         /// filled: the start program completes there what the scene's prefabs hold.</summary>
         public static Action<Component> PlaceholderComponentAdded;
 
+        /// <summary>Called at the start of each frame, before the network answers are run: the
+        /// start program sends there what the stand-in server has due on the simulated clock.</summary>
+        public static Action BeforeFrame;
+
         /// <summary>Creates an inactive scene object carrying the given components;
         /// <see cref="Activate"/> then fills its serialized fields and wakes it as a scene load
         /// does.</summary>
@@ -77,6 +81,7 @@ namespace UnityEngine
         /// <summary>Runs one frame: network answers, Start, Update, coroutines, destruction.</summary>
         public static void Frame()
         {
+            if (BeforeFrame != null) BeforeFrame();
             MainThread.Drain(NetworkWaitMs);
             Scene.Frame();
         }

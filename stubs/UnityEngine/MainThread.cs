@@ -11,12 +11,24 @@ namespace UnityEngine
         static readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
         static readonly SemaphoreSlim signal = new SemaphoreSlim(0);
         static int pending;
+        static int expected;
 
         /// <summary>Runs the action on the frame loop, at the start of the next frame.</summary>
         public static void Post(Action action)
         {
             queue.Enqueue(action);
-            signal.Release();
+            bool awaited;
+            lock (queue) { awaited = expected > 0; if (awaited) expected--; }
+            if (awaited) EndPending();
+            else signal.Release();
+        }
+
+        /// <summary>A message sent to this side that has not arrived yet: the frame loop waits for
+        /// it, as for an operation in flight, until the next action is posted.</summary>
+        public static void Expect()
+        {
+            lock (queue) expected++;
+            BeginPending();
         }
 
         /// <summary>An operation in flight (an HTTP request, a socket opening): the frame loop lets
@@ -33,6 +45,7 @@ namespace UnityEngine
             Action dropped;
             while (queue.TryDequeue(out dropped)) { }
             Volatile.Write(ref pending, 0);
+            lock (queue) expected = 0;
         }
 
         /// <summary>Runs what was posted; while operations are in flight and nothing was posted,

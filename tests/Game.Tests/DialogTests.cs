@@ -41,7 +41,7 @@ public class DialogTests
             Assert.Contains("SystemManager/NewsMessage/LblNews: [000000][ffffff][u][ffff00] Hệ thống[-][/u]:  [FFCC9E]Chào mừng đại hiệp trở lại giang hồ", home);
             // A news message that comes while the ticker fades out is shown all the same.
             var fade = EngineLoop.Find("SystemManager/NewsMessage").GetComponent<TweenAlpha>();
-            for (int i = 0; i < 600 && !(fade.enabled && fade.onFinished.Count > 0); i++) h.Run("wait 0.1");
+            for (int i = 0; i < 1500 && !(fade.enabled && fade.onFinished.Count > 0); i++) h.Run("wait 0.1");
             Assert.True(fade.enabled);
             Assert.Contains("SystemManager/NewsMessage/LblNews: [000000]Tin_mới", h.Run("call NewsMessageController.ShowMessage Tin_mới", "wait 5"));
 

@@ -25,6 +25,7 @@ public sealed class Harness : IDisposable
         folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Server = GameServerHost.Start(0, dataDir ?? Path.Combine(AppContext.BaseDirectory, "data"), StateDir);
+        Player.KeepClock(Server);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.BaseUrl);
         Environment.SetEnvironmentVariable("WWW_SERVER_URL", Server.BaseUrl);
         Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", Path.Combine(folder, "prefs"));
@@ -77,14 +78,12 @@ public sealed class Harness : IDisposable
         return go != null && go.activeInHierarchy;
     }
 
-    /// <summary>Runs one-second frames until the output holds the text (at most the given
-    /// seconds); a socket's messages come unasked, so each second also lets real time pass.</summary>
+    /// <summary>Runs one-second frames until the output holds the text (at most the given seconds).</summary>
     public string WaitFor(string text, int seconds)
     {
         string output = string.Empty;
         for (int i = 0; i < seconds && !output.Contains(text); i++)
         {
-            System.Threading.Thread.Sleep(50);
             output += Run("wait 1");
         }
         return output;

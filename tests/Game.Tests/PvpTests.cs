@@ -320,9 +320,13 @@ public class PvpTests
         {
             RecruitFollower(h);
             h.Run("call HomeMenuController.TryEnableMenu SongDau 0", "wait 1");
-            // The server answers the start, then sends the battle of the rival found unasked.
-            Assert.Contains(SongDau + "BtnFindMatch/Child0: Hủy", h.Run("click " + SongDau + "BtnFindMatch", "wait 1"));
-            string vs = h.WaitFor(Replay + "Player2Start", 60);
+            // A cancel at once stops the battle that the server would send a second after the start.
+            h.Run("click " + SongDau + "BtnFindMatch", "click " + SongDau + "BtnFindMatch");
+            Assert.DoesNotContain(Replay + "Player2Start", h.Run("wait 3"));
+            // The server answers the start, then sends the battle of the rival found unasked, a
+            // second later on the player's clock.
+            Assert.Contains(SongDau + "BtnFindMatch/Child0: Hủy", h.Run("click " + SongDau + "BtnFindMatch"));
+            string vs = h.Run("wait 3");
             Assert.False(EngineLoop.Find(SongDau + "BtnFindMatch").GetComponent<UIButton>().isEnabled);
             // The server lists the rival first; the player is put first.
             Assert.Contains(Replay + "Player1Start/InfoHero/LblName: Tiêu Dao Khách", vs);

@@ -44,7 +44,7 @@ public class SocialTests
                 "type HudController/InputChatBox Xin chào các bạn :)", "call ChatManager.OnClickBtnSend");
             Assert.Contains("Ai đi Hắc Phong Trại cùng không?", local);
             string mine = local + h.WaitFor("Xin chào các bạn", 5);
-            Assert.Contains("[url=playerId|100001][u]tieudao:[/u][/url]", mine);
+            Assert.Contains("[url=playerId|p_100231][u]Tiêu Dao Khách:[/u][/url]", mine);
             Assert.Contains("[FFCC9E]Xin chào các bạn :)[-]\\n", mine);
             Assert.Equal("", EngineLoop.Find("HudController/InputChatBox").GetComponent<UIInput>().value);
 
@@ -164,7 +164,7 @@ public class SocialTests
                 {
                     mine = h.WaitFor("Tối nay đánh boss bang", 5);
                 }
-                Assert.Contains(Chat + "[ffff00]Kênh Bang - [ff00ff] Thiên Long Bang[-]: [-] \\n[url=playerId|100001][u]tieudao:[/u][/url]", mine);
+                Assert.Contains(Chat + "[ffff00]Kênh Bang - [ff00ff] Thiên Long Bang[-]: [-] \\n[url=playerId|p_100231][u]Tiêu Dao Khách:[/u][/url]", mine);
                 Assert.Contains("[FFCC9E]Tối nay đánh boss bang[-]\\n", mine);
                 Assert.DoesNotContain("Tối nay đánh boss bang", h.Run("call ChatManager.OnClickBtnPublic", "wait 1"));
             }
