@@ -93,10 +93,45 @@ public sealed class GameServerHost : IDisposable
         }
         else
         {
-            answer = FromDataFile(path, data);
+            Account account = signIn.ByGameToken(ctx.Request.Headers["token"]);
+            answer = FromDataFile(path, path == "/clan/view" && account?.Clan != null ? new JsonObject { ["clan_id"] = account.Clan }.ToJsonString() : data);
+            KeepClan(account, path, data, answer);
         }
         ctx.Response.ContentType = "application/json; charset=utf-8";
         await ctx.Response.WriteAsync(answer);
+    }
+
+    /// <summary>Keeps the account's clan: the one that a /clan/create answer names (as its master), or
+    /// that /clan/join asks for when it has a member's view (data/clan/view.ID.json: a clan that
+    /// takes members at once); /clan/leave and /clan/delete end it. /clan/view answers a member
+    /// with that view.</summary>
+    void KeepClan(Account account, string path, string data, string answer)
+    {
+        if (account == null || !path.StartsWith("/clan/", StringComparison.Ordinal))
+        {
+            return;
+        }
+        JsonNode envelope = JsonNode.Parse(answer);
+        if (envelope["status"]?.GetValue<bool>() != true)
+        {
+            return;
+        }
+        switch (path)
+        {
+            case "/clan/create":
+                signIn.SetClan(account, JsonNode.Parse(Convert.FromBase64String(envelope["data"].ToString()))["clan_id"]?.ToString());
+                break;
+            case "/clan/join":
+                if (FileOfValue(Path.Combine(dataDir, "clan", "view"), data) != null)
+                {
+                    signIn.SetClan(account, JsonNode.Parse(data)["clan_id"]?.ToString());
+                }
+                break;
+            case "/clan/leave":
+            case "/clan/delete":
+                signIn.SetClan(account, null);
+                break;
+        }
     }
 
     /// <summary>Form fields of a url-encoded or multipart body, whatever Content-Type says otherwise.</summary>

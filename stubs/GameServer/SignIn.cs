@@ -1,5 +1,6 @@
 // The stand-in game server (not the real one): the publisher's sign-in (/auth/...), with the
-// accounts kept in accounts.json in the state folder, and the game login (/user/login).
+// accounts kept in accounts.json in the state folder (with each account's clan), and the game
+// login (/user/login).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -19,6 +20,7 @@ public sealed class Account
     public bool Guest;
     public string Phone;
     public int SmsStatus;
+    public string Clan;
     public List<string> Tokens = new List<string>();
 }
 
@@ -49,6 +51,16 @@ public sealed class SignIn
     {
         gameTokens.TryGetValue(token ?? "", out Account account);
         return account;
+    }
+
+    /// <summary>Keeps the clan that the account made or joined (null: none).</summary>
+    public void SetClan(Account account, string clan)
+    {
+        lock (gate)
+        {
+            account.Clan = clan;
+            Save();
+        }
     }
 
     /// <summary>The plain JSON answer of an /auth/... path.</summary>

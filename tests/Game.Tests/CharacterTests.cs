@@ -282,6 +282,7 @@ public class CharacterTests
             Assert.Contains(KinhMach + "LblCost: 2/2", active);
             Assert.Equal(2, GameManager.playerUser.GetItemById("it_6202").quantity);
             Assert.Contains(KinhMach + "LblProgress: Tiến độ 1/20", h.Run("click " + KinhMach + "KmTypeColumn/1"));
+            Assert.Contains(KinhMach + "LblProgress: Tiến độ 2/20", h.Run("call KinhMachMenuController.OnClickBtnUpgrade", "wait 1")); // Đốc Mạch's next spot
         }
     }
 

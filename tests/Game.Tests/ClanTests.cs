@@ -50,6 +50,11 @@ public class ClanTests
                 "click " + Create + "tabGenerator.buttonDone", "wait 1");
             Assert.Contains(Dialog + "Bạn đã trở thành Bang chủ của bang Tiêu Dao Môn", created);
             Assert.Equal(150, GameManager.playerUser.player.coin);
+
+            // The server keeps the clan made: the screen reopens on it, until it is disbanded.
+            Assert.Contains(Info + "labelName: [ff00ff]Tiêu Dao Môn[-]", created);
+            h.Run("click " + Info + "buttonModifier", "click " + Modifier + "buttonBreak", "call ConfirmMessageController.OnClickOk", "wait 1");
+            Assert.Contains(Clan + "labelTitle: Danh sách bang", h.Run("call HomeMenuController.TryEnableMenu Clan 0", "wait 1"));
         }
     }
     [Fact]
@@ -110,6 +115,10 @@ public class ClanTests
             string joined;
             Assert.Contains("WS closed /chat/", h.ServerLog(out joined, "click " + Info + "buttonJoin", "wait 1"));
             Assert.Contains(Dialog + "Bạn đã trở thành thành viên của bang Hắc Phong Trại", joined);
+            // The server keeps the membership: the screen reopens on the clan's own tabs, until the player leaves.
+            Assert.Contains(Clan + "labelTitle: Bang hội", joined);
+            Assert.True(PopupClanController_().panelClanDetails.tabButtons[9].gameObject.activeSelf);
+            Assert.Contains(Clan + "labelTitle: Danh sách bang", h.Run("click " + Info + "buttonLeave", "call ConfirmMessageController.OnClickOk", "wait 1"));
         }
     }
 
