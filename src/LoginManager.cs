@@ -170,6 +170,12 @@ public class LoginManager : MonoBehaviour
     public void BackToLogin()
     {
         SetHomeSceneActive(false);
+        if (homeOpened)
+        {
+            // The chat's socket closes with the home scene: the restart's close handler empties the
+            // channels, and opens no socket without a token, so the next entry starts the chat anew.
+            HudController.staticScript.GetComponent<ChatManager>().RestartConnection();
+        }
         BattleManager.isLoadSuccess = false;
         SetActive(LoadingBar, false);
         SetActive(LoginPanel, true);

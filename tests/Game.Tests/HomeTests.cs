@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -107,13 +108,13 @@ public class HomeTests
             Assert.False(EngineLoop.Find(Settings + "areaMusicSFX/Child1").GetComponent<UIToggle>().value);
 
             Assert.Contains("LblMessage: Bạn có chắc chắn muốn đăng xuất?", h.Run("click " + Settings + "areaQuit/Child1"));
-            h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
+            string log = h.ServerLog(out _, "call ConfirmMessageController.OnClickOk", "wait 1");
             Assert.True(string.IsNullOrEmpty(ServerManager.token));
             Assert.Null(GameManager.playerUser);
             Assert.False(Harness.Shown("HudController"));
             Assert.True(Harness.Shown(Login.TrimEnd('/')));
 
-            string again = h.Run("type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9", "call LoginControls.login", "wait 1",
+            log += h.ServerLog(out string again, "type " + Login + "lblId tieudao", "type " + Login + "lblPass matkhau9", "call LoginControls.login", "wait 1",
                 "call TaiKhoanControls.vaogame", "wait 3");
             Assert.Contains("lblNameTaiKhoan: tieudao", again);
             Assert.True(Harness.Shown("HudController"));
@@ -122,6 +123,15 @@ public class HomeTests
             Assert.False(string.IsNullOrEmpty(ServerManager.token));
             // The HUD shows the reloaded player's strength and health, as after the first login.
             Assert.Equal(GameManager.playerUser.mainChar.numMetaPower.ToString(), EngineLoop.Find("HudController/HudMetaPower").GetComponent<UILabel>().text);
+
+            // The first chat socket closed at logout; the second entry opens one, and the history and
+            // a message sent show once.
+            log += h.ServerLog(out _, "type HudController/InputChatBox Lần nữa đây", "call ChatManager.OnClickBtnSend", "wait 2");
+            Assert.Contains("WS closed /chat/", log);
+            Assert.Single(Regex.Matches(log, "WS open /chat/"));
+            string chat = EngineLoop.Find("HudController/ChatLogObject").GetComponent<UILabel>().text;
+            Assert.Single(Regex.Matches(chat, "Chúc mọi người một ngày vui vẻ!"));
+            Assert.Single(Regex.Matches(chat, "Lần nữa đây"));
         }
     }
 
