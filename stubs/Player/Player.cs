@@ -266,10 +266,15 @@ public class Player
     };
 
     /// <summary>The frame that the scene puts around the object of a field, by "Screen.field":
-    /// the name of an object between it and its parent, which a screen hides and shows.</summary>
+    /// the name of an object between it and its parent, which a screen hides and shows; where the
+    /// screen has a field of that name (a popup's container), that field's object.</summary>
     static readonly Dictionary<string, string> SceneFrames = new Dictionary<string, string>
     {
         { "PopupClanController.panelClanDetails.tabClanTower.ImageBoss", "BossFrame" },
+        { "PopupGiftcode.btnClose", "rootContainer" },
+        { "PopupGiftcode.btnEnter", "rootContainer" },
+        { "PopupGiftcode.inpCode", "rootContainer" },
+        { "PopupGiftcode.lblWrongMsg", "rootContainer" },
     };
 
     /// <summary>The toggles of the scene and the handlers it binds, by the object: "Screen.field"
@@ -306,8 +311,9 @@ public class Player
             if (target != null && SceneSprites.TryGetValue(key, out value)) ObjectOf(target).GetComponent<UISprite>().spriteName = value;
             if (target != null && SceneFrames.TryGetValue(key, out value))
             {
-                Transform frame = new GameObject(value).transform, framed = ObjectOf(target).transform;
-                frame.SetParent(framed.parent, false);
+                var own = holder.GetType().GetField(value)?.GetValue(holder) as UnityEngine.Object;
+                Transform frame = own != null ? ObjectOf(own).transform : new GameObject(value).transform, framed = ObjectOf(target).transform;
+                if (own == null) frame.SetParent(framed.parent, false);
                 framed.SetParent(frame, false);
             }
             foreach (var t in SceneToggles)

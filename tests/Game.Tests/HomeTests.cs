@@ -11,7 +11,7 @@ public class HomeTests
 {
     const string Login = "SdkControls/obLogin(Clone)/";
     const string Settings = "HomeMenuController/SettingMenuObj/";
-    const string Giftcode = "PopupGiftcode/";
+    const string Giftcode = "PopupGiftcode/rootContainer/";
 
     /// <summary>Boots, registers an account and enters the home screen.</summary>
     static void EnterHome(Harness h)
@@ -149,7 +149,8 @@ public class HomeTests
             Assert.Equal(370, GameManager.playerUser.player.coin);
             Assert.Equal(17, GameManager.playerUser.GetItemById("it_5005").quantity);
             Assert.NotNull(GameManager.playerUser.GetItemById("it_9101"));
-            Assert.False(EngineLoop.Find(Giftcode + "rootContainer").activeSelf);
+            // The popup's widgets are in its container, so they hide with it.
+            Assert.DoesNotContain("PopupGiftcode/", h.Run("show PopupGiftcode"));
         }
     }
 
@@ -177,6 +178,7 @@ public class HomeTests
                 File.Delete(receive);
                 string wrong = h.Run("type " + Giftcode + "inpCode SAIMA", "click " + Giftcode + "btnEnter", "wait 1");
                 Assert.Contains(Giftcode + "lblWrongMsg: Giftcode không đúng hoặc đã hết hạn", wrong);
+                Assert.DoesNotContain("PopupGiftcode/", h.Run("click " + Giftcode + "btnClose", "show PopupGiftcode"));
             }
         }
         finally
