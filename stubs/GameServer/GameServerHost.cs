@@ -87,10 +87,12 @@ public sealed class GameServerHost : IDisposable
         return Start(port, dataDir, stateDir);
     }
 
-    /// <summary>Sends the sockets' follow-ups that are due on the clock; how many were sent.</summary>
-    public int SendDue()
+    /// <summary>Sends the sockets' follow-ups that are due on the clock; sending is called before
+    /// each send (so that the host counts a follow-up before it can arrive), lost after one that
+    /// could not be sent (a socket closed meanwhile).</summary>
+    public void SendDue(Action sending = null, Action lost = null)
     {
-        return sockets.SendDue().GetAwaiter().GetResult();
+        sockets.SendDue(sending ?? (() => { }), lost ?? (() => { })).GetAwaiter().GetResult();
     }
 
     public void Dispose()

@@ -191,11 +191,11 @@ public sealed class Sockets
         }
     }
 
-    /// <summary>Sends each follow-up whose time has come on the host's clock, in order; how many were sent.</summary>
-    public async Task<int> SendDue()
+    /// <summary>Sends each follow-up whose time has come on the host's clock, in order; calls
+    /// sending before each send and lost after one that could not be sent.</summary>
+    public async Task SendDue(Action sending, Action lost)
     {
         double now = host.Clock();
-        int sent = 0;
         foreach (Client client in clients.Keys)
         {
             while (true)
@@ -210,17 +210,17 @@ public sealed class Sockets
                     file = client.FollowUps[0].Value;
                     client.FollowUps.RemoveAt(0);
                 }
+                sending();
                 try
                 {
                     await Send(client, host.ReadDataFile(file));
-                    sent++;
                 }
                 catch (Exception e) when (e is WebSocketException || e is OperationCanceledException || e is ObjectDisposedException)
                 {
+                    lost();
                 }
             }
         }
-        return sent;
     }
 
     async Task Send(Client client, string text)

@@ -257,12 +257,16 @@ public class Player
             }
     }
 
-    /// <summary>The sprite that the scene gives the object of a field, by "Screen.field", where a
-    /// screen reads it.</summary>
+    /// <summary>The sprite that the scene gives the object of a field, by "Screen.field", or a
+    /// child of it, by "Screen.field/child", where a screen reads it.</summary>
     static readonly Dictionary<string, string> SceneSprites = new Dictionary<string, string>
     {
         { "Trungthu2018CurrentStep.btnThuchien", "btn_active" },
         { "PopupVlpItem.borderEffect", "border_set_01" },
+        // The clan emblem preview: its pattern, background and border, in that order.
+        { "PopupClanController.panelCreateClan.avatarPreview/Icon", "icon_guild_2_01" },
+        { "PopupClanController.panelCreateClan.avatarPreview/Background", "icon_guild_1_01" },
+        { "PopupClanController.panelCreateClan.avatarPreview/Border", "icon_guild_0_01" },
     };
 
     /// <summary>The frame that the scene puts around the object of a field, by "Screen.field":
@@ -308,7 +312,9 @@ public class Player
             if (SceneLinks.TryGetValue(key, out value))
                 field.SetValue(holder, value.Contains("/") ? EngineLoop.Find(value) : added.transform.parent.Find(value).gameObject);
             var target = field.GetValue(holder) as UnityEngine.Object;
-            if (target != null && SceneSprites.TryGetValue(key, out value)) ObjectOf(target).GetComponent<UISprite>().spriteName = value;
+            if (target != null)
+                foreach (var sprite in SceneSprites.Where(s => s.Key == key || s.Key.StartsWith(key + "/")))
+                    (sprite.Key == key ? ObjectOf(target).transform : ObjectOf(target).transform.Find(sprite.Key.Substring(key.Length + 1))).GetComponent<UISprite>().spriteName = sprite.Value;
             if (target != null && SceneFrames.TryGetValue(key, out value))
             {
                 var own = holder.GetType().GetField(value)?.GetValue(holder) as UnityEngine.Object;
@@ -424,6 +430,7 @@ public class Player
         { "PopupClanGuildItem.avatarPanel.linearList0.spriteItemName", new[] { "icon_guild_2_01", "icon_guild_2_02", "icon_guild_2_03" } },
         { "PopupClanGuildItem.avatarPanel.linearList1.spriteItemName", new[] { "icon_guild_1_01", "icon_guild_1_02", "icon_guild_1_03" } },
         { "PopupClanGuildItem.avatarPanel.linearList2.spriteItemName", new[] { "icon_guild_0_01", "icon_guild_0_02", "icon_guild_0_03" } },
+        { "PopupClanController.panelCreateClan.avatarPreview", new[] { "avatarPreview", "Icon", "Background", "Border" } },
         { "PopupClanController.panelCreateClan.tabGenerator.joinStyle.followerSprite", new string[0] },
         { "PopupClanController.panelCreateClan.tabGenerator.joinStyle.contentParent", new[] { "Container", "Item_00", "Item_01" } },
         { "PopupClanController.panelCreateClan.tabModifier.joinStyle.followerSprite", new string[0] },
@@ -527,7 +534,9 @@ public class Player
     public static void KeepClock(GameServerHost server)
     {
         server.Clock = () => Time.time;
-        EngineLoop.BeforeFrame = () => { for (int sent = server.SendDue(); sent > 0; sent--) MainThread.Expect(); };
+        // Each follow-up is expected before it is sent, as the socket's thread may post it at once;
+        // one that could not be sent is posted as nothing, so that no frame waits for it.
+        EngineLoop.BeforeFrame = () => server.SendDue(MainThread.Expect, () => MainThread.Post(() => { }));
     }
 
     public void Stop()

@@ -46,8 +46,10 @@ public class ClanTests
             Assert.Contains(Clan + "labelTitle: Chọn phe", side);
             string form = h.Run("click " + Create + "buttonSelectA");
             Assert.Contains(Clan + "labelTitle: Lập bang", form);
-            string created = h.Run("type " + Create + "tabGenerator.inputName Tiêu Dao Môn", "type " + Create + "tabGenerator.inputSlogan Tiêu dao tự tại",
-                "click " + Create + "tabGenerator.buttonDone", "wait 1");
+            // The emblem that the preview shows at first goes with the request.
+            string created;
+            Assert.Contains("\"avatar\":[0,0,0]", h.ServerLog(out created, "type " + Create + "tabGenerator.inputName Tiêu Dao Môn",
+                "type " + Create + "tabGenerator.inputSlogan Tiêu dao tự tại", "click " + Create + "tabGenerator.buttonDone", "wait 1"));
             Assert.Contains(Dialog + "Bạn đã trở thành Bang chủ của bang Tiêu Dao Môn", created);
             Assert.Equal(150, GameManager.playerUser.player.coin);
 
