@@ -542,39 +542,46 @@ public class ClanTests
         finally { Directory.Delete(data, true); }
     }
 
-    [Fact]
-    public void MiningSteal_TakesADayTruyenLinhAndFightsAnotherClansMine_WithinTheTurns()
+    /// <summary>Signs in on the shipped data, joins Hắc Phong Trại (which takes members at once)
+    /// and opens one tab of its screen.</summary>
+    static string JoinedTab(Harness h, int index)
     {
-        string data = OwnClanData();
-        try
-        {
-            Harness.Replace(data, "user/info.json", "{\"id\": \"it_5005\",", "{\"id\": \"it_9103\", \"parent_id\": \"item_daytruyenlinh\", \"quantity\": 2, \"level\": 1},\n    {\"id\": \"it_5005\",");
-            using (var h = new Harness(data))
-            {
-                Open(h);
-                Tab(h, 7);
-                string list = h.Run("click " + Mining + "BtnFunc3", "wait 1");
-                Assert.Contains(Clan + "mine_21/Child0: [00aeff]Mỏ Hắc Phong Trại[-]", list);
-                Assert.Contains(Clan + "mine_22/Child0: [ffffff]Mỏ Hắc Y Môn[-]", list);
-                Assert.True(Harness.Shown(Mining + "BtnBack") && !Harness.Shown(Mining + "BtnFunc3"));
-
-                string fight = h.Run("click " + Clan + "mine_21", "wait 1");
-                Assert.Contains("BattleManager/textDetail: Trận tiếp theo: [ffff00]Tiểu Long Nữ[-]", fight);
-                Assert.Equal(1, GameManager.playerUser.GetItemByParentId("item_daytruyenlinh").quantity);
-                string battle = h.WaitFor("PopupPvp/Player2Finish/LblName", 30);
-                Assert.Contains("BattleManager/textDetail: Trận tiếp theo: [ffff00]Hắc Phong Trại[-]", battle);
-                Assert.Contains("PopupMenuController/PopupPvp/Player2Finish/LblName: Tiểu Long Nữ", battle);
-                // the won raid's reward, shown as the fight ends
-                string reward = battle + h.WaitFor("PopupReward/listReward0/LblDescription", 5);
-                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [ffff00]Bạc[-]", reward);
-                Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 1500", reward);
-            }
-        }
-        finally { Directory.Delete(data, true); }
+        Open(h);
+        h.Run("click " + List + "scrollViewAll/Grid/001/buttonView", "click " + Info + "buttonJoin", "wait 1");
+        return Tab(h, index);
     }
 
     [Fact]
-    public void Mining_BranchesOnTheMineState_TurnsAndTheStealItem()
+    public void MiningSteal_TakesTheAccountsDayTruyenLinhAndFightsAnotherClansMine_ThenIsRefused()
+    {
+        using (var h = new Harness())
+        {
+            JoinedTab(h, 7);
+            string list = h.Run("click " + Mining + "BtnFunc3", "wait 1");
+            Assert.Contains(Clan + "mine_21/Child0: [00aeff]Mỏ Hắc Phong Trại[-]", list);
+            Assert.Contains(Clan + "mine_22/Child0: [ffffff]Mỏ Hắc Y Môn[-]", list);
+            Assert.True(Harness.Shown(Mining + "BtnBack") && !Harness.Shown(Mining + "BtnFunc3"));
+
+            string fight = h.Run("click " + Clan + "mine_21", "wait 1");
+            Assert.Contains("BattleManager/textDetail: Trận tiếp theo: [ffff00]Tiểu Long Nữ[-]", fight);
+            Assert.Null(GameManager.playerUser.GetItemByParentId("item_daytruyenlinh")); // the account's one is spent
+            string battle = h.WaitFor("PopupPvp/Player2Finish/LblName", 30);
+            Assert.Contains("BattleManager/textDetail: Trận tiếp theo: [ffff00]Hắc Phong Trại[-]", battle);
+            Assert.Contains("PopupMenuController/PopupPvp/Player2Finish/LblName: Tiểu Long Nữ", battle);
+            // the won raid's reward, shown as the fight ends
+            string reward = battle + h.WaitFor("PopupReward/listReward0/LblDescription", 5);
+            Assert.Contains("PopupMenuController/PopupReward/listReward0/LblName: [ffff00]Bạc[-]", reward);
+            Assert.Contains("PopupMenuController/PopupReward/listReward0/LblDescription: Số lượng: 1500", reward);
+
+            h.Run("call HomeMenuController.TryEnableMenu Clan 0", "wait 1");
+            Tab(h, 7);
+            h.Run("click " + Mining + "BtnFunc3", "wait 1");
+            Assert.Contains(Dialog + "Không đủ [ffffff]Dây Truyền Linh[-]", h.Run("click " + Clan + "mine_21", "wait 1"));
+        }
+    }
+
+    [Fact]
+    public void Mining_BranchesOnTheMineState_AndTheStealTurns()
     {
         string data = OwnClanData();
         try
@@ -592,9 +599,6 @@ public class ClanTests
                 Assert.Contains(Mining + "BtnFunc2/Child0: Khai thác [00ff00]2/3", claimed);
 
                 h.Run("click " + Mining + "BtnFunc3", "wait 1");
-                Assert.Contains(Dialog + "Không đủ", h.Run("click " + Clan + "mine_21", "wait 1"));
-                GameManager.playerUser.AddItem(new ItemScript { id = "it_9103", parent_id = "item_daytruyenlinh", quantity = 1 });
-                h.Run("click " + Mining + "BtnBack", "click " + Mining + "BtnFunc3", "wait 1");
                 Assert.Contains(Dialog + "Đã hết lượt cướp mỏ trong ngày", h.Run("click " + Clan + "mine_21", "wait 1"));
 
                 Harness.Replace(data, "clanmine/view.json", "\"is_owner\": true", "\"is_owner\": false");
@@ -731,7 +735,7 @@ public class ClanTests
                 string view = OpenWar(h);
                 Assert.Contains(Clan + "labelTitle: Công thành", view);
                 Assert.Contains(Clan + "castle_1/Child0: - Hắc Phong Trại -", view);
-                Assert.Contains(Clan + "castle_2/Child0: - Chưa có chủ -", view);
+                Assert.Contains(Clan + "castle_2/Child0: - Thiên Long Bang -", view);
                 Assert.True(Harness.Shown(Clan + "castle_1/Child1") && !Harness.Shown(Clan + "castle_2/Child1")); // the bidding mark
 
                 string castle = h.Run("click " + Clan + "castle_1", "wait 1");
@@ -759,50 +763,35 @@ public class ClanTests
         finally { Directory.Delete(data, true); }
     }
 
-    /// <summary>The castle's war under way: Thiên Long Bang (the player's) attacks Hắc Phong Trại.</summary>
-    static string WarData()
-    {
-        string data = OwnClanData();
-        Harness.Replace(data, "clanwar/bidview.json", "\"time_end_bidding\": 4102444800000, \"time_start_war\": 4102444900000", "\"time_end_bidding\": 0, \"time_start_war\": 0");
-        Harness.Replace(data, "clanwar/bidview.json", "\"owner_castle\":", "\"clan_atk\": {\"clan_id\": \"clan_01\", \"server\": \"S2\", \"name\": \"Thiên Long Bang\", \"master\": \"Tiêu Dao Khách\", \"level\": 5, \"members\": 32, \"avatar\": [0, 0, 0], \"point\": 10},\n  \"owner_castle\":");
-        return data;
-    }
-
     [Fact]
     public void ClanWarFight_JoinsALaneAndFightsOverTheWarSocket()
     {
-        string data = WarData();
-        try
+        using (var h = new Harness())
         {
-            using (var h = new Harness(data))
-            {
-                Open(h);
-                OpenWar(h);
-                string castle = h.Run("click " + Clan + "castle_1", "wait 1");
-                Assert.Contains(War + "DesTimeRemain: Công thành kết thúc sau", castle);
-                Assert.Contains(War + "GroupLeft/LblInfo: [ffff00]S2. Thiên Long Bang[-]\\nBang chủ: Tiêu Dao Khách\\nThành viên: 32/50\\n", castle);
-                Assert.Equal("congthanhchien_bt_congthanh_none", PopupClanController_().panelClanDetails.tabClanWar.BtnWarFight.GetComponent<UIButton>().normalSprite);
+            JoinedTab(h, 8);
+            string castle = h.Run("click " + Clan + "castle_2", "wait 1");
+            Assert.Contains(War + "DesTimeRemain: Công thành kết thúc sau", castle);
+            Assert.Contains(War + "GroupLeft/LblInfo: [ffff00]S2. Hắc Phong Trại[-]\\nBang chủ: Tiểu Long Nữ\\nThành viên: 18/50\\n", castle);
+            Assert.Equal("congthanhchien_bt_congthanh_none", PopupClanController_().panelClanDetails.tabClanWar.BtnWarFight.GetComponent<UIButton>().normalSprite);
 
-                h.Run("click " + War + "BtnWarFight");
-                Assert.True(Harness.Shown(War + "PopupSelectLane"));
-                string fight;
-                // The fake attackers around the boss are drawn from the static characters.
-                Assert.DoesNotContain("Exception", h.ServerLog(out fight, "click " + War + "BtnSelectLane0", "wait 5"));
-                fight += h.WaitFor("LblPlayerDamage: 6700", 30);
-                const string Popup = "PopupMenuController/PopupClanWarFighting/";
-                Assert.False(Harness.Shown("HomeMenuController/ClanObj"));
-                Assert.Contains(Popup + "LblTitle: Thủ Thành Tướng Quân", fight);
-                // the socket's live update: lane 0 of each clan
-                Assert.Contains(Popup + "LblInfo1: [ffff00]S2. Thiên Long Bang[-]\\nThành viên: [00ff00]6/50[-]", fight);
-                Assert.Contains(Popup + "LblDamage1: 125K", fight);
-                Assert.Contains(Popup + "LblDamage2: 98K", fight);
-                // the fight posted on the first message, and its result
-                Assert.Contains(Popup + "LblPlayerCount: Tiêu Dao Khách đã đánh Boss [00ff00]3[-] lần", fight);
-                Assert.Contains(Popup + "LblPlayerDamage: 6700", fight);
-                Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Công Thành Chiến", fight + h.WaitFor("LblMapName", 10));
-            }
+            h.Run("click " + War + "BtnWarFight");
+            Assert.True(Harness.Shown(War + "PopupSelectLane"));
+            string fight;
+            // The fake attackers around the boss are drawn from the static characters.
+            Assert.DoesNotContain("Exception", h.ServerLog(out fight, "click " + War + "BtnSelectLane0", "wait 5"));
+            fight += h.WaitFor("LblPlayerDamage: 6700", 30);
+            const string Popup = "PopupMenuController/PopupClanWarFighting/";
+            Assert.False(Harness.Shown("HomeMenuController/ClanObj"));
+            Assert.Contains(Popup + "LblTitle: Thủ Thành Tướng Quân", fight);
+            // the socket's live update: lane 0 of each clan
+            Assert.Contains(Popup + "LblInfo1: [ffff00]S2. Hắc Phong Trại[-]\\nThành viên: [00ff00]5/50[-]", fight);
+            Assert.Contains(Popup + "LblDamage1: 98K", fight);
+            Assert.Contains(Popup + "LblDamage2: 125K", fight);
+            // the fight posted on the first message, and its result
+            Assert.Contains(Popup + "LblPlayerCount: Tiêu Dao Khách đã đánh Boss [00ff00]3[-] lần", fight);
+            Assert.Contains(Popup + "LblPlayerDamage: 6700", fight);
+            Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Công Thành Chiến", fight + h.WaitFor("LblMapName", 10));
         }
-        finally { Directory.Delete(data, true); }
     }
 
     [Fact]
@@ -816,14 +805,14 @@ public class ClanTests
             {
                 Open(h);
                 OpenWar(h);
-                string bidding = h.Run("click " + Clan + "castle_2", "wait 1");
-                Assert.Contains(Clan + "labelTitle: Thành Lâm An", bidding);
+                string bidding = h.Run("click " + Clan + "castle_1", "wait 1");
+                Assert.Contains(Clan + "labelTitle: Thành Biện Kinh", bidding);
                 Assert.Contains(War + "LblMessage: Mỗi bang chỉ được đấu thầu một thành.", bidding);
                 Assert.False(Harness.Shown(War + "BtnBid") || Harness.Shown(War + "LblRank"));
 
                 Harness.Replace(data, "clanwar/bidview.json", "\"time_end_bidding\": 4102444800000, \"time_start_war\": 4102444900000", "\"time_end_bidding\": 0, \"time_start_war\": 0");
                 Assert.Contains(Clan + "labelTitle: Công thành", h.Run("click " + War + "BtnBack"));
-                string war = h.Run("click " + Clan + "castle_2", "wait 1");
+                string war = h.Run("click " + Clan + "castle_1", "wait 1");
                 Assert.Contains(War + "LblMessage: Không đủ bang tham gia, công thành không diễn ra.", war);
                 Assert.Contains(War + "GroupLeft/LblInfo: Chưa có chủ", war);
                 Assert.False(Harness.Shown(War + "BtnWarFight"));
@@ -833,30 +822,25 @@ public class ClanTests
     }
 
     [Fact]
-    public void ClanWarEnd_TheSocketsEndgameStopsTheFight_AndTheCastleShowsTheResult()
+    public void ClanWarEnd_TheSocketsEndgameStopsTheFight_AndTheEndedWarShowsItsResult()
     {
-        string data = WarData();
-        try
+        Harness.WithData(data =>
         {
-            string socket = Path.Combine(data, "ws", "clan", "war", "socket");
-            File.Copy(Path.Combine(socket, "endgame.json"), Path.Combine(socket, "open.json"), true);
+            Harness.Use(data, "ws/clan/war/socket", "open.json", "endgame.json");
             using (var h = new Harness(data))
             {
-                Open(h);
-                OpenWar(h);
-                h.Run("click " + Clan + "castle_1", "wait 1", "click " + War + "BtnWarFight");
+                JoinedTab(h, 8);
+                h.Run("click " + Clan + "castle_2", "wait 1", "click " + War + "BtnWarFight");
                 string ended = h.Run("click " + War + "BtnSelectLane0", "wait 1") + h.WaitFor("Gặp [ffff00]Sơn Tặc", 15);
                 // the endgame message stops the fight at once: no war map, the field battle comes back
                 Assert.DoesNotContain("LblMapName: Công Thành Chiến", ended);
                 Assert.DoesNotContain("LblPlayerDamage", ended);
                 Assert.Contains("HudController/BattleLogGroup/LblBattleLog: ", ended);
 
-                // the war is over: Thiên Long Bang took the castle
-                Harness.Replace(data, "clanwar/bidview.json", "\"time_end_war\": 4102445000000", "\"time_end_war\": 0");
-                Harness.Replace(data, "clanwar/bidview.json", "\"owner_castle\":", "\"match_result\": {\"clan_win\": \"clan_01\", \"clan_owner_score\": [5, 40000, 12345], \"clan_atk_score\": [125000, 80000, 30000],\n    \"clan_owner\": {\"clan_id\": \"clan_02\", \"server\": \"S2\", \"name\": \"Hắc Phong Trại\", \"master\": \"Tiểu Long Nữ\", \"level\": 3, \"members\": 18, \"avatar\": [1, 1, 1]},\n    \"clan_atk\": {\"clan_id\": \"clan_01\", \"server\": \"S2\", \"name\": \"Thiên Long Bang\", \"master\": \"Tiêu Dao Khách\", \"level\": 5, \"members\": 32, \"avatar\": [0, 0, 0]}},\n  \"owner_castle\":");
+                // the third castle's war is over: Thiên Long Bang took it
                 h.Run("call HomeMenuController.TryEnableMenu Clan 0", "wait 1");
                 OpenWar(h);
-                h.Run("click " + Clan + "castle_1", "wait 1");
+                h.Run("click " + Clan + "castle_3", "wait 1");
                 Assert.Equal("pvp_win", EngineLoop.Find(War + "GroupLeft/Result").GetComponent<UISprite>().spriteName);
                 Assert.Equal("pvp_lose", EngineLoop.Find(War + "GroupRight/Result").GetComponent<UISprite>().spriteName);
                 Assert.False(Harness.Shown(War + "BtnWarFight"));
@@ -874,8 +858,7 @@ public class ClanTests
                 Assert.Equal("pvp_win", EngineLoop.Find(Result + "GroupLeft/Scale/Result").GetComponent<UISprite>().spriteName);
                 Assert.Equal("pvp_lose", EngineLoop.Find(Result + "GroupRight/Scale/Result").GetComponent<UISprite>().spriteName);
             }
-        }
-        finally { Directory.Delete(data, true); }
+        });
     }
 
     static PopupClanController PopupClanController_() { return HomeMenuController.staticScript.ClanObj.GetComponent<PopupClanController>(); }
