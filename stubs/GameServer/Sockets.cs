@@ -1,10 +1,11 @@
 // The stand-in game server (not the real one): the six WebSocket paths. Each text frame's "cmd"
 // is answered with data/ws/<path>/<cmd>.json, and a file sent is followed by its numbered
-// follow-ups (<cmd>.1.json, ...) sent unasked, a second apart on the host's clock, until the client
+// follow-ups (<cmd>.N.json) sent unasked, N seconds after it on the host's clock, until the client
 // sends its next cmd; chat frames go on to every chat client, from the player of user/info.json.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.WebSockets;
@@ -18,9 +19,6 @@ using Microsoft.AspNetCore.Http;
 public sealed class Sockets
 {
     static readonly string[] Paths = { "/chat/", "/boss/", "/ass/join/", "/clan/war/socket/", "/oantuti/join/", "/songdau/join/" };
-
-    /// <summary>The seconds before each follow-up of a file sent.</summary>
-    const double FollowUpDelay = 1;
 
     readonly GameServerHost host;
     readonly SignIn signIn;
@@ -171,8 +169,8 @@ public sealed class Sockets
         }
     }
 
-    /// <summary>Sends the file, and keeps its follow-ups (open.1.json, open.2.json, ... after
-    /// open.json) to send in order, FollowUpDelay apart from now on the host's clock.</summary>
+    /// <summary>Sends the file, and keeps its follow-ups (open.N.json after open.json, N a whole
+    /// number: numbers may be skipped) to send in order of N, each N seconds from now on the host's clock.</summary>
     async Task SendFile(Client client, string file)
     {
         double now = host.Clock();
@@ -183,9 +181,11 @@ public sealed class Sockets
             string stem = file.Substring(0, file.Length - ".json".Length);
             lock (client.FollowUps)
             {
-                for (int n = 1; File.Exists(stem + "." + n + ".json"); n++)
+                foreach (var (followUp, n) in Directory.GetFiles(Path.GetDirectoryName(file), Path.GetFileName(stem) + ".*.json")
+                    .Select(f => (f, int.TryParse(f.Substring(stem.Length + 1, f.Length - stem.Length - 1 - ".json".Length), NumberStyles.None, CultureInfo.InvariantCulture, out int n) ? n : -1))
+                    .Where(f => f.Item2 >= 0).OrderBy(f => f.Item2))
                 {
-                    client.FollowUps.Add(new KeyValuePair<double, string>(now + n * FollowUpDelay, stem + "." + n + ".json"));
+                    client.FollowUps.Add(new KeyValuePair<double, string>(now + n, followUp));
                 }
             }
         }

@@ -243,10 +243,10 @@ public class BossTests
     }
 
     [Fact]
-    public void SocketEndgame_EndsTheFightAndTheFieldBattleComesBack()
+    public void SocketEndgame_AfterRevivalXDamageAndASteal_EndsTheFightAndTheFieldBattleComesBack()
     {
-        // The shipped socket follows its update unasked with the join, another's last hit and the
-        // endgame (the chat says nothing: the ticker shows the last hit alone).
+        // The shipped socket follows its update unasked with the join, another's last hit and, a
+        // minute later, the endgame (the chat says nothing: the ticker shows the last hit alone).
         string data = Harness.CopyData();
         Harness.NoFollowUps(data, Path.Combine("ws", "chat"), "open.json");
         File.Delete(Path.Combine(data, "ws", "chat", "open.json"));
@@ -254,7 +254,17 @@ public class BossTests
         {
             using (var h = new Home(data))
             {
-                string ended = Join(h, "LblMapName: Boss Hoàng Kim") + h.WaitFor("LblMapName: Hắc Phong Trại", 120);
+                string ended = Join(h, "LblMapName: Boss Hoàng Kim") + h.WaitFor("Đang hồi phục", 20);
+                // Before the end, while healing after each fight: a revival, an x-damage fight and a steal.
+                Assert.Contains("{\"cmd\":\"revival\"}", ((Harness)h).ServerLog(out string shown, "click " + Fight + "listBtnFightMode0", "wait 1"));
+                ended += shown + h.WaitFor("Đang hồi phục", 20);
+                Assert.Contains("{\"cmd\":\"xDamage\"}", ((Harness)h).ServerLog(out shown, "click " + Fight + "listBtnFightMode1", "wait 1"));
+                ended += shown + h.WaitFor("Đang hồi phục", 20);
+                ended += h.Run("click " + Fight + "StealTab", "call PopupBossFightingController.OnClickBtnSteal", "wait 1",
+                    "call PopupBossFightingController.OnClickSteal " + Fight + "StealScroll/Grid/001", "wait 1");
+                Assert.Contains(Dialog + "Cướp thành công 1500 điểm", ended);
+                Assert.True(PopupMenuController.staticScript.PopupBossFighting.onFightingBoss);
+                ended += h.WaitFor("LblMapName: Hắc Phong Trại", 60);
                 Assert.Contains("SystemManager/NewsMessage/LblNews: [000000]Người chơi Kiếm Khách đã tiêu diệt Hoàng Kim Đại Vương Lv.3", ended);
                 Assert.Contains("BattleMapManager/HudCurrentMap/LblMapName: Hắc Phong Trại", ended);
                 Assert.False(PopupMenuController.staticScript.PopupBossFighting.onFightingBoss);
