@@ -181,9 +181,10 @@ public sealed class Sockets
             string stem = file.Substring(0, file.Length - ".json".Length);
             lock (client.FollowUps)
             {
-                foreach (var (followUp, n) in Directory.GetFiles(Path.GetDirectoryName(file), Path.GetFileName(stem) + ".*.json")
-                    .Select(f => (f, int.TryParse(f.Substring(stem.Length + 1, f.Length - stem.Length - 1 - ".json".Length), NumberStyles.None, CultureInfo.InvariantCulture, out int n) ? n : -1))
-                    .Where(f => f.Item2 >= 0).OrderBy(f => f.Item2))
+                string name = Path.GetFileName(stem) + ".";
+                foreach (var (followUp, n) in Directory.GetFiles(Path.GetDirectoryName(file), name + "*.json")
+                    .Select(f => (f, n: int.TryParse(Path.GetFileNameWithoutExtension(f).Substring(name.Length), NumberStyles.None, CultureInfo.InvariantCulture, out int n) ? n : -1))
+                    .Where(f => f.n >= 0).OrderBy(f => f.n))
                 {
                     client.FollowUps.Add(new KeyValuePair<double, string>(now + n, followUp));
                 }
