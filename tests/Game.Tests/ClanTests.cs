@@ -105,7 +105,7 @@ public class ClanTests
             Assert.Contains(Info + "labelClanType: Tà phái", info);
             Assert.Contains(Info + "labelMaster: Tiểu Long Nữ", info);
             Assert.Contains(Info + "labelJointype: Tự do", info);
-            Assert.Contains(Info + "labelExp: 5400/8000", info);
+            Assert.Contains(Info + "labelExp: 95000/100000", info);
             var tabs = PopupClanController_().panelClanDetails.tabButtons;
             Assert.True(tabs[0].gameObject.activeSelf && tabs[1].gameObject.activeSelf);
             Assert.False(tabs[2].gameObject.activeSelf);
@@ -138,6 +138,21 @@ public class ClanTests
             Assert.Contains(Clan + "labelTitle: Danh sách bang", back);
             Assert.False(Harness.Shown(Clan + "panelClanDetails.rootContainer"));
             Assert.True(Harness.Shown(Clan + "panelClansView.rootContainer"));
+        }
+    }
+
+    [Fact]
+    public void ClanRanking_ListsTheTopClans()
+    {
+        using (var h = new Harness())
+        {
+            Open(h);
+            string rank = h.Run("click " + List + "buttonRank", "wait 1");
+            const string Row = Clan + "popupClanRanking/scrollView/Sample Item(Clone)/";
+            Assert.Contains(Clan + "popupClanRanking/titleBar/Text: Xếp hạng bang", rank);
+            int first = rank.IndexOf(Row + "clanName: Hắc Phong Trại"), second = rank.IndexOf(Row + "clanName: Thiên Long Bang"), third = rank.IndexOf(Row + "clanName: Hắc Y Môn");
+            Assert.True(first >= 0 && first < second && second < third);
+            Assert.Contains(Row + "clanLevel: Cấp bang: 30", rank);
         }
     }
 
@@ -618,7 +633,7 @@ public class ClanTests
         try
         {
             Harness.Replace(data, "clan/view.json", "\"level\": 5,", "\"level\": 30,");
-            Harness.Replace(data, "user/info.json", "\"dedicate\": 0, \"point_event\"", "\"dedicate\": 40, \"point_event\"");
+            Harness.Use(data, "clanboss", "view.json", "view.waiting.json");
             using (var h = new Harness(data))
             {
                 Open(h);
@@ -631,7 +646,7 @@ public class ClanTests
                 Assert.Contains(Boss + "LblBossName: Hoàng Kim Đại Vương - Lv50", h.Run("click " + Boss + "btnNextBoss"));
 
                 string chosen = h.Run("click " + Boss + "btnPrevBoss", "click " + Boss + "btnChoose", "wait 1");
-                Assert.Contains(Boss + "LblPrice: Điểm cống hiến: [ffff00]40 điểm", chosen);
+                Assert.Contains(Boss + "LblPrice: Điểm cống hiến: [ffff00]20 điểm", chosen);
                 Assert.Equal(600, PopupClanController_().selectedClan.dedicate);
                 Assert.True(Harness.Shown(Boss + "groupButtonActive"));
 
@@ -644,12 +659,36 @@ public class ClanTests
         finally { Directory.Delete(data, true); }
     }
 
+    // Hắc Phong Trại's master has chosen its boss: a member fights it on the shipped data.
+    [Fact]
+    public void ClanBoss_AMemberOfHacPhongTraiFightsTheChosenBoss_AndReadsTheDamageRanking()
+    {
+        using (var h = new Harness())
+        {
+            Open(h);
+            h.Run("click " + List + "scrollViewAll/Grid/001/buttonView", "click " + Info + "buttonJoin", "wait 1");
+            string view = Tab(h, 5);
+            Assert.Contains(Boss + "LblBossName: Trại Chủ Hắc Phong - Lv15", view);
+            Assert.Contains(Boss + "LblPrice: Điểm cống hiến: [ffff00]20 điểm", view);
+            Assert.True(Harness.Shown(Boss + "groupButtonActive"));
+
+            string rank = h.Run("click " + Boss + "btnViewRank", "wait 1");
+            Assert.Contains("PopupMenuController/PopupTopDamage/listTopDamageObj0/LblName: Tiểu Long Nữ - Lv.35\\nSát thương: 600", rank);
+            Assert.Contains("PopupMenuController/PopupTopDamage/listTopDamageObj1/LblName: Âu Dương Phong - Lv.32\\nSát thương: 300", rank);
+
+            string fight = h.Run("call PopupTopDamageController.ClosePopup", "click " + Boss + "btnFight", "wait 1") + h.WaitFor("LblHit(Clone): [ff0000]-2236", 30);
+            Assert.Contains("BattleMapManager/listCharacter0/LblName: [ff0000]Trại Chủ Hắc Phong[-]", fight);
+            Assert.Contains("BattleManager/CharacterMain/LblHit(Clone): [ff0000]-2236[-]", fight);
+        }
+    }
+
     [Fact]
     public void ClanBoss_NeedsTheClanLevelAndEnoughFundsAndPoints()
     {
         string data = OwnClanData();
         try
         {
+            Harness.Use(data, "clanboss", "view.json", "view.waiting.json");
             using (var h = new Harness(data))
             {
                 Open(h);
@@ -668,6 +707,7 @@ public class ClanTests
                 Assert.Contains(Dialog + "Quỹ bang không đủ", h.Run("click " + Boss + "btnChoose", "wait 1"));
 
                 h.Run("click " + Boss + "btnNextBoss", "click " + Boss + "btnChoose", "wait 1");
+                GameManager.playerUser.player.dedicate = 9;
                 Assert.Contains(Dialog + "Không đủ điểm cống hiến", h.Run("click " + Boss + "btnFight", "wait 1"));
             }
         }
