@@ -126,7 +126,7 @@ public sealed class GameServerHost : IDisposable
         else
         {
             Account account = signIn.ByGameToken(ctx.Request.Headers["token"]);
-            answer = FromDataFile(path, path == "/clan/view" && account?.Clan != null ? new JsonObject { ["clan_id"] = account.Clan }.ToJsonString() : data);
+            answer = FromDataFile(path, (path == "/clan/view" || path == "/clan/dedicate") && account?.Clan != null ? new JsonObject { ["clan_id"] = account.Clan }.ToJsonString() : data);
             KeepClan(account, path, data, answer);
         }
         ctx.Response.ContentType = "application/json; charset=utf-8";

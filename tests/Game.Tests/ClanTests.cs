@@ -671,11 +671,11 @@ public class ClanTests
     {
         using (var h = new Harness())
         {
-            Open(h);
-            h.Run("click " + List + "scrollViewAll/Grid/001/buttonView", "click " + Info + "buttonJoin", "wait 1");
+            JoinedTab(h, 3);
+            h.Run("click " + Worship + "buttonDedicate0", "wait 1"); // the worship answers the clan's own level
             string view = Tab(h, 5);
             Assert.Contains(Boss + "LblBossName: Trại Chủ Hắc Phong - Lv15", view);
-            Assert.Contains(Boss + "LblPrice: Điểm cống hiến: [ffff00]20 điểm", view);
+            Assert.Contains(Boss + "LblPrice: Điểm cống hiến: [ffff00]30 điểm", view);
             Assert.True(Harness.Shown(Boss + "groupButtonActive"));
 
             string rank = h.Run("click " + Boss + "btnViewRank", "wait 1");
