@@ -201,6 +201,7 @@ public class BattleBossHkController : BattleInterfaceController
                     // Returns an empty character, so callers reading characterData may still fail.
                     return new CharacterScript();
                 }
+                boss = boss.CloneObject();
                 boss.health = maxHp;
                 boss.mana = 10000;
                 return boss;

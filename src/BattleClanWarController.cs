@@ -176,6 +176,7 @@ public class BattleClanWarController : BattleInterfaceController
 				{
 					return new CharacterScript();
 				}else{
+					_character = _character.CloneObject();
 					_character.health = maxHp;
 					_character.mana = 10000;
 					return _character;

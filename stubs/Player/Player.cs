@@ -299,7 +299,9 @@ public class Player
         ("OneTwoThreeMenuController.ListToggleBet", 3, false, null, null),
         ("OneTwoThreeMenuController.List123", 4, false, null, null),
         ("PopupBossFightingController.ScoreTab", 5, false, null, null),
-        ("PopupBossFightingController.StealTab", 5, false, null, null),
+        ("PopupBossFightingController.StealTab", 5, false, "onClick", "OnClickBtnSteal"),
+        ("PopupClanLinearList.buttonPrev", 0, false, "onClick", "Previous"),
+        ("PopupClanLinearList.buttonNext", 0, false, "onClick", "Next"),
     };
 
     /// <summary>Sets the fields that SceneLinks and SceneSprites name, the frames of SceneFrames

@@ -148,8 +148,7 @@ public class BossTests
             {
                 Join(h);
                 h.WaitFor("Đang hồi phục", 20);
-                // The server takes the revival's 20 coin.
-                Harness.Replace(data, "boss/fight.json", "\"coin_change\": {\"change\": 0, \"remain\": -1}", "\"coin_change\": {\"change\": -20, \"remain\": 330}");
+                // The server's answer takes the revival's 20 coin.
                 // Revival: the paid fight goes out before the healing time is over.
                 string revived = h.Run("click " + Fight + "listBtnFightMode0", "wait 1");
                 Assert.Contains("HudController/LblCoin: 330", revived);
@@ -181,10 +180,11 @@ public class BossTests
         using (var h = new Home())
         {
             Join(h);
-            Assert.Contains(Dialog + "Không thể cướp lúc này", h.Run("call PopupBossFightingController.OnClickBtnSteal", "wait 1"));
+            Assert.Contains(Dialog + "Không thể cướp lúc này", h.Run("click " + Fight + "StealTab", "wait 1"));
+            Assert.True(EngineLoop.Find(Fight + "ScoreTab").GetComponent<UIToggle>().value);
 
             h.WaitFor("Đang hồi phục", 20);
-            string list = h.Run("click " + Fight + "StealTab", "call PopupBossFightingController.OnClickBtnSteal", "wait 1");
+            string list = h.Run("click " + Fight + "StealTab", "wait 1");
             Assert.Contains(Fight + "LblStealStatus: Đang cập nhật...", list);
             Assert.Contains("LblName: Kiếm Khách - Lv.32\\nThiên Long", list);
             Assert.Contains("LblName: Tiểu Long Nữ - Lv.30\\nCổ Mộ", list);
@@ -259,8 +259,9 @@ public class BossTests
                 Assert.Contains("{\"cmd\":\"revival\"}", ((Harness)h).ServerLog(out string shown, "click " + Fight + "listBtnFightMode0", "wait 1"));
                 ended += shown + h.WaitFor("Đang hồi phục", 20);
                 Assert.Contains("{\"cmd\":\"xDamage\"}", ((Harness)h).ServerLog(out shown, "click " + Fight + "listBtnFightMode1", "wait 1"));
+                Assert.Contains("HudController/LblCoin: 300", shown); // 20 and 30 coin taken
                 ended += shown + h.WaitFor("Đang hồi phục", 20);
-                ended += h.Run("click " + Fight + "StealTab", "call PopupBossFightingController.OnClickBtnSteal", "wait 1",
+                ended += h.Run("click " + Fight + "StealTab", "wait 1",
                     "call PopupBossFightingController.OnClickSteal " + Fight + "StealScroll/Grid/001", "wait 1");
                 Assert.Contains(Dialog + "Cướp thành công 1500 điểm", ended);
                 Assert.True(PopupMenuController.staticScript.PopupBossFighting.onFightingBoss);

@@ -46,9 +46,11 @@ public class ClanTests
             Assert.Contains(Clan + "labelTitle: Chọn phe", side);
             string form = h.Run("click " + Create + "buttonSelectA");
             Assert.Contains(Clan + "labelTitle: Lập bang", form);
-            // The emblem that the preview shows at first goes with the request.
+            // The emblem picked with the lists' arrows goes with the request.
+            const string Avatar = Clan + "panelChangeAvatar.";
+            h.Run("click " + Create + "buttonAvatar", "click " + Avatar + "linearList0/buttonNext", "click " + Avatar + "linearList1/buttonPrev", "click " + Avatar + "buttonDone");
             string created;
-            Assert.Contains("\"avatar\":[0,0,0]", h.ServerLog(out created, "type " + Create + "tabGenerator.inputName Tiêu Dao Môn",
+            Assert.Contains("\"avatar\":[1,2,0]", h.ServerLog(out created, "type " + Create + "tabGenerator.inputName Tiêu Dao Môn",
                 "type " + Create + "tabGenerator.inputSlogan Tiêu dao tự tại", "click " + Create + "tabGenerator.buttonDone", "wait 1"));
             Assert.Contains(Dialog + "Bạn đã trở thành Bang chủ của bang Tiêu Dao Môn", created);
             Assert.Equal(150, GameManager.playerUser.player.coin);
@@ -196,8 +198,7 @@ public class ClanTests
                 Assert.Equal("Đồng tâm hiệp lực", EngineLoop.Find(Modifier + "inputSlogan").GetComponent<UIInput>().value);
 
                 h.Run("type " + Modifier + "inputSlogan Tiêu dao tự tại");
-                PopupClanController_().panelCreateClan.tabModifier.joinStyle.Next(); // the list's arrow
-                string saved = h.Run("click " + Modifier + "buttonSave", "wait 1");
+                string saved = h.Run("click " + Modifier + "joinStyle/buttonNext", "click " + Modifier + "buttonSave", "wait 1");
                 Assert.Contains(Clan + "labelTitle: Bang hội", saved);
                 Assert.Contains(Info + "labelSlogan: \"Tiêu dao tự tại\"", saved);
                 Assert.Contains(Info + "labelJointype: Tự do", saved);
@@ -221,10 +222,7 @@ public class ClanTests
                 const string Avatar = Clan + "panelChangeAvatar.";
                 Assert.Contains(Clan + "labelTitle: Chọn biểu tượng bang", lists);
                 Assert.Contains(Avatar + "linearList2/labelTitle: Viền", lists);
-                var avatarLists = PopupClanController_().panelChangeAvatar.linearList;
-                avatarLists[0].Next(); // the lists' arrows
-                avatarLists[2].Previous();
-                string picked = h.Run("wait 0.1");
+                string picked = h.Run("click " + Avatar + "linearList0/buttonNext", "click " + Avatar + "linearList2/buttonPrev");
                 Assert.Contains(Avatar + "linearList0/labelCurrent: 2/3", picked);
                 Assert.Contains(Avatar + "linearList2/labelCurrent: 3/3", picked);
 
@@ -685,6 +683,22 @@ public class ClanTests
             string fight = h.Run("call PopupTopDamageController.ClosePopup", "click " + Boss + "btnFight", "wait 1") + h.WaitFor("LblHit(Clone): [ff0000]-2236", 30);
             Assert.Contains("BattleMapManager/listCharacter0/LblName: [ff0000]Trại Chủ Hắc Phong[-]", fight);
             Assert.Contains("BattleManager/CharacterMain/LblHit(Clone): [ff0000]-2236[-]", fight);
+        }
+    }
+
+    // Each fight takes the boss from the game data: its maximum HP stays the one that the tab shows.
+    [Fact]
+    public void ClanBoss_KeepsItsMaximumHpOverTwoFights()
+    {
+        using (var h = new Harness())
+        {
+            JoinedTab(h, 5);
+            for (int fight = 0; fight < 2; fight++)
+            {
+                Assert.Contains("GET /clanboss/fight", h.ServerLog(out _, "click " + Boss + "btnFight", "wait 40", "call HomeMenuController.TryEnableMenu Clan 0", "wait 1"));
+                Tab(h, 5);
+                Assert.Equal("4000/4900", EngineLoop.Find(Boss + "ProgressBarHp/LblHp").GetComponent<UILabel>().text);
+            }
         }
     }
 
