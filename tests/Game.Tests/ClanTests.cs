@@ -12,6 +12,7 @@ public class ClanTests
     const string Clan = "HomeMenuController/ClanObj/";
     const string List = Clan + "panelClansView.";
     const string Create = Clan + "panelCreateClan.";
+    const string Avatar = Clan + "panelChangeAvatar.";
     const string Dialog = "SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): ";
 
     /// <summary>Signs in and opens the clan screen.</summary>
@@ -47,7 +48,6 @@ public class ClanTests
             string form = h.Run("click " + Create + "buttonSelectA");
             Assert.Contains(Clan + "labelTitle: Lập bang", form);
             // The emblem picked with the lists' arrows goes with the request.
-            const string Avatar = Clan + "panelChangeAvatar.";
             h.Run("click " + Create + "buttonAvatar", "click " + Avatar + "linearList0/buttonNext", "click " + Avatar + "linearList1/buttonPrev", "click " + Avatar + "buttonDone");
             string created;
             Assert.Contains("\"avatar\":[1,2,0]", h.ServerLog(out created, "type " + Create + "tabGenerator.inputName Tiêu Dao Môn",
@@ -219,7 +219,6 @@ public class ClanTests
                 Open(h);
                 h.Run("click " + Info + "buttonModifier");
                 string lists = h.Run("click " + Create + "buttonAvatar");
-                const string Avatar = Clan + "panelChangeAvatar.";
                 Assert.Contains(Clan + "labelTitle: Chọn biểu tượng bang", lists);
                 Assert.Contains(Avatar + "linearList2/labelTitle: Viền", lists);
                 string picked = h.Run("click " + Avatar + "linearList0/buttonNext", "click " + Avatar + "linearList2/buttonPrev");
