@@ -45,6 +45,7 @@ public class BattleBossHkController : BattleInterfaceController
     private bool isAttacking = false;
     private BattleFinishResult battleDisplay = new BattleFinishResult();
     private bool isAttackOnRevive = false;
+    private bool queuedIsResult = false;
     /// <summary>
     /// A queue: index 0 is the current boss, and every property below reads only that entry.
     /// </summary>
@@ -220,7 +221,7 @@ public class BattleBossHkController : BattleInterfaceController
         if (isAttacking)
         {
             isAttacking = false;
-            StartCoroutine(WaitForContinue());
+            StartCoroutine(isBattlePlaying ? WaitForContinue() : OnFighted());
         }
     }
 
@@ -276,12 +277,13 @@ public class BattleBossHkController : BattleInterfaceController
             });
         }
 
-        // The reward is added after the summary is shown. OnDestroyObj adds it again if
-        // battleDisplay has not changed.
+        // The reward is added after the summary is shown. The shown result is then cleared so
+        // OnDestroyObj does not add it.
         if (battleDisplay.reward != null)
         {
             GameManager.playerUser.AddReward(battleDisplay.reward);
         }
+        battleDisplay = new BattleFinishResult();
 
         if (_type == TypeBattleBossHk.Normal)
         {
@@ -334,7 +336,7 @@ public class BattleBossHkController : BattleInterfaceController
         }
         
         DebugManager.staticScript.DebugLog("Call Attacked");
-        if (BattleManager.Type == BattleType.Normal)
+        if (_type == TypeBattleBossHk.Normal)
         {
             if (OnAtked != null)
             {
@@ -388,7 +390,14 @@ public class BattleBossHkController : BattleInterfaceController
         CanAttackBoss = true;
         if (isAttackOnRevive)
         {
-            AttackBoss(powerFull);
+            if (queuedIsResult)
+            {
+                AttackBoss(battleDisplay, keepPosAfterBattle);
+            }
+            else
+            {
+                AttackBoss(powerFull);
+            }
             isAttackOnRevive = false;
         }
     }
@@ -408,9 +417,15 @@ public class BattleBossHkController : BattleInterfaceController
         if (atkOnLoaded)
         {
             atkOnLoaded = false;
-            // Only the queued battle result is replayed here; a queued int damage only stores
-            // powerFull.
-            AttackBoss(battleDisplay);
+            // Replays whichever attack was queued: the stored battle result or the stored damage.
+            if (queuedIsResult)
+            {
+                AttackBoss(battleDisplay, keepPosAfterBattle);
+            }
+            else
+            {
+                AttackBoss(powerFull);
+            }
         }
     }
 
@@ -569,6 +584,7 @@ public class BattleBossHkController : BattleInterfaceController
             if (!CanAttackBoss)
             {
                 isAttackOnRevive = true;
+                queuedIsResult = false;
                 powerFull = dmg;
                 return;
             }
@@ -581,6 +597,7 @@ public class BattleBossHkController : BattleInterfaceController
             if (atkOnLoaded == false)
             {
                 atkOnLoaded = true;
+                queuedIsResult = false;
                 powerFull = dmg;
             }
         }
@@ -595,6 +612,7 @@ public class BattleBossHkController : BattleInterfaceController
             if (!CanAttackBoss)
             {
                 isAttackOnRevive = true;
+                queuedIsResult = true;
                 battleDisplay = battle;
                 return;
             }
@@ -606,6 +624,7 @@ public class BattleBossHkController : BattleInterfaceController
             if (atkOnLoaded == false)
             {
                 atkOnLoaded = true;
+                queuedIsResult = true;
                 battleDisplay = battle;
             }
         }

@@ -768,6 +768,30 @@ public class ClanTests
         finally { Directory.Delete(data, true); }
     }
 
+    // A tower fight's reward is added once, when the fight ends, not again when its battle closes.
+    [Fact]
+    public void ClanTower_TheBossFightsRewardIsAddedOnlyOnce()
+    {
+        string data = OwnClanData();
+        try
+        {
+            Harness.Replace(data, "clantower/battle.json", "\"count\": 3", "\"reward\": {\"tk_point\": 7}, \"count\": 3");
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                Tab(h, 9);
+                h.Run("click " + Tower + "BtnUnlockTower", "wait 1");
+                int before = GameManager.playerUser.player.tk_point;
+                h.Run("click " + Tower + "BtnFight", "wait 1");
+                // The boss fight is lost; then its battle is closed and the field battle comes back.
+                h.WaitFor("Kết quả: [ff0000]Thua", 30);
+                h.Run("wait 2");
+                Assert.Equal(before + 7, GameManager.playerUser.player.tk_point);
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
     // ---- J66: clan war ----
 
     const string War = Details + "tabClanWar.";
