@@ -323,7 +323,11 @@ public class BattleCharacterObject : MonoBehaviour
 	public void TargetOn (List<GameObject> targets, BattleAttackInfo attackInfo, bool isFakeAttack = false)
 	{
 		for (int i=0; i<targets.Count; i ++) {
-			TargetOn (targets [i], attackInfo,isFakeAttack);
+			if (i > 0 && attackInfo.skill != null && attackInfo.skill.skillType != SkillType.BUFF) {
+				targets [i].GetComponent<BattleCharacterObject> ().BeAttacked (attackInfo, isFakeAttack);
+			} else {
+				TargetOn (targets [i], attackInfo,isFakeAttack);
+			}
 		}
 	}
 
