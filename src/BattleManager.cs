@@ -1825,8 +1825,9 @@ public class BattleManager : MonoBehaviour {
 				startIndexCheck = i;
 			}
 			// The walk stops with null once the scan index reaches the last index of
-			// listPointMove.
-			if(startIndexCheck == BattleMapManager.staticScript.listPointMove.Count - 1){
+			// listPointMove, or the last reachable point has been checked.
+			if(startIndexCheck == BattleMapManager.staticScript.listPointMove.Count - 1
+			   || startIndexCheck >= listPointCheck.Count - 1){
 				return null;
 			}
 			
