@@ -571,7 +571,7 @@ public class BattleMapManager : MonoBehaviour
 
 	public IEnumerator ReloadCharInBattle(List<CharacterScript> charAdded)
 	{
-		if (reloading)
+		while (reloading)
 		{
 			yield return new WaitForSeconds(0.1f);
 		}
@@ -947,9 +947,10 @@ public class BattleMapManager : MonoBehaviour
 		}
 		// Loops until a point passes every check, picking each point with a 1-in-4 chance. If no
 		// point can ever qualify, because all are teleports, full, inactive, the player's own
-		// point or used by Tong Kim clones, this never returns and freezes the frame.
+		// point or used by Tong Kim clones, it returns without spawning.
 		while (true)
 		{
+			bool flag3 = false;
 			for (int i = 0; i < listPointMove.Count; i++)
 			{
 				bool flag = UnityEngine.Random.Range(0, 100) % 4 == 0;
@@ -960,7 +961,9 @@ public class BattleMapManager : MonoBehaviour
 					// mobs do not spawn on it.
 					flag2 = !CheckPointCanShowMob(listPointMove[i].name);
 				}
-				if (flag && flag2 && !listPointMove[i].GetComponent<BattlePositionMoveScript>().canTele && !BattleManager.StaticScript._pointNow.name.Equals(listPointMove[i].name) && listPointMove[i].GetComponent<BattlePositionMoveScript>().CanAddMob && listPointMove[i].gameObject.activeSelf)
+				bool flag4 = flag2 && !listPointMove[i].GetComponent<BattlePositionMoveScript>().canTele && !BattleManager.StaticScript._pointNow.name.Equals(listPointMove[i].name) && listPointMove[i].GetComponent<BattlePositionMoveScript>().CanAddMob && listPointMove[i].gameObject.activeSelf;
+				flag3 = flag3 || flag4;
+				if (flag && flag4)
 				{
 					CharacterScript character = new CharacterScript();
 					if (_typeBattle == TypeBattle.ToDoi)
@@ -977,14 +980,17 @@ public class BattleMapManager : MonoBehaviour
 					}
 					else
 					{
-						// Random.Range with ints excludes the upper bound, so the last entry of
-						// listCharacterDataDisplay is never picked when there are two or more
-						// entries. With one entry the range is (0,0) and returns 0.
-						character = listCharacterDataDisplay[UnityEngine.Random.Range(0, listCharacterDataDisplay.Count - 1)];
+						// Random.Range with ints excludes the upper bound, so any entry of
+						// listCharacterDataDisplay can be picked. With one entry no roll is made.
+						character = listCharacterDataDisplay[listCharacterDataDisplay.Count > 1 ? UnityEngine.Random.Range(0, listCharacterDataDisplay.Count) : 0];
 					}
 					listPointMove[i].GetComponent<BattlePositionMoveScript>().CreateMob(character);
 					return;
 				}
+			}
+			if (!flag3)
+			{
+				return;
 			}
 		}
 	}
@@ -1087,16 +1093,20 @@ public class BattleMapManager : MonoBehaviour
 		List<CharacterScript> listCharFake = GetInfoCharFakeBossHk();
 		List<string> listPointDisplayMob = new List<string>();
 		// i only advances when the chosen point has a free, non-teleport neighbour. A map with too
-		// few such pairs for countPvp, which is 3 or 4, keeps looping.
+		// few such pairs for countPvp, which is 3 or 4, stops early with fewer clones.
 		for (int i = 0; i < countPvp; )
 		{
+			if (!HasFreePairForClone(listPointDisplayMob))
+			{
+				break;
+			}
 			Transform point = null;
 			while (point == null || point.GetComponent<BattlePositionMoveScript>().canTele || listPointDisplayMob.Exists((string x) => x.Equals(point.name)))
 			{
-				// The int Range upper bound is exclusive, so the last point in listPointMove is
-				// never chosen. The loop retries until it finds a non-teleport point that has not
+				// The int Range upper bound is exclusive, so any point in listPointMove can be
+				// chosen. The loop retries until it finds a non-teleport point that has not
 				// been used.
-				point = listPointMove[UnityEngine.Random.Range(0, listPointMove.Count - 1)];
+				point = listPointMove[UnityEngine.Random.Range(0, listPointMove.Count)];
 			}
 			Transform pos = null;
 			List<Transform> posCanMove = point.GetComponent<BattlePositionMoveScript>().PositionCanMove;
@@ -1131,6 +1141,27 @@ public class BattleMapManager : MonoBehaviour
 			if (array[0].Equals(name) || array[1].Equals(name))
 			{
 				return true;
+			}
+		}
+		return false;
+	}
+
+	private bool HasFreePairForClone(List<string> listUsed)
+	{
+		for (int i = 0; i < listPointMove.Count; i++)
+		{
+			BattlePositionMoveScript script = listPointMove[i].GetComponent<BattlePositionMoveScript>();
+			if (script.canTele || listUsed.Contains(listPointMove[i].name))
+			{
+				continue;
+			}
+			for (int k = 0; k < script.PositionCanMove.Count; k++)
+			{
+				Transform near = script.PositionCanMove[k];
+				if (!near.GetComponent<BattlePositionMoveScript>().canTele && !listUsed.Contains(near.name))
+				{
+					return true;
+				}
 			}
 		}
 		return false;
