@@ -146,6 +146,7 @@ public class BattleTongKimController : BattleInterfaceController
 
 	public override void OnFinishBattle(string winner, float time)
 	{
+        isWin = winner.Equals(GameManager.playerUser.player.id);
         StartCoroutine(WaitForContinue());
 	}
 
