@@ -80,6 +80,7 @@ public class CameraManager : MonoBehaviour
     {
         // Shakes for `duration` seconds at the default decreaseFactor. Calling this again during a
         // shake restarts the countdown instead of adding to it.
+        if (!onShake) originalPos = camTransform.localPosition;
         shake = duration;
         onShake = true;
 
@@ -87,6 +88,7 @@ public class CameraManager : MonoBehaviour
 
     public void CameraShake(float time)
     {
+        if (!onShake) originalPos = camTransform.localPosition;
         shake = time;
         onShake = true;
 
