@@ -48,10 +48,10 @@ public class ChatManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Indexed by (int)ChatType, so only Public, Local, Clan and System fit; Private is index 4 and
-    /// listCurrentMessage throws while it is selected.
+    /// Indexed by (int)ChatType, so there is one list for each of Public, Local, Clan, System and
+    /// Private.
     /// </summary>
-    private List<ChatMessage>[] arrayListChatMessage = new List<ChatMessage>[4] { new List<ChatMessage>(), new List<ChatMessage>(), new List<ChatMessage>(), new List<ChatMessage>() };
+    private List<ChatMessage>[] arrayListChatMessage = new List<ChatMessage>[5] { new List<ChatMessage>(), new List<ChatMessage>(), new List<ChatMessage>(), new List<ChatMessage>(), new List<ChatMessage>() };
 
     private List<ChatMessage> listCurrentMessage
     {
@@ -238,14 +238,17 @@ public class ChatManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears only the selected channel before history is fetched again; the other channels keep
-    /// their messages and rely on the reference check for duplicates.
+    /// Clears every channel before history is fetched again, so the reloaded history does not
+    /// duplicate messages already held.
     /// </summary>
     public void TryToReconnectChat()
     {
         localChat.Close();
         JoinChatServer();
-        this.listCurrentMessage.Clear();
+        for (int i = 0; i < arrayListChatMessage.Length; i++)
+        {
+            arrayListChatMessage[i].Clear();
+        }
         this.StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlChatHistory, LoadHistorySuccess));
     }
 
@@ -280,7 +283,7 @@ public class ChatManager : MonoBehaviour
     void OnRestartLocalChat(WebSocket ws, UInt16 code, string message)
     {
         DebugManager.staticScript.DebugLog("Restart connection local chat");
-        arrayListChatMessage = new List<ChatMessage>[4] { new List<ChatMessage>(), new List<ChatMessage>(), new List<ChatMessage>(), new List<ChatMessage>() };
+        arrayListChatMessage = new List<ChatMessage>[5] { new List<ChatMessage>(), new List<ChatMessage>(), new List<ChatMessage>(), new List<ChatMessage>(), new List<ChatMessage>() };
         ConnectLocalChatServer();
     }
 
