@@ -214,8 +214,8 @@ public class ChiecNonKyDieuManager : MzMenuController
 
     private GameObject GetObjWillSelect(ItemScript item)
     {
-        // Slots are matched by parent_id and name; with no match Effect gets null and throws on
-        // the first position read.
+        // Slots are matched by parent_id and name; with no match null is returned and the spin
+        // effect is skipped.
         int indexSelect = _listItem.FindIndex(x => x.parent_id.Equals(item.parent_id) && x.name.Equals(item.name));
         if (indexSelect >= 0)
         {
@@ -248,6 +248,7 @@ public class ChiecNonKyDieuManager : MzMenuController
 
     private void StartRequestQuay(int num)
     {
+        isRunEffectReward = true;
         JSONObject sendData = new JSONObject();
         sendData.AddField("turn_rotation", num);
         StartCoroutine(RequestManager.staticScript.RequestPost(GameAPI.UrlLuckyRotation, sendData.ToString(), OnRequestRotationSuccess, OnRequestRotationFail));
@@ -258,7 +259,15 @@ public class ChiecNonKyDieuManager : MzMenuController
         RewardScript reward = MzConverter.JsonToObject<RewardScript>(result);
         rewardDisplay = reward;
         GameObject objSelect = GetObjWillSelect(reward.items[0]);
-        StartCoroutine("Effect", objSelect);
+        if (objSelect != null)
+        {
+            StartCoroutine("Effect", objSelect);
+        }
+        else
+        {
+            isRunEffectReward = false;
+            PopupSuKienManager.StaticScript.ChiecNonKiDIeuPopup.EnablePopup(rewardDisplay);
+        }
         if (reward.coin_change != null)
         {
             GameManager.playerUser.SetCoinChange(reward.coin_change, false);
@@ -271,7 +280,7 @@ public class ChiecNonKyDieuManager : MzMenuController
 
     private void OnRequestRotationFail(RequestResult result)
     {
-
+        isRunEffectReward = false;
     }
 }
 
