@@ -113,12 +113,15 @@ public class DailyCheckInMenuController : MzMenuController
             itemCheckInData.list_item[i].index = i;
     }
     /// <summary>
-    /// The hint indexes the reward list by the check-in count, so a count equal to or beyond the
-    /// list length throws.
+    /// The hint indexes the reward list by the check-in count; once every day is claimed the hint
+    /// is cleared.
     /// </summary>
     void LoadCheckIn()
     {
         ItemScroll.GetComponent<InfiniteScroll>().LoadInfiniteScroll(itemCheckInData.list_item, OnUpdateCheckInObject);
+        if (GameManager.playerUser.checkInCount >= itemCheckInData.list_item.Count)
+            LblCountDay.GetComponent<UILabel>().text = string.Empty;
+        else
         LblCountDay.GetComponent<UILabel>().text = string.Format(GameText.LBL_DAILY_CHECKIN_HINT, "[ff0000]" + "1" + "[-]",
             Common.StrColorQuality(itemCheckInData.list_item[GameManager.playerUser.checkInCount].name, itemCheckInData.list_item[GameManager.playerUser.checkInCount].qualityNum),
             itemCheckInData.list_item[GameManager.playerUser.checkInCount].quantity);

@@ -247,6 +247,25 @@ public class PaymentTests
         });
     }
 
+    // Claiming the last day of the list closes the menu, and the hint then names no reward.
+    [Fact]
+    public void DailyCheckIn_ClaimsTheLastDay()
+    {
+        WithData(data =>
+        {
+            Harness.Replace(data, "user/info.json", "\"checkInCount\": 2", "\"checkInCount\": 6");
+            using (var h = new Harness(data))
+            {
+                h.EnterHome();
+                h.Run("call HomeMenuController.TryEnableMenu DailyCheckIn 0", "wait 1",
+                    "call DailyCheckInMenuController.OnClickItemCheckIn", "wait 1");
+                Assert.Equal(7, GameManager.playerUser.checkInCount);
+                Assert.False(Harness.Shown(CheckIn));
+                Assert.Equal(string.Empty, EngineLoop.Find(CheckIn + "LblCountDay").GetComponent<UILabel>().text);
+            }
+        });
+    }
+
     // J76: the list shows each time's reward, only a ready one has its button, and claiming it
     // adds the reward and closes the menu.
     [Fact]
