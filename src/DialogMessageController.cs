@@ -164,6 +164,12 @@ public class DialogMessageController : MonoBehaviour
 				MzUtilities.ClearAllTween(transform.gameObject);
 			}
 		}
+		for (int k = FadingGroup.transform.childCount - 1; k >= 0; k--)
+		{
+			Transform fading = FadingGroup.transform.GetChild(k);
+			fading.parent = Hidden.transform;
+			MzUtilities.ClearAllTween(fading.gameObject);
+		}
 		// Stopping coroutines leaves labels mid-display; they were already moved back to Hidden
 		// above.
 		StopAllCoroutines();
