@@ -47,15 +47,15 @@ public class DoiquaNhuYItemDetail : InfiniteObject
 				ItemScript itemScript;
 				// coin, silver and nganphieu are read from player currency; any other material is
 				// looked up as an owned item by parent id, with missing items counting as 0.
-				if (_item.materials[i].Equals("coin"))
+				if (_item.materials[i].Equals("coin", System.StringComparison.OrdinalIgnoreCase))
 				{
 					num = GameManager.playerUser.player.coin;
 				}
-				else if (_item.materials[i].Equals("silver"))
+				else if (_item.materials[i].Equals("silver", System.StringComparison.OrdinalIgnoreCase))
 				{
 					num = GameManager.playerUser.player.silver;
 				}
-				else if (_item.materials[i].Equals("nganphieu"))
+				else if (_item.materials[i].Equals("nganphieu", System.StringComparison.OrdinalIgnoreCase))
 				{
 					num = GameManager.playerUser.player.nganphieu;
 				}
