@@ -19,7 +19,7 @@ public class FriendMenuController : MzMenuController
 
     public List<GameObject> ListButton;
     
-    MenuState currentState;
+    MenuState currentState = MenuState.None;
     FriendData searchedData = null;
 
     FriendViewScript focusFriend = null;
