@@ -177,6 +177,9 @@ public class HoaDangMenuController : MzMenuController
 		// The type value indexes both the config list and turn_used, so each entry's type must
 		// match its position (0 or 1). Lighting ten needs ten turns left; with max_used 20 and 15
 		// used, only single lights pass.
+		if (hoaDangView == null) {
+			return;
+		}
 		if (quantity > maxUsed - hoaDangView.turn_used [type]) {
 			SystemManager.staticScript.ConfirmMessage.ShowMessage ("Không thế thắp quá số lần còn lại");
 			return;
@@ -200,9 +203,15 @@ public class HoaDangMenuController : MzMenuController
 		// spent quantity is removed locally after the server accepts.
 		ItemScript materialItem = GameManager.playerUser.GetItemByParentId (GameManager.gameData.lightingflower_config [type].material);
 		GameManager.playerUser.UsingItem (materialItem, quantity);
-		for (int i = 0; i < data.rewards.Count; i++) {
+		for (int i = 0; data.rewards != null && i < data.rewards.Count; i++) {
 			GameManager.playerUser.AddReward (data.rewards [i]);
 		}
+
+		// Points and turns change only here, after the server reply, so a failed request leaves
+		// the local counts untouched.
+		hoaDangView.point += data.reward_point;
+		hoaDangView.turn_used [type] += quantity;
+		RefreshView ();
 
 		if (MzUtilities.IsNullOrEmpty (data.rewards)) {
 			return;
@@ -220,12 +229,6 @@ public class HoaDangMenuController : MzMenuController
 			}
 			PopupMenuController.staticScript.PopupListReward.ShowPopup (popData);
 		}
-
-		// Points and turns change only here, after the server reply, so a failed request leaves
-		// the local counts untouched.
-		hoaDangView.point += data.reward_point;
-		hoaDangView.turn_used [type] += quantity;
-		RefreshView ();
 	}
 	#endregion
 }
