@@ -741,9 +741,9 @@ public class HudController : MonoBehaviour
             SoundManager.staticScript.StatusApp = SoundManager.SttApp.Battle;
             if (listEnemyScript != null)
             {
-                for (var i = 0; i < listEnemyScript.Count; i++)
+                for (var i = 0; i < listEnemyScript.Count && i < listHudEnemyObj.Count; i++)
                 {
-                    listHudEnemyObj[i].SetActive(true);
+                    listHudEnemyObj[i].SetActive(enableHudEnemy);
                 }
             }
             // On the first visit the battle log always opens. Later visits reopen it only if it
