@@ -66,6 +66,8 @@ public class InventoryMenuController : MzMenuController
 	/// </summary>
 	private string qualitySell = string.Empty;
 
+	private ItemScript sellingItem;
+
 	/// <summary>
 	/// Rebuilt from the player's item list on every access, so callers that index it inside a loop
 	/// rebuild it on each step. Equipment lists only unequipped items. Misc lists non-equipment
@@ -352,6 +354,7 @@ public class InventoryMenuController : MzMenuController
 
 	private void SellAnItem()
 	{
+		this.sellingItem = this.focusItem;
 		JSONObject jSONObject = new JSONObject();
 		jSONObject.AddField("item_id", this.focusItem.id);
 		string jsonString = jSONObject.ToString();
@@ -364,6 +367,7 @@ public class InventoryMenuController : MzMenuController
 	/// </summary>
 	private void SellAnItemWithQuantity(int quantity)
 	{
+		this.sellingItem = this.focusItem;
 		JSONObject jSONObject = new JSONObject();
 		jSONObject.AddField("item_id", this.focusItem.id);
 		jSONObject.AddField("quantity", quantity);
@@ -375,12 +379,13 @@ public class InventoryMenuController : MzMenuController
 	}
 
 	/// <summary>
-	/// focusItem must still be the sold item when the response arrives, because it is removed
-	/// before being cleared.
+	/// The item stored when the request was sent is removed, since focusItem may have changed by
+	/// the time the response arrives.
 	/// </summary>
 	private void SellItemSuccess(string result)
 	{
-		GameManager.playerUser.RemoveItem(this.focusItem);
+		GameManager.playerUser.RemoveItem(this.sellingItem);
+		this.sellingItem = null;
 		this.focusItem = null;
 		InventoryMenuController.SellItemResponceData sellItemResponceData = MzConverter.JsonToObject<InventoryMenuController.SellItemResponceData>(result);
 		GameManager.playerUser.SetSilverChange(sellItemResponceData.silver_change, true);
@@ -393,7 +398,8 @@ public class InventoryMenuController : MzMenuController
 	{
 		// UsingItem lowers the item's count by the quantity sold, where a single sell removes the
 		// whole item.
-		GameManager.playerUser.UsingItem(this.focusItem, quantity);
+		GameManager.playerUser.UsingItem(this.sellingItem, quantity);
+		this.sellingItem = null;
 		this.focusItem = null;
 		InventoryMenuController.SellItemResponceData sellItemResponceData = MzConverter.JsonToObject<InventoryMenuController.SellItemResponceData>(result);
 		GameManager.playerUser.SetSilverChange(sellItemResponceData.silver_change, true);

@@ -78,6 +78,21 @@ public class InventoryTests
         }
     }
 
+    // Picking another item while a sale is on its way leaves that item; the sold one goes.
+    [Fact]
+    public void Sell_PickingAnotherItemMeanwhileKeepsIt()
+    {
+        using (var h = new Harness())
+        {
+            OpenInventory(h);
+            h.Run(Pick("it_5006"), "call InventoryMenuController.OnClickBtnSellItem", "call ConfirmMessageController.OnClickOk");
+            string sold = h.Run(Pick("it_5013"), "wait 1");
+            Assert.Contains(Inv + "LblInventory: 2/60", sold);
+            Assert.Null(Item("it_5006"));
+            Assert.NotNull(Item("it_5013"));
+        }
+    }
+
     // J19: the Misc tab holds the stacks, the Huyền Tinh tab the gems and stones; equipment keeps
     // the filter button and the sell-by-quality button to itself.
     [Fact]
