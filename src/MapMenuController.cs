@@ -449,7 +449,7 @@ public class MapMenuController : MzMenuController
 			return;
 		}
 		
-		MapData map = GameManager.gameData.maps.Find(x=>x.id.Equals(GameManager.playerUser.userMapInfo.current_map_id));
+		MapData map = currentSelectMap;
 		// Cancel does nothing, so no turn is spent unless the player confirms.
 		SystemManager.staticScript.ConfirmMessage.ShowMessage(string.Format(GameText.MES_CONFIRMFIGHTBOSS, map.name), FightBoss, CancelFightBoss);
 	}

@@ -88,7 +88,7 @@ public class MapBattleTests
             Assert.Contains("Đã hết lượt đánh Boss", h.Run("call MapMenuController.OnClickFightBoss", "wait 1"));
 
             GameManager.playerUser.player.turn_boss = 3;
-            Assert.Contains(Confirm + "Bạn có muốn khiêu chiến Boss tại [ffff00]Hắc Phong Trại[-]?", h.Run("call MapMenuController.OnClickFightBoss"));
+            Assert.Contains(Confirm + "Bạn có muốn khiêu chiến Boss tại [ffff00]Ngoại Ô Biện Kinh[-]?", h.Run("call MapMenuController.OnClickFightBoss"));
             h.Run("call ConfirmMessageController.OnClickOk");
             Assert.Equal(2, GameManager.playerUser.player.turn_boss);
             Assert.False(Harness.Shown(Map.TrimEnd('/')));
