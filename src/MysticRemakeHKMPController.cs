@@ -152,9 +152,8 @@ public class MysticRemakeHKMPController : MonoBehaviour
     {
         BtnReroll.GetComponent<UIButton>().isEnabled = CanReroll;
 
-        // Loops over every material slot while indexing listMaterial, so the slot count must not
-        // exceed the configured material count.
-        for (int i = 0; i < listSlotMaterial.Count; i++)
+        // Loops over the material slots that have a matching entry in listMaterial.
+        for (int i = 0; i < listSlotMaterial.Count && i < listMaterial.Count; i++)
         {
             // Each box material is needed once per remake.
             int amountRequired = 1;
