@@ -49,6 +49,8 @@ public class OneTwoThreeMenuController : MzMenuController {
 	/// </summary>
 	private bool findingMatch = false;
 
+	private Coroutine timeOutRoutine;
+
 	private string url {
 		get{ return GameAPI.websocket + "/oantuti/join/" + ServerManager.token; }
 	}
@@ -262,9 +264,11 @@ public class OneTwoThreeMenuController : MzMenuController {
 
 		BtnNextGame.SetActive (false);
 
-		// Every search starts its own timeout coroutine; CloseConnection's StopAllCoroutines is
-		// what cancels it.
-		StartCoroutine (CheckTimeOut ());
+		// Every search starts its own timeout coroutine, stopping the previous one;
+		// CloseConnection's StopAllCoroutines also cancels it.
+		if (timeOutRoutine != null)
+			StopCoroutine (timeOutRoutine);
+		timeOutRoutine = StartCoroutine (CheckTimeOut ());
 	}
 
 	private IEnumerator CheckTimeOut()
