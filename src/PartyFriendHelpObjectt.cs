@@ -26,7 +26,8 @@ public class PartyFriendHelpObjectt : InfiniteObject {
 		info += "[fc02fc]" + detail.clan + "[-]\n";
 		LblName.GetComponent<UILabel> ().text = info;
 
-		LblCoinRequired.SetActive (false);
+		if (LblCoinRequired != null)
+			LblCoinRequired.SetActive (false);
 
 		// Rows without an icon, price label or buy button stop here, and RefreshPick is never
 		// called for them.
