@@ -483,11 +483,11 @@ public class PickItemTradeInventoryMenu : MzMenuController {
     }
 
     void OnRequestSellItemSuccess(string result) {
-        InventroyObjectScript inventoryObject = MzConverter.JsonToObject<InventroyObjectScript>(result);
+        PickItemResult resultData = JsonMapper.ToObject<PickItemResult>(result);
         HomeMenuController.staticScript.OnClickCloseMenu();
         // Runs after the menu is closed, with the quantity and price still set from this sale,
         // because RefreshItem has not reset them.
-        TradeMenuManager.StaticScript.BuyItem(inventoryObject.itemScript,quantityBuy, priceBuy);
+        TradeMenuManager.StaticScript.BuyItem(resultData.item,quantityBuy, priceBuy);
     }
 
     void RefreshItem() {
