@@ -705,6 +705,7 @@ public partial class PopupBossFightingController : MzPopupController
 					                                 GameText.MENUPU_DAMAGE, message.history[i].total_score));
 				}
 			}
+			LblRecentFight.GetComponent<UILabel>().text = history.ToString();
 		}
 
 		if (!MzUtilities.IsNullOrEmpty(message.top))
