@@ -84,7 +84,7 @@ public class PopupClanLinearList : MonoBehaviour
 		{
 			labelCurrent.text = (curItemId + 1).ToString() + "/" + spriteItemName.Length.ToString();
 		}
-		if(followerSprite != null)
+		if(followerSprite != null && curItemId >= 0 && curItemId < spriteItemName.Length)
 		{
 			followerSprite.spriteName = spriteItemName[curItemId];
 		}
