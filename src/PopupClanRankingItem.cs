@@ -96,10 +96,10 @@ public class PopupClanRankingItem : MonoBehaviour
             AtlasManager.LoadSprite(playerAvatar.gameObject, Common.StrAvatar(member.code));
             clanName.color = Color.white;
             clanName.text = "[FFFFCC]" + member.name + "[-]";
-            // These arrays run in the opposite order to the member overload and have only three
-            // entries, so position here must be between 0 and 2.
-            string[] arrColor = { "9933FF", "CC9900", "99CC00" };
-            string[] arrName = { GameText.CLAN_BANGCHU, GameText.CLAN_TRUONGLAO, GameText.CLAN_THANHVIEN};
+            // These arrays follow the same order as the member overload and have four
+            // entries, so position here must be between 0 and 3.
+            string[] arrColor = { "99CC00", "99CC00", "CC9900", "9933FF" };
+            string[] arrName = { string.Empty, GameText.CLAN_THANHVIEN, GameText.CLAN_TRUONGLAO, GameText.CLAN_BANGCHU };
             clanStyle.text = "[" + arrColor[(int)member.position] + "]" + arrName[(int)member.position] + "[-]";
             clanLevel.text = string.Format("[FFFFCC]{0}: {1}[-]", GameText.MENUPU_GUILD_LEVEL, member.level.ToString());
             clanMembers.text = string.Format("[FFFFCC]{0}: {1}[-]", GameText.MENUPU_GUILD_TOTAL_DAMAGE, damageDetails.damage.ToString());
