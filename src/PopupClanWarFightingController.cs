@@ -482,6 +482,8 @@ public class PopupClanWarFightingController : MzPopupController
         bossWs.OnClosed += OnClosed;
         bossWs.OnError += OnError;
         bossWs.StartPingThread = true;
+        tryJoinBoss = true;
+        _countdownJoinBoss = timeoutJoinBoss;
         DebugManager.staticScript.DebugLog("Try connect ClanWar fight: " + GameAPI.websocket + "/clan/war/socket/");
         bossWs.Open();
     }
