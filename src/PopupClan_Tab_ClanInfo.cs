@@ -226,8 +226,9 @@ public class PopupClan_Tab_ClanInfo : PopupClan_BaseTab
 		else
 		{
 			buttonJoin.gameObject.SetActive(false);
-			// Recording the pending id keeps Join hidden when this clan is shown again. This
-			// assumes clans_id is not null here.
+			// Recording the pending id keeps Join hidden when this clan is shown again. The
+			// list is created here when it does not exist yet.
+			if(controller.clanData.clans_id == null) controller.clanData.clans_id = new System.Collections.Generic.List<string>();
 			controller.clanData.clans_id.Add(controller.selectedClan.clan_id);
 			SystemManager.staticScript.DialogMessage.ShowMessage(GameText.MENUPU_GUILD_HAS_SEND + " " + controller.selectedClan.name + " " + GameText.MENUPU_GUILD_HAS_SENDTO + ".");
 		}

@@ -160,6 +160,25 @@ public class ClanTests
         }
     }
 
+    // A clan list that the server sends without the player's pending requests still takes a request.
+    [Fact]
+    public void JoinClan_WithApprovalFromAListWithoutPendingRequests_RecordsTheRequest()
+    {
+        Harness.WithData(data =>
+        {
+            Harness.Replace(data, "clan/list.json", "\"clans_id\": [],", "");
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                h.Run("click " + List + "scrollViewAll/Grid/000/buttonView", "click " + Info + "buttonBack", "wait 1",
+                    "click " + List + "scrollViewAll/Grid/000/buttonView");
+                string sent = h.Run("click " + Info + "buttonJoin", "wait 1");
+                Assert.Contains(Dialog + "Đã gửi yêu cầu gia nhập bang Thiên Long Bang thành công, hãy chờ phê duyệt.", sent);
+                Assert.Contains("clan_01", PopupClanController_().clanData.clans_id);
+            }
+        });
+    }
+
     // ---- J62: edit and disband one's own clan ----
 
     const string Modifier = Create + "tabModifier.";
