@@ -29,7 +29,7 @@ public class PopupClan_Tab_ClanMessages : PopupClan_BaseTab
 		bool isMaster = controller.selectedClan.master_id.Equals(GameManager.playerUser.player.id);
 		// Layout changes only when the write button's visibility must flip: the list is taller
 		// when the button is hidden.
-		if(btnWriteMsg.gameObject.activeInHierarchy != isMaster)
+		if(btnWriteMsg.gameObject.activeSelf != isMaster)
 		{
 			btnWriteMsg.gameObject.SetActive(isMaster);
 			scrollView.localPosition = Vector3.up * (isMaster ? 2.5f : -25);
