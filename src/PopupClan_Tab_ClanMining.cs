@@ -406,6 +406,7 @@ public class PopupClan_Tab_ClanMining : PopupClan_BaseTab
 			SwitchView(MiningState.Steal);
 		});
 
+		BtnLog.gameObject.SetActive(true);
 		EventDelegate.Set(BtnLog.onClick, OnClickBtnLog);
 
 		if (miningInfo.is_owner) {
