@@ -284,15 +284,14 @@ public class PopupClan_Tab_ClanTower : PopupClan_BaseTab
 
     private void OnClickBtnNext()
     {
-        // This wraps by the config tower count while LoadCurrentTower indexes the server list. The
-        // two lists are expected to have the same length.
-        indexTower = NumericExtensions.Mod(indexTower + 1, clan_tower_data.towers.Count);
+        // This wraps by the server tower count, the same list LoadCurrentTower indexes.
+        indexTower = NumericExtensions.Mod(indexTower + 1, towerViewInfo.tower.Count);
         LoadCurrentTower();
     }
 
     private void OnClickBtnPrev()
     {
-        indexTower = NumericExtensions.Mod(indexTower - 1, clan_tower_data.towers.Count);
+        indexTower = NumericExtensions.Mod(indexTower - 1, towerViewInfo.tower.Count);
         LoadCurrentTower();
     }
 

@@ -787,6 +787,27 @@ public class ClanTests
         finally { Directory.Delete(data, true); }
     }
 
+    // The server's view may list fewer towers than the config: next and previous wrap over the
+    // towers it sent.
+    [Fact]
+    public void ClanTower_NextAndPreviousWrapOverTheTowersTheServerSent()
+    {
+        string data = OwnClanData();
+        try
+        {
+            Harness.Replace(data, "clantower/view.json", ",\n  {\"id\": \"tower_02\", \"level\": 2, \"status\": \"COMPLETED\", \"boss_hp\": 0, \"end_time\": 0}", "");
+            using (var h = new Harness(data))
+            {
+                Open(h);
+                Tab(h, 9);
+                h.Run("click " + Tower + "BtnNext", "click " + Tower + "BtnPrev");
+                Assert.Equal("[ff0000]Tháp Sức Mạnh - Tầng 1/3", EngineLoop.Find(Tower + "LblTowerName").GetComponent<UILabel>().text);
+                Assert.True(Harness.Shown(Tower + "BtnUnlockTower"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
     // A tower fight's reward is added once, when the fight ends, not again when its battle closes.
     [Fact]
     public void ClanTower_TheBossFightsRewardIsAddedOnlyOnce()
