@@ -103,16 +103,18 @@ public class PopupClan_Tab_ClanWorship:PopupClan_BaseTab
 	{
 		//check is has enough money
 		ClanDedicateParam param=new ClanDedicateParam();
-		// Index 0 pays silver at a fixed price; 1-3 pay coins, e.g. index 2 uses coin_dedicate[1].
+		// Index 0 pays silver at a fixed price; 1-3 pay coins, e.g. index 2 sends coin_dedicate[1].
 		param.use_coin=(index>0);
 		param.amount=(index<=0)?
 			GameManager.gameData.prices.silver_dedicate:
 			GameManager.gameData.prices.coin_dedicate[index-1];
+		// Coins are checked and asked for at the current view price shown on the button.
+		int price=(index<=0)?param.amount:tempDedicationView.current_price_dedicate[index-1];
 		// Kept so the success handler can word its message for the button that sent the request.
 		tempClickedBtnId=index;
 		bool isEnough=
-			param.use_coin?GameManager.playerUser.player.coin>=param.amount:
-			GameManager.playerUser.player.silver>=param.amount;
+			param.use_coin?GameManager.playerUser.player.coin>=price:
+			GameManager.playerUser.player.silver>=price;
 		if(isEnough)
 		{
 			controller.StartCoroutine(RequestManager.staticScript.RequestPost(GameAPI.UrlClanDedicateAction,MzConverter.ToJson(param),onDedicateSuccess));
@@ -121,7 +123,7 @@ public class PopupClan_Tab_ClanWorship:PopupClan_BaseTab
 			// Child 0 is assumed to hold the button's caption label, which is reused as the item
 			// name in the shortfall message.
 			SystemManager.staticScript.DialogMessage.ShowMessage(buttonDedicate[index].transform.GetChild(0).GetComponent<UILabel>().text 
-				+" "+GameText.MENUPU_GUILD_NEED+" "+param.amount.ToString()+(param.use_coin?GameText.LBL_COIN:" "+GameText.LBL_SILVER));
+				+" "+GameText.MENUPU_GUILD_NEED+" "+price.ToString()+(param.use_coin?GameText.LBL_COIN:" "+GameText.LBL_SILVER));
 		}
 	}
 	private void onDedicateSuccess(string result)
