@@ -77,8 +77,8 @@ public class PopupQuickButtonController : MzPopupController
 		ClearAllButton();
 		InitPopup();
 		base.gameObject.SetActive(value: true);
-		this.listBtnname = listBtnname;
-		this.listFunction = listFunction;
+		this.listBtnname = new List<string>(listBtnname);
+		this.listFunction = new List<OnClickButtonGroup>(listFunction);
 		for (int i = 0; i < listBtnname.Count; i++)
 		{
 			GameObject availableButton = GetAvailableButton();
