@@ -33,6 +33,10 @@ public class PopupRankingController : MzPopupController
     int currentIndex;
     bool isInit;
     /// <summary>
+    /// Raised for each leaderboard request; a response is applied only if no newer request began.
+    /// </summary>
+    int requestVersion;
+    /// <summary>
     /// True once the HoaDang response is cached in hoaDangRanking, so switching between its two
     /// tabs reuses it without another request.
     /// </summary>
@@ -278,25 +282,26 @@ public class PopupRankingController : MzPopupController
     {
         // The old list is cleared first, so stale rows don't stay visible while the request is in
         // flight.
+        int version = ++requestVersion;
         ClearLeaderBoard();
         switch (currentMenu)
         {
             case RankingSubmenu.PvpServer:
-                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlPvpSvTop, GetPvpSvRankingSuccess));
+                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlPvpSvTop, r => { if (version == requestVersion) GetPvpSvRankingSuccess(r); }));
                 break;
             case RankingSubmenu.TongKim:
-                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlRankTongKim, GetTongKimRankingSuccess));
+                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlRankTongKim, r => { if (version == requestVersion) GetTongKimRankingSuccess(r); }));
                 break;
             case RankingSubmenu.SongDau:
-                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlSongDauRanking, GetSongDauRankingSuccess));
+                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlSongDauRanking, r => { if (version == requestVersion) GetSongDauRankingSuccess(r); }));
                 break;
             case RankingSubmenu.HoaDang:
-                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlHoaDangTop, GetHoaDangRankingSuccess));
+                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlHoaDangTop, r => { if (version == requestVersion) GetHoaDangRankingSuccess(r); }));
                 break;
             default:
                 // In RankingSubmenu.All each config entry carries its own relative url, appended
                 // to the in-game base url.
-                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.inGameUrl + configRanking[currentIndex].url, GetRankingSuccess));
+                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.inGameUrl + configRanking[currentIndex].url, r => { if (version == requestVersion) GetRankingSuccess(r); }));
                 break;
         }
     }
