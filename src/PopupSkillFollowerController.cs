@@ -113,11 +113,11 @@ public class PopupSkillFollowerController : MzPopupController {
 			tabSkillRed.GetComponent<UIButton>().isEnabled = false;
 		}
 
-		LoadViewSkill();
-		// Locks are cleared after the slots reload so a new follower never inherits the previous
+		// Locks are cleared before the slots reload so a new follower never inherits the previous
 		// follower's lock choices.
 		for (int i = 0; i < listSkillSlot.Count; i++)
 			listSkillSlot[i].GetComponent<FollowerSkillSlotObject>().ToggleLock.GetComponent<UIToggle>().Set(false);
+		LoadViewSkill();
 
 		Background.GetComponent<UISprite>().spriteName = Common.StrFormSlot(currentChar.characterData.code);
 	}
@@ -155,6 +155,8 @@ public class PopupSkillFollowerController : MzPopupController {
 			SkillScript l_Skill = GameManager.playerUser.GetSkillById(currentChar.right_frame[0]);
 			listSkillSlot[4].GetComponent<FollowerSkillSlotObject>().LoadIcon(l_Skill);
 		}
+		else
+			listSkillSlot[4].GetComponent<FollowerSkillSlotObject>().LoadIcon(null);
 
 		if (GameManager.playerUser.mainChar.level < GameSetting.unlockSkill_120)
 			listSkillSlot[5].GetComponent<FollowerSkillSlotObject>().SetLockSlot(GameSetting.unlockSkill_120);
@@ -163,6 +165,8 @@ public class PopupSkillFollowerController : MzPopupController {
 			SkillScript l_Skill = GameManager.playerUser.GetSkillById(currentChar.right_frame[1]);
 			listSkillSlot[5].GetComponent<FollowerSkillSlotObject>().LoadIcon(l_Skill);
 		}
+		else
+			listSkillSlot[5].GetComponent<FollowerSkillSlotObject>().LoadIcon(null);
 
 		// Visibility of each bonus slot is gated on left_frame at the same index, while the icon
 		// comes from bonus_frame.
