@@ -32,9 +32,10 @@ public class PopupTradeItemReward : MzPopupController
 
         ItemIcon.GetComponent<ItemObjectScript>().LoadItem(itemDisplay, false);
         currentQuantity = 1;
-        // Setting the input also fires OnChangeValue, which still uses the previous maxQuantity if
-        // this ran before max was stored; here max is stored first.
+        // Setting the input fires OnChangeValue only when the text changes, so it is called here
+        // too; max is stored first.
         InputQuantity.GetComponent<UIInput>().value = "1";
+        OnChangeValue();
 
         OnShowPopup();
 
