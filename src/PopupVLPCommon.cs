@@ -250,7 +250,13 @@ public class Popup_VLP_Tab_Items
         focusBorder.gameObject.SetActive(false);
 
         scrlItemsList.LoadInfiniteScroll(currentList, onScrlItemUpdate);
-        // Throws on an empty category, because the list has no first element.
+        // An empty category has no first element, so the detail panel is cleared instead.
+        if (currentList.Count == 0)
+        {
+            resetDetailInfo();
+            lblItemSetInfo.text = string.Empty;
+            return;
+        }
         focusingItem = currentList[0];
         scrlItemsList.LoadInfiniteScroll(currentList, onScrlItemUpdate);
         scrlItemsList.StartCoroutine(setFocusBorder());
@@ -293,6 +299,11 @@ public class Popup_VLP_Tab_Items
                 if (scrlItemsList.listItemInScroll[i] != null && scrlItemsList.listItemInScroll[i].GetComponent<PopupVlpItem>().tempItemData == focusingItem)
                 {
                     focus = true;
+                    if (focusBorder.parent != scrlItemsList.transform)
+                    {
+                        focusBorder.parent = scrlItemsList.listItemInScroll[i].transform;
+                        focusBorder.localPosition = Vector3.zero;
+                    }
                     break;
                 }
             }
@@ -538,7 +549,13 @@ public class Popup_VLP_Tab_Skills
 
         filterId = index;
         scrlSkillsList.LoadInfiniteScroll(tempSkillData[filterId], onScrlItemUpdate);
-        // Throws if the chosen class has no skills.
+        // If the chosen class has no skills, the detail panel is cleared instead.
+        if (tempSkillData[filterId].Count == 0)
+        {
+            resetDetailInfo();
+            lblSkillStats.text = string.Empty;
+            return;
+        }
         focusingSkill = tempSkillData[filterId][0];
         scrlSkillsList.LoadInfiniteScroll(tempSkillData[filterId], onScrlItemUpdate);
         scrlSkillsList.StartCoroutine(setFocusBorder());
@@ -576,6 +593,11 @@ public class Popup_VLP_Tab_Skills
                 if (scrlSkillsList.listItemInScroll[i] != null && scrlSkillsList.listItemInScroll[i].GetComponent<PopupVlpSkill>().tempSkillData == focusingSkill)
                 {
                     focus = true;
+                    if (focusBorder.parent != scrlSkillsList.transform)
+                    {
+                        focusBorder.parent = scrlSkillsList.listItemInScroll[i].transform;
+                        focusBorder.localPosition = Vector3.zero;
+                    }
                     break;
                 }
             }
