@@ -229,6 +229,11 @@ public class Popup_VLP_Tab_Characters
                     scrlCharList.listItemInScroll[i].GetComponent<PopupVlpChar>().tempCharScript == focusChar)
                 {
                     border = true;
+                    if (focusBorder.parent != scrlCharList.transform)
+                    {
+                        focusBorder.parent = scrlCharList.listItemInScroll[i].transform;
+                        focusBorder.localPosition = Vector3.zero;
+                    }
                     break;
                 }
             }
