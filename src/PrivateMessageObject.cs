@@ -61,8 +61,8 @@ public class PrivateMessageObject : InfiniteObject
             this.box.color = new Color32(0, 0, 0, 255);
         }
 
-        // localSize is read as a value, so calling Set on it changes a copy and leaves the box
-        // size as it was.
-        this.box.localSize.Set(600, this.lblContent.localSize.y + 12);
+        // localSize is read as a value, so the box is sized through its width and height.
+        this.box.width = 600;
+        this.box.height = Mathf.RoundToInt(this.lblContent.localSize.y + 12);
     }
 }
