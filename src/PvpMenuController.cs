@@ -47,7 +47,6 @@ public class PvpMenuController : MzMenuController
         LblDesPoint.text = GameText.LBL_REWARDPVP;
         EventDelegate.Set(this.BtnHistory.GetComponent<UIButton>().onClick, this.OnClickBtnHistory);
         EventDelegate.Set(this.BtnRanking.GetComponent<UIButton>().onClick, this.OnClickBtnRaking);
-        EventDelegate.Set(this.BtnExchange.GetComponent<UIButton>().onClick, this.OnClickBtnExchange);
     }
 
     public override void EnableMenu(int subMenu = 0)
@@ -55,7 +54,10 @@ public class PvpMenuController : MzMenuController
         base.EnableMenu(0);
 	    PvpView.SetActive(false);
         // subMenu is cast straight to PvpMode: 0 opens Normal, 1 opens Server.
-        SwitchMode((PvpMode)subMenu);
+        if ((PvpMode)subMenu == PvpMode.Server)
+            OnClickTabPvp();
+        else
+            OnClickTabNormal();
     }
 
     /// <summary>
