@@ -114,8 +114,9 @@ public class SongDauMenuController : MzMenuController
 		{
 			// The socket is joined only after the index view succeeds, inside
 			// LoadSongDauIndexViewSuccess.
-			LoadSongDauIndexView();
 			SwitchState(SongDauMenuState.Idle);
+			SetEnableView(false);
+			LoadSongDauIndexView();
 		}
 	}
 
@@ -259,6 +260,7 @@ public class SongDauMenuController : MzMenuController
 				StartFindingMatch();
 				break;
 			case SongDauMenuState.Finding:
+				StopCountdownFindingMatch();
 				EndFindingMatch();
 				break;
 			}
@@ -368,6 +370,7 @@ public class SongDauMenuController : MzMenuController
 			break;
 		case "battle":
 		{
+			StopCountdownFindingMatch();
 			BattleCommand battleCommand = MzConverter.JsonToObject<BattleCommand>(message);
 			// The battle payload arrives as Base64 text holding the battle JSON.
 			string data = MzUtilities.Base64Decode(battleCommand.battle);
