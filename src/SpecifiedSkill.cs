@@ -78,6 +78,10 @@ public class SpecifiedSkill {
                             if (amountStun < skillEffectData.degreeAtLevel(parent.TotalLevel))
                             {
                                 Ailment ailment = new Ailment(AilmentTypeEnum.Silence);
+                                ailment.effectDuration = (float)skillEffectData.durationDouble;
+                                ailment.stackMode = AilmentStackModeEnum.ResetTime;
+                                ailment.skillScript = parent;
+                                target.AddAilment(ailment);
                             }
                         }
                         break;
