@@ -1,3 +1,5 @@
+using System;
+
 public static class StringExtensions
 {
     public static string RemoveLineBreaks(this string lines)
@@ -19,7 +21,7 @@ public static class StringExtensions
     public static string ReplaceLineBreaksWithString(this string lines, string replacement)
     {
         // A null lines throws NullReferenceException; a null replacement removes the breaks, as
-        // string.Replace treats it as empty.
-        return lines.Replace("\r\n", replacement).Replace("\r", replacement).Replace("\n", replacement);
+        // string.Join treats it as empty.
+        return string.Join(replacement, lines.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None));
     }
 }
