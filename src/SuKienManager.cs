@@ -411,7 +411,7 @@ public class SuKienManager : MzMenuController
         // back to the announcement tab.
         for (int i = 0; i < ListButton.Count; i++)
         {
-            if (ListButton[i].name.ToLower().Contains(tempBtn.ToLower()))
+            if (ListButton[i].name.Substring(ListButton[i].name.IndexOf('.') + 1).Equals(tempBtn, StringComparison.OrdinalIgnoreCase))
             {
                 if (ListButton[i].parent == Hidden)
                     MenuNew = SuKienManager.EventMenu.CongCao;
