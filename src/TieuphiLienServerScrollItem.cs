@@ -74,8 +74,8 @@ public class TieuphiLienServerScrollItem : InfiniteObject
         }
 
         btnViewReward.SetActive(moreThan3Item);
-        // Cells beyond itemCount are never hidden here, so a reused cell can keep an earlier row's
-        // content.
+        // Cells beyond itemCount are hidden after the fill, so a reused cell does not keep an
+        // earlier row's content.
         for (int i = 0; i < itemCount; i++)
         {
             ItemScript itemData = items[i];
@@ -87,6 +87,10 @@ public class TieuphiLienServerScrollItem : InfiniteObject
             }
             listItemCell[i].transform.Find("Label").GetComponent<UILabel>().text = "x" + itemCountDisplay;
             listItemCell[i].SetActive(true);
+        }
+        for (int i = itemCount; i < listItemCell.Count; i++)
+        {
+            listItemCell[i].SetActive(false);
         }
     }
 
