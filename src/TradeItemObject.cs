@@ -149,6 +149,7 @@ public class TradeItemObject : InfiniteObject
             else if (shopItem.currency == Currency.TRADE_POINT)
             {
                 AtlasManager.LoadSprite(moneyIcon.transform.Find("Icon").gameObject, "icon_nganphieu");
+                BtnBuy.GetComponent<UIButton>().isEnabled = true;
             }
             else
             {
