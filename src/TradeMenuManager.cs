@@ -977,13 +977,13 @@ public class TradeMenuManager : MzMenuController {
         if (index == 5)
         {
             // Value 1 sorts ascending, and both 0 and 2 sort descending. shortLucchienItem treats
-            // up == false as ascending.
-            result = shortLucchienItem(list, filterMode.Value == 1 ? false : true);
+            // up == true as ascending.
+            result = shortLucchienItem(list, filterMode.Value == 1 ? true : false);
         }
 
         if (index == 6)
         {
-            result = sortPrice(list, filterMode.Value == 1 ? false : true);
+            result = sortPrice(list, filterMode.Value == 1 ? true : false);
         }
         return result;
     }
