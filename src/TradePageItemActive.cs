@@ -23,11 +23,15 @@ public class TradePageItemActive : InfiniteObject
             return;
 
         var list = (List<TradeItemScript>)obj;
-        // Slots are only switched on, never off, so slots left over from a longer earlier list
-        // stay visible; a list longer than lstTradeItem throws.
+        // Slots up to the list's count are switched on and the remaining slots off;
+        // a list longer than lstTradeItem throws.
         for (int i = 0; i < list.Count; i++)
         {
             lstTradeItem[i].gameObject.SetActive(true);
+        }
+        for (int i = list.Count; i < lstTradeItem.Length; i++)
+        {
+            lstTradeItem[i].gameObject.SetActive(false);
         }
     }
 }
