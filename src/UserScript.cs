@@ -706,7 +706,7 @@ public class UserScript
                 buffer.quantity = item.quantity;
             }
             else
-                buffer = item;
+                listItem[listItem.IndexOf(buffer)] = item;
         }
         else
         {
