@@ -366,7 +366,7 @@ public class VanTieuMenuController : MzMenuController {
 		onSearching = false;
 
 		JSONObject json = new JSONObject(result);
-		List<CuopTieuPlayer> listPlayer = MzConverter.JsonToObject<List<CuopTieuPlayer>>(json.GetField("tieu_xa").ToString());
+		List<CuopTieuPlayer> listPlayer = !json.HasField("tieu_xa") ? null : MzConverter.JsonToObject<List<CuopTieuPlayer>>(json.GetField("tieu_xa").ToString());
 
 		List<int> _list = new List<int>();
 		List<int> _list2 = new List<int>();
@@ -378,7 +378,7 @@ public class VanTieuMenuController : MzMenuController {
 
 		// Picks listPlayer.Count distinct slots at random, so each player found is drawn at a
 		// random spot among the ten.
-		_list2 = MzUtilities.RandomList(_list, listPlayer.Count);
+		_list2 = listPlayer == null ? _list2 : MzUtilities.RandomList(_list, listPlayer.Count);
 
 		for (int i = 0; i < _list2.Count; i++) {
 			listXeCuopTieu[_list2[i]].SetActive(true);

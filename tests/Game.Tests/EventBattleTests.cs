@@ -155,6 +155,20 @@ public class EventBattleTests
         });
     }
 
+    [Fact]
+    public void VanTieu_ASearchWhoseReplyHasNoCartListSaysSoAndFreesTheClicks()
+    {
+        WithData(data => Write(data, "vantieu/search.json", "{\"tieu_xa\": null}"), data =>
+        {
+            using (var h = Harness.AtHome(data))
+            {
+                h.Run("call HomeMenuController.TryEnableMenu VanTieu 0", "wait 1", "call VanTieuMenuController.OnClickBtnCuopTieu");
+                Assert.Contains(Vt + "LblSearching: Không tìm thấy xe tiêu nào", h.WaitFor("LblSearching: Không", 8));
+                Assert.False(SystemManager.staticScript.BlockNGUIClick.activeSelf);
+            }
+        });
+    }
+
     // ---- J44: the activities timetable ----
 
     [Fact]
