@@ -144,14 +144,14 @@ public class ViemDeMenuController : MzMenuController
     }
 
     /// <summary>
-    /// Builds the boss list first, then fills both helper slots from the server's helpers if any
-    /// are present.
+    /// Builds the boss list first, then fills both helper slots from the server's helpers if at
+    /// least two are present.
     /// </summary>
     void OnGetDataViemDeSuccess(string result)
     {
         _result = MzConverter.JsonToObject<ViewViemDeResult>(result);
         ShowListData(GameManager.gameData.party_advanced_config);
-        if (_result.helpers != null && _result.helpers.Count > 0)
+        if (_result.helpers != null && _result.helpers.Count > 1)
         {
             List<PartyFriendResult> lsHelpers = new List<PartyFriendResult>();
             for (int i = 0; i < _result.helpers.Count; i++)

@@ -450,6 +450,26 @@ public class BossTests
         finally { Directory.Delete(data, true); }
     }
 
+    [Fact]
+    public void ViemDe_OneHelperLeftFromTheServerStillShowsTheTurnsAndAsksForTwo()
+    {
+        string data = Harness.CopyData();
+        try
+        {
+            // The server keeps one helper only; the list before it is left unread.
+            Harness.Replace(data, "viemde/view.json", "\"helpers\": [",
+                "\"helpers\": [{\"pid\": \"p_200118\", \"name\": \"Kiếm Khách\", \"code\": \"char_thieulam\", \"level\": 32, \"meta_power\": 5200}],\n \"unread\": [");
+            using (var h = new Home(data))
+            {
+                string view = OpenViemDe(h, "01");
+                Assert.Contains(ViemDe + "LblTurnRemain: Lượt còn lại: 1", view);
+                Assert.Contains(ViemDe + "LblPoint: [ffff00]1250", view);
+                Assert.True(Harness.Shown(ViemDe + "GroupNormal"));
+            }
+        }
+        finally { Directory.Delete(data, true); }
+    }
+
     // ---- J38: the party tower ----
 
     const string Party = "HomeMenuController/PartyMenuObj/";
