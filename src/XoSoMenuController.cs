@@ -193,15 +193,19 @@ public class XoSoMenuController : MzMenuController
         ResponseXoSoPlay response = MzConverter.JsonToObject<ResponseXoSoPlay>(result);
         // Local state is updated from the request quantity, not from the reply.
         xoSoView.turn += quantity;
-        xoSoView.number_bought.AddRange(response.numbers);
-        for (int i = 0; i < response.rewards.Count; i++)
+        if (response.numbers != null)
+        {
+            xoSoView.number_bought.AddRange(response.numbers);
+        }
+        for (int i = 0; response.rewards != null && i < response.rewards.Count; i++)
         {
             GameManager.playerUser.AddReward(response.rewards[i]);
         }
 
-        // Returning here also skips RefreshView, so the labels keep old counts.
+        // Returning here skips the popups, but the labels are still refreshed first.
         if (MzUtilities.IsNullOrEmpty(response.numbers) || MzUtilities.IsNullOrEmpty(response.rewards))
         {
+            RefreshView();
             return;
         }
         // A single number or a single reward shows only the first pair in the simple popup.
