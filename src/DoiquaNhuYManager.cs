@@ -114,7 +114,7 @@ public class DoiquaNhuYManager : MzMenuController
 		// coin traded 3 times changes coins by -150, and a remain of -1 is passed with it.
 		for (int i = 0; i < itemValidate.materials.Count; i++)
 		{
-			if (itemValidate.materials[i].Equals("coin"))
+			if (itemValidate.materials[i].Equals("coin", StringComparison.OrdinalIgnoreCase))
 			{
 				CoinChange change = new CoinChange
 				{
@@ -124,7 +124,7 @@ public class DoiquaNhuYManager : MzMenuController
 				GameManager.playerUser.SetCoinChange(change);
 				continue;
 			}
-			if (itemValidate.materials[i].Equals("silver"))
+			if (itemValidate.materials[i].Equals("silver", StringComparison.OrdinalIgnoreCase))
 			{
 				SilverChange change2 = new SilverChange
 				{
@@ -134,7 +134,7 @@ public class DoiquaNhuYManager : MzMenuController
 				GameManager.playerUser.SetSilverChange(change2);
 				continue;
 			}
-			if (itemValidate.materials[i].Equals("nganphieu"))
+			if (itemValidate.materials[i].Equals("nganphieu", StringComparison.OrdinalIgnoreCase))
 			{
 				NganPhieu_Change change3 = new NganPhieu_Change
 				{
