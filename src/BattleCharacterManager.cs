@@ -997,7 +997,14 @@ public class BattleCharacterManager : MonoBehaviour
 		for (int i = 0; i < targets.Count; i++)
 		{
 			targets[i].lastAttacker = this;
-			CharObject.TargetOn(targets[i].CharObject, info, fake);
+			if (i > 0 && skill != null && skill.skillType != SkillType.BUFF)
+			{
+				targets[i].CharObject.BeAttacked(info, fake);
+			}
+			else
+			{
+				CharObject.TargetOn(targets[i].CharObject, info, fake);
+			}
 		}
 		if (realTime)
 		{
