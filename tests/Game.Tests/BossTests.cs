@@ -1,4 +1,4 @@
-// The world boss Boss Hoàng Kim (J36) through the player's commands from the start: the boss view
+// The world boss Boss Hoàng Kim through the player's commands from the start: the boss view
 // and last fight's top damage, joining over the /boss/ socket, the fights over HTTP with revival
 // and x-damage, the live update, stealing, and the socket's other messages.
 using System;
@@ -64,7 +64,7 @@ public class BossTests
         return data;
     }
 
-    // ---- J36: Boss Hoàng Kim ----
+    // ---- Boss Hoàng Kim ----
 
     [Fact]
     public void BossHoangKim_ShowsLastFightJoinsWithTheLiveTopDamageAndFightsTurnAfterTurn()
@@ -286,7 +286,7 @@ public class BossTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J42: Thiên Tầm Tháp ----
+    // ---- Thiên Tầm Tháp ----
 
     const string Tower = "HomeMenuController/ThienTamThapMenuObj/";
     const string Ranking = "PopupMenuController/PopupSingleRanking/RankingScroll/Grid/";
@@ -373,7 +373,7 @@ public class BossTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J41: Viêm Đế ----
+    // ---- Viêm Đế ----
 
     const string ViemDe = "HomeMenuController/ViemDeObj/";
     const string Friends = "PopupMenuController/PopupChooseFriend/ScrollChooseFriend/Grid/";
@@ -470,7 +470,7 @@ public class BossTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J38: the party tower ----
+    // ---- The party tower ----
 
     const string Party = "HomeMenuController/PartyMenuObj/";
 
@@ -546,7 +546,7 @@ public class BossTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J37: Boss Sát Thủ ----
+    // ---- Boss Sát Thủ ----
 
     const string SatThu = "PopupMenuController/PopupBossSatThu/";
 

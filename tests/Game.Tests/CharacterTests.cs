@@ -1,7 +1,7 @@
-// The character screen with its slots, equipping and another player's read-only view (J16), stat
-// points and their reset (J17), the player's profile with its name, titles, change of class,
-// private settings and battle statistics (J18), the skill books of Tàng Kinh Các (J22) and the
-// meridians (J23), through the player's commands from the start.
+// The character screen with its slots, equipping and another player's read-only view, stat
+// points and their reset, the player's profile with its name, titles, change of class,
+// private settings and battle statistics, the skill books of Tàng Kinh Các and the
+// meridians, through the player's commands from the start.
 // Choosing a title (its rows) is not reached here.
 using System;
 using System.IO;
@@ -37,7 +37,7 @@ public class CharacterTests
 
     static UIButton UpgradeButton(int row, string button) { return Books.listUpgradeBook[row].transform.Find(button).GetComponent<UIButton>(); }
 
-    // ---- J16: the character screen ----
+    // ---- The character screen ----
 
     [Fact]
     public void CharacterScreen_ShowsStatsAndEquipsAnItemIntoAnEmptySlot()
@@ -65,7 +65,7 @@ public class CharacterTests
         }
     }
 
-    // J16: a filled slot offers unequip; quick equip fills the badged slots with the strongest item.
+    // A filled slot offers unequip; quick equip fills the badged slots with the strongest item.
     [Fact]
     public void CharacterSlots_UnequipAndQuickEquip()
     {
@@ -92,7 +92,7 @@ public class CharacterTests
         }
     }
 
-    // J16: another player's character is shown read-only, with an add-friend button.
+    // Another player's character is shown read-only, with an add-friend button.
     [Fact]
     public void OtherPlayer_IsShownReadOnlyWithAddFriend()
     {
@@ -108,7 +108,7 @@ public class CharacterTests
         }
     }
 
-    // J16 error: a frame the server refuses shows its message and leaves the slots as they were.
+    // Error: a frame the server refuses shows its message and leaves the slots as they were.
     [Fact]
     public void UpdateFrame_Refused_ShowsTheMessageAndKeepsTheFrame()
     {
@@ -128,7 +128,7 @@ public class CharacterTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J17: stat points and their reset ----
+    // ---- Stat points and their reset ----
 
     [Fact]
     public void StatPoints_ResetUsesTheItemThenAddedPointsAreSent()
@@ -155,7 +155,7 @@ public class CharacterTests
         }
     }
 
-    // J17 rules: too few reset items refuses; cancel drops unsent points; a refused add shows why.
+    // Rules: too few reset items refuses; cancel drops unsent points; a refused add shows why.
     [Fact]
     public void StatPoints_RefusedResetCancelAndServerFailure()
     {
@@ -189,7 +189,7 @@ public class CharacterTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J18: the player's profile ----
+    // ---- The player's profile ----
 
     [Fact]
     public void Profile_ShowsThePlayerRenamesAndChangesTitle()
@@ -215,7 +215,7 @@ public class CharacterTests
         }
     }
 
-    // J18: the private settings are sent and kept; the battle statistics show the rates.
+    // The private settings are sent and kept; the battle statistics show the rates.
     [Fact]
     public void PrivateSettingsAndBattleStatistics()
     {
@@ -235,7 +235,7 @@ public class CharacterTests
         }
     }
 
-    // J18 errors: a taken name, no titles, saving without a chosen title.
+    // Errors: a taken name, no titles, saving without a chosen title.
     [Fact]
     public void Profile_TakenNameAndTitleFailures()
     {
@@ -261,7 +261,7 @@ public class CharacterTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J23: the meridians ----
+    // ---- The meridians ----
 
     [Fact]
     public void Meridians_ShowTheSpotsAndActivateTheNext()
@@ -286,7 +286,7 @@ public class CharacterTests
         }
     }
 
-    // J23 rules: a failed attempt spends the material; too little material disables the button.
+    // Rules: a failed attempt spends the material; too little material disables the button.
     [Fact]
     public void Meridians_FailedAttemptSpendsTheMaterial_AndTooLittleDisablesIt()
     {
@@ -309,7 +309,7 @@ public class CharacterTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J18: change of class ----
+    // ---- Change of class ----
 
     [Fact]
     public void ChangeClass_UnequipsAllThenChangesAndLogsOut()
@@ -335,7 +335,7 @@ public class CharacterTests
         }
     }
 
-    // J18 rules: a refused change keeps the player in; a follower of the chosen class blocks it.
+    // Rules: a refused change keeps the player in; a follower of the chosen class blocks it.
     [Fact]
     public void ChangeClass_RefusedOrBlockedByAFollowerOfThatClass()
     {
@@ -364,7 +364,7 @@ public class CharacterTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J22: the skill books of Tàng Kinh Các ----
+    // ---- The skill books of Tàng Kinh Các ----
 
     [Fact]
     public void SkillBooks_ShowTheLevelsAndUseTheBooksOnLearn()
@@ -399,7 +399,7 @@ public class CharacterTests
         }
     }
 
-    // J22: three books of a level and the material make one of the next; "all" makes as many as both allow.
+    // Three books of a level and the material make one of the next; "all" makes as many as both allow.
     [Fact]
     public void SkillBooks_UpgradeOnceThenAll()
     {
@@ -436,7 +436,7 @@ public class CharacterTests
         }
     }
 
-    // J22 errors: a refused use shows the server's message and changes nothing; no config, no popup.
+    // Errors: a refused use shows the server's message and changes nothing; no config, no popup.
     [Fact]
     public void SkillBooks_RefusedUseAndMissingConfig()
     {

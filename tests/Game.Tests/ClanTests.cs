@@ -1,4 +1,4 @@
-// The clan screen (J62-J66) through the player's commands from the start: the clan list of a player
+// The clan screen through the player's commands from the start: the clan list of a player
 // without a clan, the search, creating, editing and disbanding a clan; the detail tabs of one's own
 // clan (members, messages, worship, shop, donate, ranking), mining, the clan boss and tower, and
 // the clan war with its fight over the war socket, its end and its result.
@@ -22,7 +22,7 @@ public class ClanTests
         return h.Run("call HomeMenuController.TryEnableMenu Clan 0", "wait 1");
     }
 
-    // ---- J62: clan list, search, create ----
+    // ---- Clan list, search, create ----
 
     [Fact]
     public void ClanEntry_ListsTheClansSearchesAndCreatesAClan()
@@ -93,7 +93,7 @@ public class ClanTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J63: clan details (a foreign clan: info and members tabs only) ----
+    // ---- Clan details (a foreign clan: info and members tabs only) ----
 
     const string Info = Clan + "panelClanDetails.tabClanInfo.";
 
@@ -179,7 +179,7 @@ public class ClanTests
         });
     }
 
-    // ---- J62: edit and disband one's own clan ----
+    // ---- Edit and disband one's own clan ----
 
     const string Modifier = Create + "tabModifier.";
 
@@ -307,7 +307,7 @@ public class ClanTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J63: the detail tabs of one's own clan ----
+    // ---- The detail tabs of one's own clan ----
 
     const string Details = Clan + "panelClanDetails.";
     const string Quick = "PopupMenuController/PopupQuick/GridButton/";
@@ -531,7 +531,7 @@ public class ClanTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J64: clan mining ----
+    // ---- Clan mining ----
 
     const string Mining = Details + "tabClanMining.";
 
@@ -644,7 +644,7 @@ public class ClanTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J65: clan boss and clan tower ----
+    // ---- Clan boss and clan tower ----
 
     const string Boss = Details + "tabClanBoss.";
 
@@ -832,7 +832,7 @@ public class ClanTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J66: clan war ----
+    // ---- Clan war ----
 
     const string War = Details + "tabClanWar.";
 

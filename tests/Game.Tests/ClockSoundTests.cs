@@ -1,5 +1,5 @@
-// The server clock, the offline reward on resume and the local notifications on pause (J09), the
-// sound states on the placeholder clips (J10) and the visual effects these screens start (J15).
+// The server clock, the offline reward on resume and the local notifications on pause, the
+// sound states on the placeholder clips and the visual effects these screens start.
 // The host's pause and resume are EngineLoop.SendApplicationPause, as Unity sends them.
 using System;
 using System.IO;
@@ -27,7 +27,6 @@ public class ClockSoundTests
         return h.Run(wait);
     }
 
-    // J09
     [Fact]
     public void PauseSchedulesRemindersAndResumeShowsTheOfflineReport()
     {
@@ -117,7 +116,6 @@ public class ClockSoundTests
         }
     }
 
-    // J10
     [Fact]
     public void Music_FollowsTheLoginHomeAndBattleViews()
     {
@@ -193,7 +191,6 @@ public class ClockSoundTests
         }
     }
 
-    // J15
     [Fact]
     public void LevelUpFromTheOfflineReward_ShowsTheEffectThenHidesIt()
     {

@@ -1,4 +1,4 @@
-// J07 system dialogs, J08 badges, J13 shared popups: opened from the home screen as the player
+// System dialogs, badges, shared popups: opened from the home screen as the player
 // opens them.
 using System;
 using System.IO;
@@ -30,7 +30,7 @@ public class DialogTests
         return NotificationController.staticScript.listNotiAlert.Find(a => a.Type == kind);
     }
 
-    // ---- J07 system dialogs ----
+    // ---- System dialogs ----
 
     [Fact]
     public void SystemDialogs_TickerToastConfirmAndInputForm()
@@ -145,7 +145,7 @@ public class DialogTests
         }
     }
 
-    // ---- J08 badges ----
+    // ---- Badges ----
 
     [Fact]
     public void Badges_FromLoginNotifiesAndAChatPush()
@@ -186,7 +186,7 @@ public class DialogTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J13 shared popups ----
+    // ---- Shared popups ----
 
     [Fact]
     public void SharedPopups_HelperEquipmentInfoAndNotificationGo()

@@ -1,6 +1,6 @@
 // The timed events through the player's commands from the start: Phong Lăng Độ with its boat
-// battle (J39), Tống Kim with its sides, live score, result and ranking (J40), Vận Tiêu with its
-// upgrade, run, robbery and history (J43), and the activities timetable (J44).
+// battle, Tống Kim with its sides, live score, result and ranking, Vận Tiêu with its
+// upgrade, run, robbery and history, and the activities timetable.
 using System;
 using System.IO;
 using UnityEngine;
@@ -32,7 +32,7 @@ public class EventBattleTests
         Write(data, "time/server.json", "{\"time\": " + new DateTimeOffset(at).ToUnixTimeMilliseconds() + "}");
     }
 
-    // ---- J43: Vận Tiêu ----
+    // ---- Vận Tiêu ----
 
     [Fact]
     public void VanTieu_UpgradesStartsFinishesForCoinAndClaimsTheReward()
@@ -169,7 +169,7 @@ public class EventBattleTests
         });
     }
 
-    // ---- J44: the activities timetable ----
+    // ---- The activities timetable ----
 
     [Fact]
     public void Activities_ShowEachEventsCountdownFromOneSnapshot()
@@ -231,7 +231,7 @@ public class EventBattleTests
         });
     }
 
-    // ---- J39: Phong Lăng Độ ----
+    // ---- Phong Lăng Độ ----
 
     const string Pld = "HomeMenuController/PhongLangDoObj/";
 
@@ -319,7 +319,7 @@ public class EventBattleTests
         });
     }
 
-    // ---- J40: Tống Kim ----
+    // ---- Tống Kim ----
 
     const string Tk = "HomeMenuController/TongKimObj/";
     const string TkInfo = "PopupMenuController/PopupTkInfoBattle/";

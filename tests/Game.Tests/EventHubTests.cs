@@ -1,5 +1,5 @@
-// The event hub (J78) and its tabs: Công cáo (J79), Tàng Long Cốc (J80), Chiếc nón kỳ diệu (J81)
-// and Rương Thần Tài (J82), through the player's commands from the start.
+// The event hub and its tabs: Công cáo, Tàng Long Cốc, Chiếc nón kỳ diệu
+// and Rương Thần Tài, through the player's commands from the start.
 using System;
 using System.IO;
 using UnityEngine;
@@ -24,7 +24,7 @@ public class EventHubTests
         return "call SuKienManager.OnGroupButtonClick " + Hub + "GridBtn/" + tab;
     }
 
-    // J78, J79: the hub shows the tabs that the server lists as open, each with its end time, and
+    // The hub shows the tabs that the server lists as open, each with its end time, and
     // opens on Công cáo with the server's news.
     [Fact]
     public void Hub_ListsOpenEventsAndShowsNews()
@@ -42,7 +42,7 @@ public class EventHubTests
         }
     }
 
-    // J78 rules: a tab the server keeps closed (maintain false) is hidden and asking for it falls
+    // Rules: a tab the server keeps closed (maintain false) is hidden and asking for it falls
     // back to Công cáo; the time window comes from the list, 1970 for an event not listed.
     [Fact]
     public void Hub_ClosedEventFallsBackToNewsAndTimeWindows()
@@ -64,7 +64,7 @@ public class EventHubTests
         }
     }
 
-    // J80: Tàng Long Cốc lists the exchanges with their points, trades one for its reward, and a
+    // Tàng Long Cốc lists the exchanges with their points, trades one for its reward, and a
     // refresh loads new exchanges and starts the wait for the next free one.
     [Fact]
     public void TangLongCoc_TradeAndRefresh()
@@ -96,7 +96,7 @@ public class EventHubTests
         }
     }
 
-    // J80 rules: an exchange whose material the player lacks is refused before asking the server,
+    // Rules: an exchange whose material the player lacks is refused before asking the server,
     // and a trade that the server refuses gives nothing and leaves the exchange open.
     [Fact]
     public void TangLongCoc_MissingMaterialAndServerRefusal()
@@ -117,7 +117,7 @@ public class EventHubTests
         });
     }
 
-    // J82 (its tab): Rương Thần Tài shows the event's end time from the hub's list and loads the
+    // Rương Thần Tài shows the event's end time from the hub's list and loads the
     // chests' rewards.
     [Fact]
     public void RuongThanTai_ShowsEndTime()
@@ -133,7 +133,7 @@ public class EventHubTests
         }
     }
 
-    // J81 (its view): Chiếc nón kỳ diệu lays out the wheel's rewards and the free turns, a free
+    // Chiếc nón kỳ diệu lays out the wheel's rewards and the free turns, a free
     // turn making one spin cost nothing.
     [Fact]
     public void ChiecNonKyDieu_ShowsWheelAndFreeTurns()
@@ -156,7 +156,7 @@ public class EventHubTests
     const string Dice = "PopupSuKienManager/ChiecNonKiDIeuPopup/";
     const string Reward = "PopupMenuController/PopupReward/";
 
-    // J81: a free spin lands on its reward and opens the dice; a right guess shows its reward,
+    // A free spin lands on its reward and opens the dice; a right guess shows its reward,
     // takes the dice's price, and claiming it adds the reward.
     [Fact]
     public void ChiecNonKyDieu_SpinDiceAndClaim()
@@ -184,7 +184,7 @@ public class EventHubTests
 
     const string Chest = "PopupSuKienManager/RuongThanTaiPopup/";
 
-    // J82: the silver chest lays out its 24 rewards with the one already won covered; its first
+    // The silver chest lays out its 24 rewards with the one already won covered; its first
     // opening needs no key, lands on its reward, and the next one asks a key the player lacks.
     [Fact]
     public void RuongThanTai_OpenChestForReward()
@@ -208,7 +208,7 @@ public class EventHubTests
 
     const string TlcPopup = "PopupSuKienManager/TlcPopup/";
 
-    // J80 (the reward popup): it lists the rewards still to be had for points and the ranking,
+    // The reward popup lists the rewards still to be had for points and the ranking,
     // trades points for a reward, and refuses one whose price is above the player's points.
     [Fact]
     public void TangLongCoc_RewardsForPointsAndRanking()
@@ -245,7 +245,7 @@ public class EventHubTests
 
     const string Pig = Hub + "GoldenPigMenu/";
 
-    // J89: Săn Heo Vàng shows its description and the turns left, and a fight joins the hunt,
+    // Săn Heo Vàng shows its description and the turns left, and a fight joins the hunt,
     // plays the battle on its own map, adds and shows its reward, and goes back to the field.
     [Fact]
     public void SanHeoVang_FightsThePigForItsReward()
@@ -270,7 +270,7 @@ public class EventHubTests
         }
     }
 
-    // J89 rules: with no turn left the fight button stays hidden; a battle that the server refuses
+    // Rules: with no turn left the fight button stays hidden; a battle that the server refuses
     // shows its message and ends the hunt with nothing given.
     [Fact]
     public void SanHeoVang_NoTurnHidesTheFight_AndARefusedBattleShowsItsMessage()
@@ -299,7 +299,7 @@ public class EventHubTests
         });
     }
 
-    // J81 rules: with no free turn a spin costs its price in coin; a wrong guess at the dice says
+    // Rules: with no free turn a spin costs its price in coin; a wrong guess at the dice says
     // so, takes the dice's price and offers no reward claim; another guess costs more, and with too
     // little coin it is refused before asking the server.
     [Fact]

@@ -1,6 +1,6 @@
-// The event hub's reward and exchange tabs: Nạp xu / Tiêu xu nhận quà (J83), Nạp tích lũy (J84),
-// Bách Bảo Rương (J85), the multi-event exchange (J86), Mua chung (J87), the Trung thu exchange
-// (J88), Đổi quà Như Ý (J90), Tiêu phí liên server (J91), Trung thu 2018 (J92), through the
+// The event hub's reward and exchange tabs: Nạp xu / Tiêu xu nhận quà, Nạp tích lũy,
+// Bách Bảo Rương, the multi-event exchange, Mua chung, the Trung thu exchange,
+// Đổi quà Như Ý, Tiêu phí liên server, Trung thu 2018, through the
 // player's commands from the start.
 using System;
 using System.IO;
@@ -20,7 +20,7 @@ public class EventShopTests
 
     static bool Enabled(string path) { return EngineLoop.Find(path).GetComponent<UIButton>().isEnabled; }
 
-    // J83: the top-up milestones open on their tab and the reached one is claimed; the spend
+    // The top-up milestones open on their tab and the reached one is claimed; the spend
     // milestones' tab beside it claims the same way.
     [Fact]
     public void NapXuTieuXu_OpenOnTheirTabsAndClaimTheReachedMilestone()
@@ -47,7 +47,7 @@ public class EventShopTests
         }
     }
 
-    // J83 rules: a milestone is claimed, claimable or not reached by the top-up total, and the bar
+    // Rules: a milestone is claimed, claimable or not reached by the top-up total, and the bar
     // fills towards the first milestone above it.
     [Fact]
     public void NapXu_MilestoneStatesAndProgressTowardsTheNextOne()
@@ -64,7 +64,7 @@ public class EventShopTests
         }
     }
 
-    // J84: the daily top-up tab shows the event's day and its milestones; claiming the reached
+    // The daily top-up tab shows the event's day and its milestones; claiming the reached
     // one shows its reward and closes the hub.
     [Fact]
     public void NapTichLuy_ClaimsTheReachedDayAndClosesTheHub()
@@ -82,7 +82,7 @@ public class EventShopTests
         }
     }
 
-    // J84 rules: a day below the milestone cannot be claimed, even one marked received; a failed
+    // Rules: a day below the milestone cannot be claimed, even one marked received; a failed
     // view closes the tab.
     [Fact]
     public void NapTichLuy_DaysBelowTheMilestoneAreLockedAndAFailedViewClosesTheTab()
@@ -107,7 +107,7 @@ public class EventShopTests
         }
     }
 
-    // J91: the cross-server spend tab shows the points, the time window and the rank rewards; its
+    // The cross-server spend tab shows the points, the time window and the rank rewards; its
     // button opens the top list.
     [Fact]
     public void TieuPhiLienServer_ShowsPointsAndRewardsAndOpensTheTopList()
@@ -127,7 +127,7 @@ public class EventShopTests
         }
     }
 
-    // J90: the Như Ý exchange shows each trade's materials against what the player holds; a
+    // The Như Ý exchange shows each trade's materials against what the player holds; a
     // one-turn trade is made at once, spends the silver and the material and uses up its turn.
     [Fact]
     public void DoiQuaNhuY_TradesTheMaterialsForTheGiftAndUsesTheTurn()
@@ -147,7 +147,7 @@ public class EventShopTests
         }
     }
 
-    // J90 rule: a trade whose coin the player lacks shows the shortfall in red and cannot be made.
+    // Rule: a trade whose coin the player lacks shows the shortfall in red and cannot be made.
     [Fact]
     public void DoiQuaNhuY_TooLittleCoinLocksTheTrade()
     {
@@ -166,7 +166,7 @@ public class EventShopTests
 
     const string BachBao = Hub + "BachBaoRuongMenu/";
 
-    // J85: a bet of two keys spins to the server's box, the star ladder shows what each star
+    // A bet of two keys spins to the server's box, the star ladder shows what each star
     // pays, and the item is collected.
     [Fact]
     public void BachBaoRuong_BetsKeysSpinsAndCollectsTheItem()
@@ -190,7 +190,7 @@ public class EventShopTests
         }
     }
 
-    // J85 rules: no spin without a bet or with too few keys; a missed spin ends the round.
+    // Rules: no spin without a bet or with too few keys; a missed spin ends the round.
     [Fact]
     public void BachBaoRuong_RefusesWithoutABetOrKeysAndAMissEndsTheRound()
     {
@@ -212,7 +212,7 @@ public class EventShopTests
     const string Multi = Hub + "MultiEventMenu/";
     const string Rank = "PopupSuKienManager/MultiEventPopup/";
 
-    // J86: the multi-event exchange trades the materials for its item and points; the ranking
+    // The multi-event exchange trades the materials for its item and points; the ranking
     // lists the top players and each rank's reward.
     [Fact]
     public void MultiEvent_TradesForPointsAndShowsTheRanking()
@@ -238,7 +238,7 @@ public class EventShopTests
         }
     }
 
-    // J86 rules: a trade whose materials are short is locked; a refused trade shows the server's
+    // Rules: a trade whose materials are short is locked; a refused trade shows the server's
     // message and adds no points.
     [Fact]
     public void MultiEvent_ShortMaterialsLockTheTradeAndARefusalShowsItsMessage()
@@ -260,7 +260,7 @@ public class EventShopTests
 
     const string Picker = "PopupMenuController/PopupTradeItem/";
 
-    // J86 rule: with materials for several trades the row's button opens the quantity picker,
+    // Rule: with materials for several trades the row's button opens the quantity picker,
     // which holds the choice within what the materials allow (4 here); the trade sends the count
     // and adds its points and uses its materials that many times.
     [Fact]
@@ -287,7 +287,7 @@ public class EventShopTests
     const string MuaChung = Hub + "MuaChungMenu/";
     const string Bought = "PopupSuKienManager/MuaChungPopup/";
 
-    // J87: a group-buy item sells at the discount its buyers reached; the bought list shows what
+    // A group-buy item sells at the discount its buyers reached; the bought list shows what
     // each purchase will get back.
     [Fact]
     public void MuaChung_BuysAtTheReachedDiscountAndListsWhatWasBought()
@@ -312,7 +312,7 @@ public class EventShopTests
         }
     }
 
-    // J87 rules: an item dearer than the player's coin asks to top up; once the event is over the
+    // Rules: an item dearer than the player's coin asks to top up; once the event is over the
     // difference is refunded once.
     [Fact]
     public void MuaChung_TooLittleCoinAsksToTopUpAndTheRefundIsClaimedOnce()
@@ -341,7 +341,7 @@ public class EventShopTests
 
     const string TrungThu = Hub + "TrungThuMenu/";
 
-    // J88: the festival exchange trades within the day's turns for event points; the bonus popup
+    // The festival exchange trades within the day's turns for event points; the bonus popup
     // pays a reached point milestone.
     [Fact]
     public void TrungThu_ExchangesWithinTheDayTurnsAndClaimsAMilestone()
@@ -368,7 +368,7 @@ public class EventShopTests
         }
     }
 
-    // J88 rule: the event's thumb picks the season's banner: Trung thu by default, Noel when the
+    // Rule: the event's thumb picks the season's banner: Trung thu by default, Noel when the
     // event list says so.
     [Fact]
     public void TrungThu_TheEventThumbPicksTheSeasonBanner()
@@ -388,7 +388,7 @@ public class EventShopTests
         }
     }
 
-    // J88 rule: the quantity picker of the festival exchange is held to the day's turns left (5)
+    // Rule: the quantity picker of the festival exchange is held to the day's turns left (5)
     // though the materials allow 7; trading several uses that many turns at once.
     [Fact]
     public void TrungThu_SeveralTradesAtOnceAreHeldToTheTurnsLeft()
@@ -423,7 +423,7 @@ public class EventShopTests
     const string Step = T18 + "objectBuocHientai/";
     const string NextStep = T18 + "objectBuocKetiep/";
 
-    // J92: the first gift pack is crafted from its materials, waits out its time and is claimed;
+    // The first gift pack is crafted from its materials, waits out its time and is claimed;
     // crafting again, the pack is upgraded to the next tier, which starts its own wait.
     [Fact]
     public void Trungthu2018_CraftsWaitsClaimsAndUpgradesThePack()
@@ -454,7 +454,7 @@ public class EventShopTests
         }
     }
 
-    // J92 rules: finishing at once pays the pack's KNB; a failed upgrade says so and still uses
+    // Rules: finishing at once pays the pack's KNB; a failed upgrade says so and still uses
     // the next tier's materials; too few materials lock the craft.
     [Fact]
     public void Trungthu2018_QuickFinishCostsKnbAndAFailedUpgradeUsesTheMaterials()

@@ -1,5 +1,5 @@
-// Followers (J24), the blacksmith (J25), the mystic blacksmith (J26), Huyền Tinh (J27) and the
-// Võ Lâm Phổ codex (J28), through the player's commands from the start.
+// Followers, the blacksmith, the mystic blacksmith, Huyền Tinh and the
+// Võ Lâm Phổ codex, through the player's commands from the start.
 using System;
 using System.IO;
 using UnityEngine;
@@ -25,7 +25,7 @@ public class FollowerSmithTests
 
     static CharacterScript Recruited { get { return GameManager.playerUser.GetCharacterById("c_300001"); } }
 
-    // J24: recruit, deploy, cultivate and keep the new stats, train with Thần Nông Đơn, then disband.
+    // Recruit, deploy, cultivate and keep the new stats, train with Thần Nông Đơn, then disband.
     [Fact]
     public void Followers_RecruitDeployCultivateTrainAndDisband()
     {
@@ -62,7 +62,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J24: the follower's skills, the red promotion, the red skills' training and refresh, and Thần
+    // The follower's skills, the red promotion, the red skills' training and refresh, and Thần
     // Nông Đơn made into its higher grade.
     [Fact]
     public void RedFollower_PromotesTrainsAndRefreshesSkills()
@@ -107,7 +107,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J24: with two followers the player selects each by its slot, and a tapped skill of the
+    // With two followers the player selects each by its slot, and a tapped skill of the
     // selected follower shows its details.
     [Fact]
     public void Followers_SelectsEachFollowerAndShowsItsSkill()
@@ -142,7 +142,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J24 rules: the recruit's level gate, too little coin, a server refusal, and training without
+    // Rules: the recruit's level gate, too little coin, a server refusal, and training without
     // enough Thần Nông Đơn.
     [Fact]
     public void Followers_RefuseBelowTheLevelShortOfCoinAndOnServerError()
@@ -184,7 +184,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J25: the blacksmith breaks equipment down into material, forges with it, and its tabs switch.
+    // The blacksmith breaks equipment down into material, forges with it, and its tabs switch.
     [Fact]
     public void Blacksmith_BreaksDownAndForges()
     {
@@ -212,7 +212,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J25: a forge before the breakdown's effect ends: the effect's closing message counts what the
+    // A forge before the breakdown's effect ends: the effect's closing message counts what the
     // forge gave.
     [Fact]
     public void Blacksmith_ForgeDuringTheBreakdownEffectIsCountedInItsMessage()
@@ -226,7 +226,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J25 rules: a failed forge still spends its material, and a full bag stops the forge.
+    // Rules: a failed forge still spends its material, and a full bag stops the forge.
     [Fact]
     public void Blacksmith_FailedForgeSpendsMaterialAndFullBagRefuses()
     {
@@ -283,7 +283,7 @@ public class FollowerSmithTests
         return data;
     }
 
-    // J25: the platinum tabs: a Hoàng Kim weapon is forged into its platinum form with the
+    // The platinum tabs: a Hoàng Kim weapon is forged into its platinum form with the
     // config's materials, and another is broken down into material.
     [Fact]
     public void Blacksmith_ForgesAndBreaksDownPlatinum()
@@ -327,7 +327,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J25 rules: a refused platinum break-down keeps the equipment and shows the server's message.
+    // Rules: a refused platinum break-down keeps the equipment and shows the server's message.
     [Fact]
     public void Blacksmith_PlatinumBreakDownRefusedKeepsTheItem()
     {
@@ -354,7 +354,7 @@ public class FollowerSmithTests
 
     const string Mystic = "HomeMenuController/MysticBlackSmithObj/";
 
-    // J26: the mystic blacksmith lists the Hoàng Kim pieces with their three materials and forges
+    // The mystic blacksmith lists the Hoàng Kim pieces with their three materials and forges
     // the one the player has enough for.
     [Fact]
     public void MysticBlacksmith_ForgesAHoangKimPiece()
@@ -386,7 +386,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J26 rules: a failed forge still spends the materials, and a piece short of material does
+    // Rules: a failed forge still spends the materials, and a piece short of material does
     // not forge.
     [Fact]
     public void MysticBlacksmith_FailedForgeSpendsMaterialAndShortPieceRefuses()
@@ -442,7 +442,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J26: reroll: five level-60 Hoàng Kim pieces and the class picked on the wheel make a new
+    // Reroll: five level-60 Hoàng Kim pieces and the class picked on the wheel make a new
     // piece, spending the config's Bắc Đẩu Luyện Kim Thuật.
     [Fact]
     public void MysticBlacksmith_RerollsFivePiecesForTheChosenClass()
@@ -481,7 +481,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J26 rules: a reroll without a class is refused before any request, and the server's refusal
+    // Rules: a reroll without a class is refused before any request, and the server's refusal
     // is shown with the pieces kept.
     [Fact]
     public void MysticBlacksmith_RerollNeedsAClassAndKeepsThePiecesWhenRefused()
@@ -511,7 +511,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J26: remake: five level-80 Hoàng Kim pieces and one of each box material make the server's
+    // Remake: five level-80 Hoàng Kim pieces and one of each box material make the server's
     // reward.
     [Fact]
     public void MysticBlacksmith_RemakesFivePiecesWithTheBoxMaterials()
@@ -543,7 +543,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J26 rules: a missing box material keeps the remake shut, and the server's refusal is shown
+    // Rules: a missing box material keeps the remake shut, and the server's refusal is shown
     // with the pieces and materials kept.
     [Fact]
     public void MysticBlacksmith_RemakeNeedsEveryMaterialAndKeepsAllWhenRefused()
@@ -591,7 +591,7 @@ public class FollowerSmithTests
         return data;
     }
 
-    // J27: Huyền Tinh: a level-80 yellow weapon is made Huyền Tinh equipment, a gem and a stone
+    // Huyền Tinh: a level-80 yellow weapon is made Huyền Tinh equipment, a gem and a stone
     // are set in it, and three gems are upgraded.
     [Fact]
     public void HuyenTinh_CreatesCombinesAndUpgrades()
@@ -648,7 +648,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J27 rules: a stone needs the equipment chosen first, a refused creation keeps the
+    // Rules: a stone needs the equipment chosen first, a refused creation keeps the
     // equipment, and a failed upgrade loses one gem.
     [Fact]
     public void HuyenTinh_RefusesAndFailsAsTheServerSays()
@@ -683,7 +683,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J28: the codex's item tab shows the first item, its filter narrows the list to weapons and
+    // The codex's item tab shows the first item, its filter narrows the list to weapons and
     // a tapped row shows its item; the skill tab shows the class skills.
     [Fact]
     public void VoLamPho_FiltersItemsAndShowsTheTappedOne()
@@ -712,7 +712,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J28: the codex's character tab, opened by its button, lists the characters that have a
+    // The codex's character tab, opened by its button, lists the characters that have a
     // thumbnail, focuses the first with its animated preview, and follows a tapped row; its filter
     // narrows the list by kind and "all" widens it again.
     [Fact]
@@ -761,7 +761,7 @@ public class FollowerSmithTests
         }
     }
 
-    // J28: the codex opens on its item tab from the game's data and switches to its other tabs.
+    // The codex opens on its item tab from the game's data and switches to its other tabs.
     [Fact]
     public void VoLamPho_OpensAndSwitchesTabs()
     {

@@ -1,5 +1,5 @@
-// The home screen: its menus and their history (J05), the settings with logout (J11) and the
-// giftcode (J12), through the player's commands from the start.
+// The home screen: its menus and their history, the settings with logout and the
+// giftcode, through the player's commands from the start.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +24,7 @@ public class HomeTests
         return HomeMenuController.staticScript.historyMenu;
     }
 
-    // J05: a menu opened over another hides it; closing goes back through the history.
+    // A menu opened over another hides it; closing goes back through the history.
     [Fact]
     public void HomeMenus_OpenOverEachOtherAndCloseBackThroughHistory()
     {
@@ -45,7 +45,7 @@ public class HomeTests
         }
     }
 
-    // J05 rules: level requirements, the top menu opened again, closing at home.
+    // Rules: level requirements, the top menu opened again, closing at home.
     [Fact]
     public void TryEnableMenu_RefusesBelowTheLevelAndLeavesTheHistory()
     {
@@ -70,7 +70,7 @@ public class HomeTests
         }
     }
 
-    // J05: the currency checks and the friend request that the home controller runs.
+    // The currency checks and the friend request that the home controller runs.
     [Fact]
     public void HomeChecks_CurrencyShortfallsAndFriendRequest()
     {
@@ -87,7 +87,7 @@ public class HomeTests
         }
     }
 
-    // J11: the settings page shows the contacts, opens Võ Lâm Phổ, switches the sound and logs out
+    // The settings page shows the contacts, opens Võ Lâm Phổ, switches the sound and logs out
     // to the sign-in form.
     [Fact]
     public void Settings_ShowsContactsSwitchesSoundAndLogsOut()
@@ -135,7 +135,7 @@ public class HomeTests
         }
     }
 
-    // J12: a giftcode gives its reward: the player's silver, coin and items, and the reward popup.
+    // A giftcode gives its reward: the player's silver, coin and items, and the reward popup.
     [Fact]
     public void Giftcode_GivesItsReward()
     {
@@ -154,7 +154,7 @@ public class HomeTests
         }
     }
 
-    // J12 errors: an empty code, a used code (error.100127) and a code the server refuses otherwise.
+    // Errors: an empty code, a used code (error.100127) and a code the server refuses otherwise.
     [Fact]
     public void Giftcode_ShowsWhyACodeIsRefused()
     {

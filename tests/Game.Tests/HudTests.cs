@@ -1,4 +1,4 @@
-// The HUD of the home screen (J06) and the battle and PK report with revenge (J14), as the player
+// The HUD of the home screen and the battle and PK report with revenge, as the player
 // drives them: fast fight, the quick online reward, the player-info refresh, item sharing, the
 // HUD's buttons, the report's PK list and its revenge.
 using System;
@@ -11,7 +11,7 @@ public class HudTests
     const string Report = "PopupMenuController/PopupDetailMessage/";
     const string Quick = "PopupMenuController/PopupQuick/GridButton/";
 
-    // ---- J06: the HUD ----
+    // ---- The HUD ----
 
     [Fact]
     public void FastFight_PaysCoinAndShowsTheBattleReport()
@@ -148,7 +148,7 @@ public class HudTests
         }
     }
 
-    // ---- J14: the battle and PK report, with revenge ----
+    // ---- The battle and PK report, with revenge ----
 
     static string Resume(Harness h)
     {

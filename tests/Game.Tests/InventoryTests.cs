@@ -1,4 +1,4 @@
-// The inventory (J19), item upgrade (J20) and skills (J21), through the player's commands from
+// The inventory, item upgrade and skills, through the player's commands from
 // the start.
 using System;
 using System.IO;
@@ -37,7 +37,7 @@ public class InventoryTests
         return GameManager.playerUser.GetItemById(id);
     }
 
-    // J19: the tabs list their items; one item is sold, a usable one used with a quantity, the bag expanded.
+    // The tabs list their items; one item is sold, a usable one used with a quantity, the bag expanded.
     [Fact]
     public void Inventory_SellsUsesAndExpands()
     {
@@ -93,7 +93,7 @@ public class InventoryTests
         }
     }
 
-    // J19: the Misc tab holds the stacks, the Huyền Tinh tab the gems and stones; equipment keeps
+    // The Misc tab holds the stacks, the Huyền Tinh tab the gems and stones; equipment keeps
     // the filter button and the sell-by-quality button to itself.
     [Fact]
     public void Tabs_SplitTheItemsAndTheButtons()
@@ -130,7 +130,7 @@ public class InventoryTests
         }
     }
 
-    // J19: the filter box counts the equipment by type and quality and filters the list.
+    // The filter box counts the equipment by type and quality and filters the list.
     [Fact]
     public void Filters_ByTypeAndQuality()
     {
@@ -162,7 +162,7 @@ public class InventoryTests
         }
     }
 
-    // J19: selling by quality sells the unequipped equipment of that quality only.
+    // Selling by quality sells the unequipped equipment of that quality only.
     [Fact]
     public void SellByQuality_SellsThatQualityOnly()
     {
@@ -185,7 +185,7 @@ public class InventoryTests
         }
     }
 
-    // J19 errors: the server's refusal is shown and nothing changes; too little coin or a full bag stop the expansion.
+    // Errors: the server's refusal is shown and nothing changes; too little coin or a full bag stop the expansion.
     [Fact]
     public void Inventory_ServerRefusalAndExpansionLimits()
     {
@@ -216,7 +216,7 @@ public class InventoryTests
         }
     }
 
-    // J20: enhance once, then to the maximum, from the inventory's upgrade button.
+    // Enhance once, then to the maximum, from the inventory's upgrade button.
     [Fact]
     public void Upgrade_EnhancesOnceThenToTheMax()
     {
@@ -252,7 +252,7 @@ public class InventoryTests
         }
     }
 
-    // J20 rules: silver and materials are checked before sending; the server's refusal is shown.
+    // Rules: silver and materials are checked before sending; the server's refusal is shown.
     [Fact]
     public void Upgrade_ChecksSilverAndMaterialsAndShowsRefusal()
     {
@@ -283,7 +283,7 @@ public class InventoryTests
         }
     }
 
-    // J20: advance enhance (from +10, with the protection charm) and reroll of a breaking option.
+    // Advance enhance (from +10, with the protection charm) and reroll of a breaking option.
     [Fact]
     public void Upgrade_AdvancesAndRerolls()
     {
@@ -325,7 +325,7 @@ public class InventoryTests
         }
     }
 
-    // J20: charms and crystals merge one at a time or all at once, through the material popup.
+    // Charms and crystals merge one at a time or all at once, through the material popup.
     [Fact]
     public void Upgrade_MergesCharmsAndCrystals()
     {

@@ -1,6 +1,6 @@
-// The world and local maps with travel, boss turns and map statistics (J29), the field auto-battle
-// that starts when home loads (J30), and the PvP replay with its VS and result popups and the
-// boast (J31), through the player's commands from the start.
+// The world and local maps with travel, boss turns and map statistics, the field auto-battle
+// that starts when home loads, and the PvP replay with its VS and result popups and the
+// boast, through the player's commands from the start.
 using System;
 using System.IO;
 using UnityEngine;
@@ -14,7 +14,7 @@ public class MapBattleTests
     const string Log = "HudController/BattleLogGroup/LblBattleLog: ";
     const string Pvp = "PopupMenuController/PopupPvp/";
 
-    // ---- J29: world and local maps ----
+    // ---- World and local maps ----
 
     [Fact]
     public void MapMenu_ShowsAStageWithItsTopBossKillersAndTravelsThere()
@@ -123,7 +123,7 @@ public class MapBattleTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J30: the field auto-battle ----
+    // ---- The field auto-battle ----
 
     [Fact]
     public void FieldBattle_StartsAtHomeAndPlaysTheFightWithItsLogLootAndExp()
@@ -181,7 +181,7 @@ public class MapBattleTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J31: the PvP replay ----
+    // ---- The PvP replay ----
 
     /// <summary>A field fight after which a player on the map attacks and beats you.</summary>
     static void AddDuel(string data)

@@ -1,5 +1,5 @@
-// The mini-games: Đoán Chữ (J45), Oẳn tù tì (J46), Du Long (J47), Xổ Số (J48), Hoa Đăng (J49) and
-// Tương Phùng (J50), through the player's commands from the start.
+// The mini-games: Đoán Chữ, Oẳn tù tì, Du Long, Xổ Số, Hoa Đăng and
+// Tương Phùng, through the player's commands from the start.
 using System;
 using System.IO;
 using UnityEngine;
@@ -32,7 +32,7 @@ public class MiniGameTests
         return "call DoanChuGameController.OnClickBtnAnswer " + DoanChu + "GridAnswer/" + index;
     }
 
-    // J45: a free hint opens a letter, a paid one takes away the extra letters, the right answer
+    // A free hint opens a letter, a paid one takes away the extra letters, the right answer
     // scores and loads the next question, and the top ten shows the scores.
     [Fact]
     public void DoanChu_HintsAnswerAndTopTen()
@@ -71,7 +71,7 @@ public class MiniGameTests
         }
     }
 
-    // J45 rules: revealed letters are locked and stop the hints two letters before the end, a
+    // Rules: revealed letters are locked and stop the hints two letters before the end, a
     // wrong answer is marked and its letters can be taken back, a paid hint needs the coin, and a
     // refused answer shows the server's message.
     [Fact]
@@ -126,7 +126,7 @@ public class MiniGameTests
         return EngineLoop.Find(Ott + hand).GetComponent<HandJob123>().LblResult.text;
     }
 
-    // J46: the bet and the hand go over the socket; the match shows the opponent and the hands,
+    // The bet and the hand go over the socket; the match shows the opponent and the hands,
     // the winner is paid, and the next game goes back to the bets.
     [Fact]
     public void OanTuTi_BetChooseAndWin()
@@ -160,7 +160,7 @@ public class MiniGameTests
         }
     }
 
-    // J46 rules: no opponent within the time sends time_out and refunds the bet, a draw pays the
+    // Rules: no opponent within the time sends time_out and refunds the bet, a draw pays the
     // stake back to both, and a player below the level cannot start.
     [Fact]
     public void OanTuTi_TimeOutRefundDrawAndLevelLimit()
@@ -197,7 +197,7 @@ public class MiniGameTests
         });
     }
 
-    // J47: a spin charges the bet of every line, the reels stop on the server's result, and the
+    // A spin charges the bet of every line, the reels stop on the server's result, and the
     // winnings, the won lines and the jackpot show.
     [Fact]
     public void DuLong_SpinPaysTheWonLinesAndJackpot()
@@ -226,7 +226,7 @@ public class MiniGameTests
         }
     }
 
-    // J47 rules: auto-spin counts its spins down and stops when the ngân phiếu runs short, which
+    // Rules: auto-spin counts its spins down and stops when the ngân phiếu runs short, which
     // offers to buy more; a refused spin charges nothing.
     [Fact]
     public void DuLong_AutoSpinStopsWhenShortAndRefusedSpinChargesNothing()
@@ -257,7 +257,7 @@ public class MiniGameTests
         });
     }
 
-    // J48: the day's prizes and the player's numbers show; ten tickets draw ten numbers, each with
+    // The day's prizes and the player's numbers show; ten tickets draw ten numbers, each with
     // its prize, and the prize list shows every tier.
     [Fact]
     public void XoSo_BuysTenTicketsAndShowsThePrizes()
@@ -286,7 +286,7 @@ public class MiniGameTests
         }
     }
 
-    // J48 rules: one ticket shows its prize alone, buying past the day's limit is refused, a
+    // Rules: one ticket shows its prize alone, buying past the day's limit is refused, a
     // server refusal shows its message, and the menu stays shut without the lottery's settings.
     [Fact]
     public void XoSo_OneTicketDailyLimitServerErrorAndNoSettings()
@@ -321,7 +321,7 @@ public class MiniGameTests
         });
     }
 
-    // J49: lighting a lantern spends it, pays its reward and adds its points and turns; the ranking
+    // Lighting a lantern spends it, pays its reward and adds its points and turns; the ranking
     // shows this server and all servers.
     [Fact]
     public void HoaDang_LightsALanternAndShowsTheRanking()
@@ -352,7 +352,7 @@ public class MiniGameTests
         }
     }
 
-    // J49 rules: too few lanterns or too few turns left stop before the server, several rewards
+    // Rules: too few lanterns or too few turns left stop before the server, several rewards
     // show as a list, a server refusal changes nothing, and outside the event the points and
     // ranking are hidden.
     [Fact]
@@ -401,7 +401,7 @@ public class MiniGameTests
         return h.Run("call TuongPhungMenuController.OnClickShowQuest", "wait 1");
     }
 
-    // J50: a Tương Phùng Lệnh starts the quests, a token finishes one quickly, and the claim with
+    // A Tương Phùng Lệnh starts the quests, a token finishes one quickly, and the claim with
     // the bonus box pays the milestone's reward and the bonus.
     [Fact]
     public void TuongPhung_TakesQuestsSpeedsOneAndClaimsWithBonus()
@@ -439,7 +439,7 @@ public class MiniGameTests
         }
     }
 
-    // J50 rules: a player below the milestone's level cannot take the quests, a quest cannot be
+    // Rules: a player below the milestone's level cannot take the quests, a quest cannot be
     // sped up without a token, a milestone without a bonus hides it, and a closed event shuts the
     // menu with the server's message.
     [Fact]

@@ -1,5 +1,5 @@
-// Buying silver (J71), top-up and VIP (J72), first charge (J73), the month card (J74), daily
-// check-in (J75), the online-time reward (J76) and the 7-day event (J77), through the player's
+// Buying silver, top-up and VIP, first charge, the month card, daily
+// check-in, the online-time reward and the 7-day event, through the player's
 // commands from the start. The publisher's payment answers that nothing was paid: only a test's
 // own call sets a paid answer, and each test puts it back.
 using System;
@@ -37,7 +37,7 @@ public class PaymentTests
         });
     }
 
-    // J71: the popup shows the next turn's silver and price from the config and the player's VIP
+    // The popup shows the next turn's silver and price from the config and the player's VIP
     // tier; buying a turn adds the silver, takes the coin and uses up the last turn; a milestone
     // is claimed.
     [Fact]
@@ -67,7 +67,7 @@ public class PaymentTests
         }
     }
 
-    // J71: a refused purchase shows the server's message and leaves the turn unused; below level
+    // A refused purchase shows the server's message and leaves the turn unused; below level
     // 10 nothing is asked.
     [Fact]
     public void BuySilver_RefusedOrTooLowLevel_KeepsTheTurn()
@@ -91,7 +91,7 @@ public class PaymentTests
         });
     }
 
-    // J73: with no top-up yet, the top-up button opens the first-charge rewards, whose button
+    // With no top-up yet, the top-up button opens the first-charge rewards, whose button
     // opens the top-up popup.
     [Fact]
     public void FirstCharge_ShowsItsRewardsAndOpensTopUp()
@@ -111,7 +111,7 @@ public class PaymentTests
         }
     }
 
-    // J72: the packs come from the config; a pack goes to the publisher's payment panel, which
+    // The packs come from the config; a pack goes to the publisher's payment panel, which
     // answers unpaid, so the player's data is not refreshed; the VIP tab pages the tiers.
     [Fact]
     public void TopUp_GosuPackEndsUnpaid()
@@ -139,7 +139,7 @@ public class PaymentTests
         });
     }
 
-    // J72: too small a balance asks to top up the publisher's coin; a paid answer (set by the
+    // Too small a balance asks to top up the publisher's coin; a paid answer (set by the
     // test) closes the panel with its message.
     [Fact]
     public void TopUp_TooLittleGosuOrPaidAnswer()
@@ -163,7 +163,7 @@ public class PaymentTests
         });
     }
 
-    // J74: the card's prices and daily coin come from the config; an unpaid or unfinished payment
+    // The card's prices and daily coin come from the config; an unpaid or unfinished payment
     // posts no charge; a paid one charges the card and shows its days.
     [Fact]
     public void MonthCard_ChargedOnlyWhenPaid()
@@ -203,7 +203,7 @@ public class PaymentTests
         });
     }
 
-    // J75: the check-in list is the data loaded at boot; today's claim shows the reward and
+    // The check-in list is the data loaded at boot; today's claim shows the reward and
     // closes the menu, and a second claim asks nothing.
     [Fact]
     public void DailyCheckIn_ClaimsTodayOnce()
@@ -228,7 +228,7 @@ public class PaymentTests
         }
     }
 
-    // J75: a refused check-in shows the server's message and counts nothing.
+    // A refused check-in shows the server's message and counts nothing.
     [Fact]
     public void DailyCheckIn_RefusedShowsTheMessage()
     {
@@ -266,7 +266,7 @@ public class PaymentTests
         });
     }
 
-    // J76: the list shows each time's reward, only a ready one has its button, and claiming it
+    // The list shows each time's reward, only a ready one has its button, and claiming it
     // adds the reward and closes the menu.
     [Fact]
     public void RewardOnline_ClaimsTheReadyReward()
@@ -285,7 +285,7 @@ public class PaymentTests
         }
     }
 
-    // J77: the days and their quests come from the config and the player's progress from the
+    // The days and their quests come from the config and the player's progress from the
     // server; a reward is claimed and the discount item bought.
     [Fact]
     public void Event7Day_ClaimsARewardAndBuysTheDiscount()
@@ -315,7 +315,7 @@ public class PaymentTests
         }
     }
 
-    // J77: a refused purchase shows the server's message; another day's discount cannot be bought.
+    // A refused purchase shows the server's message; another day's discount cannot be bought.
     [Fact]
     public void Event7Day_RefusedBuyAndOtherDay()
     {
@@ -359,7 +359,7 @@ public class PaymentTests
         return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(receipt));
     }
 
-    // J72: on the Google market the packs are the store's products; the store answers unpaid, so
+    // On the Google market the packs are the store's products; the store answers unpaid, so
     // no receipt is posted and nothing is added; a paid answer (set by the test) posts the
     // receipt and the server's coin reaches the HUD.
     [Fact]
@@ -393,7 +393,7 @@ public class PaymentTests
         });
     }
 
-    // J72/J74: on the Apple market the packs and the month card's prices come from the Apple
+    // On the Apple market the packs and the month card's prices come from the Apple
     // list of the config (inapp_products), in dollars; the store answers unpaid, so no receipt is
     // posted and nothing is added.
     [Fact]
@@ -420,7 +420,7 @@ public class PaymentTests
         });
     }
 
-    // J74: on the Google market the card is the store's product and its price; an unpaid store
+    // On the Google market the card is the store's product and its price; an unpaid store
     // answer posts neither the receipt nor the charge; a receipt the server refuses shows its
     // message and charges nothing; a paid one posts the receipt, then the charge, and shows its days.
     [Fact]
@@ -463,7 +463,7 @@ public class PaymentTests
         });
     }
 
-    // J72: with the Appota card vendor the popup shows the card values of the scene's list, and
+    // With the Appota card vendor the popup shows the card values of the scene's list, and
     // its card button opens the card form; the card goes to the server with its network, and the
     // server's answer is shown: refused (the data it ships) or accepted.
     [Fact]
@@ -518,7 +518,7 @@ public class PaymentTests
         }
     }
 
-    // J72: with the publisher's card vendor the card form asks the server for an order, then the
+    // With the publisher's card vendor the card form asks the server for an order, then the
     // publisher's card top-up with it: that answers unpaid, so its refusal is shown and nothing is
     // added; a paid answer (set by the test) shows the success; an order the server refuses shows
     // its message and reaches no top-up.
@@ -554,7 +554,7 @@ public class PaymentTests
         }));
     }
 
-    // J72: at the top VIP tier the progress bars say so and are full; the VIP tab pages up to the
+    // At the top VIP tier the progress bars say so and are full; the VIP tab pages up to the
     // last tier and no further.
     [Fact]
     public void TopUp_TopVipTier()

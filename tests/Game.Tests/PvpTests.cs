@@ -1,6 +1,6 @@
-// Hoa Sơn PvP and the cross-server arena (J33), Loạn Đấu (J34), Song Đấu with its matchmaking
-// socket (J35) and the rankings popup (J61), through the player's commands from the start. Their
-// fights play in the PvP replay of J31.
+// Hoa Sơn PvP and the cross-server arena, Loạn Đấu, Song Đấu with its matchmaking
+// socket and the rankings popup, through the player's commands from the start. Their
+// fights play in the PvP replay of the map battles.
 using System;
 using System.IO;
 using UnityEngine;
@@ -33,7 +33,7 @@ public class PvpTests
         Assert.NotNull(GameManager.playerUser.followerChar);
     }
 
-    // ---- J33: Hoa Sơn and the cross-server arena ----
+    // ---- Hoa Sơn and the cross-server arena ----
 
     [Fact]
     public void HoaSon_ShowsRivalsByRankAndTheHistory_AndAFightReplaysTheWin()
@@ -169,7 +169,7 @@ public class PvpTests
         }
     }
 
-    // ---- J34: Loạn Đấu ----
+    // ---- Loạn Đấu ----
 
     [Fact]
     public void LoanDau_ShowsTheTableRewardsAndLog_FightsARivalAndAChain()
@@ -270,7 +270,7 @@ public class PvpTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J35: Song Đấu ----
+    // ---- Song Đấu ----
 
     [Fact]
     public void SongDau_QueuesOverTheSocket_CancelsAndTimesOut_AndShowsRankingAndLog()
@@ -383,7 +383,7 @@ public class PvpTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J61: the rankings popup ----
+    // ---- The rankings popup ----
 
     [Fact]
     public void Rankings_ShowTheServersBoardsByTab_AndARowOffersToViewOrBefriend()

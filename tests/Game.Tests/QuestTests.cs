@@ -1,5 +1,5 @@
-// Dã Tẩu quests (J51), daily quests (J52), achievements (J53), Mật Đồ (J54), the tutorials (J55)
-// and the user guide (J56), through the player's commands from the start.
+// Dã Tẩu quests, daily quests, achievements, Mật Đồ, the tutorials
+// and the user guide, through the player's commands from the start.
 using System;
 using System.IO;
 using System.Linq;
@@ -23,7 +23,7 @@ public class QuestTests
         get { return GameManager.playerUser.player.coin; }
     }
 
-    // J51: the quest is shown, changed for coin, quickly completed, and its reward claimed.
+    // The quest is shown, changed for coin, quickly completed, and its reward claimed.
     [Fact]
     public void DaTau_ViewChangeQuickCompleteAndReward()
     {
@@ -56,7 +56,7 @@ public class QuestTests
         }
     }
 
-    // J51: with ten quests done the milestone reward opens, is claimed, and the quest is reloaded;
+    // With ten quests done the milestone reward opens, is claimed, and the quest is reloaded;
     // its "go" leads to the quest's stage.
     [Fact]
     public void DaTau_MilestoneRewardAfterTenQuests()
@@ -75,7 +75,7 @@ public class QuestTests
         }
     }
 
-    // J51: a quest that asks for equipment offers the unequipped helmets; the server's refusal is
+    // A quest that asks for equipment offers the unequipped helmets; the server's refusal is
     // shown and the item kept, its acceptance takes the item away.
     [Fact]
     public void DaTau_SubmitEquipmentAndItsRefusal()
@@ -102,7 +102,7 @@ public class QuestTests
         });
     }
 
-    // J51: too little coin stops a quick completion before it is asked; cancelling gives a new quest.
+    // Too little coin stops a quick completion before it is asked; cancelling gives a new quest.
     [Fact]
     public void DaTau_TooLittleCoinAndCancel()
     {
@@ -124,7 +124,7 @@ public class QuestTests
         }
     }
 
-    // J51: the server's refusal of a quick completion is shown as its message; the coin and the
+    // The server's refusal of a quick completion is shown as its message; the coin and the
     // quest's progress stay as they were.
     [Fact]
     public void DaTau_QuickCompleteRefused()
@@ -156,7 +156,7 @@ public class QuestTests
         return EngineLoop.PathOf(row.transform);
     }
 
-    // J53: the achievements are listed, passed ones first and shown; the reward of a passed one is
+    // The achievements are listed, passed ones first and shown; the reward of a passed one is
     // received once.
     [Fact]
     public void Achievement_ListAndReceiveReward()
@@ -179,7 +179,7 @@ public class QuestTests
         }
     }
 
-    // J53: an achievement not yet passed shows its progress with its reward locked; a server
+    // An achievement not yet passed shows its progress with its reward locked; a server
     // failure on the list closes the menu without a detail.
     [Fact]
     public void Achievement_UnpassedLockedAndFailureCloses()
@@ -211,7 +211,7 @@ public class QuestTests
         return EngineLoop.Find(MatDo + "EventScroll/Grid").GetComponentsInChildren<MatDoExchangeObject>(true).First(n => n.itemNode == node).gameObject;
     }
 
-    // J54: the Mật Đồ tree is shown with the points; the root is exchanged, which opens its branches.
+    // The Mật Đồ tree is shown with the points; the root is exchanged, which opens its branches.
     [Fact]
     public void MatDo_TreeAndExchange()
     {
@@ -236,7 +236,7 @@ public class QuestTests
         }
     }
 
-    // J54: a node that costs more points than the player has asks nothing and sends nothing. The
+    // A node that costs more points than the player has asks nothing and sends nothing. The
     // nodes share one name: "#4" is the fourth.
     [Fact]
     public void MatDo_TooFewPoints()
@@ -250,7 +250,7 @@ public class QuestTests
         }
     }
 
-    // J54: the server's refusal of an exchange is shown as its message; the points and the node
+    // The server's refusal of an exchange is shown as its message; the points and the node
     // stay as they were.
     [Fact]
     public void MatDo_ExchangeRefused()
@@ -282,7 +282,7 @@ public class QuestTests
         return EngineLoop.PathOf(row.transform);
     }
 
-    // J52: the daily quests are listed with their progress; a reached one is claimed for its
+    // The daily quests are listed with their progress; a reached one is claimed for its
     // reward and its active points.
     [Fact]
     public void DailyQuest_ListAndClaim()
@@ -303,7 +303,7 @@ public class QuestTests
         }
     }
 
-    // J52: a quest the game data does not know is dropped; a quest not reached claims nothing; the
+    // A quest the game data does not know is dropped; a quest not reached claims nothing; the
     // server's refusal of a claim is shown and adds no point.
     [Fact]
     public void DailyQuest_UnknownDroppedAndRefusedClaim()
@@ -326,7 +326,7 @@ public class QuestTests
         });
     }
 
-    // J52: "Làm" sends the player where the quest is done (the silver shop, the PvP menu); the
+    // "Làm" sends the player where the quest is done (the silver shop, the PvP menu); the
     // reward's item is shown in its popup.
     [Fact]
     public void DailyQuest_DoItAndRewardItem()
@@ -360,7 +360,7 @@ public class QuestTests
         return EngineLoop.PathOf(row.transform);
     }
 
-    // J56: the user guide lists the ways to level up, its tabs list the others, and a row opens
+    // The user guide lists the ways to level up, its tabs list the others, and a row opens
     // the menu it names.
     [Fact]
     public void UserGuide_TabsAndJump()
@@ -382,7 +382,7 @@ public class QuestTests
         }
     }
 
-    // J56: a longer tab adds rows that a shorter one hides again; the rows that open a popup
+    // A longer tab adds rows that a shorter one hides again; the rows that open a popup
     // open it (buying silver).
     [Fact]
     public void UserGuide_RowsHiddenAndPopupJump()
@@ -415,7 +415,7 @@ public class QuestTests
             .Replace("\"check_point\": \"EndTutorial\"", "\"check_point\": \"" + checkPoint + "\""));
     }
 
-    // J55: a new player's tutorial starts on the home screen and goes on at each click.
+    // A new player's tutorial starts on the home screen and goes on at each click.
     [Fact]
     public void Tutorial_NewPlayerSteps()
     {
@@ -438,7 +438,7 @@ public class QuestTests
         });
     }
 
-    // J55: a player back at a saved check point resumes there; the tutorial's reward is asked of
+    // A player back at a saved check point resumes there; the tutorial's reward is asked of
     // the server and the new check points are saved.
     [Fact]
     public void Tutorial_ResumeRewardAndCheckPoints()
@@ -479,7 +479,7 @@ public class QuestTests
         });
     }
 
-    // J55: the menu tutorials start when their menu opens: PvP each time, the skills only for a
+    // The menu tutorials start when their menu opens: PvP each time, the skills only for a
     // player at its check point with no skill equipped.
     [Fact]
     public void Tutorial_MenuTutorials()
@@ -506,7 +506,7 @@ public class QuestTests
         });
     }
 
-    // J55: past its check point the skill tutorial does not start, and a player above level 20
+    // Past its check point the skill tutorial does not start, and a player above level 20
     // never gets the newbie tutorial.
     [Fact]
     public void Tutorial_NotStartedPastCheckPointOrLevel()
@@ -534,7 +534,7 @@ public class QuestTests
         return h.Run(binding.StartsWith("click ") ? binding : "call " + binding, "click " + Tutorial + "BtnClickMe", "wait 1");
     }
 
-    // J55: the follower tutorial starts when the follower menu opens for a player with no
+    // The follower tutorial starts when the follower menu opens for a player with no
     // follower, leads through a recruitment to its effect, saves its check point, and ends.
     [Fact]
     public void Tutorial_FollowerMenuRecruits()
@@ -569,7 +569,7 @@ public class QuestTests
         }
     }
 
-    // J55: the newbie tutorial leads a new player through the real menus: the Dã Tẩu quest, "Do
+    // The newbie tutorial leads a new player through the real menus: the Dã Tẩu quest, "Do
     // it" to the map, the boss fight that it waits for, then the quest's reward from the
     // completion popup, saving its check points on the way.
     [Fact]
@@ -609,7 +609,7 @@ public class QuestTests
         });
     }
 
-    // J55: past the sword the newbie tutorial leads to the second boss, the weapon's upgrade, the
+    // Past the sword the newbie tutorial leads to the second boss, the weapon's upgrade, the
     // fast fight, the smith, the daily quests and on to the skills, saving its check points.
     [Fact]
     public void Tutorial_NewbieBoss2UpgradeFastFightSmithAndDailyQuest()
@@ -676,7 +676,7 @@ public class QuestTests
         });
     }
 
-    // J55: from the skill check point the newbie tutorial leads through the skill slot, skill
+    // From the skill check point the newbie tutorial leads through the skill slot, skill
     // points and the passive skill to the follower; resumed after the recruitment, through the
     // third boss, its reward, quick equip, the 7-day event, the clan and activity to PvP; resumed
     // there, through the mail's reward to its end, saving its check points on the way. (Opening

@@ -1,5 +1,5 @@
-// The trade market (J67), picking an item to consign (J68), the NPC shops with the coin checks of
-// HomeMenuController.CheckingEnough* (J69) and the cash shop (J70), through the player's commands.
+// The trade market, picking an item to consign, the NPC shops with the coin checks of
+// HomeMenuController.CheckingEnough* and the cash shop, through the player's commands.
 using System.IO;
 using Xunit;
 
@@ -12,7 +12,7 @@ public class ShopTests
     const string Confirm = "SystemManager/ConfirmMessage/LblMessage: ";
     const string Dialog = "SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): ";
 
-    // ---- J69: the NPC shops ----
+    // ---- The NPC shops ----
 
     [Fact]
     public void Shop_ListsTheStock_BuysAnItem_RefreshesForCoin_AndBuysAll()
@@ -103,7 +103,7 @@ public class ShopTests
         }
     }
 
-    // ---- J70: the cash shop ----
+    // ---- The cash shop ----
 
     [Fact]
     public void CashShop_BuysOnTheSpecialTab_PreviewsAVipBox_AndExchangesMaterial()
@@ -155,7 +155,7 @@ public class ShopTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J67: the trade market ----
+    // ---- The trade market ----
 
     [Fact]
     public void Trade_ListsItemsAndMaterials_BuysWithNganPhieu_CancelsAConsignment_AndExchanges()
@@ -195,7 +195,7 @@ public class ShopTests
         }
     }
 
-    // ---- J68: picking an item to consign ----
+    // ---- Picking an item to consign ----
 
     [Fact]
     public void PickItem_ConsignsAWeaponAtARoundedPrice_AndReturnsToTheMarket()

@@ -1,4 +1,4 @@
-// The skills (J21), through the player's commands from the start: the active and passive slots,
+// The skills, through the player's commands from the start: the active and passive slots,
 // adding skill points, equipping from the list, Thoái Cốt (reset) and the level-120 secret book.
 using System;
 using System.IO;
@@ -62,7 +62,7 @@ public class SkillTests
         return item == null ? 0 : item.quantity;
     }
 
-    // J21: a point is added to an active skill, another skill is equipped from the list, and
+    // A point is added to an active skill, another skill is equipped from the list, and
     // Thoái Cốt gives the points back.
     [Fact]
     public void Skills_AddPointEquipAndReset()
@@ -100,7 +100,7 @@ public class SkillTests
         }
     }
 
-    // J21: the passive tab keeps the level-120 slot locked below level 120; a point added to the
+    // The passive tab keeps the level-120 slot locked below level 120; a point added to the
     // equipped passive keeps it in its slot; the list to choose from holds the other passives.
     [Fact]
     public void PassiveTab_LevelsTheEquippedPassiveAndListsTheOthers()
@@ -123,7 +123,7 @@ public class SkillTests
         }
     }
 
-    // J21: the level-120 passive is raised with the secret books: the lower books are bound into
+    // The level-120 passive is raised with the secret books: the lower books are bound into
     // a higher one, which the skill then uses up.
     [Fact]
     public void SecretBook120_BindsBooksThenRaisesTheSkill()
@@ -157,7 +157,7 @@ public class SkillTests
         }
     }
 
-    // J21 rules: a locked slot does nothing; an unlearned skill shows the hint; points run out;
+    // Rules: a locked slot does nothing; an unlearned skill shows the hint; points run out;
     // the equipped skills are swapped, then the swap is cancelled or saved.
     [Fact]
     public void SkillRules_LocksHintsPointsAndSwap()
@@ -195,7 +195,7 @@ public class SkillTests
         }
     }
 
-    // J21 errors: the server's refusals of a point, of the reset and of binding books are shown,
+    // Errors: the server's refusals of a point, of the reset and of binding books are shown,
     // and nothing changes.
     [Fact]
     public void Skills_ServerRefusalsChangeNothing()

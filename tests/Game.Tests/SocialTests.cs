@@ -1,4 +1,4 @@
-// J57 chat over the /chat/ socket, J58 friends and foes, J59 mail and private messages, J60 the
+// Chat over the /chat/ socket, friends and foes, mail and private messages, the
 // friendship code: opened from the home screen as the player opens them.
 using System;
 using System.IO;
@@ -23,7 +23,7 @@ public class SocialTests
         }
     }
 
-    // ---- J57 chat ----
+    // ---- Chat ----
 
     [Fact]
     public void Chat_HistorySendAndAnotherPlayersMessage()
@@ -172,7 +172,7 @@ public class SocialTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J58 friends and foes ----
+    // ---- Friends and foes ----
 
     const string Rows = "HomeMenuController/FriendMenuObj/FriendScroll/Grid/";
     const string Quick = "PopupMenuController/PopupQuick/GridButton/";
@@ -362,7 +362,7 @@ public class SocialTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J59 mail ----
+    // ---- Mail ----
 
     const string Mails = "HomeMenuController/MailMenuObj/MailScroll/Grid/";
 
@@ -482,7 +482,7 @@ public class SocialTests
         finally { Directory.Delete(data, true); }
     }
 
-    // ---- J60 friendship code ----
+    // ---- Friendship code ----
 
     const string Invite = "HomeMenuController/FriendshipObj/";
 
