@@ -346,7 +346,7 @@ public class BattleManager : MonoBehaviour {
 				teleTo = listTeleOfBoss [Math.Abs (UnityEngine.Random.Range (0, listTeleOfBoss.Count))];
 			}	
 		} else {
-			teleTo = listTeleOfBoss[(int)BattleTongKimController.StaticScript.SttPlayer == 0 ? 0 : 1];
+			teleTo = listTeleOfBoss[BattleTongKimController.StaticScript.SttPlayer == BattleTongKimController.StatusP.Tong ? 0 : 1];
 		}
 		ResetCharToTelePoint (teleTo);
 	}
@@ -485,7 +485,7 @@ public class BattleManager : MonoBehaviour {
 			if(BattleMapManager._typeBattle == TypeBattle.PhongLangDo){
 				maxMobAtkMulti = PhongLangDoManager.MaxMobKill;
 			}
-			if((int)BattleMapManager._typeBattle == 0){
+			if(BattleMapManager._typeBattle == TypeBattle.Mob){
 				int idxGroup = GameManager.gameData.group_map.FindIndex(x=>x.id.Equals(BattleMapManager.staticScript.mapdata.parent_id));
 				if( idxGroup == 0){
 					maxMobAtkMulti = 2;

@@ -97,7 +97,7 @@ public class BattleMobBossMapController : BattleInterfaceController
 		this._sendRqStartSuccess = false;
 		this.nameMob = name;
 		// Combat mode 5 is used for boss maps and 4 for every other map type.
-		base.RequestStartBattle(listId, BattleMapManager.staticScript.mapdata.id, (CombatMode)((BattleMapManager._typeBattle != TypeBattle.Boss) ? 4 : 5), GameAPI.UrlBattleMapResult, string.Empty);
+		base.RequestStartBattle(listId, BattleMapManager.staticScript.mapdata.id, (BattleMapManager._typeBattle != TypeBattle.Boss) ? CombatMode.MOB : CombatMode.BOSS, GameAPI.UrlBattleMapResult, string.Empty);
 		this.Stt += 2;
 		BattleLog battleLog = new BattleLog
 		{
@@ -127,7 +127,7 @@ public class BattleMobBossMapController : BattleInterfaceController
 	private IEnumerator WaitForReSendBattle()
 	{
 		yield return new WaitForSeconds(4f);
-		base.RequestStartBattle(this.listIdMob, BattleMapManager.staticScript.mapdata.id, (CombatMode)((BattleMapManager._typeBattle != TypeBattle.Boss) ? 4 : 5), GameAPI.UrlBattleMapResult, string.Empty);
+		base.RequestStartBattle(this.listIdMob, BattleMapManager.staticScript.mapdata.id, (BattleMapManager._typeBattle != TypeBattle.Boss) ? CombatMode.MOB : CombatMode.BOSS, GameAPI.UrlBattleMapResult, string.Empty);
 	}
 
 	public override void OnRequestStartBattleResultFail(RequestResult result)

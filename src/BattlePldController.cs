@@ -44,7 +44,7 @@ public class BattlePldController : BattleInterfaceController
 			this._sendRqStartSuccess = false;
 			this.listMob = listId;
 			// Combat mode 11 is used for the event boss and 10 for event mobs. No map id is sent.
-			base.RequestStartBattle(listId, string.Empty, (CombatMode)((BattleMapManager._typeBattle != TypeBattle.PhongLangDoBoss) ? 10 : 11), GameAPI.UrlBattlePldResult, string.Empty);
+			base.RequestStartBattle(listId, string.Empty, (BattleMapManager._typeBattle != TypeBattle.PhongLangDoBoss) ? CombatMode.PHONG_LANG_DO : CombatMode.PHONG_LANG_DO_BOSS, GameAPI.UrlBattlePldResult, string.Empty);
 			BattleLog battleLog = new BattleLog
 			{
 				monsterName = name,
@@ -72,7 +72,7 @@ public class BattlePldController : BattleInterfaceController
 	private IEnumerator ResendBattle()
 	{
 		yield return new WaitForSeconds(4f);
-		base.RequestStartBattle(this.listMob, string.Empty, (CombatMode)((BattleMapManager._typeBattle != TypeBattle.PhongLangDoBoss) ? 10 : 11), GameAPI.UrlBattlePldResult, string.Empty);
+		base.RequestStartBattle(this.listMob, string.Empty, (BattleMapManager._typeBattle != TypeBattle.PhongLangDoBoss) ? CombatMode.PHONG_LANG_DO : CombatMode.PHONG_LANG_DO_BOSS, GameAPI.UrlBattlePldResult, string.Empty);
 	}
 
 	public override void OnRequestStartBattleResultFail(RequestResult result)

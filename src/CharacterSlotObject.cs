@@ -24,14 +24,14 @@ public class CharacterSlotObject : MonoBehaviour
         }
     }
     /// <summary>
-    /// Item types run one above slot index (WEAPON 0 becomes type 1); both ring slots, index 9 and
+    /// Item types run one above slot index (WEAPON 0 becomes type 1); both ring slots, RINGTOP and
     /// up, map to RING.
     /// </summary>
     public ItemScript.ItemType itemType
     {
         get
         {
-            if ((int)slotType >= 9)
+            if (slotType >= CharacterMenuController.SlotType.RINGTOP)
                 return ItemScript.ItemType.RING;
             else return (ItemScript.ItemType)((int)slotType + 1);
         }

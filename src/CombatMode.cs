@@ -1,6 +1,6 @@
 /// <summary>
-/// Combat mode sent to the server by its name. The map battles cast 4 (mobs) and 5 (boss), and
-/// the Phong Lang Do battles 10 (mobs) and 11 (boss), so those keep their numbers.
+/// Combat mode sent to the server by its name. The map battles use MOB and BOSS, and the Phong
+/// Lang Do battles PHONG_LANG_DO and PHONG_LANG_DO_BOSS.
 /// </summary>
 public enum CombatMode
 {

@@ -52,7 +52,7 @@ public class ShopItemObject : InfiniteObject
             AtlasManager.LoadSprite(LblCost.transform.Find("Icon").gameObject, "icon_diempvp");
             BtnBuy.GetComponent<UIButton>().isEnabled = GameManager.playerUser.player.credit >= item.priceAfterDiscount;
         }
-        else if ((int)shopItem.currency == 0)
+        else if (shopItem.currency == Currency.COIN)
         {
             AtlasManager.LoadSprite(LblCost.transform.Find("Icon").gameObject, "icon_vang");
             BtnBuy.GetComponent<UIButton>().isEnabled = GameManager.playerUser.player.coin >= item.priceAfterDiscount;

@@ -137,9 +137,9 @@ public class SkillScript
 		{
 			foreach (SkillEffectData effect in skillData.effects)
 			{
-				// Effects whose damage type casts below 5 index the five-slot per-type lists; any
-				// other type is routed to the chi and critical branch instead.
-				if ((int)effect.damageType < 5)
+				// Effects whose damage type is one of the five elements (before All) index the
+				// five-slot per-type lists; any other type is routed to the chi and critical branch.
+				if (effect.damageType < SkillStatType.All)
 				{
 					switch (effect.stat)
 					{

@@ -1,6 +1,6 @@
 /// <summary>
 /// Game mode of the battle on the map. The queue of battles plays higher values first, and the
-/// map loop of normal fights is 0 (BattleMapManager.LoadMap(map, 0), "(int)_typeBattle == 0");
+/// map loop of normal fights is 0 (BattleMapManager.LoadMap(map, 0));
 /// Neutral is the name the mob/boss controller uses for that same loop. PhongLangDoBoss is 5,
 /// which BattlePldController passes as a number.
 /// </summary>

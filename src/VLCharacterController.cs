@@ -295,7 +295,7 @@ public class VLCharacterController : MonoBehaviour {
         characterRenderer.color = new Color(1f, 1f, 1f, 1f);
         shadowRenderer.color = new Color(0f, 0f, 0f, 0.5f);
         // State 0 with frame -1 stops Update from drawing any frame until Play is called again.
-        curStateId = (AnimationCharacter)0;
+        curStateId = AnimationCharacter.None;
         curRealFrameId = -1;
         characterRenderer.sprite = shadowRenderer.sprite = null;
         playing = isFading = false;
