@@ -1104,7 +1104,7 @@ public class CharacterScript : System.ICloneable {
         dexterity = characterData.dexterity;
         energy = characterData.energy;
         vitality = characterData.vitality;
-        stat_point = (level - 1) * 15;
+        stat_point = (level - 1) * GameSetting.StatPerLevel;
     }
     /// <summary>
     /// Clears passive slot 0 first, so that its effect is removed from the totals before skill

@@ -597,7 +597,7 @@ public class ChatManager : MonoBehaviour
     public void OnClickBtnSend()
     {
         string message = InputChatBox.GetComponent<UIInput>().value.Trim().Replace("\"", string.Empty).Replace("\\", string.Empty);
-        if (message.Length >= 69)
+        if (message.Length >= GameSetting.MaxMessageChatCharacter)
         {
             SystemManager.staticScript.DialogMessage.ShowMessage(GameText.MES_TOOLONG);
             return;

@@ -552,7 +552,7 @@ public class FollowerMenuController : MzMenuController
 
     private void OnSubmitRecruitment(bool useCoin)
     {
-        if (followerCount < 3)
+        if (followerCount < GameSetting.MaxNumberFollower)
         {
             // followerCount is 0 to 2 here, which selects the level threshold for the next
             // recruit.
@@ -713,7 +713,7 @@ public class FollowerMenuController : MzMenuController
         {
             SystemManager.staticScript.ConfirmMessage.ShowMessage(string.Format(GameText.NotEnoughLevelToUnlock, UnlockFollowerRecruit[0]));
         }
-        else if (GameManager.playerUser.characters.Count > 3)
+        else if (GameManager.playerUser.characters.Count > GameSetting.MaxNumberFollower)
         {
             SystemManager.staticScript.ConfirmMessage.ShowMessage(GameText.CantRecruitMoreFollower);
         }
@@ -752,9 +752,9 @@ public class FollowerMenuController : MzMenuController
 
     public void OnClickBtnUpgradeSuper()
     {
-        if (GameManager.playerUser.mainChar.level < 15)
+        if (GameManager.playerUser.mainChar.level < GameSetting.UnlockFollowerInvidual)
         {
-            SystemManager.staticScript.DialogMessage.ShowMessage(string.Format(GameText.NotEnoughLevelToUnlock, 15));
+            SystemManager.staticScript.DialogMessage.ShowMessage(string.Format(GameText.NotEnoughLevelToUnlock, GameSetting.UnlockFollowerInvidual));
         }
         else
         {

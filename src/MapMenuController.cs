@@ -211,7 +211,7 @@ public class MapMenuController : MzMenuController
 		}
 
 		// Only two world pages exist, so Next shows on page 1 and Prev on page 2.
-		BtnNext.SetActive(currentPage<2);
+		BtnNext.SetActive(currentPage<GameSetting.WorldMapPageCount);
 		BtnPrev.SetActive(currentPage>1);
 	}
 	
@@ -295,11 +295,11 @@ public class MapMenuController : MzMenuController
                 // Global stage index assumes 12 stages per group, e.g. slot 5 in group 2 is stage
                 // 29: above map_completed it is locked, equal to it it is marked as the latest
                 // open stage.
-                if (i + 12*data.indexGroup > GameManager.playerUser.userMapInfo.map_completed)
+                if (i + UserMapInfo.MapsPerGroup*data.indexGroup > GameManager.playerUser.userMapInfo.map_completed)
                 {
                     listLocal = false;
                 }
-                else if (i + 12 * data.indexGroup == GameManager.playerUser.userMapInfo.map_completed)
+                else if (i + UserMapInfo.MapsPerGroup * data.indexGroup == GameManager.playerUser.userMapInfo.map_completed)
                 {
                     lastest = true;
                 }
@@ -466,7 +466,7 @@ public class MapMenuController : MzMenuController
 
 	public void OnClickBtnNext()
 	{
-		if (currentPage < 2)
+		if (currentPage < GameSetting.WorldMapPageCount)
 		{
 			LoadWorldMap(currentPage + 1);
 		}

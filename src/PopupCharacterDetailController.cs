@@ -172,7 +172,7 @@ public class PopupCharacterDetailController : MzPopupController
 	{
 		int quantity = 0;
 		// The reset item cost rises with level: level 11 needs (11 - 1) * 5 = 50.
-		int needQuantity = (GameManager.playerUser.mainChar.level - 1) * 5;
+		int needQuantity = (GameManager.playerUser.mainChar.level - 1) * GameSetting.TayTuyDonPerLevel;
 		string itemName = GameManager.gameData.GetItemData(GameManager.gameData.smithy_config.taytuydon_id).name;
 		ItemScript item = GameManager.playerUser.GetItemByParentId(GameManager.gameData.smithy_config.taytuydon_id);
 		if(item != null)

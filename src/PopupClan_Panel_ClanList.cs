@@ -124,8 +124,8 @@ inputSearch.defaultText = GameText.MENUPU_GUILD_FINDGUILD;
 	void onBtnCreateClick () 
 	{
 		// Level 20 is needed to create a guild and appears in the message as well.
-		if ( GameManager.playerUser.mainChar.level < 20 ){
-			SystemManager.staticScript.DialogMessage.ShowMessage (GameText.MENUPU_GUILD_MIN_LV_REQUIRE + " " + 20 );
+		if ( GameManager.playerUser.mainChar.level < GameSetting.GAMERULE_CLANFOUNDINGLEVEL ){
+			SystemManager.staticScript.DialogMessage.ShowMessage (GameText.MENUPU_GUILD_MIN_LV_REQUIRE + " " + GameSetting.GAMERULE_CLANFOUNDINGLEVEL );
 		}
 		else{
 			controller.TabToCreateClan ();

@@ -63,7 +63,7 @@ public class PopupSkillUpgradeController : MzPopupController
 
         // Level 20 is the cap: below it the next level's value is previewed, and at or above it a
         // max-level note replaces the preview.
-        if (skill.level < 20)
+        if (skill.level < GameSetting.MaxSkillLevel)
         {
             LblDescription.GetComponent<UILabel>().text = skill.skillData.SkillNameDescription(skill.level);
             LblValue.GetComponent<UILabel>().text = skill.skillData.SkillValueDescription(skill.level);
@@ -80,7 +80,7 @@ public class PopupSkillUpgradeController : MzPopupController
         }
         LblSkillPoint.GetComponent<UILabel>().text = GameText.Skl_Point + ": [00ff00]" + GameManager.playerUser.mainChar.skill_point;
         // Upgrade needs at least one skill point and a level below the cap.
-        BtnUpgrade.GetComponent<UIButton>().isEnabled = (GameManager.playerUser.mainChar.skill_point > 0) && skill.level < 20;
+        BtnUpgrade.GetComponent<UIButton>().isEnabled = (GameManager.playerUser.mainChar.skill_point > 0) && skill.level < GameSetting.MaxSkillLevel;
     }
 
     #endregion

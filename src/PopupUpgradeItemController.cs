@@ -88,9 +88,9 @@ public class PopupUpgradeItemController : MzPopupController
     /// <summary>
     /// The normal enhance cap, which is also the minimum level for advance enhancing.
     /// </summary>
-    int MaxLevelEnhance { get { return 10; } }
+    int MaxLevelEnhance { get { return GameSetting.ItemMaxLevelEnhance; } }
 
-    int MaxLevelAdvanceEnhance { get { return 20; } }
+    int MaxLevelAdvanceEnhance { get { return GameSetting.ItemMaxLevelAdvanceEnhance; } }
 
 
     public UpgradeMenu currentMenu
@@ -364,7 +364,7 @@ public class PopupUpgradeItemController : MzPopupController
         // One protection item is deducted only when the player sent "protect" as true. The same
         // toggle value went to the server in AdvanceEnhanceItem.
         if (ToggleDurex.value)
-            GameManager.playerUser.UsingItem(GameManager.playerUser.GetItemByParentId(itemData.protect_id), 1);
+            GameManager.playerUser.UsingItem(GameManager.playerUser.GetItemByParentId(itemData.protect_id), GameSetting.AdvanceEnhanceDurex);
         GameManager.playerUser.UsingItem(GameManager.playerUser.GetItemByParentId(itemData.charm_id), itemData.next_charm);
         GameManager.playerUser.UsingItem(GameManager.playerUser.GetItemByParentId(itemData.crystal_id), itemData.next_crystal);
         GameManager.playerUser.UsingItem(GameManager.playerUser.GetItemByParentId(itemData.material_id), itemData.next_material);
@@ -736,7 +736,7 @@ public class PopupUpgradeItemController : MzPopupController
         if (protectItemCheck != null)
             protectNum = protectItemCheck.quantity;
         // The protection label is formatted with the owned count and a fixed cost of 1.
-        ToggleDurex.transform.Find("Label").GetComponent<UILabel>().text = string.Format(GameText.UpItem_Durex, protectNum, 1);
+        ToggleDurex.transform.Find("Label").GetComponent<UILabel>().text = string.Format(GameText.UpItem_Durex, protectNum, GameSetting.AdvanceEnhanceDurex);
 
         LblAdvanceCost1.SetActive(true);
         int charmNum = 0;

@@ -30,7 +30,7 @@ public class RequestTool
         }
         else
         {
-            statusCode = 666;
+            statusCode = RequestManager.NoResponseCode;
         }
         requestDone = true;
     }

@@ -261,7 +261,7 @@ public class ShopMenuController : MzMenuController
     {
         // Refresh cost grows 10 coin per refresh already used this cycle, capped at 100: 0 used
         // costs 10, 4 used cost 50, 9 or more cost 100.
-        int coin = Mathf.Clamp((countRefresh + 1) * 10, 0, 100);
+        int coin = Mathf.Clamp((countRefresh + 1) * 10, 0, GameSetting.MaxCostRefreshShop);
         if (HomeMenuController.staticScript.CheckingEnoughCoin(coin))
         {
             SystemManager.staticScript.ConfirmMessage.ShowMessage(string.Format(GameText.RefreshShopConfirm, coin)

@@ -395,7 +395,7 @@ public class SkillMenuController : MzMenuController
                 BtnTangCap120.SetActive(true);
                 // 20 is the level cap used for both upgrade paths. materials and exps are indexed
                 // by nextLv, so they need an entry for every level below the cap.
-                if (skill.level < 20)
+                if (skill.level < GameSetting.MaxSkillLevel)
                 {
                     LblQuantityMatTich.gameObject.SetActive(true);
                     /// Lấy mã mặt hàng, và kinh nghiệm cần có.
@@ -443,7 +443,7 @@ public class SkillMenuController : MzMenuController
                 // This overrides the isLock branch above. Upgrade needs a skill that needs no
                 // training, a spare point, level below 20 and the character at its unlock level.
                 BtnUpgrade.SetActive(!focusSkill.skillData.require_train && currentCharacter.skill_point > 0
-                                     && skill.level < 20 && !(currentCharacter.level < skill.level_unlock));
+                                     && skill.level < GameSetting.MaxSkillLevel && !(currentCharacter.level < skill.level_unlock));
             }
 
             TweenPosition.Begin(BoxRight, flyTime, showPos);

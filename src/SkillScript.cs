@@ -63,7 +63,7 @@ public class SkillScript
 		{
 			// Clamped so it can be used to index the experience tables; at level 20 it stays at
 			// 20.
-			return Mathf.Clamp(level + 1, 0, 20);
+			return Mathf.Clamp(level + 1, 0, GameSetting.MaxSkillLevel);
 		}
 	}
 
@@ -386,7 +386,7 @@ public class SkillScript
 			}
 			else if (skillData.require_train)
 			{
-				if (level < 20)
+				if (level < GameSetting.MaxSkillLevel)
 				{
 					stringBuilder.AppendFormat("[ff0000]{0}:[-] [00ff00]{1}/{2}[-]\n\n", GameText.Skl_Exp, exp, GameManager.gameData.exps_skill[nextLv]);
 				}
@@ -481,7 +481,7 @@ public class SkillScript
 
 	public void AddExp(int amount)
 	{
-		if (level < 20)
+		if (level < GameSetting.MaxSkillLevel)
 		{
 			exp += amount;
 			// Experience must strictly exceed the threshold, and at most one level is gained per
@@ -493,7 +493,7 @@ public class SkillScript
 			}
 		}
 		// At level 20 or above, experience is reset to zero and stays there.
-		if (level >= 20)
+		if (level >= GameSetting.MaxSkillLevel)
 		{
 			exp = 0;
 		}

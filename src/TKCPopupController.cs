@@ -194,7 +194,7 @@ public class TKCPopupController : MzPopupController {
 		List<CharacterTangKinhCacBook> listBookUsed = currentChar.tangkinhcac.GetBook (currentBookIndex);
 		int minUsedBook = 0;
 		for (int i = 0; i < listBookUsed.Count; i++) {
-			if (listBookUsed [i].quantity_used >= 300) {
+			if (listBookUsed [i].quantity_used >= GameSetting.TkcMaxUsed) {
 				minUsedBook = i + 1;
 			}
 		}
@@ -205,7 +205,7 @@ public class TKCPopupController : MzPopupController {
 			// Assumes the character's list for this track has at least as many entries as the
 			// displayed books.
 			book.BookUsed = listBookUsed [i].quantity_used;
-			book.BookMaxUse = 300;
+			book.BookMaxUse = GameSetting.TkcMaxUsed;
 			book.Point = listBookUsed [i].point;
 			book.strPoint = string.Format (listStrPoint [currentBookIndex], book.Point);
 			book.onLearn = i == minUsedBook;
@@ -263,7 +263,7 @@ public class TKCPopupController : MzPopupController {
 		if (listBookOwner [currentBookIndex] [index] != null) {
 			// Caps the amount at the uses left before 300. For example, 280 used with 50 owned
 			// offers 20, and 290 used with 5 owned offers 5.
-			int maxQauntity = listBookOwner [currentBookIndex] [index].quantity >= 300 - currentChar.tangkinhcac.GetBook (currentBookIndex) [index].quantity_used ? 300 - currentChar.tangkinhcac.GetBook (currentBookIndex) [index].quantity_used : listBookOwner [currentBookIndex] [index].quantity;
+			int maxQauntity = listBookOwner [currentBookIndex] [index].quantity >= GameSetting.TkcMaxUsed - currentChar.tangkinhcac.GetBook (currentBookIndex) [index].quantity_used ? GameSetting.TkcMaxUsed - currentChar.tangkinhcac.GetBook (currentBookIndex) [index].quantity_used : listBookOwner [currentBookIndex] [index].quantity;
 			PopupMenuController.staticScript.PopupUsingItem.ShowPopup (listBookOwner [currentBookIndex] [index], 
 				delegate(int quantity) {
 					RequestUsingBook(index, quantity);
@@ -412,13 +412,13 @@ public class TKCPopupController : MzPopupController {
 		if (listBookOwner [currentUpgradeTabIndex] [index] != null) {
 			quantityBook = listBookOwner [currentUpgradeTabIndex] [index].quantity;
 		}
-		single.transform.Find ("LblBookRequire").GetComponent<UILabel> ().text = string.Format ("{0}{1}[-]/{0}{2}[-]", quantityBook < 3 ? "[ff0000]" : "[00ff00]", quantityBook, 3);
+		single.transform.Find ("LblBookRequire").GetComponent<UILabel> ().text = string.Format ("{0}{1}[-]/{0}{2}[-]", quantityBook < GameSetting.TkcUpgradeBook ? "[ff0000]" : "[00ff00]", quantityBook, GameSetting.TkcUpgradeBook);
 		single.transform.Find ("LblBookRequire").GetChild (0).GetComponent<ItemObjectScript> ().LoadItemDataByString (listBookData [currentUpgradeTabIndex] [index].id);
 		single.transform.Find ("LblMaterialRequire").GetComponent<UILabel> ().text = string.Format ("{0}{1}[-]/{0}{2}[-]", itemMaterialQuantity < listQuantityRequire [index] ? "[ff0000]" : "[00ff00]", itemMaterialQuantity, listQuantityRequire [index]);
 
 		// The row can upgrade only with at least 3 books of the lower level and enough material.
 		// The click handlers check the same rule again before sending.
-		bool onUsing = listBookOwner [currentUpgradeTabIndex] [index] != null && listBookOwner [currentUpgradeTabIndex] [index].quantity >= 3 && !(itemMaterialQuantity < listQuantityRequire[index]);
+		bool onUsing = listBookOwner [currentUpgradeTabIndex] [index] != null && listBookOwner [currentUpgradeTabIndex] [index].quantity >= GameSetting.TkcUpgradeBook && !(itemMaterialQuantity < listQuantityRequire[index]);
 		single.transform.Find ("BtnUpgradeOnce").GetComponent<UIButton> ().isEnabled = onUsing;
 		single.transform.Find ("BtnUpgradeAll").GetComponent<UIButton> ().isEnabled = onUsing;
 	}
@@ -434,7 +434,7 @@ public class TKCPopupController : MzPopupController {
 	/// </summary>
 	public void OnClickBtnUpgradeOnce(GameObject obj) {
 		int index = MzConverter.SafeConvertStringToInt (obj.name);
-		if (listBookOwner [currentUpgradeTabIndex] [index] != null && listBookOwner [currentUpgradeTabIndex] [index].quantity >= 3 && itemMaterialQuantity >= listQuantityRequire[index]) {
+		if (listBookOwner [currentUpgradeTabIndex] [index] != null && listBookOwner [currentUpgradeTabIndex] [index].quantity >= GameSetting.TkcUpgradeBook && itemMaterialQuantity >= listQuantityRequire[index]) {
 			UpgradeBookOnce (index);
 		}
 	}
@@ -453,7 +453,7 @@ public class TKCPopupController : MzPopupController {
 		GameManager.playerUser.AddReward (reward);
 		// Local inventory is changed only after success: 3 books plus one set of material. The new
 		// book arrives through the reward.
-		GameManager.playerUser.UsingItem (listBookOwner [currentUpgradeTabIndex] [index], 3);
+		GameManager.playerUser.UsingItem (listBookOwner [currentUpgradeTabIndex] [index], GameSetting.TkcUpgradeBook);
 		GameManager.playerUser.UsingItem (itemMaterialUpgrade, listQuantityRequire [index]);
 		LoadBookOwner ();
 		LoadViewUpgrade ();
@@ -461,10 +461,10 @@ public class TKCPopupController : MzPopupController {
 
 	public void OnClickBtnUpgradeAll(GameObject obj) {
 		int index = MzConverter.SafeConvertStringToInt (obj.name);
-		if (listBookOwner [currentUpgradeTabIndex] [index] != null && listBookOwner [currentUpgradeTabIndex] [index].quantity >= 3 && itemMaterialQuantity >= listQuantityRequire[index]) {
+		if (listBookOwner [currentUpgradeTabIndex] [index] != null && listBookOwner [currentUpgradeTabIndex] [index].quantity >= GameSetting.TkcUpgradeBook && itemMaterialQuantity >= listQuantityRequire[index]) {
 			// The batch count is the smaller of books/3 and material/need. For example, 10 books
 			// with 7 material at 2 each gives min(3, 3) = 3.
-			int quantity = listBookOwner [currentUpgradeTabIndex] [index].quantity / 3;
+			int quantity = listBookOwner [currentUpgradeTabIndex] [index].quantity / GameSetting.TkcUpgradeBook;
 			if (quantity > (itemMaterialQuantity / listQuantityRequire [index])) {
 				quantity = itemMaterialQuantity / listQuantityRequire [index];
 			}
@@ -495,7 +495,7 @@ public class TKCPopupController : MzPopupController {
 	void UpgradeBookAllSuccess(string result, int index, int quantity) {
 		RewardScript reward = MzConverter.JsonToObject<RewardScript> (result);
 		GameManager.playerUser.AddReward (reward);
-		GameManager.playerUser.UsingItem (listBookOwner [currentUpgradeTabIndex] [index], quantity * 3);
+		GameManager.playerUser.UsingItem (listBookOwner [currentUpgradeTabIndex] [index], quantity * GameSetting.TkcUpgradeBook);
 		GameManager.playerUser.UsingItem (itemMaterialUpgrade, quantity * listQuantityRequire [index]);
 		LoadBookOwner ();
 		LoadViewUpgrade ();
