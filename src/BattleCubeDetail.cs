@@ -56,14 +56,14 @@ public class BattleCubeDetail : MonoBehaviour {
     yield return null;
     star.SetActive(false);
     LblName.SetActive(false);
-    float time1s = 24;
+    float framesPerSecond = 24;
     Vector3 position = transform.localPosition;
-    LeanTween.rotateZ(gameObject, -1080, 15 / time1s);
-    TweenColor.Begin(sprite.gameObject, 10 / time1s, Color.white);
-    TweenPosition.Begin(gameObject, 8 / time1s, position + new Vector3(0, 60, 0));
-    yield return new WaitForSeconds(8 / time1s);
-    TweenPosition.Begin(gameObject, 7 / time1s, position);
-    yield return new WaitForSeconds(7 / time1s);
+    LeanTween.rotateZ(gameObject, -1080, 15 / framesPerSecond);
+    TweenColor.Begin(sprite.gameObject, 10 / framesPerSecond, Color.white);
+    TweenPosition.Begin(gameObject, 8 / framesPerSecond, position + new Vector3(0, 60, 0));
+    yield return new WaitForSeconds(8 / framesPerSecond);
+    TweenPosition.Begin(gameObject, 7 / framesPerSecond, position);
+    yield return new WaitForSeconds(7 / framesPerSecond);
     star.SetActive(true);
     LblName.SetActive(true);
   }
