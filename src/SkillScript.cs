@@ -464,7 +464,7 @@ public class SkillScript
 				flag = skillEffectData.isPercent;
 				// Shows the value at the current total level, for example a degree of 5 with
 				// growth 2 at total level 3 gives 5 + 2 * 2 = "9.00".
-				skillEffectData.degree = (skillEffectData.degreeDouble + (double)(TotalLevel - 1) * skillEffectData.growthDouble).ToString("0.00") + (flag ? "%" : string.Empty);
+				skillEffectData.degree = (skillEffectData.degreeDouble + (TotalLevel - 1) * skillEffectData.growthDouble).ToString("0.00") + (flag ? "%" : string.Empty);
 				list.Add(skillEffectData);
 			}
 		}

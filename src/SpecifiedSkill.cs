@@ -202,7 +202,7 @@ public class SpecifiedSkill {
                             {
                                 // Percent values scale the teammate's total. For example, a degree
                                 // of 10 on 2000 health adds 200.
-                                teamate.modifiedHP += ((double)(skillEffectData.degreeAtLevel(parent.TotalLevel) * teamate.characterScript.TotalHealth) / (double)100);
+                                teamate.modifiedHP += skillEffectData.degreeAtLevel(parent.TotalLevel) * teamate.characterScript.TotalHealth / 100;
                             }
                             else
                             {
@@ -212,7 +212,7 @@ public class SpecifiedSkill {
                         case "mp":
                             if (skillEffectData.isPercent)
                             {
-                                teamate.modifiedMana += ((double)(skillEffectData.degreeAtLevel(parent.TotalLevel) * teamate.characterScript.TotalMana) / (double)100);
+                                teamate.modifiedMana += skillEffectData.degreeAtLevel(parent.TotalLevel) * teamate.characterScript.TotalMana / 100;
                             }
                             else
                             {
@@ -222,7 +222,7 @@ public class SpecifiedSkill {
                         case "accuracy":
                             if (skillEffectData.isPercent)
                             {
-                                teamate.modifiedAccuracy += (double)((skillEffectData.degreeAtLevel(parent.TotalLevel) * teamate.characterScript.TotalAccuracy)) / 100;
+                                teamate.modifiedAccuracy += skillEffectData.degreeAtLevel(parent.TotalLevel) * teamate.characterScript.TotalAccuracy / 100;
                             }
                             else
                             {
