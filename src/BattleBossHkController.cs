@@ -390,15 +390,23 @@ public class BattleBossHkController : BattleInterfaceController
         CanAttackBoss = true;
         if (isAttackOnRevive)
         {
-            if (queuedIsResult)
-            {
-                AttackBoss(battleDisplay, keepPosAfterBattle);
-            }
-            else
-            {
-                AttackBoss(powerFull);
-            }
+            ReplayQueuedAttack();
             isAttackOnRevive = false;
+        }
+    }
+
+    /// <summary>
+    /// Replays whichever attack was queued: the stored battle result or the stored damage.
+    /// </summary>
+    void ReplayQueuedAttack()
+    {
+        if (queuedIsResult)
+        {
+            AttackBoss(battleDisplay, keepPosAfterBattle);
+        }
+        else
+        {
+            AttackBoss(powerFull);
         }
     }
 
@@ -417,15 +425,7 @@ public class BattleBossHkController : BattleInterfaceController
         if (atkOnLoaded)
         {
             atkOnLoaded = false;
-            // Replays whichever attack was queued: the stored battle result or the stored damage.
-            if (queuedIsResult)
-            {
-                AttackBoss(battleDisplay, keepPosAfterBattle);
-            }
-            else
-            {
-                AttackBoss(powerFull);
-            }
+            ReplayQueuedAttack();
         }
     }
 

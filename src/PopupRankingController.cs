@@ -287,23 +287,31 @@ public class PopupRankingController : MzPopupController
         switch (currentMenu)
         {
             case RankingSubmenu.PvpServer:
-                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlPvpSvTop, r => { if (version == requestVersion) GetPvpSvRankingSuccess(r); }));
+                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlPvpSvTop, IfLatest(version, GetPvpSvRankingSuccess)));
                 break;
             case RankingSubmenu.TongKim:
-                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlRankTongKim, r => { if (version == requestVersion) GetTongKimRankingSuccess(r); }));
+                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlRankTongKim, IfLatest(version, GetTongKimRankingSuccess)));
                 break;
             case RankingSubmenu.SongDau:
-                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlSongDauRanking, r => { if (version == requestVersion) GetSongDauRankingSuccess(r); }));
+                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlSongDauRanking, IfLatest(version, GetSongDauRankingSuccess)));
                 break;
             case RankingSubmenu.HoaDang:
-                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlHoaDangTop, r => { if (version == requestVersion) GetHoaDangRankingSuccess(r); }));
+                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.UrlHoaDangTop, IfLatest(version, GetHoaDangRankingSuccess)));
                 break;
             default:
                 // In RankingSubmenu.All each config entry carries its own relative url, appended
                 // to the in-game base url.
-                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.inGameUrl + configRanking[currentIndex].url, r => { if (version == requestVersion) GetRankingSuccess(r); }));
+                yield return StartCoroutine(RequestManager.staticScript.RequestGet(GameAPI.inGameUrl + configRanking[currentIndex].url, IfLatest(version, GetRankingSuccess)));
                 break;
         }
+    }
+
+    /// <summary>
+    /// Wraps a leaderboard handler so that it runs only if no newer request began after this one.
+    /// </summary>
+    RequestResponseSuccess IfLatest(int version, RequestResponseSuccess onSuccess)
+    {
+        return r => { if (version == requestVersion) onSuccess(r); };
     }
 
     void GetSongDauRankingSuccess(string result)
