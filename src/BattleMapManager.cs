@@ -950,7 +950,7 @@ public class BattleMapManager : MonoBehaviour
 		// point or used by Tong Kim clones, it returns without spawning.
 		while (true)
 		{
-			bool flag3 = false;
+			bool anyPointFits = false;
 			for (int i = 0; i < listPointMove.Count; i++)
 			{
 				bool flag = UnityEngine.Random.Range(0, 100) % 4 == 0;
@@ -961,9 +961,9 @@ public class BattleMapManager : MonoBehaviour
 					// mobs do not spawn on it.
 					flag2 = !CheckPointCanShowMob(listPointMove[i].name);
 				}
-				bool flag4 = flag2 && !listPointMove[i].GetComponent<BattlePositionMoveScript>().canTele && !BattleManager.StaticScript._pointNow.name.Equals(listPointMove[i].name) && listPointMove[i].GetComponent<BattlePositionMoveScript>().CanAddMob && listPointMove[i].gameObject.activeSelf;
-				flag3 = flag3 || flag4;
-				if (flag && flag4)
+				bool pointFits = flag2 && !listPointMove[i].GetComponent<BattlePositionMoveScript>().canTele && !BattleManager.StaticScript._pointNow.name.Equals(listPointMove[i].name) && listPointMove[i].GetComponent<BattlePositionMoveScript>().CanAddMob && listPointMove[i].gameObject.activeSelf;
+				anyPointFits = anyPointFits || pointFits;
+				if (flag && pointFits)
 				{
 					CharacterScript character = new CharacterScript();
 					if (_typeBattle == TypeBattle.ToDoi)
@@ -988,7 +988,7 @@ public class BattleMapManager : MonoBehaviour
 					return;
 				}
 			}
-			if (!flag3)
+			if (!anyPointFits)
 			{
 				return;
 			}
