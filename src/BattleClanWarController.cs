@@ -32,6 +32,8 @@ public class BattleClanWarController : BattleInterfaceController
 
     private bool isAttackOnRevive;
 
+    private bool queuedIsResult;
+
     public int lastCurrentHpUsing;
 
     private bool _isChangeBoss;
@@ -194,7 +196,7 @@ public class BattleClanWarController : BattleInterfaceController
         if (this.isAttacking)
         {
             this.isAttacking = false;
-            base.StartCoroutine(this.WaitForContinue());
+            base.StartCoroutine(this.isBattlePlaying ? this.WaitForContinue() : this.OnFighted());
         }
     }
 
@@ -240,12 +242,13 @@ public class BattleClanWarController : BattleInterfaceController
                 monsterName = this.battleDisplay.battle.players[1].name
             });
         }
-        // The reward is added here and again in OnDestroyObj if that runs later with the same
-        // result.
+        // The reward is added here; the shown result is then cleared so OnDestroyObj does not add
+        // it again.
         if (this.battleDisplay.reward != null)
         {
             GameManager.playerUser.AddReward(this.battleDisplay.reward);
         }
+        this.battleDisplay = new BattleFinishResult();
         if (this._type == BattleClanWarController.TypeBattleClanWar.Normal)
         {
             if (this.OnAtked != null)
@@ -295,7 +298,7 @@ public class BattleClanWarController : BattleInterfaceController
             BattleManager.StaticScript.ResetCharToTelePoint();
         }
         DebugManager.staticScript.DebugLog("Call Attacked");
-        if (BattleManager.Type == BattleType.BossHk)
+        if (this._type == BattleClanWarController.TypeBattleClanWar.Normal)
         {
             if (this.OnAtked != null)
             {
@@ -330,7 +333,7 @@ public class BattleClanWarController : BattleInterfaceController
 
     /// <summary>
     /// Revives the boss: no attacks for 2 s until it resets, then 1 s more; an attack asked for
-    /// meanwhile runs at the end with the saved power.
+    /// meanwhile runs at the end, with the saved result or the saved power.
     /// </summary>
     private IEnumerator HoiSinhBoss()
     {
@@ -343,10 +346,25 @@ public class BattleClanWarController : BattleInterfaceController
         this.CanAttackBoss = true;
         if (this.isAttackOnRevive)
         {
-            this.AttackBoss(this.powerFull);
+            this.ReplayQueuedAttack();
             this.isAttackOnRevive = false;
         }
         yield break;
+    }
+
+    /// <summary>
+    /// Replays whichever attack was queued: the stored battle result or the stored damage.
+    /// </summary>
+    private void ReplayQueuedAttack()
+    {
+        if (this.queuedIsResult)
+        {
+            this.AttackBoss(this.battleDisplay);
+        }
+        else
+        {
+            this.AttackBoss(this.powerFull);
+        }
     }
 
     public override void OnLoadSuccess(object sender, object data)
@@ -361,11 +379,11 @@ public class BattleClanWarController : BattleInterfaceController
         this._isload = true;
         // Assumes the boss object exists by the time the 1.5 s delay ends.
         this.lastPointBoss = this.objBossManager.PointParent.transform;
-        // Plays a result that arrived before loading finished.
+        // Plays the attack that was asked for before loading finished.
         if (this.atkOnLoaded)
         {
             this.atkOnLoaded = false;
-            this.AttackBoss(this.battleDisplay);
+            this.ReplayQueuedAttack();
         }
         yield break;
     }
@@ -449,6 +467,7 @@ public class BattleClanWarController : BattleInterfaceController
             if (!this.CanAttackBoss)
             {
                 this.isAttackOnRevive = true;
+                this.queuedIsResult = false;
                 this.powerFull = dmg;
             }
             else
@@ -460,6 +479,7 @@ public class BattleClanWarController : BattleInterfaceController
         else if (!this.atkOnLoaded)
         {
             this.atkOnLoaded = true;
+            this.queuedIsResult = false;
             this.powerFull = dmg;
         }
     }
@@ -472,6 +492,7 @@ public class BattleClanWarController : BattleInterfaceController
             if (!this.CanAttackBoss)
             {
                 this.isAttackOnRevive = true;
+                this.queuedIsResult = true;
                 this.battleDisplay = battle;
             }
             else
@@ -483,6 +504,7 @@ public class BattleClanWarController : BattleInterfaceController
         else if (!this.atkOnLoaded)
         {
             this.atkOnLoaded = true;
+            this.queuedIsResult = true;
              this.battleDisplay = battle;
         }
     }
