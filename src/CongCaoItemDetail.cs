@@ -50,11 +50,11 @@ public class CongCaoItemDetail : InfiniteObject
 
 	private void LoadImage(string url)
 	{
+		// The old texture is cleared first so a reused row does not show the previous image while
+		// the new one downloads, or at all when the new notice has none.
+		ClearOldImage();
 		if (!string.IsNullOrEmpty(url))
 		{
-			// The old texture is cleared first so a reused row does not show the previous image
-			// while the new one downloads.
-			ClearOldImage();
 			new HTTPRequest(new Uri(url), ImageDownloaded).Send();
 		}
 	}

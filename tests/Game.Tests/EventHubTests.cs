@@ -42,6 +42,26 @@ public class EventHubTests
         }
     }
 
+    // A row shown again with a notice that has no thumbnail drops the last notice's image.
+    [Fact]
+    public void CongCao_ANoticeWithoutAThumbnailClearsTheRowsImage()
+    {
+        Harness.WithData(data =>
+        {
+            Harness.Replace(data, "congcao/view.json", "\"thumb_url\": \"\"}", "\"thumb_url\": \"${BASE}/congcao/view\"}");
+            using (var h = Harness.AtHome(data))
+            {
+                h.Run("call HomeMenuController.TryEnableMenu EventMenu 0", "wait 2");
+                UITexture image = EngineLoop.Find(Hub + "CongCaoMenu/ScrollInfo/Grid/000/TxtImage").GetComponent<UITexture>();
+                Assert.NotNull(image.mainTexture);
+
+                Harness.Replace(data, "congcao/view.json", "${BASE}/congcao/view", "");
+                h.Run(Tab("02.BtnTangLongCoc"), "wait 1", Tab("01.BtnCongCao"), "wait 1");
+                Assert.Null(image.mainTexture);
+            }
+        });
+    }
+
     // Rules: a tab the server keeps closed (maintain false) is hidden and asking for it falls
     // back to Công cáo; the time window comes from the list, 1970 for an event not listed.
     [Fact]
