@@ -115,7 +115,7 @@ public class PopupUpgradeItemController : MzPopupController
 
     private List<int> priceUpgradeCrystal
     {
-        get { return GameManager.gameData.prices.upgrade_charm; }
+        get { return GameManager.gameData.prices.upgrade_crystal; }
     }
 
     private ItemScript newItemScript

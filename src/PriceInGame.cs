@@ -16,6 +16,8 @@ public class PriceInGame
 
     public List<int> upgrade_charm { get; set; }
 
+    public List<int> upgrade_crystal { get; set; }
+
     /// <summary>
     /// Price of a trade lock, by item quality.
     /// </summary>

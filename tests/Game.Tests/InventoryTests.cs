@@ -354,7 +354,10 @@ public class InventoryTests
             Assert.Contains(Up + "ListGroupThuyTinh0/LblItemRequire: [00ff00]7[-]/[00ff00]3", crystals);
             Assert.Contains("LblMessage(Clone): Nâng cấp thất bại", h.Run("call PopupUpgradeItemController.OnBtnUpgradeCrystalClick " + Up + "1", "wait 1"));
             Assert.Equal(7, Item("it_5011").quantity);
-            h.Run("call PopupUpgradeItemController.OnBtnUpgradeAllCrystalClick " + Up + "1", "wait 1");
+            string allCrystals = h.Run("call PopupUpgradeItemController.OnBtnUpgradeAllCrystalClick " + Up + "1", "wait 1");
+            // Crystals have their own price list.
+            Assert.Contains(Up + "ListGroupThuyTinh0/LblSilver: [ffffff]125,400[-]/2000", crystals);
+            Assert.Contains("PopupUpgradeMaterial/LblSilver: 4000", allCrystals);
             string merged = h.Run("call PopupUpgradeMaterialController.OnClickOk", "wait 1");
             Assert.Contains("Bạn nhận được 2 [00aeff]Thủy Tinh Trung[-]", merged);
             Assert.Equal(1, Item("it_5011").quantity);
