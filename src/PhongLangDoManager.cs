@@ -203,8 +203,8 @@ public class PhongLangDoManager : MzMenuController {
 				DateTime timeMax = new DateTime(1970,1,1);
 				
 				// Starts at 1, so windows of config[0] are never considered for the next opening;
-				// timeMax ends as the first window found later than now, and timeMin as the
-				// earliest start of all scanned windows.
+				// timeMax ends as the earliest window later than now, and timeMin as the earliest
+				// start of all scanned windows.
 				for (int i= 1; i < _pldResult.config.Count; i++) {
 					List<PldEventTimeDetail> listTimeEvent = _pldResult.config[i].ListTime;
 					foreach(PldEventTimeDetail item in listTimeEvent){
@@ -213,8 +213,8 @@ public class PhongLangDoManager : MzMenuController {
 								timeMax = item.start;
 							}
 						}
-						else if(timeMax > item.start){
-								timeMin = item.start;	
+						else if(timeMax > item.start && item.start > TimeServerController.StaticScript.Now){
+								timeMax = item.start;	
 						}
 						if(timeMin == new DateTime(1970,1,1) || timeMin > item.start){//Bé Nhất
 							timeMin = item.start;						

@@ -300,6 +300,24 @@ public class EventBattleTests
         });
     }
 
+    // The countdown runs to the nearest start, whatever the order the windows are listed in.
+    [Fact]
+    public void PhongLangDo_CountsDownToTheNearestOfWindowsListedOutOfOrder()
+    {
+        WithData(data =>
+        {
+            ServerTime(data, "05:00:00");
+            Harness.Replace(data, "pld/view.json", "\"time_start\": [\"00:00\", \"12:00\"], \"time_end\": [\"12:00\", \"23:59\"]",
+                "\"time_start\": [\"12:00\", \"06:00\"], \"time_end\": [\"23:59\", \"11:00\"]");
+        }, data =>
+        {
+            using (var h = Harness.AtHome(data))
+            {
+                Assert.Contains(Pld + "LblTimeCountDown: 00:59:", h.Run("call HomeMenuController.TryEnableMenu PhongLangDo 0", "wait 1"));
+            }
+        });
+    }
+
     [Fact]
     public void PhongLangDo_ABattleFailureShowsItsMessageAndGoesBackToTheField()
     {
