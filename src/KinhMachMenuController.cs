@@ -181,9 +181,10 @@ public class KinhMachMenuController : MzMenuController
         }
         // Each floor counts as ten spots, so 3 floors give a total of 30.
         totalSpot = type.kinh_mach.Count * 10;
-        // index_floor is 1-based and currentPage 0-based, so floor 2 opens page 1.
-        ChangePage(currentActived.index_floor - 1);
-        RefreshRequireItem();
+        // index_floor is 1-based and currentPage 0-based, so floor 2 opens page 1; RefreshView
+        // draws the page after a full floor has moved it on.
+        currentPage = currentActived.index_floor - 1;
+        RefreshView();
     }
 
     #endregion

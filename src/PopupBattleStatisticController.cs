@@ -43,8 +43,8 @@ public class PopupBattleStatisticController : MonoBehaviour
 	{
 		PlayerStatistic p = MzConverter.JsonToObject<PlayerStatistic> (result);
 		// battle_turns is shown as battles per hour, so 3600 divided by it gives seconds per
-		// battle; for example, 40 battles per hour gives 90 seconds.
-		int numberBattle = Mathf.RoundToInt (3600f / p.combat_statistic.battle_turns);
+		// battle; for example, 40 battles per hour gives 90 seconds. No battles shows 0.
+		int numberBattle = p.combat_statistic.battle_turns == 0 ? 0 : Mathf.RoundToInt (3600f / p.combat_statistic.battle_turns);
         StringBuilder statistic = new StringBuilder();
         statistic.AppendLine("[00ff00]" + p.combat_statistic.battle_turns + "[-]/" + GameText.TIME_HOUR);
         statistic.AppendLine("[00ff00]" + numberBattle + "[-] " + GameText.TIME_SECOND + "/" + GameText.MENUPOPUP_BATTLE);
@@ -55,9 +55,10 @@ public class PopupBattleStatisticController : MonoBehaviour
 		statistic.AppendLine("[00ff00]" + p.combat_statistic.silver_hour + "[-]/" + GameText.TIME_HOUR);
 		LblValue.GetComponent<UILabel>().text = statistic.ToString();
 		//calculator time for level up
-		float calculatorTime = (float)(GameManager.playerUser.ExpNextLevel / (float)p.combat_statistic.experience_hour * 3600);
+		float calculatorTime = p.combat_statistic.experience_hour == 0 ? 0 : (float)(GameManager.playerUser.ExpNextLevel / (float)p.combat_statistic.experience_hour * 3600);
         // Needed experience divided by experience per hour gives hours, and times 3600 gives
-        // seconds; for example, 5000 needed at 2000 per hour gives 9000 seconds.
+        // seconds; for example, 5000 needed at 2000 per hour gives 9000 seconds. No experience
+        // per hour shows 0.
         LblNextLevel.GetComponent<UILabel>().text = string.Format("[ff00ff]{0} {1} {2} {3} {4}, {5} {6}[-]", GameText.MENUPOPUP_ENHANCE, GameManager.playerUser.mainChar.level + 1,
 			GameText.MENUPOPUP_NEED, GameManager.playerUser.ExpNextLevel, GameText.MENUPOPUP_EXP, GameText.MENUPOPUP_ABOUT, MzConverter.TimeSpanToStringRemain3(TimeSpan.FromSeconds(calculatorTime)));
     }

@@ -235,6 +235,20 @@ public class CharacterTests
         }
     }
 
+    // No battles in the hour shows no seconds per battle and no time to the next level.
+    [Fact]
+    public void BattleStatistics_WithoutBattlesShowZeroSecondsPerBattle()
+    {
+        using (var h = new Harness(Harness.DataWith("user/statistic.json", "\"battle_turns\": 120, \"time_average\": 30, \"percent_win\": 95, \"percent_fall\": 5, \"experience_hour\": 36000",
+            "\"battle_turns\": 0, \"time_average\": 0, \"percent_win\": 0, \"percent_fall\": 0, \"experience_hour\": 0")))
+        {
+            h.EnterHome();
+            string stats = h.Run("call HudController.OnClickBtnStatistic", "wait 1");
+            Assert.Contains("PopupMenuController/PopupBattleStatistic/LblValue: [00ff00]0[-]/giờ\\n[00ff00]0[-] giây/trận", stats);
+            Assert.Contains("Lên cấp 26 cần 77700 kinh nghiệm, mất khoảng 0 giây", stats);
+        }
+    }
+
     // Errors: a taken name, no titles, saving without a chosen title.
     [Fact]
     public void Profile_TakenNameAndTitleFailures()
@@ -283,6 +297,19 @@ public class CharacterTests
             Assert.Equal(2, GameManager.playerUser.GetItemById("it_6202").quantity);
             Assert.Contains(KinhMach + "LblProgress: Tiến độ 1/20", h.Run("click " + KinhMach + "KmTypeColumn/1"));
             Assert.Contains(KinhMach + "LblProgress: Tiến độ 2/20", h.Run("call KinhMachMenuController.OnClickBtnUpgrade", "wait 1")); // Đốc Mạch's next spot
+        }
+    }
+
+    // A type whose floor is full opens on the next floor.
+    [Fact]
+    public void Meridians_AFullFloorOpensOnTheNextFloor()
+    {
+        using (var h = new Harness(Harness.DataWith("kinhmach/view.json", "\"index_floor\": 1, \"index_mach\": 2", "\"index_floor\": 1, \"index_mach\": 10")))
+        {
+            h.EnterHome();
+            string view = h.Run("call HomeMenuController.TryEnableMenu KinhMach 0", "wait 1");
+            Assert.Contains(KinhMach + "LblLevel: Tầng 2", view);
+            Assert.True(Harness.Shown(KinhMach + "BtnPrev"));
         }
     }
 
