@@ -256,11 +256,11 @@ public class SpecifiedSkill {
                         case "resCritical":
                             if (skillEffectData.isPercent)
                             {
-                                teamate.modifiedCritical += skillEffectData.degreeAtLevel(parent.TotalLevel) * teamate.characterScript.TotalCritical / 100;
+                                teamate.modifiedResCritical += skillEffectData.degreeAtLevel(parent.TotalLevel) * teamate.characterScript.TotalResCritical / 100;
                             }
                             else
                             {
-                                teamate.modifiedCritical += skillEffectData.degreeAtLevel(parent.TotalLevel);
+                                teamate.modifiedResCritical += skillEffectData.degreeAtLevel(parent.TotalLevel);
                             }
                             break;                        
                         case "dodgeChance":
