@@ -467,10 +467,10 @@ public class TradeMenuManager : MzMenuController {
         }
         else if (filterSelect.Type == FilterTypeEnum.Class)
         {
-            // Class None (the "all" entry) forces Gender index 1 (Male), and NgaMy forces index 2
-            // (Female). In both cases the gender button is locked. Any other class unlocks it but
+            // ThieuLam forces Gender index 1 (Male), and NgaMy forces index 2 (Female). In both
+            // cases the gender button is locked. Any other class, "all" included, unlocks it but
             // keeps the last gender chosen.
-            if ((CharacterClass)filterSelect.listKeys[index] == CharacterClass.None)
+            if ((CharacterClass)filterSelect.listKeys[index] == CharacterClass.ThieuLam)
             {
                 SetFilterValue(FilterTypeEnum.Gender, 1);
                 GameObject genderObj = GetFilterObj(FilterTypeEnum.Gender);

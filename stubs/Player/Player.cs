@@ -443,6 +443,8 @@ public class Player
         { "PopupClanWarResultController.listLblAtk", new[] { "LblAtk0", "LblAtk1", "LblAtk2" } },
         { "PopupClanWarResultController.listLblDef", new[] { "LblDef0", "LblDef1", "LblDef2" } },
         { "PopupFilterItem.ListBtn", new[] { "00", "01", "02" } },
+        { "TradeMenuManager.FtClass", new[] { "BtnClass" } },
+        { "TradeMenuManager.FtGender", new[] { "BtnGender" } },
         { "AchievementMenuController.listItemReward", new[] { "0", "1", "2", "3" } },
         { "SettingMenuController.areaGiftcode", new[] { "areaGiftcode", "Label", "BtnVoLamPho" } },
     };

@@ -1,6 +1,7 @@
 // The trade market, picking an item to consign, the NPC shops with the coin checks of
 // HomeMenuController.CheckingEnough* and the cash shop, through the player's commands.
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 public class ShopTests
@@ -9,6 +10,7 @@ public class ShopTests
     const string Cash = "HomeMenuController/CashShopMenuObj/";
     const string Trade = "HomeMenuController/TradeMenuObj/";
     const string Pick = "HomeMenuController/PickItemTradeObj/";
+    const string Filter = "PopupMenuController/PopupFilterItemTrade/";
     const string Confirm = "SystemManager/ConfirmMessage/LblMessage: ";
     const string Dialog = "SystemManager/DialogMessage/GroupMessage/LblMessage(Clone): ";
 
@@ -192,6 +194,24 @@ public class ShopTests
             Assert.Contains(Confirm, ask);
             string exchanged = h.Run("call ConfirmMessageController.OnClickOk", "wait 1");
             Assert.Contains("HudController/LblCoin: 355", exchanged);
+        }
+    }
+
+    // Only a class of one gender sets and locks the gender filter; "all classes" keeps the gender chosen.
+    [Fact]
+    public void Trade_ClassFilterSetsTheGenderOfASingleGenderClassOnly()
+    {
+        using (var h = Harness.AtHome())
+        {
+            h.Run("call HomeMenuController.TryEnableMenu TradeMenu 0", "wait 1");
+            string female = h.Run("call TradeMenuManager.OnBtnFilterClick " + Trade + "BtnGender", "call PopupFilterItem.OnBtnItemClick " + Filter + "02",
+                "call TradeMenuManager.OnBtnFilterClick " + Trade + "BtnClass", "call PopupFilterItem.OnBtnItemClick " + Filter + "00", "wait 1");
+            Assert.Contains(Trade + "BtnGender/Child0: Nữ", female);
+            Assert.True(EngineLoop.Find(Trade + "BtnGender").GetComponent<UIButton>().enabled);
+
+            string male = h.Run("call TradeMenuManager.OnBtnFilterClick " + Trade + "BtnClass", "call PopupFilterItem.OnBtnItemClick " + Filter + "01", "wait 1");
+            Assert.Contains(Trade + "BtnGender/Child0: Nam", male);
+            Assert.False(EngineLoop.Find(Trade + "BtnGender").GetComponent<UIButton>().enabled);
         }
     }
 
