@@ -68,8 +68,8 @@ public class VL_VisualEffect : MonoBehaviour
 
     /// <summary>
     /// Frame names resolve to indices in the manager's list, and missing names give -1. The effect
-    /// only starts when at least one name resolves. Each call doubles the current scale, so a
-    /// reused object keeps growing: 1, then 2, then 4.
+    /// only starts when at least one name resolves. Each call doubles the scale, which Stop sets
+    /// back to one, so a reused object plays at the same size.
     /// </summary>
     public void Play(List<string> listOfSpriteName, float delayedFrame = 0.0375f, float lifeTime = VL_EFFECT_ONCE, float alpha = 1)
     {
@@ -120,6 +120,7 @@ public class VL_VisualEffect : MonoBehaviour
     public void Stop()
     {
         playing = false;
+        this.transform.localScale = Vector3.one;
         if (spriteRenderer != null)
         {
             spriteRenderer.sprite = null;
